@@ -1,0 +1,9 @@
+/// <summary>
+/// Listener that ignores ingredient selection for this step.
+/// </summary>
+public class CustomAddDynamicIngredientsListener : CommonRecipeStepListener
+{
+	protected override void OnIngredientSelected(string ingredientName)
+	{
+	}
+}

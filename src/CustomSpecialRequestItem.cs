@@ -1,0 +1,8 @@
+using System.Security;
+
+public class CustomSpecialRequestItem : SpecialOrderRequestItem
+{
+    public CustomSpecialRequestItem()
+    {
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Adds nothing; it keeps the pouring behaviour of DynamicMixture as a separate type.
+/// </summary>
+public class DynamicSolidMixture : DynamicMixture
+{
+    
+}

@@ -1,0 +1,9 @@
+using System.Security;
+using UnityEngine;
+
+using TelraTia.Extensions;
+
+/**
+ * Add a specific grime canvas
+ */
+public class GreaseSceneSetup : RevealingSceneSetup {}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Concrete non-generic type so Unity can attach it as a component.
+/// </summary>
+public class LunchBoxDragToAnchorsStepView : LunchBoxDragToAnchorsStepView<LunchBoxDragToAnchorsRecipeStep>
+{
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+/// <summary>
+/// Non-generic form for attaching the view as a component.
+/// </summary>
+public class LunchBoxFoodTransferStepView : LunchBoxFoodTransferStepView<LunchBoxFoodTransferRecipeStep> { }
