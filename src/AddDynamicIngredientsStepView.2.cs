@@ -106,7 +106,7 @@ public class AddDynamicIngredientsStepView<T> : AddIngredientsStepView<T>, IBaki
 		{
 			switch((TappableIngredientObject.eTappableIngredientAction)args)
 			{
-			case TappableIngredientObject.eTappableIngredientAction.TAP:
+			case TappableIngredientObject.eTappableIngredientAction.Tapped:
 				SendEvent(EVENT_INGREDIENT_TAPPED, subject);
 				PausePrompt();
 				break;

@@ -49,7 +49,7 @@ public class CutAndCutoutMovementController : MovementController
 			switch ((DragLimitedBehaviour.eDragEvent)(object)args)
 			{
 			// A target hit is acted on only while dragging toward the cutout anchor.
-			case DragLimitedBehaviour.eDragEvent.HIT_TARGET:
+			case DragLimitedBehaviour.eDragEvent.HitTarget:
 				OnTargetHit();
 				break;
 			}

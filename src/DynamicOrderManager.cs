@@ -868,7 +868,7 @@ public class DynamicOrderManager
             reward = orders[prefix + ORDER_REQUEST_REWARD_KEY].ToString();
         }
 
-        SpecialOrder newOrder = new SpecialOrder(orderName, recipeName, friend, false, new List<string>(), reward);
+        SpecialOrder newOrder = new SpecialOrder(orderName, recipeName, friend, false, new List<string>(), reward, 0);
 
         for (int i = 0; i < requestCount; i++)
         {

@@ -177,7 +177,7 @@ public class IngredientCuttingStepView<T> : RecipeStepView<T>, IBakingTrayListen
 		}
 		else if (subject is SlicingSequence && args is SlicingSequence.eSlicingEvent)
 		{
-			if ((SlicingSequence.eSlicingEvent)args == SlicingSequence.eSlicingEvent.SLICING_COMPLETED)
+			if ((SlicingSequence.eSlicingEvent)args == SlicingSequence.eSlicingEvent.SEQUENCE_FINISHED)
 			{
 				UpdateToNextState();
 			}
@@ -195,7 +195,7 @@ public class IngredientCuttingStepView<T> : RecipeStepView<T>, IBakingTrayListen
 		{
 			OnDropCompleted();
 		}
-		else if (subject is CuttingTool && args is CuttingTool.eCuttingEvents && (CuttingTool.eCuttingEvents)args == CuttingTool.eCuttingEvents.TOUCH_BEGAN)
+		else if (subject is CuttingTool && args is CuttingTool.eCuttingEvents && (CuttingTool.eCuttingEvents)args == CuttingTool.eCuttingEvents.ToolTouchBegan)
 		{
 			OnToolTouchBegan();
 		}

@@ -173,7 +173,7 @@ public class MeltingIngredientObject : TappableIngredientObject
 		AttachAnimationsToSpecialIngredient();
 		
 		// Hidden items follow the container instead of being destroyed.
-		UpdateToNextState(m_IsMarkedAsHiding ? eIngredientObjectState.FOLLOW_INGREDIENT_CONTAINER : eIngredientObjectState.DESTROY);
+		UpdateToNextState(m_IsMarkedAsHiding ? eIngredientObjectState.NONE : eIngredientObjectState.EXIT);
 	}
 	
     /// <summary>

@@ -139,7 +139,7 @@ public class MeltingTiltableIngredientObject : TiltableIngredientObject
 
         AttachAnimationsToSpecialIngredient();
 
-		UpdateToNextState(m_IsMarkedAsHiding ? eIngredientObjectState.FOLLOW_INGREDIENT_CONTAINER : eIngredientObjectState.DESTROY);
+		UpdateToNextState(m_IsMarkedAsHiding ? eIngredientObjectState.NONE : eIngredientObjectState.EXIT);
 
         if (null != m_LoopSFXLoop)
         {

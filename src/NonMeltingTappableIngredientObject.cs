@@ -90,7 +90,7 @@ public class NonMeltingTappableIngredientObject : MeltingIngredientObject
 		m_CheckForAllPartsFell = false;
 		
 		// We only give the ingredient back once all the particles has reached the container
-        UpdateToNextState(m_IsMarkedAsHiding ? eIngredientObjectState.FOLLOW_INGREDIENT_CONTAINER : eIngredientObjectState.DESTROY);
+        UpdateToNextState(m_IsMarkedAsHiding ? eIngredientObjectState.NONE : eIngredientObjectState.EXIT);
 	}
 
     protected virtual void AttachAnimationToSpecialIngredient(Animation animation)

@@ -104,7 +104,7 @@ public class SchoolYardEnterSchoolState : SchoolYardState
         base.OnBegin();
 
         // Animate the Bell to make it ring
-        m_Bell.CurrentAnimationEvent("ring", BELL_ANIMATION_EVENT_FIRE_TIME, EnterSchool);
+        m_Bell.CurrentAnimationEvent("ring", BELL_ANIMATION_EVENT_FIRE_TIME, () => EnterSchool());
 
         // Start the zoom to NorleRia's face
         m_ZoomCoroutine = this.StartStoppableCoroutine(ZoomToNorleRia(), true);      

@@ -203,7 +203,7 @@ public class SlicingStepView<T> : RecipeStepView<T> where T : SlicingRecipeStep
 		{
 			switch((CuttingTool.eCuttingEvents)args)
 			{
-				case CuttingTool.eCuttingEvents.START:
+				case CuttingTool.eCuttingEvents.ToolTouchBegan:
 					OnToolTouchBegan();
 					break;
 			}

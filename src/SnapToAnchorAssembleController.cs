@@ -42,7 +42,7 @@ public class SnapToAnchorAssembleController : AssembleController
     /// <param name="position">Position of the touch moved to in world coordinates.</param>
     protected override void OnTouchMoved(Vector3 position)
     {
-        if (m_MoveType == AssembleController.eMoveType.FORWARD_DRAG && m_IsAssembled == false)
+        if (m_MoveType == AssembleController.eMoveType.DRAG && m_IsAssembled == false)
         {
             // Only vertical movement counts. Movement against the configured direction is zeroed,
             // so the layer never moves backwards.

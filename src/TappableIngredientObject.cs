@@ -214,7 +214,7 @@ public class TappableIngredientObject : IngredientObject
     protected virtual void OnAllIngredientTapped()
     {
         IsActive = false;
-        UpdateToNextState(m_IsMarkedAsHiding ? eIngredientObjectState.FOLLOW_INGREDIENT_CONTAINER : eIngredientObjectState.DESTROY);
+        UpdateToNextState(m_IsMarkedAsHiding ? eIngredientObjectState.NONE : eIngredientObjectState.EXIT);
 
         AddIngredientToContainer(false);
 		

@@ -11,7 +11,7 @@ public class TappableIngredientParticleAnimation : ParticleAnimation
 	public override void OnNotify (ISubject subject, object args)
 	{
 		if (subject is TappableIngredientObject && args is TappableIngredientObject.eTappableIngredientAction) {
-			if ((TappableIngredientObject.eTappableIngredientAction)args == TappableIngredientObject.eTappableIngredientAction.Tap
+			if ((TappableIngredientObject.eTappableIngredientAction)args == TappableIngredientObject.eTappableIngredientAction.Tapped
                 || (TappableIngredientObject.eTappableIngredientAction)args == TappableIngredientObject.eTappableIngredientAction.AllIngredientTapped) {
 				// Each tap re-enters ADDING. The override below replays the add clip even when the
 				// state is already ADDING.

@@ -27,13 +27,13 @@ public class TappableParticleIngredientObject : TappableIngredientObject
         {
             if (args is TappableIngredientParticleAnimation.eTappableIngredientParticleAnimationAction)
             {
-                if ((TappableIngredientParticleAnimation.eTappableIngredientParticleAnimationAction)args == TappableIngredientParticleAnimation.eTappableIngredientParticleAnimationAction.BackToIdle)
+                if ((TappableIngredientParticleAnimation.eTappableIngredientParticleAnimationAction)args == TappableIngredientParticleAnimation.eTappableIngredientParticleAnimationAction.AddAnimationEnded)
                 {
                     if (IsAllTapDone())
                     {
                         // On the final tap the state change waits for the particles to return to
                         // idle instead of happening in OnAllIngredientTapped.
-                        UpdateToNextState(m_IsMarkedAsHiding ? eIngredientObjectState.FOLLOW_INGREDIENT_CONTAINER : eIngredientObjectState.DESTROY);
+                        UpdateToNextState(m_IsMarkedAsHiding ? eIngredientObjectState.NONE : eIngredientObjectState.EXIT);
                     }
                     else
                     {
