@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Security;
 using System;
+using TelraTia.Extensions;
 
 /// <summary>
 /// Recipe Step controller for steps where the player has to add ingredients.

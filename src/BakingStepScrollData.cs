@@ -2,6 +2,7 @@ using System;
 using System.Security;
 using System.Collections;
 using System.Collections.Generic;
+using TelraTia.Extensions;
 
 /// <summary>
 /// Settings of one scroll list read from a ScrollData XML element; attributes that are absent keep

@@ -2,6 +2,7 @@ using System;
 using System.Security;
 using System.Collections;
 using System.Collections.Generic;
+using TelraTia.Extensions;
 
 /// <summary>
 /// Tray setup read from a tray XML element: prefab names plus one BakingStepScrollData per

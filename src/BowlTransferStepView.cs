@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using BakingEnums;
+using static BakingEnums;
 using IEnumerator = System.Collections.IEnumerator;
 
 /// <summary>

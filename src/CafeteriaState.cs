@@ -77,6 +77,9 @@ public class CafeteriaState : State
     /// Can be used to kickstart an ending process
     /// </summary>
     /// <param name="param"></param>
+    // The timers' m_OnDone takes a parameterless handler.
+    public void StartEndPhase() { StartEndPhase(null); }
+
     public virtual void StartEndPhase(object param = null)
     {
         // Only marks the state as done; GetNextStateId then picks where the machine goes.

@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 using System.Security;
 using System.Collections;
-using BakingEnums;
+using static BakingEnums;
+using TelraTia.Extensions;
 
 /// <summary>
 /// This recipe steps defines a recipe step where there is several ingredient and the user need to chooses one of them.

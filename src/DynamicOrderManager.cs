@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Security;
 using Mono.Xml;
 using UnityEngine;
+using TelraTia.Extensions;
 
 /// <summary>
 /// Manager for dynamic orders, responsible for loading categories, dynamic orders, items and rewards from an XML file.

@@ -1,4 +1,4 @@
-using BakingEnums;
+using static BakingEnums;
 using UnityEngine;
 using System.Collections;
 

@@ -68,7 +68,7 @@ public class PlayAnimationRandomly : MonoBehaviour
     public void Awake()
     {
         m_Delay = new Timer();
-        m_Delay.m_OnDone += PlayAnimation;
+        m_Delay.m_OnDone += PlayAnimationDelayed;
 
         m_DelayedPlay = new Timer();
         m_DelayedPlay.m_OnDone += PlayAnimationDelayed;
@@ -79,7 +79,7 @@ public class PlayAnimationRandomly : MonoBehaviour
         }
 
         m_DelayedSFXPlay = new Timer();
-        m_DelayedSFXPlay.m_OnDone += PlaySound;
+        m_DelayedSFXPlay.m_OnDone += () => PlaySound();
 
         // Auto-lookup happens only for the selected animation type, and only when that reference
         // was not set in the inspector. The clip name is filled only when the Animation is found

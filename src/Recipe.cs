@@ -4,6 +4,7 @@ using Mono.Xml;
 using System.Collections.Generic;
 using System.Security;
 using System;
+using TelraTia.Extensions;
 
 
 /// <summary>

@@ -5,6 +5,7 @@ using System.Collections;
 using System.Security;
 using Mono.Xml;
 using System.Linq;
+using TelraTia.Extensions;
 
 public class RecipeManager : MonoBehaviour
 {
@@ -1017,7 +1018,7 @@ public class RecipeManager : MonoBehaviour
 		if (this.Recipe.CurrentSpecialOrder != null && this.Recipe.CurrentSpecialOrder.Requests != null)
 		{
 			// Each request that passes the filter is reported separately.
-			IList<SpecialOrderRequest> requests = SpecialOrderRequestQuery.FilterItems(this.Recipe.CurrentSpecialOrder.Requests);
+			IList<SpecialOrderRequest> requests = Business.SpecialOrder.SpecialOrderRequestQuery.FilterItems(this.Recipe.CurrentSpecialOrder.Requests).ToList();
 			
 			foreach(SpecialOrderRequest request in requests)
 			{

@@ -192,6 +192,6 @@ public class SchoolYardLunchboxOpeningState : SchoolYardState
 		m_SchoolYardContext.m_LunchBoxShape.SelneRenTextures.m_ScalingParent = m_SchoolYardContext.m_LunchBoxShape.MaskScalingTransform;
 		// StartEndPhase is passed as the completion callback, which marks this state done once the
 		// lunchbox finishes opening.
-		m_SchoolYardContext.m_LunchBoxShape.OpenLunchbox(StartEndPhase, m_SchoolYardContext.m_LunchBoxShape.SelneRenTextures.SetMaskSize);
+		m_SchoolYardContext.m_LunchBoxShape.OpenLunchbox(() => StartEndPhase(), m_SchoolYardContext.m_LunchBoxShape.SelneRenTextures.SetMaskSize);
 	}
 }

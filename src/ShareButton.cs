@@ -6,6 +6,7 @@ public class ShareButton : OffSetUIButton
 	public enum eButtonType
 	{
 		DOWNLOAD,
+		SHARE_EMAIL,
 	}
 
 	[SerializeField]

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Security;
+using TelraTia.Extensions;
 
 /// <summary>
 /// Lazily created singleton that loads every special order from the bundled XML the first time

@@ -1,0 +1,100 @@
+using UnityEngine;
+
+/// <summary>
+/// Lunchbox payoff: when the recipe's current special order has all its requests met it is marked
+/// completed here; then confetti, the completed order slides to its anchor, and the step ends.
+/// Going back un-completes the order (PayoffStepView.OnPreviousStep).
+/// </summary>
+public class LunchBoxPayoffStepView<T> : PayoffStepView<T> where T : LunchBoxPayoffRecipeStep
+{
+    protected const string SPECIAL_ORDER_ITEM_PREFAB_NAME = "SpecialOrderItem";
+
+    protected enum ePayoffPhase
+    {
+        NONE,
+        CONFETTI,
+        SPECIAL_ORDER,
+        DONE,
+    }
+
+    protected ePayoffPhase m_PayoffPhase = ePayoffPhase.NONE;
+
+    protected override void OnStepStarted()
+    {
+        base.OnStepStarted();
+
+        SetupSpecialOrder();
+
+        if (m_ConfettiMaker != null)
+        {
+            m_PayoffPhase = ePayoffPhase.CONFETTI;
+            StartConfetti();
+        }
+        else
+        {
+            DisplaySpecialOrderOrFinish();
+        }
+    }
+
+    /// <summary>
+    /// Completes the current special order when every request is accomplished, and loads its card.
+    /// </summary>
+    protected override void SetupSpecialOrder()
+    {
+        base.SetupSpecialOrder();
+
+        Recipe recipe = RecipeManager.Instance.Recipe;
+        SpecialOrder specialOrder = (recipe != null) ? recipe.CurrentSpecialOrder : null;
+        if (specialOrder == null || specialOrder.IsLocked || specialOrder.IsCompleted || !specialOrder.IsAllRequestsAccomplished)
+        {
+            return;
+        }
+
+        m_SpecialOrder = specialOrder;
+        m_SpecialOrder.IsCompleted = true;
+        m_RecipeStep.CompletedSpecialOrder = m_SpecialOrder;
+        RecipeManager.Instance.NewlyCompletedSpecialOrder = m_SpecialOrder;
+        RecipeManager.Instance.CompletedSpecialOrder = true;
+
+        if (m_SpecialOrderAnchor != null)
+        {
+            m_SpecialOrderItem = RecipeAssetsLoader.LoadAssetItem<SpecialOrderItem>(SPECIAL_ORDER_ITEM_PREFAB_NAME, string.Empty);
+            if (m_SpecialOrderItem != null)
+            {
+                m_SpecialOrderItem.transform.parent = transform;
+                m_SpecialOrderItem.UpdateItem(m_SpecialOrder, true);
+            }
+        }
+    }
+
+    protected override void OnTimerEnded()
+    {
+        base.OnTimerEnded();
+
+        switch (m_PayoffPhase)
+        {
+        case ePayoffPhase.CONFETTI:
+            DisplaySpecialOrderOrFinish();
+            break;
+        case ePayoffPhase.SPECIAL_ORDER:
+            m_PayoffPhase = ePayoffPhase.DONE;
+            OnStepFinish();
+            break;
+        }
+    }
+
+    protected virtual void DisplaySpecialOrderOrFinish()
+    {
+        if (m_SpecialOrderItem != null)
+        {
+            // OnSpecialOrderDisplayed starts the delay that ends this phase.
+            m_PayoffPhase = ePayoffPhase.SPECIAL_ORDER;
+            DisplaySpecialOrder();
+        }
+        else
+        {
+            m_PayoffPhase = ePayoffPhase.DONE;
+            OnStepFinish();
+        }
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in helper for the studio framework's subjects whose observers were wired in the editor (buttons, side panels, canvas evaluations): the observer scripts on the subject's object and its ancestors.
+using UnityEngine;
+
+internal static class AncestorObservers
+{
+    // Registers with the subject every observer script on its object and its ancestors (nearest
+    // first), except the subject itself.
+    public static void Register(Subject subject)
+    {
+        for (Transform t = subject.transform; t != null; t = t.parent)
+        {
+            foreach (MonoBehaviour behaviour in t.GetComponents<MonoBehaviour>())
+            {
+                IObserver observer = behaviour as IObserver;
+                if (observer != null && !ReferenceEquals(behaviour, subject))
+                {
+                    subject.RegisterObserver(observer);
+                }
+            }
+        }
+    }
+}
