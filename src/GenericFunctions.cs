@@ -99,11 +99,11 @@ public static class GenericFunctions
     }
 
     /// <summary>
-    /// A platform message box; here the message goes to the log.
+    /// A platform message box (the native alert).
     /// </summary>
     public static void ShowMessageBox(string message)
     {
-        Debug.Log("Message box: " + message);
+        NativeMessageBox.Show(message);
     }
 
     /// <summary>

@@ -5,6 +5,8 @@ using UnityEngine;
 /// Generic base of every step screen. It takes the step handed over by the flow ("STEP"), loads the
 /// step's items and tray, slides the registered items in, starts the step, and on completion or
 /// navigation slides them out and asks the RecipeManager for the next or previous step.
+/// The step's XML actions run at START (view loaded), DISPLAY_COMPLETED, END (going next) and
+/// DESTROY (closed after going next).
 /// Order of the hooks: OnViewLoaded -> LoadSceneSetups, LoadStep, LoadTray, OnStepViewLoaded;
 /// StartOpeningSequence -> OnItemDisplayStarted, OnDisplayCompleted -> OnViewOpened (appliance)
 /// -> OnStepStarted; OnStepFinish -> OnNextStep -> OnStepChanged; StartClosingSequence ->
@@ -209,6 +211,7 @@ public class RecipeStepView<T> : View where T : RecipeStep
             RecipeManager.Instance.LoadStepPersistantObject();
         }
         RecipeManager.Instance.OnStepOpening();
+        RunStepActions(RecipeAction.eActionTime.START);
 
         LoadSceneSetups();
         LoadStep();
@@ -317,6 +320,7 @@ public class RecipeStepView<T> : View where T : RecipeStep
         // Components whose last step is this one are no longer needed once it is left forward.
         if (m_StepState == eStepState.GOING_TO_NEXT && m_RecipeStep != null)
         {
+            RunStepActions(RecipeAction.eActionTime.DESTROY);
             RecipeManager.Instance.UnloadStepPersistentObjects(m_RecipeStep.StepIndex);
         }
         if (m_EndRecipeOnClose)
@@ -338,6 +342,7 @@ public class RecipeStepView<T> : View where T : RecipeStep
                 OnItemDisplayStarted();
                 break;
             case StepItemPositionner.eEvents.ItemsDisplayed:
+                RunStepActions(RecipeAction.eActionTime.DISPLAY_COMPLETED);
                 OnDisplayCompleted();
                 if (!m_IsViewOpened)
                 {
@@ -482,6 +487,7 @@ public class RecipeStepView<T> : View where T : RecipeStep
         {
             return;
         }
+        RunStepActions(RecipeAction.eActionTime.END);
         OnStepChanged();
         m_StepState = eStepState.GOING_TO_NEXT;
         m_EndRecipeOnClose = IsRecipeEndingAfterThisStep();
@@ -559,6 +565,42 @@ public class RecipeStepView<T> : View where T : RecipeStep
     #endregion
 
     #region Events and items
+    /// <summary>
+    /// Runs the step's XML actions of this time on their recipe items: START when the view loads
+    /// the step, DISPLAY_COMPLETED once its items are in place, END when it moves on to the next
+    /// step, DESTROY when it closes after that (Copy, Reset, UpdateState or Destroy the item).
+    /// </summary>
+    protected void RunStepActions(RecipeAction.eActionTime actionTime)
+    {
+        if (m_RecipeStep == null)
+        {
+            return;
+        }
+        foreach (RecipeAction action in m_RecipeStep.Actions)
+        {
+            RecipeItem item = action.ActionTime == actionTime ? RecipeManager.Instance.GetRecipeItem(action.ItemID) : null;
+            if (item == null)
+            {
+                continue;
+            }
+            switch (action.ActionType)
+            {
+            case RecipeAction.ACTION_COPY_KEY:
+                item.Copy();
+                break;
+            case RecipeAction.ACTION_RESET_KEY:
+                item.Reset();
+                break;
+            case RecipeAction.ACTION_UPDATE_STATE_KEY:
+                item.UpdateState();
+                break;
+            case RecipeAction.ACTION_DESTROY_KEY:
+                RecipeManager.Instance.DestroyItem(item);
+                break;
+            }
+        }
+    }
+
     /// <summary>
     /// Passes the event to the step listeners on this view.
     /// </summary>

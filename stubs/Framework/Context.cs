@@ -54,6 +54,14 @@ public class Context : MonoBehaviour
             {
                 SetCurrentState(nextStateId);
             }
+            else
+            {
+                // A finished state with no successor is ended and the machine stops (the cafeteria's
+                // empty state loads the recipe in OnEnd; the school yard's enter-school state leaves).
+                State done = m_CurrentState;
+                m_CurrentState = null;
+                done.OnEnd();
+            }
         }
     }
 

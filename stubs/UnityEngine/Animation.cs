@@ -61,7 +61,8 @@ namespace UnityEngine
 
     public class Animation : Behaviour, IEnumerable
     {
-        readonly List<AnimationState> m_States = new List<AnimationState>();
+        // Not readonly: Instantiate copies it, and OnAttached gives the copy states of its own.
+        List<AnimationState> m_States = new List<AnimationState>();
         readonly List<string> m_Queue = new List<string>();
         AnimationClip m_Clip;
         WrapMode m_WrapMode;
@@ -84,6 +85,27 @@ namespace UnityEngine
         }
 
         public AnimationState this[string name] { get { return GetState(name); } }
+
+        // A copy made by Instantiate keeps the original's clips (as Unity serializes them), in states of its own.
+        internal override void OnAttached()
+        {
+            base.OnAttached();
+            List<AnimationState> states = new List<AnimationState>();
+            foreach (AnimationState s in m_States)
+            {
+                if (s.m_Animation == this) { states.Add(s); continue; }
+                AnimationState copy = new AnimationState();
+                copy.m_Animation = this;
+                copy.name = s.name;
+                copy.clip = s.clip;
+                copy.wrapMode = s.wrapMode;
+                copy.speed = s.speed;
+                copy.weight = s.weight;
+                copy.layer = s.layer;
+                states.Add(copy);
+            }
+            m_States = states;
+        }
 
         public bool isPlaying { get { return m_States.Exists(s => s.m_Enabled); } }
 

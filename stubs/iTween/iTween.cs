@@ -359,10 +359,31 @@ public class iTween : MonoBehaviour
         }
     }
 
-    /// <summary>The Vector3 given under <paramref name="key"/>, with single axes given as "x", "y" and "z" on top.</summary>
+    /// <summary>The Vector3 given under <paramref name="key"/>, with single axes given as "x", "y" and "z" on top. A
+    /// Transform given instead stands for its position, its local scale or its Euler angles, as in iTween.</summary>
     private Vector3 TargetVector(string key, Vector3 current)
     {
-        Vector3 target = m_Args.Contains(key) ? (Vector3)m_Args[key] : current;
+        Vector3 target = current;
+        if (m_Args.Contains(key))
+        {
+            Transform anchor = m_Args[key] as Transform;
+            if (anchor == null)
+            {
+                target = (Vector3)m_Args[key];
+            }
+            else if (key == "scale")
+            {
+                target = anchor.localScale;
+            }
+            else if (key == "rotation")
+            {
+                target = anchor.eulerAngles;
+            }
+            else
+            {
+                target = anchor.position;
+            }
+        }
         if (m_Args.Contains("x")) target.x = GetFloat(m_Args, "x", target.x);
         if (m_Args.Contains("y")) target.y = GetFloat(m_Args, "y", target.y);
         if (m_Args.Contains("z")) target.z = GetFloat(m_Args, "z", target.z);

@@ -1,25 +1,542 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// The appliance steps played through their screens: mixing, blending, baking, freezing and boiling.
 public class ApplianceStepTests : StepTest
 {
-    private readonly ITestOutputHelper m_Out;
-    public ApplianceStepTests(ITestOutputHelper output) { m_Out = output; }
+    public ApplianceStepTests()
+    {
+        // The game's scenes frame the screen in pixels (CafeteriaZoom's default camera size, 384):
+        // its distances (the crank's 2-unit move threshold, tool speeds) are in those units.
+        Camera.main.orthographicSize = 384f;
+    }
+
+    // ---- Mixing
+
+    [Fact]
+    public void MixingStirringTheToolAroundTheBowlMixesAndTheToolLeavingMovesOn()
+    {
+        MixingTool tool = OpenMixing(explodes: false);
+
+        Stir(tool, 10.5f); // ten turns complete the mixing
+
+        Assert.Equal(1f, tool.MixedRatio);
+        Assert.Equal("GO_TO_BOWL_COPY_RECIPE_STEP", Actions.Last());
+        EngineHost.Advance(2f);
+        Assert.True(tool == null);
+    }
+
+    [Fact]
+    public void MixingLetGoShortOfTheTurnsStaysOnTheStepAndTheTurnsAddUp()
+    {
+        MixingTool tool = OpenMixing(explodes: false);
+
+        Stir(tool, 5f);
+        EngineHost.Advance(1f);
+        Assert.InRange(tool.MixedRatio, 0.45f, 0.55f);
+        Assert.Equal("GO_TO_MIXING_RECIPE_STEP", Actions.Last());
+
+        Stir(tool, 5.5f);
+        Assert.Equal("GO_TO_BOWL_COPY_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void MixingPastTheExtraTurnsSpillsTheBowlAndTheMixingStartsOver()
+    {
+        MixingTool tool = OpenMixing(explodes: true);
+        EventRecorder events = Child(Views["MixingStepView"].gameObject, "Listener").AddComponent<EventRecorder>();
+
+        Stir(tool, 17f); // ten turns mix, six more spill
+        Assert.Contains(MixingStepView.EVENT_MIXING_FAIL, events.Events);
+        EngineHost.Advance(3f);
+        Assert.Equal(0f, tool.TotalAngle);
+        Assert.True(tool.IsInsideBowl);
+        Assert.Equal("GO_TO_MIXING_RECIPE_STEP", Actions.Last());
+
+        Stir(tool, 10.5f);
+        Assert.Equal("GO_TO_BOWL_COPY_RECIPE_STEP", Actions.Last());
+    }
+
+    // ---- Mixing helpers
+
+    // Opens the cupcake's mixing step with the hand mixer; the tool is brought into the bowl.
+    private MixingTool OpenMixing(bool explodes)
+    {
+        MixingBowl(explodes);
+        MixingToolPrefab();
+        GameObject view = Views["MixingStepView"].gameObject;
+        MixingSceneSetup setup = Child(view, "SceneSetup").AddComponent<MixingSceneSetup>();
+        setup.m_BowlAnchor = Child(view, "BowlAnchor", new Vector3(0f, -100f, 0f)).transform;
+        setup.m_MixToolStartAnchor = Child(view, "ToolStart", new Vector3(300f, 200f, 0f)).transform;
+        setup.m_MixToolFadeAnchor = Child(view, "ToolFade").transform;
+        Open<MixingRecipeStep>("Cupcake");
+        EngineHost.Advance(3f);
+        MixingTool tool = CurrentView<MixingStepView>().MixingToolController.MixingTool;
+        Assert.True(tool.IsInsideBowl);
+        return tool;
+    }
+
+    // The player's finger takes the tool in the bowl, stirs it around the mixture for that many
+    // turns (counter-clockwise, a tenth of a turn each frame) and lets go.
+    private void Stir(MixingTool tool, float turns)
+    {
+        Vector3 centre = CurrentView<MixingStepView>().MixingToolController.ScalableMixture.m_LiquidVolume.m_Volume.position;
+        Vector3 at = tool.transform.position;
+        EngineHost.Touch(Screen(at), TouchPhase.Began);
+        EngineHost.Frame();
+        for (int step = 0; step <= turns * 36; step++)
+        {
+            at = centre + Quaternion.Euler(0f, 0f, step * 10f) * new Vector3(100f, 0f, 0f);
+            EngineHost.Touch(Screen(at), TouchPhase.Moved);
+            EngineHost.Frame();
+        }
+        EngineHost.Touch(Screen(at), TouchPhase.Ended);
+        EngineHost.RunFrames(2);
+    }
+
+    // The cupcake's mixing bowl: its mixture (liquid, powder and mixed powder volumes) and the
+    // controller that runs the mixing tool in it; when it explodes, its spill animation and flash.
+    private static void MixingBowl(bool explodes)
+    {
+        GameObject root = PrefabRoot("MixingBowl");
+        Sprite(root, new Vector3(400f, 200f, 1f));
+        Bowl bowl = root.AddComponent<Bowl>();
+        bowl.m_AddIngredientAnchor = Child(root, "AddIngredientAnchor", new Vector3(0f, 150f, 0f)).transform;
+        GameObject mixture = Child(root, "Mixture");
+        ScalableMixture scalable = mixture.AddComponent<ScalableMixture>();
+        scalable.m_LiquidVolume = MixtureVolume(mixture, "Liquid");
+        scalable.m_PowderVolume = MixtureVolume(mixture, "Powder");
+        scalable.m_MixedPowderVolume = MixtureVolume(mixture, "MixedPowder");
+        root.GetComponent<BowlContentController>().m_BowlContents.Add(scalable);
+        MixingToolController controller = root.AddComponent<MixingToolController>();
+        controller.m_ExplosionOnFail = explodes;
+        controller.m_ExplosionAnimation = Child(root, "Explosion").AddComponent<Animation>();
+        controller.m_FlashAnimation = Child(root, "Flash").AddComponent<BakingFlash>();
+        Publish(RecipeAssetsLoader.PREFAB_ROOT + "Bowl/MixingBowl", root);
+    }
+
+    // A volume of the mixture, 300 wide, as full when empty (the batter is in the bowl).
+    private static Volume MixtureVolume(GameObject mixture, string name)
+    {
+        GameObject holder = Child(mixture, name);
+        Volume volume = holder.AddComponent<Volume>();
+        volume.m_Volume = Child(holder, "Volume").transform;
+        volume.m_Volume.localScale = new Vector3(300f, 100f, 1f);
+        volume.m_Volume.gameObject.AddComponent<MeshRenderer>();
+        volume.m_Full = Child(holder, "Full").transform;
+        volume.m_Full.localScale = volume.m_Volume.localScale;
+        volume.m_Empty = Child(holder, "Empty").transform;
+        volume.m_Empty.localScale = volume.m_Volume.localScale;
+        volume.m_EmptyTransfer = volume.m_Empty;
+        return volume;
+    }
+
+    // The hand mixer: the finger drags it by a handle around its tip.
+    private static void MixingToolPrefab()
+    {
+        GameObject root = PrefabRoot("MixingTool");
+        GameObject sprite = Sprite(root, new Vector3(40f, 200f, 1f));
+        MixingTool tool = root.AddComponent<MixingTool>();
+        tool.m_ToolSprite = sprite.AddComponent<BudgeSprite>();
+        tool.m_FadingStartAnchor = Child(root, "FadingStart", new Vector3(0f, 50f, 0f)).transform;
+        root.AddComponent<BoxCollider>().size = new Vector3(80f, 80f, 1f);
+        tool.m_TouchableObject = root.AddComponent<BakingTouchableObject>();
+        Set(tool, "m_SubjectsList", new List<Subject> { tool.m_TouchableObject });
+        tool.m_UseFading = false; // its picture is not clipped into the batter
+        Publish(RecipeAssetsLoader.PREFAB_ROOT + "MixingTool", root);
+    }
+
+    // ---- Bake
+
+    [Fact]
+    public void BakeHoldingTheOvenButtonIntoTheOkBandBakesAndMovesOn()
+    {
+        Vector3 button = PushButtonAppliance<Oven>("Oven");
+        Open<BakeRecipeStep>("Cupcake");
+        ChooseAppliance("Oven");
+
+        Hold(button, 2.4f);
+        EngineHost.Advance(0.5f);
+
+        Assert.Equal("GO_TO_REVEALING_RECIPE_STEP", Actions.Last());
+    }
 
     [Theory]
-    [InlineData("Cupcake", typeof(MixingRecipeStep))]
-    [InlineData("Cupcake", typeof(BakeRecipeStep))]
-    [InlineData("Soup", typeof(BoilingRecipeStep))]
-    [InlineData("Soup", typeof(BlendRecipeStep))]
-    [InlineData("Kebabs", typeof(FreezeRecipeStep))]
-    public void Probe(string recipe, Type step)
+    [InlineData(3.2f)] // released in the failing band above the OK band
+    [InlineData(4.5f)] // still held when the meter fills up
+    public void BakeHeldPastTheOkBandFailsAndTheFlashResetsTheOvenForAnotherTry(float seconds)
     {
-        typeof(StepTest).GetMethod("OpenStep", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).MakeGenericMethod(step).Invoke(this, new object[] { recipe });
-        m_Out.WriteLine(string.Join(",", Actions));
-        m_Out.WriteLine("view " + FlowManager.Instance.CurrentView);
-        m_Out.WriteLine("views " + string.Join(",", Views.Keys));
+        Vector3 button = PushButtonAppliance<Oven>("Oven");
+        Open<BakeRecipeStep>("Cupcake");
+        ChooseAppliance("Oven");
+        BakeStepView view = CurrentView<BakeStepView>();
+        view.m_FlashAnimation = view.gameObject.AddComponent<BakingFlash>();
+        UIButton ovenButton = view.SelectedOven.GetComponentInChildren<UIButton>();
+
+        Hold(button, 1f); // released under the OK band: the meter only drains
+        EngineHost.Advance(1f);
+        Assert.True(ovenButton.m_IsEnabled);
+
+        Hold(button, seconds);
+        Assert.False(ovenButton.m_IsEnabled);
+        EngineHost.Advance(2f);
+        Assert.True(ovenButton.m_IsEnabled);
+        Assert.Equal("CLOSE", Actions.Last());
+
+        Hold(button, 2.4f);
+        EngineHost.Advance(0.5f);
+        Assert.Equal("GO_TO_REVEALING_RECIPE_STEP", Actions.Last());
+    }
+
+    // ---- Freeze
+
+    [Fact]
+    public void FreezeTappingToKeepTheMeterInTheOkBandFreezesAndMovesOn()
+    {
+        Vector3 button = PushButtonAppliance<Freezer>("Freezer", tap: true);
+        Open<FreezeRecipeStep>("Kebabs");
+        Transform needle = CurrentView<FreezeStepView>().SelectedFreezer.transform.Find("Meter/Needle");
+
+        // The player taps again whenever the needle (0 to 100) nears the bottom of the OK band (50).
+        for (float t = 0f; t < 4f && Actions.Last() == "GO_TO_FREEZE_RECIPE_STEP"; t += EngineHost.DefaultDeltaTime)
+        {
+            if (needle.position.y < 45f)
+            {
+                Tap(button);
+            }
+            EngineHost.Frame();
+        }
+
+        Assert.Equal("GO_TO_ASSEMBLING_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void FreezeTappingTooFastOverfreezesAndTheFlashResetsTheFreezer()
+    {
+        Vector3 button = PushButtonAppliance<Freezer>("Freezer", tap: true);
+        Open<FreezeRecipeStep>("Kebabs");
+        FreezeStepView view = CurrentView<FreezeStepView>();
+        view.m_FlashAnimation = view.gameObject.AddComponent<BakingFlash>();
+        UIButton freezerButton = view.SelectedFreezer.GetComponentInChildren<UIButton>();
+
+        for (int i = 0; i < 10; i++)
+        {
+            Tap(button); // ten taps in half a second fill the meter
+        }
+        EngineHost.Advance(0.5f);
+
+        Assert.False(freezerButton.m_IsEnabled);
+        EngineHost.Advance(2f);
+        Assert.True(freezerButton.m_IsEnabled);
+        Assert.Equal("GO_TO_FREEZE_RECIPE_STEP", Actions.Last());
+    }
+
+    // ---- Boiling
+
+    [Fact]
+    public void BoilingHoldingTheBoilerButtonIntoItsOkBandBoilsAndMovesOn()
+    {
+        Vector3 button = PushButtonAppliance<Boiler>("Boiler");
+        Open<BoilingRecipeStep>("Soup");
+
+        Hold(button, 2.8f);
+        EngineHost.Advance(0.5f);
+
+        Assert.Equal("GO_TO_BLEND_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void BoilingHasAHigherOkBandAndFailingResetsTheBoilerASecondLater()
+    {
+        Vector3 button = PushButtonAppliance<Boiler>("Boiler");
+        Open<BoilingRecipeStep>("Soup");
+        UIButton boilerButton = CurrentView<BoilingStepView>().Boiler.GetComponentInChildren<UIButton>();
+
+        Hold(button, 2.2f); // 0.55: in the oven's OK band, under the boiler's
+        EngineHost.Advance(3f);
+        Assert.True(boilerButton.m_IsEnabled);
+
+        Hold(button, 3.4f); // 0.85: past the boiler's OK band
+        Assert.False(boilerButton.m_IsEnabled);
+        EngineHost.Advance(1.2f);
+        Assert.True(boilerButton.m_IsEnabled);
+        Assert.Equal("GO_TO_BOILING_RECIPE_STEP", Actions.Last());
+    }
+
+    // ---- Blend
+
+    [Fact]
+    public void BlendCrankingTheManualBlenderLongEnoughBlendsAndFinishes()
+    {
+        ManualBlender blender = OpenBlend<ManualBlender>();
+
+        Crank(blender, 8f); // the manual blender blends in 7 seconds of full-speed cranking
+
+        EngineHost.Advance(0.5f);
+        Assert.Equal("GO_TO_THERMOS_SELECTION_BOWL_TRANSFER_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void BlendHoldingTheAutomaticBlenderButtonLongEnoughBlendsAndFinishes()
+    {
+        InAppStore.Instance.SetPurchasedForTest("UnlockAllKitchenTools"); // the automatic blender is bought
+        AutomaticBlender blender = OpenBlend<AutomaticBlender>();
+
+        Hold(blender.m_BlendingButton.transform.position, 5.5f); // 4.5 seconds at full speed
+
+        EngineHost.Advance(0.5f);
+        Assert.Equal("GO_TO_THERMOS_SELECTION_BOWL_TRANSFER_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void BlendStoppedEarlyWaitsAndBlendingPastTheTimeOutFailsAndStartsOver()
+    {
+        InAppStore.Instance.SetPurchasedForTest("UnlockAllKitchenTools");
+        AutomaticBlender blender = OpenBlend<AutomaticBlender>();
+        EventRecorder events = Child(Views["BlendStepView"].gameObject, "Listener").AddComponent<EventRecorder>();
+        Vector3 button = blender.m_BlendingButton.transform.position;
+
+        Hold(button, 2f); // short of its 4.5 seconds: stopped, the blend time kept
+        Assert.Equal(BlenderBase.eState.STOPPED, blender.CurrentState);
+        Assert.True(blender.m_BlendTimer > 1f);
+
+        Hold(button, 8f); // past the 8 seconds of blending the automatic blender allows
+        Assert.Contains(BlendStepView.BLEND_FAILED_EVENT, events.Events);
+        Assert.Equal(BlenderBase.eState.STOPPED, blender.CurrentState);
+        Assert.True(blender.m_BlendTimer < 2f);
+        Assert.Equal("CLOSE", Actions.Last());
+
+        Hold(button, 5.5f);
+        EngineHost.Advance(0.5f);
+        Assert.Equal(BlenderBase.eState.SUCCESS, blender.CurrentState);
+        Assert.Contains(BlendStepView.BLEND_SUCCESS_EVENT, events.Events);
+        Assert.Equal("GO_TO_THERMOS_SELECTION_BOWL_TRANSFER_RECIPE_STEP", Actions.Last());
+    }
+
+    // Opens the soup's blend step with that blender picked; the jug and lid are mounted on it.
+    private T OpenBlend<T>() where T : BlenderBase
+    {
+        Blender();
+        BlenderBasePrefab<T>(typeof(T).Name);
+        GameObject view = Views["BlendStepView"].gameObject;
+        Set(Child(view, "SceneSetup").AddComponent<BlendSceneSetup>(), "m_BowlAnchor", Child(view, "BowlAnchor", new Vector3(-300f, 0f, 0f)).transform);
+        Set(view.GetComponent<BlendStepView>(), "m_BlenderBaseAnchor", Child(view, "BaseAnchor", new Vector3(0f, -150f, 0f)).transform);
+        Open<BlendRecipeStep>("Soup");
+        ChooseAppliance(typeof(T).Name);
+        EngineHost.Advance(3f);
+        T blender = UnityEngine.Object.FindObjectOfType<T>();
+        Assert.True(blender.IsEnabled);
+        return blender;
+    }
+
+    // A finger put on the crank's handle, turned clockwise around its centre (two turns a second)
+    // for that long, and lifted.
+    private static void Crank(ManualBlender blender, float seconds)
+    {
+        Vector3 centre = blender.m_CrankingBehaviour.m_CenterPositionAnchor.position;
+        Vector3 arm = blender.m_CrankingBehaviour.transform.position - centre;
+        Vector3 at = centre + arm;
+        EngineHost.Touch(Screen(at), TouchPhase.Began);
+        EngineHost.Frame();
+        for (float t = 0f; t < seconds; t += EngineHost.DefaultDeltaTime)
+        {
+            at = centre + Quaternion.Euler(0f, 0f, -720f * t) * arm;
+            EngineHost.Touch(Screen(at), TouchPhase.Moved);
+            EngineHost.Frame();
+        }
+        EngineHost.Touch(Screen(at), TouchPhase.Ended);
+        EngineHost.RunFrames(2);
+    }
+
+    // The soup's blender jug: a bowl whose content controller drives the blend.
+    private static void Blender()
+    {
+        GameObject root = PrefabRoot("Blender");
+        Sprite(root, new Vector3(150f, 200f, 1f));
+        BlenderContentController controller = root.AddComponent<BlenderContentController>();
+        Set(controller, "m_BlenderLayerController", root.AddComponent<BlenderLayerController>());
+        controller.m_BowlContents.Add(Child(root, "Content").AddComponent<BowlContent>());
+        Publish(RecipeAssetsLoader.PREFAB_ROOT + "Bowl/Blender", root);
+    }
+
+    // A blender base: the anchors the jug and its lid go to, and its control (the crank's handle, or
+    // the button) with a collider.
+    private static void BlenderBasePrefab<T>(string name) where T : BlenderBase
+    {
+        GameObject root = PrefabRoot(name);
+        T blender = root.AddComponent<T>();
+        Sprite(root, new Vector3(250f, 200f, 1f));
+        blender.m_BlenderAnchor = Child(root, "BlenderAnchor", new Vector3(0f, 100f, 0f)).transform;
+        blender.m_CapAnchor = Child(root, "CapAnchor", new Vector3(0f, 250f, 0f)).transform;
+        blender.m_BlenderCap = Child(root, "Cap");
+        GameObject control = Child(root, "Control", new Vector3(150f, 0f, 0f));
+        control.AddComponent<BoxCollider>().size = new Vector3(60f, 60f, 1f);
+        ManualBlender manual = blender as ManualBlender;
+        if (manual != null)
+        {
+            manual.m_CrankingBehaviour = control.AddComponent<CrankingBehaviour>();
+            manual.m_CrankingBehaviour.m_CenterPositionAnchor = root.transform;
+            Set(manual, "m_SubjectsList", new List<Subject> { manual.m_CrankingBehaviour });
+        }
+        AutomaticBlender automatic = blender as AutomaticBlender;
+        if (automatic != null)
+        {
+            automatic.m_BlendingButton = control.AddComponent<UIButton>();
+        }
+        Publish(RecipeAssetsLoader.PREFAB_ROOT + name, root);
+    }
+
+    // ---- helpers
+
+    // Walks the recipe to the step through the flow; the screens of the steps before it are passed
+    // with plain views (they are played by their own tests).
+    private TStep Open<TStep>(string recipe) where TStep : RecipeStep
+    {
+        string action = "GO_TO_" + BakingEnums.AssetNameToEnum(typeof(TStep).Name);
+        string keep = System.Xml.Linq.XDocument.Load(System.IO.Path.Combine(EngineHost.ResourcesRoot, "Flow.xml")).Root
+            .Elements("action").First(a => (string)a.Attribute("name") == action).Attribute("view").Value;
+        foreach (string key in Views.Keys.Where(k => k != keep).ToList())
+        {
+            GameObject plain = new GameObject("Plain" + key);
+            plain.SetActive(false);
+            FlowManager.Instance.RegisterView(key, plain.AddComponent<View>());
+        }
+        return OpenStep<TStep>(recipe);
+    }
+
+    // Answers the appliance menu the step opens once its items are in, as the menu's button for that
+    // appliance does.
+    private static void ChooseAppliance(string appliance)
+    {
+        for (int i = 0; i < 300 && FlowManager.Instance.LastAction != RecipeStepView<RecipeStep>.APPLIANCE_MENU_ACTION; i++)
+        {
+            EngineHost.Frame();
+        }
+        Assert.Equal(RecipeStepView<RecipeStep>.APPLIANCE_MENU_ACTION, FlowManager.Instance.LastAction);
+        FlowManager.Instance.TriggerAction("CLOSE", new Dictionary<string, object> { { ApplianceMenu.SELECTED_APPLIANCE_KEY, appliance } });
+        EngineHost.RunFrames(2);
+    }
+
+    // A finger on the world point for that long, then lifted there.
+    private static void Hold(Vector3 world, float seconds)
+    {
+        EngineHost.Touch(Screen(world), TouchPhase.Began);
+        EngineHost.Advance(seconds);
+        EngineHost.Touch(Screen(world), TouchPhase.Ended);
+        EngineHost.RunFrames(2);
+    }
+
+    // The push-button appliance prefab (oven, freezer, boiler): its meter, its button (a collider at
+    // the returned world point), and the space and anchor the food sits on.
+    private static Vector3 PushButtonAppliance<T>(string name, bool tap = false) where T : PushButtonApplianceTool
+    {
+        GameObject root = PrefabRoot(name);
+        T tool = root.AddComponent<T>();
+        Type mechanic = typeof(PushButtonApplianceTool).GetField("m_Mechanic", BindingFlags.Instance | BindingFlags.NonPublic).FieldType;
+        Set(tool, "m_Mechanic", Enum.Parse(mechanic, tap ? "TAP" : "HOLD"));
+        GameObject meterObject = Child(root, "Meter");
+        PushButtonApplianceToolMeter meter = meterObject.AddComponent<PushButtonApplianceToolMeter>();
+        Set(meter, "m_Needle", Child(meterObject, "Needle").transform);
+        Set(meter, "m_MinAnchor", Child(meterObject, "Min").transform);
+        Set(meter, "m_MaxAnchor", Child(meterObject, "Max", new Vector3(0f, 100f, 0f)).transform);
+        GameObject buttonObject = Child(root, "Button", new Vector3(300f, -200f, 0f));
+        buttonObject.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+        UIButton button = buttonObject.AddComponent<UIButton>();
+        BoxCollider space = Child(root, "DessertSpace").AddComponent<BoxCollider>();
+        space.size = new Vector3(400f, 300f, 1f);
+        Set(tool, "m_Meter", meter);
+        Set(tool, "m_ActivationButton", button);
+        Set(tool, "m_DessertSpace", space);
+        Set(tool, "m_DessertAnchor", Child(root, "DessertAnchor").transform);
+        if (tool is Boiler)
+        {
+            Set(tool, "m_Hint", Child(root, "Hint").AddComponent<HintAnimation>());
+        }
+        Publish(RecipeAssetsLoader.PREFAB_ROOT + name, root);
+        return buttonObject.transform.position;
+    }
+
+    // A step listener on the screen: the events the step sends.
+    private class EventRecorder : RecipeStepListener
+    {
+        public readonly List<string> Events = new List<string>();
+
+        public override void OnRecipeStepEvent<T>(RecipeStepView<T> stepView, T recipeStep, string eventName, object parameter = null)
+        {
+            Events.Add(eventName);
+        }
+    }
+
+    // ---- prefab building: what the editor saves with a prefab
+
+    private static GameObject PrefabRoot(string name)
+    {
+        GameObject root = new GameObject(name);
+        root.SetActive(false);
+        return root;
+    }
+
+    private static GameObject Child(GameObject parent, string name, Vector3 position = default)
+    {
+        GameObject child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        child.transform.localPosition = position;
+        return child;
+    }
+
+    // The item's picture: a renderer of that size on a child.
+    private static GameObject Sprite(GameObject item, Vector3 size)
+    {
+        GameObject sprite = Child(item, "Sprite");
+        sprite.transform.localScale = size;
+        sprite.AddComponent<MeshRenderer>();
+        return sprite;
+    }
+
+    // Sets a serialized field, as the inspector does.
+    private static void Set(object target, string field, object value)
+    {
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (info != null)
+            {
+                info.SetValue(target, value);
+                return;
+            }
+        }
+        throw new ArgumentException(target.GetType() + " has no field " + field);
+    }
+
+    // Serialized strings and arrays are never null in a saved prefab: empty when not set.
+    private static void Publish(string path, GameObject root)
+    {
+        foreach (MonoBehaviour behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))
+        {
+            for (Type type = behaviour.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+            {
+                foreach (FieldInfo info in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    bool serialized = info.IsPublic || info.IsDefined(typeof(SerializeField), false);
+                    if (!serialized || info.GetValue(behaviour) != null)
+                    {
+                        continue;
+                    }
+                    if (info.FieldType == typeof(string))
+                    {
+                        info.SetValue(behaviour, string.Empty);
+                    }
+                    else if (info.FieldType.IsArray)
+                    {
+                        info.SetValue(behaviour, Array.CreateInstance(info.FieldType.GetElementType(), 0));
+                    }
+                }
+            }
+        }
+        EngineHost.AddResource(path, root);
     }
 }

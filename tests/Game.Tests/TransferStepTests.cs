@@ -1,33 +1,427 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// The transfer steps and the appliance choice, played through their screens from the recipe flow.
+// The scene here is in the game's units (the camera shows 1024 x 768 world units, one per pixel).
 public class TransferStepTests : StepTest
 {
-    private readonly ITestOutputHelper m_Out;
-    public TransferStepTests(ITestOutputHelper output) { m_Out = output; }
+    public TransferStepTests()
+    {
+        Camera.main.orthographicSize = 384f;
+    }
+
+    // ---------- appliance selection ----------
+
+    [Fact]
+    public void ApplianceSelectionTakesTheApplianceChosenInTheMenu()
+    {
+        ApplianceMenu menu = AddApplianceMenu();
+        PlainViewsExcept("ApplianceSelectionStepView");
+        OpenStep<ApplianceSelectionRecipeStep>("Cupcake");
+        Assert.Same(menu, FlowManager.Instance.CurrentView);
+
+        Tap(MenuButton(menu, "AutomaticMixingTool").transform.position);
+
+        Assert.Equal("AutomaticMixingTool", RecipeManager.Instance.Recipe.SelectedAppliances["Mixer"]);
+        Assert.Equal("GO_TO_ADD_INGREDIENTS_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void LunchboxApplianceSelectionTakesTheApplianceChosenInTheMenu()
+    {
+        ApplianceMenu menu = AddApplianceMenu();
+        PlainViewsExcept("LunchboxApplianceSelectionStepView");
+        OpenStep<LunchboxApplianceSelectionRecipeStep>("Soup");
+        Assert.Same(menu, FlowManager.Instance.CurrentView);
+
+        Tap(MenuButton(menu, "Boiler").transform.position);
+
+        Assert.Equal("Boiler", RecipeManager.Instance.Recipe.SelectedAppliances["Boiler"]);
+        Assert.Equal("GO_TO_BOILING_RECIPE_STEP", Actions.Last());
+    }
 
     [Theory]
-    [InlineData("Cupcake", "ApplianceSelectionRecipeStep")]
-    [InlineData("Cupcake", "BowlTransferRecipeStep")]
-    [InlineData("Cupcake", "SpoonTransferRecipeStep")]
-    [InlineData("Soup", "LunchboxApplianceSelectionRecipeStep")]
-    [InlineData("Soup", "ThermosSelectionBowlTransferRecipeStep")]
-    [InlineData("Soup", "SlushPouringRecipeStep")]
-    public void Probe(string recipe, string step)
+    [InlineData(false, "Boiler")]
+    [InlineData(true, "ImprovedBoiler")]
+    public void TheUpgradeIsChosenAutomaticallyOnlyWhenUnlocked(bool bought, string chosen)
+    {
+        Configure("SelectPaidToolAutomatically", "true");
+        if (bought)
+        {
+            InAppStore.Instance.SetPurchasedForTest("UnlockAllKitchenTools");
+        }
+        AddApplianceMenu();
+        PlainViewsExcept("LunchboxApplianceSelectionStepView");
+        PlayStep<LunchboxApplianceSelectionRecipeStep>("Soup");
+
+        Assert.DoesNotContain("GO_TO_APPLIANCE_MENU", Actions);
+        Assert.Equal(chosen, RecipeManager.Instance.Recipe.SelectedAppliances["Boiler"]);
+        Assert.Equal("GO_TO_BOILING_RECIPE_STEP", Actions.Last());
+    }
+
+    // ---------- spoon transfer ----------
+
+    [Fact]
+    public void SpoonTransferFillsEveryCupSpoonfulBySpoonfulThenFinishes()
+    {
+        BuildSpoonTransferScene();
+        OpenStep<SpoonTransferRecipeStep>("Cupcake");
+        EngineHost.Advance(2f);
+        BowlAndSpoon giver = (BowlAndSpoon)RecipeManager.Instance.GetRecipeItem("SpoonBowl");
+        SpoonBowlReceiver receiver = (SpoonBowlReceiver)RecipeManager.Instance.GetRecipeItem("MuffinPlate");
+        Vector3 spoon = giver.m_Spoon.transform.position;
+
+        Drag(spoon, Cup(receiver, 0), 10);
+        //S:a
+        EngineHost.Advance(0.5f);
+        //S:b
+        EngineHost.Advance(0.5f);
+        //S:c
+        EngineHost.Advance(0.5f);
+        //S:d
+        EngineHost.Advance(1.5f);
+        //S:e
+        Assert.Equal(1, receiver.GetNumberOfRecipientsUnfilled());
+        Assert.Equal(spoon, giver.m_Spoon.transform.position);
+        Assert.Equal("GO_TO_SPOON_TRANSFER_RECIPE_STEP", Actions.Last());
+        Drag(spoon, Cup(receiver, 1), 10);
+        //S:f
+        EngineHost.Advance(3f);
+        //S:g
+
+        Assert.Equal(0, receiver.GetNumberOfRecipientsUnfilled());
+        Assert.Equal("GO_TO_BAKE_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void ASpoonReleasedAwayFromTheCupsGoesBackAndFillsNothing()
+    {
+        BuildSpoonTransferScene();
+        OpenStep<SpoonTransferRecipeStep>("Cupcake");
+        EngineHost.Advance(2f);
+        BowlAndSpoon giver = (BowlAndSpoon)RecipeManager.Instance.GetRecipeItem("SpoonBowl");
+        SpoonBowlReceiver receiver = (SpoonBowlReceiver)RecipeManager.Instance.GetRecipeItem("MuffinPlate");
+        Vector3 spoon = giver.m_Spoon.transform.position;
+
+        Drag(spoon, spoon + new Vector3(200f, 150f, 0f), 10);
+        EngineHost.Advance(3f);
+        Assert.Equal(2, receiver.GetNumberOfRecipientsUnfilled());
+        Assert.Equal(spoon, giver.m_Spoon.transform.position);
+
+        Drag(spoon, Cup(receiver, 1), 10);
+        EngineHost.Advance(3f);
+        Assert.Equal(1, receiver.GetNumberOfRecipientsUnfilled());
+    }
+
+    private static Vector3 Cup(SpoonBowlReceiver receiver, int index)
+    {
+        return receiver.transform.Find("Cup" + index).position;
+    }
+
+    // The spoon transfer screen: the giving bowl with its spoon (which scoops, tilts into a cup,
+    // shakes and comes back, each a clip) and the receiving plate with two cups.
+    private void BuildSpoonTransferScene()
+    {
+        PlainViewsExcept("SpoonTransferStepView");
+        GameObject setup = Child(Views["SpoonTransferStepView"].gameObject, "SceneSetup", Vector3.zero, typeof(SpoonTransferSceneSetup));
+        setup.GetComponent<SpoonTransferSceneSetup>().m_GiverAnchor = Child(setup, "GiverAnchor", new Vector3(-250f, -100f, 0f)).transform;
+        setup.GetComponent<SpoonTransferSceneSetup>().m_ReceiverAnchor = Child(setup, "ReceiverAnchor", new Vector3(250f, -100f, 0f)).transform;
+
+        GameObject giver = Asset("Prefabs/GameScene/Bowl/SpoonBowl", typeof(BowlAndSpoon), typeof(MeshRenderer));
+        giver.GetComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(200f, 200f, 0f));
+        GameObject spoon = Child(giver, "Spoon", new Vector3(0f, 120f, 0f), typeof(BakingTouchableObject), typeof(BoxCollider), typeof(SpoonTransferAnimation), typeof(Animation));
+        spoon.GetComponent<BoxCollider>().size = new Vector3(60f, 100f, 1f);
+        SpoonTransferAnimation animation = spoon.GetComponent<SpoonTransferAnimation>();
+        foreach (string clip in new[] { animation.m_InAnimationName, animation.m_AddAnimationName, animation.m_BackToIdleAnimationName })
+        {
+            spoon.GetComponent<Animation>().AddClip(new AnimationClip { length = 0.2f }, clip);
+        }
+        giver.GetComponent<BowlAndSpoon>().m_Spoon = spoon.GetComponent<BakingTouchableObject>();
+        giver.GetComponent<BowlAndSpoon>().m_SpoonTransferAnimation = animation;
+
+        GameObject receiver = Asset("Prefabs/GameScene/Bowl/MuffinPlate", typeof(SpoonBowlReceiver), typeof(MeshRenderer));
+        receiver.GetComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(300f, 100f, 0f));
+        List<SpoonTransferAnchor> cups = new List<SpoonTransferAnchor>();
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject cup = Child(receiver, "Cup" + i, new Vector3(-80f + 160f * i, 0f, 0f), typeof(SpoonTransferAnchorSprite), typeof(BoxCollider));
+            SpoonTransferAnchor anchor = cup.GetComponent<SpoonTransferAnchor>();
+            anchor.m_DraggingZone = cup.GetComponent<BoxCollider>();
+            anchor.m_DraggingZone.size = new Vector3(100f, 100f, 1f);
+            anchor.m_TransferAnchor = Child(cup, "Transfer", new Vector3(0f, 90f, 0f)).transform;
+            anchor.m_BottomAnchor = Child(cup, "Bottom", Vector3.zero).transform;
+            cups.Add(anchor);
+        }
+        Set(receiver.GetComponent<SpoonBowlReceiver>(), "m_Anchors", cups);
+    }
+
+    // ---------- bowl transfer ----------
+
+    [Fact]
+    public void BowlTransferPoursTheTransferPercentageIntoTheReceivingBowl()
+    {
+        BuildBowlTransferScene();
+        OpenStep<BowlTransferRecipeStep>("Cupcake");
+        Bowl from = FilledBowl("MixingBowl");
+        Bowl to = (Bowl)RecipeManager.Instance.GetRecipeItem("MuffinPlate");
+        float milk = from.CurrentIngredientsInBowl["Milk"];
+        EngineHost.Advance(2f);
+
+        Drag(from.transform.position, to.transform.position, 20);
+        EngineHost.Advance(1f);
+        EngineHost.Acceleration = new Vector3(-1f, 0f, -0.2f);
+        EngineHost.Advance(1f);
+
+        Assert.Equal(milk * 0.5f, to.CurrentIngredientsInBowl["Milk"], 3);
+        Assert.Equal(milk * 0.5f, from.CurrentIngredientsInBowl["Milk"], 3);
+        Assert.Equal("GO_TO_SPOON_TRANSFER_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void CustomBowlTransferFinishesHalfASecondAfterTheFinalTransfer()
+    {
+        BuildBowlTransferScene(viewType: typeof(CustomBowlTransferStepView));
+        OpenStep<BowlTransferRecipeStep>("Cupcake");
+        Bowl from = FilledBowl("MixingBowl");
+        EngineHost.Advance(2f);
+        Drag(from.transform.position, RecipeManager.Instance.GetRecipeItem("MuffinPlate").transform.position, 20);
+        EngineHost.Advance(1f);
+
+        EngineHost.Acceleration = new Vector3(-1f, 0f, -0.2f);
+        BowlTransferController controller = from.GetComponent<BowlTransferController>();
+        RunUntil(() => controller.IsTransferCompleted, 2f);
+        EngineHost.Advance(0.4f);
+        Assert.Equal("GO_TO_BOWL_TRANSFER_RECIPE_STEP", Actions.Last());
+        EngineHost.Advance(0.2f);
+
+        Assert.Equal("GO_TO_SPOON_TRANSFER_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void ABowlDroppedAwayFromTheReceiverGoesBackAndPoursNothing()
+    {
+        BuildBowlTransferScene();
+        OpenStep<BowlTransferRecipeStep>("Cupcake");
+        Bowl from = FilledBowl("MixingBowl");
+        EngineHost.Advance(2f);
+        Vector3 rest = from.transform.position;
+
+        Drag(rest, rest + new Vector3(100f, 200f, 0f), 5);
+        EngineHost.Advance(1f);
+        EngineHost.Acceleration = new Vector3(-1f, 0f, -0.2f);
+        EngineHost.Advance(1f);
+
+        Assert.Equal(eBowlTransferState.IDLE, from.GetComponent<BowlTransferController>().CurrentState);
+        Assert.Equal(rest, from.transform.position);
+        Assert.Empty(((Bowl)RecipeManager.Instance.GetRecipeItem("MuffinPlate")).CurrentIngredientsInBowl);
+        Assert.Equal("GO_TO_BOWL_TRANSFER_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void ThermosSelectionBowlTransferPoursOnceAThermosIsChosen()
+    {
+        BuildBowlTransferScene("ThermosSelectionBowlTransferStepView", "Blender", "SideSoupCup", typeof(ThermosBowl));
+        ThermosSprites();
+        TrayPrefab();
+        OpenStep<ThermosSelectionBowlTransferRecipeStep>("Soup");
+        Bowl from = (Bowl)RecipeManager.Instance.GetRecipeItem("Blender");
+        RecipeManager.Instance.AddIngredientToRecipe("Carrot", 2f, BakingEnums.eIngredientUnit.UNIT);
+        from.AddIngredient("Carrot", 2f, true);
+        ThermosBowl thermos = (ThermosBowl)RecipeManager.Instance.GetRecipeItem("SideSoupCup");
+        EngineHost.Advance(2f);
+        Vector3 rest = from.transform.position;
+        Drag(rest, thermos.transform.position, 20);
+        EngineHost.Advance(1f);
+        Assert.Equal(rest, from.transform.position);
+
+        Tap(UnityEngine.Object.FindObjectsOfType<ItemContainer>().Single(c => c.m_ItemId == "Thermos2").transform.position);
+        Drag(rest, thermos.transform.position, 20);
+        EngineHost.Advance(1f);
+        EngineHost.Acceleration = new Vector3(-1f, 0f, -0.2f);
+        EngineHost.Advance(1f);
+
+        Assert.Equal("Thermos2", thermos.ThermosID);
+        Assert.Equal(2f, thermos.CurrentIngredientsInBowl["Carrot"], 3);
+        Assert.Equal("GO_TO_SLUSH_POURING_RECIPE_STEP", Actions.Last());
+    }
+
+    // The bowl transfer screen: its two anchors, the giving bowl (draggable, with a pouring
+    // mixture tilted by the device) and the receiving bowl.
+    // The scene may hold another view class under the step's view key (CustomBowlTransferStepView).
+    private void BuildBowlTransferScene(string viewKey = "BowlTransferStepView", string from = "MixingBowl", string to = "MuffinPlate", Type toType = null, Type viewType = null)
+    {
+        PlainViewsExcept(viewKey);
+        if (viewType != null)
+        {
+            GameObject custom = new GameObject(viewType.Name);
+            custom.SetActive(false);
+            Views[viewKey] = (View)custom.AddComponent(viewType);
+            FlowManager.Instance.RegisterView(viewKey, Views[viewKey]);
+        }
+        GameObject setup = Child(Views[viewKey].gameObject, "SceneSetup", Vector3.zero, typeof(BowlTransferSceneSetup));
+        setup.GetComponent<BowlTransferSceneSetup>().m_BowlFromAnchor = Child(setup, "BowlFromAnchor", new Vector3(-250f, -100f, 0f)).transform;
+        setup.GetComponent<BowlTransferSceneSetup>().m_BowlToAnchor = Child(setup, "BowlToAnchor", new Vector3(250f, -100f, 0f)).transform;
+        PouringBowl("Prefabs/GameScene/Bowl/" + from);
+        ReceivingBowl("Prefabs/GameScene/Bowl/" + to, toType ?? typeof(Bowl));
+    }
+
+    // The thermos cup's front and top sprites, which show the chosen thermos.
+    private static void ThermosSprites()
+    {
+        GameObject cup = (GameObject)Resources.Load("Prefabs/GameScene/Bowl/SideSoupCup");
+        Set(cup.GetComponent<ThermosBowl>(), "m_ThermosFrontSprite", Child(cup, "Front", Vector3.zero, typeof(BudgeSprite)).GetComponent<BudgeSprite>());
+        Set(cup.GetComponent<ThermosBowl>(), "m_ThermosTopSprite", Child(cup, "Top", Vector3.zero, typeof(BudgeSprite)).GetComponent<BudgeSprite>());
+    }
+
+    // The tray along the bottom of the screen, its items 120 apart from the centre rightwards.
+    private static void TrayPrefab()
+    {
+        GameObject tray = Asset("Prefabs/GameScene/Tray/DefaultTray", typeof(BakingTrayController));
+        Child(tray, "List", Vector3.zero, typeof(DraggableScrollItemController));
+        tray.transform.position = new Vector3(0f, -300f, 0f);
+    }
+
+    private static GameObject PouringBowl(string path)
+    {
+        GameObject bowl = Asset(path, typeof(Bowl), typeof(BowlTransferController), typeof(BakingTouchableObject), typeof(BoxCollider), typeof(MeshRenderer));
+        bowl.GetComponent<BoxCollider>().size = new Vector3(200f, 200f, 1f);
+        bowl.GetComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(200f, 200f, 0f));
+        GameObject content = Child(bowl, "Mixture", Vector3.zero, typeof(DynamicLiquidMixture), typeof(Animation), typeof(PouringTilt), typeof(ParticleSystem));
+        DynamicLiquidMixture mixture = content.GetComponent<DynamicLiquidMixture>();
+        mixture.m_TransferParticleSystem = content.GetComponent<ParticleSystem>();
+        mixture.m_RefPath = Child(content, "RefPath", Vector3.zero, typeof(EdgeCollider2D)).GetComponent<EdgeCollider2D>();
+        mixture.m_RefPath.points = new[] { new Vector2(-100f, 80f), new Vector2(-80f, -80f) };
+        mixture.m_FacingPath = Child(content, "FacingPath", Vector3.zero, typeof(EdgeCollider2D)).GetComponent<EdgeCollider2D>();
+        mixture.m_FacingPath.points = new[] { new Vector2(100f, 80f), new Vector2(80f, -80f) };
+        mixture.m_RotationComponent = content.transform;
+        mixture.m_PouringTilt = content.GetComponent<PouringTilt>();
+        mixture.m_PouringAnimation = content.GetComponent<Animation>();
+        mixture.m_PouringInAnimation = "PourIn";
+        mixture.m_PouringOutAnimation = "PourOut";
+        mixture.m_PouringAnimation.AddClip(new AnimationClip { length = 1f }, "PourIn");
+        mixture.m_PouringAnimation.AddClip(new AnimationClip { length = 1f }, "PourOut");
+        bowl.GetComponent<BowlContentController>().m_BowlContents.Add(mixture);
+        return bowl;
+    }
+
+    private static GameObject ReceivingBowl(string path, Type bowlType)
+    {
+        GameObject bowl = Asset(path, bowlType, typeof(BowlTransferController), typeof(MeshRenderer));
+        bowl.GetComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(200f, 200f, 0f));
+        BowlContent content = Child(bowl, "Content", Vector3.zero, typeof(BowlContent)).GetComponent<BowlContent>();
+        bowl.GetComponent<BowlContentController>().m_BowlContents.Add(content);
+        return bowl;
+    }
+
+    // The bowl of the recipe, with the milk an earlier step would have put in.
+    private static Bowl FilledBowl(string id)
+    {
+        Bowl bowl = (Bowl)RecipeManager.Instance.GetRecipeItem(id);
+        bowl.AddIngredient("Milk", 1f);
+        return bowl;
+    }
+
+    // ---------- scene helpers ----------
+
+    // Sets a field that a scene or prefab gives in the editor.
+    private static void Set(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            System.Reflection.FieldInfo f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (f != null)
+            {
+                f.SetValue(target, value);
+                return;
+            }
+        }
+        throw new ArgumentException(field);
+    }
+
+    private static void RunUntil(Func<bool> condition, float seconds)
+    {
+        for (float t = 0f; t < seconds && !condition(); t += EngineHost.DefaultDeltaTime)
+        {
+            EngineHost.Frame();
+        }
+        Assert.True(condition());
+    }
+
+    // Like OpenStep, for a step that may finish as soon as it opens: walks to the step before it,
+    // goes on into it and lets it run.
+    private static void PlayStep<TStep>(string recipe) where TStep : RecipeStep
     {
         RecipeManager manager = RecipeManager.Instance;
         manager.LoadRecipe(recipe);
         EngineHost.Frame();
-        while (manager.GetCurrentRecipeStep().GetType().Name != step)
+        while (!(manager.Recipe.GetRecipeStep(manager.GetCurrentRecipeStep().StepIndex + 1) is TStep))
         {
             manager.GoToNextStep();
             EngineHost.Frame();
         }
-        try { EngineHost.RunFrames(2); } catch (Exception e) { m_Out.WriteLine("EXC " + e); }
-        m_Out.WriteLine(string.Join(",", Actions.Skip(Math.Max(0, Actions.Count - 4))));
-        m_Out.WriteLine("view " + FlowManager.Instance.CurrentViewKey + " " + FlowManager.Instance.CurrentView);
+        manager.GoToNextStep();
+        EngineHost.RunFrames(3);
+    }
+
+    // The steps before the one played are passed with plain views in their place.
+    private void PlainViewsExcept(string keep)
+    {
+        foreach (string key in Views.Keys.ToList())
+        {
+            if (key != keep)
+            {
+                GameObject go = new GameObject("Plain" + key);
+                go.SetActive(false);
+                FlowManager.Instance.RegisterView(key, go.AddComponent<View>());
+            }
+        }
+    }
+
+    // A prefab asset built as the editor would: its components get their fields before any wakes up.
+    private static GameObject Asset(string path, params Type[] components)
+    {
+        GameObject go = new GameObject(System.IO.Path.GetFileName(path));
+        go.SetActive(false);
+        foreach (Type type in components)
+        {
+            go.AddComponent(type);
+        }
+        EngineHost.AddResource(path, go);
+        return go;
+    }
+
+    private static GameObject Child(GameObject parent, string name, Vector3 localPosition, params Type[] components)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        go.transform.localPosition = localPosition;
+        foreach (Type type in components)
+        {
+            go.AddComponent(type);
+        }
+        return go;
+    }
+
+    // The appliance menu popup and its two button prefabs (the standard one and the "Enhanced" one).
+    private ApplianceMenu AddApplianceMenu()
+    {
+        foreach (string name in new[] { "ApplianceButton", "ApplianceButtonEnhanced" })
+        {
+            GameObject button = Asset(RecipeAssetsLoader.PREFAB_ROOT + name, typeof(ApplianceButton), typeof(BoxCollider));
+            button.GetComponent<BoxCollider>().size = new Vector3(150f, 150f, 1f);
+        }
+        GameObject go = new GameObject("ApplianceMenu");
+        go.SetActive(false);
+        ApplianceMenu menu = go.AddComponent<ApplianceMenu>();
+        FlowManager.Instance.RegisterView("APPLIANCE_MENU", menu);
+        return menu;
+    }
+
+    private static ApplianceButton MenuButton(ApplianceMenu menu, string appliance)
+    {
+        return menu.GetComponentsInChildren<ApplianceButton>().Single(b => b.m_ApplianceName == appliance);
     }
 }

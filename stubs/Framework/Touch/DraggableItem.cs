@@ -33,7 +33,9 @@ public class DraggableItem : Subject, ITouchable
     {
         m_TouchableComponent = new TouchableComponent(this, true);
         m_TouchableComponent.RegisterTouchComponent(m_TouchPriority);
-        ResetInitialPosition();
+        // Where the item starts until its owner resets it; set directly, so a subclass whose first
+        // ResetInitialPosition is the one that counts (the muffin cups) still gets that call.
+        m_InitialPosition = transform.position;
     }
 
     protected override void OnDestroy()

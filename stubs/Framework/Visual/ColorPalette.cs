@@ -7,8 +7,9 @@ public class ColorPalette
     public Color m_ColourHighlight;
     public Color m_ColourOutline;
 
-    /// <summary>With <paramref name="bytesRange"/> the channels are given 0 to 255 and are scaled to 0 to 1.</summary>
-    public ColorPalette(Color colourBase, Color colourHighlight, Color colourOutline, bool bytesRange)
+    /// <summary>The highlight comes first (white in every entry of GameConstants.GAME_COLORS), then the base and the
+    /// outline. With <paramref name="bytesRange"/> the channels are given 0 to 255 and are scaled to 0 to 1.</summary>
+    public ColorPalette(Color colourHighlight, Color colourBase, Color colourOutline, bool bytesRange)
     {
         float scale = bytesRange ? 1f / 255f : 1f;
         m_ColourBase = colourBase * scale;
