@@ -74,6 +74,8 @@ public class DippingStepView<T> : RecipeStepView<T> where T : DippingRecipeStep
         base.OnStepStarted();
 
         RecipeItem dippedItem = m_RecipeStep.UseApplianceForDipping ? m_CurrentApplianceTool : m_Dessert;
+        m_DippingControllers.Clear();
+        m_CompletedControllers.Clear();
         if (dippedItem != null)
         {
             m_DippingControllers.AddRange(dippedItem.GetComponentsInChildren<DippingController>());
@@ -112,16 +114,30 @@ public class DippingStepView<T> : RecipeStepView<T> where T : DippingRecipeStep
                 break;
 
             case DippingController.eDippingEvent.DIP_COMPLETED:
-                if (m_Bowl is IDippingContainer)
-                {
-                    (m_Bowl as IDippingContainer).OnObjectDipped();
-                }
+                OnDipped(subject as DippingController);
                 break;
 
             case DippingController.eDippingEvent.DIP_SEQUENCE_COMPLETED:
                 OnDippingSequenceCompleted(subject as DippingController);
                 break;
             }
+        }
+    }
+
+    /// <summary>
+    /// The dipped part takes a layer of the bowl's content, tinted like it, as DipAndRevealStepView
+    /// does for its tool; the bowl is told.
+    /// </summary>
+    protected virtual void OnDipped(DippingController controller)
+    {
+        IDippable dippable = controller.GetComponent<RecipeItem>() as IDippable;
+        if (dippable != null && m_Bowl != null)
+        {
+            dippable.RevealDippingLayer(m_Bowl.GetAverageTint());
+        }
+        if (m_Bowl is IDippingContainer)
+        {
+            (m_Bowl as IDippingContainer).OnObjectDipped();
         }
     }
 

@@ -452,11 +452,11 @@ public class RevealingStepView<T> : RecipeStepView<T>, IBakingTrayListener where
             {
                 CheckCompletion();
             }
-            else if (args is TouchableComponent.TouchableComponentState && (TouchableComponent.TouchableComponentState)args == TouchableComponent.TouchableComponentState.TOUCH_BEGAN)
+            else if (args is TouchableComponent.TouchableComponentState && (TouchableComponent.TouchableComponentState)args == TouchableComponent.TouchableComponentState.TouchBegan)
             {
                 OnCanvasTouched((RevealingCanvas)subject);
             }
-            else if (args is TouchableComponent.TouchableComponentState && (TouchableComponent.TouchableComponentState)args == TouchableComponent.TouchableComponentState.TOUCH_ENDED)
+            else if (args is TouchableComponent.TouchableComponentState && (TouchableComponent.TouchableComponentState)args == TouchableComponent.TouchableComponentState.TouchEnded)
             {
                 // The loop sound is stopped before stroke-end handling records colors.
                 if (null != m_LoopSFXLoop)

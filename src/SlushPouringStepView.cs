@@ -83,6 +83,7 @@ base.OnDisplayCompleted();
 m_ItemPositionner.UnregisterItem(m_SlushMachineBowl);
 RecipeManager.Instance.DestroyItem(m_SlushMachineBowl);
 m_SlushMachineController.gameObject.SetActive(true);
+m_SlushMachineController.RegisterObserver(this);
 
 if (m_SlushBowl != null)
 m_SlushMachineController.Init(m_SlushBowl);

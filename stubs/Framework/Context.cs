@@ -7,6 +7,9 @@ public class Context : MonoBehaviour
     // A state asked for before it has started (its Start sets up its context); entered once it has.
     private string m_PendingStateId;
 
+    // Raised as a state begins, before its OnBegin (outside the game's API: for the host and tests).
+    public event System.Action<State> StateBegun;
+
     public State CurrentState
     {
         get { return m_CurrentState; }
@@ -32,6 +35,10 @@ public class Context : MonoBehaviour
             m_CurrentState.OnEnd();
         }
         m_CurrentState = next;
+        if (StateBegun != null)
+        {
+            StateBegun(next);
+        }
         next.OnBegin();
     }
 

@@ -9,7 +9,9 @@ public class FlowManager : MonoBehaviour
     // Resources path of the flow table.
     private const string FLOW_TABLE_PATH = "Flow";
 
-    // The "FROM" parameter a view gets with focus when a popup above it closes.
+    // The "FROM" parameter: the key of the view shown before, given to a view the flow opens in
+    // place of the others (the school yard's entry reads it) and to a view that gets focus back
+    // when a popup above it closes.
     private const string FROM_KEY = "FROM";
 
     private class FlowEntry
@@ -187,8 +189,21 @@ public class FlowManager : MonoBehaviour
         View target = GetView(viewKey);
         if (target != null)
         {
-            target.Open(parameters);
+            target.Open(WithFrom(parameters, oldKey));
         }
+    }
+
+    // The parameters a view is opened with: the caller's, with FROM = the key of the view before
+    // when the caller gave none (the caller's dictionary is left as it was).
+    private static Dictionary<string, object> WithFrom(Dictionary<string, object> parameters, string fromKey)
+    {
+        if (fromKey == null || parameters.ContainsKey(FROM_KEY))
+        {
+            return parameters;
+        }
+        Dictionary<string, object> withFrom = new Dictionary<string, object>(parameters);
+        withFrom.Add(FROM_KEY, fromKey);
+        return withFrom;
     }
 
     // Opens the target above the current view, which stays open.

@@ -1,6 +1,6 @@
-// Stand-in for the studio framework's SharingManager (e-mail and photo library): neither service exists here, so each request is kept and answered as failed (unavailable).
+// Stand-in for the studio framework's SharingManager (e-mail and photo library), services not rebuilt here: each request is kept in a folder under Application.persistentDataPath (PhotoLibrary: the photo as PNG; Outbox: the e-mail as text beside a copy of its attachment) and answered as succeeded.
 using System;
-using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 public class SharingManager : ManagerSingleton<SharingManager>
@@ -27,19 +27,27 @@ public class SharingManager : ManagerSingleton<SharingManager>
     // Raised with the answer to each request.
     public Action<sSharingDelegate> m_SharingResult;
 
-    // The requests received (outside the game's API, for tests).
-    public readonly List<EmailData> SentEmails = new List<EmailData>();
-    public readonly List<string> SavedImageNames = new List<string>();
+    // Where the requests are kept (outside the game's API: for the host and tests).
+    public static string PhotoLibraryFolder { get { return Path.Combine(Application.persistentDataPath, "PhotoLibrary"); } }
+    public static string OutboxFolder { get { return Path.Combine(Application.persistentDataPath, "Outbox"); } }
 
+    // Kept as Outbox/Mail_{n}.txt (subject, body, attachment name and type) and Outbox/Mail_{n}_{attachment file}.
     public void SendEmail(EmailData data)
     {
-        SentEmails.Add(data);
+        string mail = Path.Combine(Directory.CreateDirectory(OutboxFolder).FullName, "Mail_" + Directory.GetFiles(OutboxFolder, "Mail_*.txt").Length);
+        File.WriteAllText(mail + ".txt", "Subject: " + data.Subject + "\nAttachment: " + data.AttachmentName + " (" + data.AttachmentMimeType + ")\n\n" + data.Body);
+        if (File.Exists(data.AttachmentPath))
+        {
+            File.Copy(data.AttachmentPath, mail + "_" + Path.GetFileName(data.AttachmentPath));
+        }
         Answer();
     }
 
+    // Kept as PhotoLibrary/{imageName}_{n}.png.
     public void SaveImageToLibrary(Texture2D image, string imageName)
     {
-        SavedImageNames.Add(imageName);
+        string folder = Directory.CreateDirectory(PhotoLibraryFolder).FullName;
+        File.WriteAllBytes(Path.Combine(folder, imageName + "_" + Directory.GetFiles(folder).Length + ".png"), image.EncodeToPNG());
         Answer();
     }
 
@@ -48,8 +56,8 @@ public class SharingManager : ManagerSingleton<SharingManager>
         if (m_SharingResult != null)
         {
             sSharingDelegate answer = new sSharingDelegate();
-            answer.result = SharingResultType.SHARING_FAILED;
-            answer.description = eSharingDescription.UNAVAILABLE;
+            answer.result = SharingResultType.SHARING_SUCCESS;
+            answer.description = eSharingDescription.NONE;
             m_SharingResult(answer);
         }
     }

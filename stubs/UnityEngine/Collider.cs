@@ -40,7 +40,8 @@ namespace UnityEngine
         public Vector3 center = Vector3.zero;
         public Vector3 size = Vector3.one;
 
-        public override Bounds bounds { get { return WorldBounds(transform, center, size); } }
+        // As in Unity, a disabled collider (or one on an inactive object) has an empty box at the origin.
+        public override Bounds bounds { get { return enabled && gameObject.activeInHierarchy ? WorldBounds(transform, center, size) : new Bounds(Vector3.zero, Vector3.zero); } }
     }
 
     public class Collider2D : Behaviour

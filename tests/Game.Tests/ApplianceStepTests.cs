@@ -13,6 +13,15 @@ public class ApplianceStepTests : StepTest
         // The game's scenes frame the screen in pixels (CafeteriaZoom's default camera size, 384):
         // its distances (the crank's 2-unit move threshold, tool speeds) are in those units.
         Camera.main.orthographicSize = 384f;
+
+        // The appliance menu's button prefabs, the plain and the enhanced one: boxes 150 wide.
+        foreach (string prefab in new[] { "ApplianceButton", "ApplianceButtonEnhanced" })
+        {
+            GameObject root = PrefabRoot(prefab);
+            root.AddComponent<BoxCollider>().size = new Vector3(150f, 150f, 1f);
+            root.AddComponent<ApplianceButton>();
+            Publish(RecipeAssetsLoader.PREFAB_ROOT + prefab, root);
+        }
     }
 
     // ---- Mixing
@@ -327,7 +336,7 @@ public class ApplianceStepTests : StepTest
         Set(view.GetComponent<BlendStepView>(), "m_BlenderBaseAnchor", Child(view, "BaseAnchor", new Vector3(0f, -150f, 0f)).transform);
         Open<BlendRecipeStep>("Soup");
         ChooseAppliance(typeof(T).Name);
-        EngineHost.Advance(3f);
+        EngineHost.Advance(4f); // the base slides in, the jug and then the lid go onto it
         T blender = UnityEngine.Object.FindObjectOfType<T>();
         Assert.True(blender.IsEnabled);
         return blender;
@@ -393,13 +402,14 @@ public class ApplianceStepTests : StepTest
     // ---- helpers
 
     // Walks the recipe to the step through the flow; the screens of the steps before it are passed
-    // with plain views (they are played by their own tests).
+    // with plain views (they are played by their own tests). The step's screen and the appliance
+    // menu stay.
     private TStep Open<TStep>(string recipe) where TStep : RecipeStep
     {
-        string action = "GO_TO_" + BakingEnums.AssetNameToEnum(typeof(TStep).Name);
-        string keep = System.Xml.Linq.XDocument.Load(System.IO.Path.Combine(EngineHost.ResourcesRoot, "Flow.xml")).Root
-            .Elements("action").First(a => (string)a.Attribute("name") == action).Attribute("view").Value;
-        foreach (string key in Views.Keys.Where(k => k != keep).ToList())
+        Dictionary<string, string> flow = System.Xml.Linq.XDocument.Load(System.IO.Path.Combine(EngineHost.ResourcesRoot, "Flow.xml")).Root
+            .Elements("action").Where(a => a.Attribute("view") != null).ToDictionary(a => (string)a.Attribute("name"), a => (string)a.Attribute("view"));
+        string[] keep = { flow["GO_TO_" + BakingEnums.AssetNameToEnum(typeof(TStep).Name)], flow[RecipeStepView<RecipeStep>.APPLIANCE_MENU_ACTION] };
+        foreach (string key in Views.Keys.Where(k => !keep.Contains(k)).ToList())
         {
             GameObject plain = new GameObject("Plain" + key);
             plain.SetActive(false);
@@ -408,17 +418,17 @@ public class ApplianceStepTests : StepTest
         return OpenStep<TStep>(recipe);
     }
 
-    // Answers the appliance menu the step opens once its items are in, as the menu's button for that
-    // appliance does.
+    // Picks that appliance in the appliance menu the step opens once its items are in: a tap on its
+    // button.
     private static void ChooseAppliance(string appliance)
     {
         for (int i = 0; i < 300 && FlowManager.Instance.LastAction != RecipeStepView<RecipeStep>.APPLIANCE_MENU_ACTION; i++)
         {
             EngineHost.Frame();
         }
-        Assert.Equal(RecipeStepView<RecipeStep>.APPLIANCE_MENU_ACTION, FlowManager.Instance.LastAction);
-        FlowManager.Instance.TriggerAction("CLOSE", new Dictionary<string, object> { { ApplianceMenu.SELECTED_APPLIANCE_KEY, appliance } });
-        EngineHost.RunFrames(2);
+        ApplianceButton button = UnityEngine.Object.FindObjectsOfType<ApplianceButton>().Single(b => b.m_ApplianceName == appliance);
+        Tap(button.transform.position);
+        Assert.Equal("CLOSE", FlowManager.Instance.LastAction);
     }
 
     // A finger on the world point for that long, then lifted there.

@@ -285,7 +285,7 @@ public class CafeteriaTests : StepTest
         EngineHost.Advance(0.6f);
         Assert.Equal("RECIPECARDSELECTION_STATE", c.StateId);
         Assert.Equal(5f, Camera.main.orthographicSize, 3);
-        Assert.Equal(Vector3.zero.x, Camera.main.transform.position.x, 3);
+        Assert.Equal(0f, Camera.main.transform.position.x, 3);
         Assert.True(Clickable(c.Cards[GameConstants.KEBAB_RECIPE_NAME]));
     }
 

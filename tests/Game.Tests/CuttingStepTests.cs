@@ -215,7 +215,8 @@ public class CuttingStepTests : StepTest
         return RecipeManager.Instance.Recipe.GetRecipeStep(step.StepIndex + 1);
     }
 
-    // Drags the cutout tool onto (and a little past) the fruit's cutout anchor and lets the tool go back and both leave.
+    // Drags the cutout tool onto (and a little past) the fruit's cutout anchor, then lets the tool go
+    // back and both leave.
     private static void Stamp(CuttableFruit fruit)
     {
         CutAndCutoutTool tool = Object.FindObjectOfType<CutAndCutoutTool>();

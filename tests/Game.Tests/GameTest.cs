@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -12,13 +13,15 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
     protected readonly List<string> Actions = new List<string>();
-    private readonly string m_SaveFolder;
+    // One save folder for the run (the game keeps paths under it in statics), emptied before each test.
+    private static readonly string s_SaveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
     protected GameTest()
     {
-        m_SaveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-        EngineHost.PersistentDataPath = m_SaveFolder;
+        EngineHost.PersistentDataPath = s_SaveFolder;
         EngineHost.Reset();
+        DeleteSaveFolder();
+        ResetGameStatics();
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
         Camera cam = camera.AddComponent<Camera>();
@@ -30,10 +33,28 @@ public abstract class GameTest : IDisposable
     public virtual void Dispose()
     {
         EngineHost.Reset();
-        if (Directory.Exists(m_SaveFolder))
+        DeleteSaveFolder();
+    }
+
+    private static void DeleteSaveFolder()
+    {
+        if (Directory.Exists(s_SaveFolder))
         {
-            Directory.Delete(m_SaveFolder, true);
+            Directory.Delete(s_SaveFolder, true);
         }
+    }
+
+    // The game's own statics outlive the engine's reset: each test starts with none loaded.
+    private static void ResetGameStatics()
+    {
+        foreach (Type singleton in new[] { typeof(GalleryItemManager), typeof(SpecialOrderManager), typeof(DynamicOrderManager), typeof(InactivityManager) })
+        {
+            singleton.GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+        SpecialOrder.MaxRequests = (int)typeof(SpecialOrder).GetField("MAX_NB_REQUESTS", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).GetValue(null);
+        RecipeManager.m_GalleryItemIndex = 0;
+        RecipeManager.m_LastRewardEarned = RecipeManager.NO_REWARD_EARNED;
+        Telemetry.Events.Clear();
     }
 
     protected static Dictionary<string, object> LastParameters

@@ -82,6 +82,7 @@ public class LunchboxStepTests : StepTest
         Rewards("SHAPES", "Lunchbox3");
         OpenStep<LunchBoxShapeRecipeStep>("Sandwich");
         LunchBoxShapeStepView view = CurrentView<LunchBoxShapeStepView>();
+        Assert.NotNull(view.GetComponentsInChildren<ItemContainer>().First(c => c.m_ItemId == "Lunchbox3").GetComponentInChildren<HKGiftBox>());
 
         Tap(TrayItem(view, "Lunchbox3"));
 
@@ -394,6 +395,7 @@ public class LunchboxStepTests : StepTest
 
     // ---------- scene ----------
 
+    // Sets a field that the editor would have wired.
     private static void Set(object target, string field, object value)
     {
         for (Type t = target.GetType(); t != null; t = t.BaseType)
@@ -455,13 +457,15 @@ public class LunchboxStepTests : StepTest
         }
     }
 
-    // The lunchbox trays: a centred tray at the bottom of the screen whose items are 120 apart.
+    // The lunchbox trays: a centred tray at the bottom of the screen whose items, 120 apart, are the
+    // lunchbox's draggable containers; locked items are covered by a gift box.
     private static void BuildTrayPrefabs()
     {
         GameObject tray = new GameObject("LunchboxTray");
         tray.SetActive(false);
         tray.AddComponent<LunchboxTrayController>();
         tray.transform.localPosition = new Vector3(-300f, -320f, -10f);
+        Child(tray, "ScrollItemController").AddComponent<LunchboxDraggableScrollItemController>();
         EngineHost.AddResource("Prefabs/GameScene/Tray/LunchboxTray", tray);
 
         GameObject list = new GameObject("LunchboxCustomizationScrollData");

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 // The painting steps: rubbing, icing, greasing, dipping and sprinkling, played through their screens.
 // The world is in screen points, as in the game (camera size 384: the screen spans x -512..512 and
@@ -12,31 +11,275 @@ using Xunit.Abstractions;
 public class PaintingStepTests : StepTest
 {
     private const float Side = 300f;
-    private static readonly Vector3 TrayPosition = new Vector3(-200f, -330f, 0f);
+    private static readonly Vector3 TrayPosition = new Vector3(-470f, -340f, 0f);
     private static readonly Vector3 NextPosition = new Vector3(450f, -330f, 0f);
 
-    private readonly ITestOutputHelper m_Out;
-
-    public PaintingStepTests(ITestOutputHelper output)
+    public PaintingStepTests()
     {
-        m_Out = output;
         Camera.main.orthographicSize = 384f;
     }
 
     [Fact]
-    public void Probe()
+    public void RubbingTheCupcakeRevealsItAndNextGoesOnToIcing()
     {
         BuildScreen<RevealingSceneSetup>("RevealingStepView");
         Tool<RevealingTool>("RevealingTool");
         CupcakePrefab();
-
         Open<RevealingRecipeStep>("Cupcake");
-        EngineHost.Advance(3f);
-        m_Out.WriteLine(string.Join(",", Actions));
-        RevealingCanvas canvas = UnityEngine.Object.FindObjectsOfType<RevealingCanvas>().First();
-        m_Out.WriteLine("canvas " + canvas.transform.position + " " + canvas.m_Renderer.bounds + " enabled " + canvas.IsEnabled);
+        RevealingCanvas canvas = Canvases<RevealingCanvas>("Cupcake").Single();
+
+        Rub(canvas, 0.5f);
+        Assert.InRange(canvas.Evaluation.Percentage, 0.3f, 0.7f);
+        Assert.False(NextButton.gameObject.activeSelf);
+        Assert.True(canvas.CanvasTexture.GetPixel(32, 4).a > 0.5f);
+        Assert.Equal(0f, canvas.CanvasTexture.GetPixel(32, 56).a);
+
         Rub(canvas);
-        m_Out.WriteLine("pct " + canvas.Evaluation.Percentage + " next " + NextButton.gameObject.activeSelf);
+        Assert.True(NextButton.gameObject.activeSelf);
+        Tap(NextPosition);
+        EngineHost.Advance(1f);
+
+        Assert.Equal("GO_TO_ICING_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void GreasingTheWholeTrayMovesOnByItself()
+    {
+        BuildScreen<GreaseSceneSetup>("GreaseStepView");
+        GreaseButter butter = Tool<GreaseButter>("GreaseButter");
+        butter.m_MinLocalScale = 0.2f;
+        GameObject tray = Asset("MuffinTray");
+        tray.AddComponent<RecipeItem>();
+        Surface<GreaseCanvas>("Grease", tray.transform, Vector3.zero, Side);
+        EngineHost.AddResource("Prefabs/GameScene/RecipeItem/MuffinTray", tray);
+        Open<GreaseRecipeStep>("Cupcake");
+        GreaseCanvas canvas = Canvases<GreaseCanvas>("MuffinTray").Single();
+        GreaseButter tool = UnityEngine.Object.FindObjectOfType<GreaseButter>();
+
+        Rub(canvas, 0.5f, tool.m_ToolVisual.position);
+        Assert.Equal("GO_TO_GREASE_RECIPE_STEP", Actions.Last());
+        Assert.True(tool.m_ToolVisual.localScale.x < 1f);
+
+        Rub(canvas, 1f, tool.m_ToolVisual.position);
+        EngineHost.Advance(1f);
+
+        Assert.Equal("GO_TO_ADD_ONE_TO_MANY_ANCHORS_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void IcingPaintsTheTrayColourPickedOntoTheCupcake()
+    {
+        BuildScreen<IcingSceneSetup>("IcingStepView", tray: true);
+        Tool<IcingTool>("IcingTool");
+        CupcakePrefab();
+        IcingsTray();
+        IcingRecipeStep step = Open<IcingRecipeStep>("Cupcake");
+        IcingCanvas canvas = Canvases<IcingCanvas>("Cupcake").Single();
+
+        Tap(TrayItem("Blue"));
+        Rub(canvas);
+
+        Assert.Equal(Color.blue, canvas.CanvasTexture.GetPixel(32, 4));
+        Assert.Equal(new[] { "Blue" }, step.AddedItems.Keys);
+        Assert.True(NextButton.gameObject.activeSelf);
+        Tap(NextPosition);
+        EngineHost.Advance(1f);
+        Assert.Equal("GO_TO_CUSTOM_ICING_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void CustomIcingZoomsInTakesTheToolPickedAndCompletesPastEightyPercent()
+    {
+        IcingThenCustomIcingScreens();
+        Tool<IcingTool>("IcingTool");
+        Tool<IcingPressTool>("IcingPressTool");
+        CupcakePrefab();
+        IcingsTray();
+        Open<CustomIcingRecipeStep>("Cupcake");
+        Transform cupcake = RecipeManager.Instance.GetRecipeItem("Cupcake").transform.Find("Cupcake");
+        Assert.Equal(GameConstants.CUPCAKE_SIZE_ZOOMED_IN, cupcake.localScale);
+        Assert.Equal("GO_TO_APPLIANCE_MENU", Actions.Last());
+
+        // The appliance menu answers with the tool picked.
+        FlowManager.Instance.TriggerAction("CLOSE", new Dictionary<string, object> { { ApplianceMenu.SELECTED_APPLIANCE_KEY, "IcingTool" } });
+        EngineHost.Advance(1f);
+        Assert.IsType<IcingTool>(UnityEngine.Object.FindObjectOfType<RevealingTool>());
+        IcingCanvas canvas = Canvases<IcingCanvas>("Cupcake").Single();
+        Rub(canvas, 0.75f);
+        Assert.InRange(canvas.Evaluation.Percentage, 0.5f, 0.8f);
+        Assert.False(NextButton.gameObject.activeSelf);
+        Rub(canvas);
+
+        Assert.True(NextButton.gameObject.activeSelf);
+        Tap(NextPosition);
+        EngineHost.Advance(1f);
+        Assert.Equal("GO_TO_SPRINKLES_RECIPE_STEP", Actions.Last());
+    }
+
+    [Theory]
+    [InlineData(false, typeof(IcingTool))]
+    [InlineData(true, typeof(IcingPressTool))]
+    public void TheSettingTakesThePaidIcingToolOnlyWhenItIsUnlocked(bool bought, Type expected)
+    {
+        Configure("SelectPaidToolAutomatically", "true");
+        if (bought)
+        {
+            InAppStore.Instance.SetPurchasedForTest("UnlockAllKitchenTools");
+        }
+        IcingThenCustomIcingScreens();
+        Tool<IcingTool>("IcingTool");
+        Tool<IcingPressTool>("IcingPressTool");
+        CupcakePrefab();
+        IcingsTray();
+
+        Open<CustomIcingRecipeStep>("Cupcake");
+
+        Assert.NotEqual("GO_TO_APPLIANCE_MENU", Actions.Last());
+        Assert.IsType(expected, UnityEngine.Object.FindObjectOfType<RevealingTool>());
+        Assert.Equal(expected.Name, RecipeManager.Instance.Recipe.SelectedAppliances["Frosting"]);
+    }
+
+    [Fact]
+    public void SprinklesPickedFromTheTrayAreStampedWhereTheKebabIsTouched()
+    {
+        BuildScreen<SprinklesSceneSetup>("SprinklesStepView", tray: true);
+        KebabsPrefab();
+        SprinklesTray();
+        SprinklesRecipeStep step = Open<SprinklesRecipeStep>("Kebabs");
+        SprinklesCanvas top = Canvases<SprinklesCanvas>("Kebabs").First(c => c.transform.parent.name == "TopSkewer");
+        Assert.True(NextButton.gameObject.activeSelf);
+
+        Tap(TrayItem("SprinklesRed"));
+        Tap(new Vector3(0f, 80f, 0f));
+
+        Assert.Equal(Color.red, top.CanvasTexture.GetPixel(32, 32));
+        Assert.Equal(0f, top.CanvasTexture.GetPixel(8, 32).a);
+        Assert.Equal(new[] { "SprinklesRed" }, step.AddedItems.Keys);
+        Tap(NextPosition);
+        EngineHost.Advance(1f);
+        Assert.Equal("GO_TO_FREEZE_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void CustomSprinklesSlidesTheZoomedCupcakeInStampsAndZoomsOutOnNext()
+    {
+        PlainViewsExcept("IcingStepView", "CustomIcingStepView", "SprinklesStepView");
+        AddScreen<IcingSceneSetup>("IcingStepView", tray: true);
+        AddScreen<IcingSceneSetup>("CustomIcingStepView", tray: true);
+        AddScreen<SprinklesSceneSetup>("SprinklesStepView", tray: true, viewType: typeof(CustomSprinklesStepView));
+        Tool<IcingTool>("IcingTool");
+        Tool<IcingPressTool>("IcingPressTool");
+        CupcakePrefab();
+        IcingsTray();
+        SprinklesTray();
+        SprinklesRecipeStep step = Open<SprinklesRecipeStep>("Cupcake");
+        Transform cupcake = RecipeManager.Instance.GetRecipeItem("Cupcake").transform.Find("Cupcake");
+        Assert.True(NextButton.gameObject.activeSelf);
+        Assert.Equal(new Vector3(0f, GameConstants.CUPCAKE_POSITION_OFFSET.y, 0f), cupcake.position);
+
+        SprinklesCanvas canvas = Canvases<SprinklesCanvas>("Cupcake").Single();
+        Tap(TrayItem("SprinklesRed"));
+        Tap(canvas.m_Renderer.bounds.center);
+        Assert.Equal(new[] { "SprinklesRed" }, step.AddedItems.Keys);
+        Assert.Equal(Color.red, canvas.CanvasTexture.GetPixel(32, 32));
+
+        Tap(NextPosition);
+        EngineHost.Advance(1.5f);
+        Assert.Equal("GO_TO_DECORATING_RECIPE_STEP", Actions.Last());
+        Assert.Equal(GameConstants.CUPCAKE_SIZE_ORIGINAL, cupcake.localScale);
+    }
+
+    [Fact]
+    public void DippingTheToolInTheYoghurtLetsItSpreadOverTheKebab()
+    {
+        DipAndRevealScreen();
+        Open<DipAndRevealRecipeStep>("Kebabs");
+        DipAndRevealTool tool = UnityEngine.Object.FindObjectOfType<DipAndRevealTool>();
+        IcingCanvas top = Canvases<IcingCanvas>("Kebabs").First(c => c.transform.parent.name == "TopSkewer");
+
+        Rub(top);
+        Assert.Equal(0f, top.Evaluation.Percentage);
+
+        Dip(tool);
+        Assert.True(tool.IsDipped());
+        Rub(top);
+
+        Assert.True(NextButton.gameObject.activeSelf);
+        Tap(NextPosition);
+        EngineHost.Advance(1f);
+        Assert.Equal("GO_TO_SPRINKLES_RECIPE_STEP", Actions.Last());
+    }
+
+    [Theory]
+    [InlineData("0.7", true)]
+    [InlineData("null", false)]
+    public void TheCompletionThresholdSettingOverridesTheStepsOwn(string setting, bool completes)
+    {
+        Configure("completionThreshold", setting);
+        DipAndRevealScreen();
+        DipAndRevealRecipeStep step = Open<DipAndRevealRecipeStep>("Kebabs");
+        IcingCanvas top = Canvases<IcingCanvas>("Kebabs").First(c => c.transform.parent.name == "TopSkewer");
+        Dip(UnityEngine.Object.FindObjectOfType<DipAndRevealTool>());
+
+        Rub(top, 0.625f);
+
+        Assert.Equal(0.8f, step.CompletionThreshold);
+        Assert.InRange(top.Evaluation.Percentage, 0.7f, 0.79f);
+        Assert.Equal(completes, NextButton.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void WhenEveryCanvasMustBeFilledTheToolRunsDryAndIsDippedAgain()
+    {
+        DipAndRevealScreen();
+        DipAndRevealRecipeStep step = Open<DipAndRevealRecipeStep>("Kebabs");
+        step.CompleteOnAllCanvasFilled = true;
+        DipAndRevealTool tool = UnityEngine.Object.FindObjectOfType<DipAndRevealTool>();
+        IcingCanvas[] canvases = Canvases<IcingCanvas>("Kebabs");
+
+        Dip(tool);
+        Rub(canvases[0]);
+        EngineHost.Advance(1f);
+        Assert.False(NextButton.gameObject.activeSelf);
+        Assert.False(tool.IsDipped());
+        Assert.False(canvases[1].IsEnabled);
+
+        Dip(tool);
+        Rub(canvases[1]);
+
+        Assert.True(canvases.All(c => c.Evaluation.Percentage >= 0.7f));
+        Assert.True(NextButton.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void DippingTheKebabInTheYoghurtCoatsItAndMovesOn()
+    {
+        DippingSceneSetup setup = BuildScreen<DippingSceneSetup>("DippingStepView");
+        setup.m_BowlAnchor.position = new Vector3(-380f, -250f, 0f);
+        YoghurtBowlPrefab();
+        GameObject kebabs = Asset("Kebabs");
+        kebabs.AddComponent<Kebabs>();
+        GameObject fruit = Child(kebabs.transform, "Fruit", new Vector3(0f, 80f, 0f));
+        fruit.AddComponent<DippableFruit>();
+        fruit.AddComponent<BoxCollider>().size = new Vector3(60f, 60f, 1f);
+        fruit.AddComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(60f, 60f, 0f));
+        fruit.AddComponent<BakingTouchableObject>();
+        fruit.AddComponent<DippingController>();
+        EngineHost.AddResource("Prefabs/GameScene/Dessert/Kebabs", kebabs);
+        Open<DippingRecipeStep>("Kebabs");
+        DippableFruit dipped = UnityEngine.Object.FindObjectOfType<DippableFruit>();
+        Bowl bowl = (Bowl)RecipeManager.Instance.GetRecipeItem("YoghurtBowl");
+
+        Drag(dipped.transform.position, new Vector3(0f, -100f, 0f), 4);
+        EngineHost.Advance(3f);
+        Assert.False(dipped.IsDipped());
+        Assert.Equal("GO_TO_DIPPING_RECIPE_STEP", Actions.Last());
+
+        Drag(dipped.transform.position, bowl.transform.position, 8, false);
+        EngineHost.Advance(3f);
+
+        Assert.Equal(bowl.GetAverageTint(), dipped.Coat);
+        Assert.Equal("GO_TO_DIP_AND_REVEAL_RECIPE_STEP", Actions.Last());
     }
 
     // ---------- the screens, as the scene holds them ----------
@@ -44,20 +287,32 @@ public class PaintingStepTests : StepTest
     private UIButton NextButton;
     private BakingTrayController Tray;
 
-    // The screen of that view key (a view of viewType when given, as a scene may hold a subclass under
-    // the key): its scene setup with every anchor at the origin, a Next button and, for a step with a
-    // tray, its tray along the bottom. The screens of the other steps are plain views, so the steps before are only passed.
-    private TSetup BuildScreen<TSetup>(string key, bool tray = false, Type viewType = null) where TSetup : SceneSetup
+    // The screens of the other steps are plain views: the steps before are only passed.
+    private void PlainViewsExcept(params string[] keys)
     {
         foreach (string other in Views.Keys.ToList())
         {
-            if (other != key)
+            if (!keys.Contains(other))
             {
                 GameObject plain = new GameObject("Plain" + other);
                 plain.SetActive(false);
                 FlowManager.Instance.RegisterView(other, plain.AddComponent<View>());
             }
         }
+    }
+
+    // The screen of that view key, alone (the others plain): see AddScreen.
+    private TSetup BuildScreen<TSetup>(string key, bool tray = false, Type viewType = null) where TSetup : SceneSetup
+    {
+        PlainViewsExcept(key);
+        return AddScreen<TSetup>(key, tray, viewType);
+    }
+
+    // The screen of that view key (a view of viewType when given, as a scene may hold a subclass under
+    // the key): its scene setup with every anchor at the origin, a Next button and, for a step with a
+    // tray, its tray along the bottom. NextButton and Tray are this screen's.
+    private TSetup AddScreen<TSetup>(string key, bool tray = false, Type viewType = null) where TSetup : SceneSetup
+    {
         View view = Views[key];
         if (viewType != null)
         {
@@ -123,14 +378,20 @@ public class PaintingStepTests : StepTest
         throw new MissingFieldException(target.GetType().Name, name);
     }
 
-    // Opens the first step of exactly this type (OpenStep stops at subclasses too: Grease, Icing
-    // and DipAndReveal are revealing steps).
+    // Like OpenStep, for the first step of exactly this type (OpenStep stops at subclasses too:
+    // Grease, Icing and DipAndReveal are revealing steps); a painting screen passed on the way is
+    // given the time to open, as the player would see it, before the recipe goes on.
     private TStep Open<TStep>(string recipe) where TStep : RecipeStep
     {
-        OpenStep<TStep>(recipe);
         RecipeManager manager = RecipeManager.Instance;
-        for (int i = 0; i < 30 && manager.GetCurrentRecipeStep().GetType() != typeof(TStep); i++)
+        manager.LoadRecipe(recipe);
+        EngineHost.Frame();
+        for (int i = 0; i < manager.Recipe.NbRecipeSteps && manager.GetCurrentRecipeStep().GetType() != typeof(TStep); i++)
         {
+            if (FlowManager.Instance.CurrentView.GetType() != typeof(View))
+            {
+                EngineHost.Advance(2f);
+            }
             manager.GoToNextStep();
             EngineHost.Frame();
         }
@@ -155,9 +416,77 @@ public class PaintingStepTests : StepTest
         TTool tool = root.AddComponent<TTool>();
         GameObject visual = Child(root.transform, "Visual", Vector3.zero);
         visual.AddComponent<BoxCollider>().size = new Vector3(60f, 60f, 1f);
+        visual.AddComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(60f, 60f, 0f));
         tool.m_ToolVisual = visual.transform;
         EngineHost.AddResource("Prefabs/GameScene/" + name, root);
         return tool;
+    }
+
+    // The dip and reveal screen: the kebab in the middle, the yoghurt bowl bottom left, the tool
+    // coming in on the right.
+    private void DipAndRevealScreen()
+    {
+        DipAndRevealSceneSetup setup = BuildScreen<DipAndRevealSceneSetup>("DipAndRevealStepView");
+        setup.m_BowlAnchor.position = new Vector3(-380f, -250f, 0f);
+        setup.m_ToolOffscreenAnchor.position = new Vector3(700f, 0f, 0f);
+        setup.m_ToolDipAnchor.position = new Vector3(380f, 150f, 0f);
+        setup.m_ToolRevealAnchor.position = new Vector3(380f, 0f, 0f);
+        KebabsPrefab();
+
+        YoghurtBowlPrefab();
+
+        DipAndRevealTool tool = Tool<DipAndRevealTool>("DipAndRevealTool");
+        tool.gameObject.AddComponent<RevealToolDippingController>();
+        SetField(tool, "m_SpreadingPoint", Child(tool.transform, "SpreadingPoint", new Vector3(0f, -30f, 0f)).transform);
+        Transform spread = Child(tool.transform, "Spread", new Vector3(0f, -30f, 0f)).transform;
+        SetField(tool, "m_SpreadLayerAnchor", spread);
+        SetField(tool, "m_SpreadLayer", spread.gameObject.AddComponent<MeshRenderer>());
+        // One dip spreads over 40% of the kebab.
+        SetField(tool, "m_DepletionSpeedAlpha", 2.5f);
+    }
+
+    private static void YoghurtBowlPrefab()
+    {
+        GameObject bowl = Asset("YoghurtBowl");
+        Bowl yoghurt = bowl.AddComponent<Bowl>();
+        bowl.AddComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(150f, 100f, 0f));
+        yoghurt.m_AddIngredientAnchor = Child(bowl.transform, "AddIngredientAnchor", Vector3.zero).transform;
+        bowl.GetComponent<BowlContentController>().m_BowlContents.Add(Child(bowl.transform, "Yoghurt", Vector3.zero).AddComponent<BowlContent>());
+        EngineHost.AddResource("Prefabs/GameScene/Bowl/YoghurtBowl", bowl);
+    }
+
+    // A piece of the kebab that takes a coat of what it is dipped in. No class of the game makes a
+    // dessert dippable (DipAndRevealTool is the only IDippable), so the kebab prefab's script for it
+    // is played here.
+    public class DippableFruit : RecipeItem, IDippable
+    {
+        public Color? Coat;
+
+        public void RevealDippingLayer(Color color)
+        {
+            Coat = color;
+        }
+
+        public bool IsDipped()
+        {
+            return Coat.HasValue;
+        }
+    }
+
+    // Drags the tool into the bowl and lets it dip and come back.
+    private static void Dip(RevealingTool tool)
+    {
+        Vector3 bowl = RecipeManager.Instance.GetRecipeItem("YoghurtBowl").transform.position;
+        Drag(tool.m_ToolVisual.position, bowl, 6, false);
+        EngineHost.Advance(3f);
+    }
+
+    // The cupcake comes to custom icing from the icing screen, which puts it on screen.
+    private void IcingThenCustomIcingScreens()
+    {
+        PlainViewsExcept("IcingStepView", "CustomIcingStepView");
+        AddScreen<IcingSceneSetup>("IcingStepView", tray: true);
+        AddScreen<IcingSceneSetup>("CustomIcingStepView", tray: true);
     }
 
     // The cupcake prefab: the cupcake ("Cupcake", the part zoomed in on) with its icing canvas and,
@@ -175,6 +504,39 @@ public class PaintingStepTests : StepTest
         SetField(cupcake, "m_CupcakeSprites", sprites);
         EngineHost.AddResource("Prefabs/GameScene/Dessert/Cupcake", root);
         return root;
+    }
+
+    // The kebabs prefab: two skewers, each with its yoghurt (icing) canvas and, over it, its
+    // sprinkles canvas; the top skewer is above the origin, the bottom one below.
+    private static GameObject KebabsPrefab()
+    {
+        GameObject root = Asset("Kebabs");
+        Kebabs kebabs = root.AddComponent<Kebabs>();
+        foreach (KeyValuePair<string, float> skewer in new Dictionary<string, float> { { "TopSkewer", 80f }, { "BottomSkewer", -80f } })
+        {
+            Transform stick = Child(root.transform, skewer.Key, new Vector3(0f, skewer.Value, 0f)).transform;
+            SetField(kebabs, "m_" + skewer.Key, stick);
+            Surface<IcingCanvas>("Yoghurt", stick, stick.position, Side / 2f);
+            SprinklesCanvas sprinkles = Sprinkles<SprinklesCanvas>(stick, stick.position);
+            sprinkles.transform.localScale = new Vector3(Side, Side / 2f, 1f);
+        }
+        EngineHost.AddResource("Prefabs/GameScene/Dessert/Kebabs", root);
+        return root;
+    }
+
+    // The sprinkles of the tray: red and blue, each stamped with a small square brush.
+    private static void SprinklesTray()
+    {
+        GameObject list = Asset("Sprinkles");
+        foreach (KeyValuePair<string, Color> colour in new Dictionary<string, Color> { { "SprinklesRed", Color.red }, { "SprinklesBlue", Color.blue } })
+        {
+            SprinklesDataItem item = Child(list.transform, colour.Key, Vector3.zero).AddComponent<SprinklesDataItem>();
+            item.m_ItemId = colour.Key;
+            item.m_BrushTexture = new Texture2D(8, 8, TextureFormat.ARGB32, false);
+            item.m_BrushTexture.SetPixels(Enumerable.Repeat(colour.Value, 64).ToArray());
+            item.m_BrushScale = 2f;
+        }
+        EngineHost.AddResource("Prefabs/GameScene/Tray/ScrollData/Sprinkles", list);
     }
 
     // A painting surface under parent, measured by its evaluation when it is a revealing canvas.
@@ -207,17 +569,76 @@ public class PaintingStepTests : StepTest
         return sprinkles;
     }
 
+    // The canvases of the recipe item with that id.
+    private static T[] Canvases<T>(string itemId) where T : Canvas
+    {
+        return RecipeManager.Instance.GetRecipeItem(itemId).GetComponentsInChildren<T>(true);
+    }
+
+    // The icing colours of the tray: pink and blue, each with a darker outline.
+    private static void IcingsTray()
+    {
+        GameObject list = Asset("Icings");
+        foreach (KeyValuePair<string, Color> colour in new Dictionary<string, Color> { { "Pink", new Color(1f, 0.5f, 0.7f) }, { "Blue", Color.blue } })
+        {
+            IcingScrollDataItem item = Child(list.transform, colour.Key, Vector3.zero).AddComponent<IcingScrollDataItem>();
+            item.m_ItemId = colour.Key;
+            item.m_InlineColor = colour.Value;
+            item.m_OutlineColor = colour.Value * 0.5f;
+        }
+        EngineHost.AddResource("Prefabs/GameScene/Tray/ScrollData/Icings", list);
+    }
+
+    // Where the tray shows that item.
+    private Vector3 TrayItem(string itemId)
+    {
+        foreach (GameObject container in Tray.TrayDataController.m_ScrollItemController.ItemContainers)
+        {
+            if (container.GetComponent<ItemContainer>().ScrollDataItem.m_ItemId == itemId)
+            {
+                return container.transform.position;
+            }
+        }
+        throw new InvalidOperationException("The tray shows no " + itemId);
+    }
+
     // ---------- touches ----------
 
-    // Rubs the canvas row by row, over the given share of its rows from the bottom.
-    private static void Rub(Canvas canvas, float share = 1f)
+    // Rubs the canvas row by row from the bottom, over the given share of its rows, in one stroke
+    // that starts at start (a tool held there) or else at the first row.
+    private static void Rub(Canvas canvas, float share = 1f, Vector3? start = null)
     {
         Bounds area = canvas.m_Renderer.bounds;
         int rows = 8;
+        List<Vector3> points = new List<Vector3>();
         for (int row = 0; row < rows * share; row++)
         {
             float y = area.min.y + (row + 0.5f) * area.size.y / rows;
-            Drag(new Vector3(area.min.x + 5f, y, 0f), new Vector3(area.max.x - 5f, y, 0f), 8);
+            float left = area.min.x + 5f;
+            float right = area.max.x - 5f;
+            points.Add(new Vector3(row % 2 == 0 ? left : right, y, 0f));
+            points.Add(new Vector3(row % 2 == 0 ? right : left, y, 0f));
+        }
+        Vector3 from = start ?? points[0];
+        EngineHost.Touch(Screen(from), TouchPhase.Began);
+        EngineHost.Frame();
+        foreach (Vector3 point in points)
+        {
+            Move(from, point);
+            from = point;
+        }
+        EngineHost.Touch(Screen(from), TouchPhase.Ended);
+        EngineHost.Frame();
+    }
+
+    // The finger, down at from, moves to to in steps of about 40 points, one a frame.
+    private static void Move(Vector3 from, Vector3 to)
+    {
+        int moves = Mathf.Max(1, Mathf.CeilToInt(Vector3.Distance(from, to) / 40f));
+        for (int i = 1; i <= moves; i++)
+        {
+            EngineHost.Touch(Screen(Vector3.Lerp(from, to, i / (float)moves)), TouchPhase.Moved);
+            EngineHost.Frame();
         }
     }
 }

@@ -3,15 +3,15 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 using Object = UnityEngine.Object;
 
+// The placing steps played through their screens: items put on anchors, dragged into zones,
+// assembled, threaded on skewers and stuck on as decorations. The camera sees the game's world
+// units (1024 x 768, the origin at the centre of the screen).
 public class PlacingStepTests : StepTest
 {
-    private readonly ITestOutputHelper m_Out;
-    public PlacingStepTests(ITestOutputHelper output)
+    public PlacingStepTests()
     {
-        m_Out = output;
         Camera.main.orthographicSize = 384f;
     }
 
@@ -22,16 +22,6 @@ public class PlacingStepTests : StepTest
         {
             FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
             if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
-
-    private static T Get<T>(object target, string field)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (f != null) return (T)f.GetValue(target);
         }
         throw new MissingFieldException(target.GetType().Name, field);
     }
@@ -74,14 +64,6 @@ public class PlacingStepTests : StepTest
         return go.AddComponent<T>();
     }
 
-    // StepTest.Drag runs two frames, but each touch of a finger takes a frame of its own: the rest
-    // of the drag (its ten moves and the lift) is played here.
-    private static void DragAll(Vector3 from, Vector3 to)
-    {
-        Drag(from, to);
-        EngineHost.RunFrames(10);
-    }
-
     // Screens of other steps the flow passes through, as plain views that only open and close.
     private static void Bare(params string[] viewKeys)
     {
@@ -117,6 +99,7 @@ public class PlacingStepTests : StepTest
         return Object.FindObjectsOfType<RecipeItemAnchor>().Where(a => a.AnchorType == type).ToArray();
     }
 
+    // The step's tray (built from its XML, no prefab), moved to the bottom left: items 120 apart.
     private static BakingTrayController Tray()
     {
         BakingTrayController tray = Object.FindObjectOfType<BakingTrayController>();
@@ -130,15 +113,16 @@ public class PlacingStepTests : StepTest
             .Select(c => c.GetComponent<ItemContainer>()).First(c => c.m_ItemId == itemId).transform.position;
     }
 
-    // A layer assembled by a vertical swipe down from its separated anchor to its assembled one.
-    private static AssembleController Assembler(GameObject holder, GameObject layer, string type, GameObject separated, GameObject assembled)
+    // A layer assembled by a vertical swipe down (or, for a pick, a drag down) from its separated
+    // anchor to its assembled one.
+    private static T Assembler<T>(GameObject holder, GameObject layer, string type, GameObject separated, GameObject assembled) where T : AssembleController
     {
         if (holder.GetComponent<BoxCollider>() == null)
         {
             holder.AddComponent<BoxCollider>().size = new Vector3(200f, 60f, 1f);
         }
         Set(holder.AddComponent<BakingTouchableObject>(), "m_IsDraggable", false);
-        AssembleController controller = holder.AddComponent<AssembleController>();
+        T controller = holder.AddComponent<T>();
         Set(controller, "m_AssemblingType", type);
         Set(controller, "m_TopLayer", layer);
         Set(controller, "m_TopLayerSeparatedAnchor", separated);
@@ -157,11 +141,16 @@ public class PlacingStepTests : StepTest
         GameObject top = Child(root, "TopBreadSlice", new Vector3(0f, 60f, -2f));
         BreadSlice topSlice = top.AddComponent<BreadSlice>();
         Set(topSlice, "m_Masks", new BudgeSprite[0]);
-        Assembler(top, top, "Bread", Child(root, "TopSeparated", new Vector3(0f, 270f, -2f)), Child(root, "TopAssembled", new Vector3(0f, 60f, -2f)));
+        Assembler<AssembleController>(top, top, "Bread", Child(root, "TopSeparated", new Vector3(0f, 270f, -2f)), Child(root, "TopAssembled", new Vector3(0f, 60f, -2f)));
         GameObject picks = Child(root, "CocktailPicks", Vector3.zero);
         SandwichCocktailPicks cocktailPicks = picks.AddComponent<SandwichCocktailPicks>();
         GameObject pick = Anchor(picks, "CocktailPickAnchor", new Vector3(0f, 200f, -3f)).gameObject;
-        Assembler(pick, pick, "CocktailPick", Child(picks, "PickSeparated", new Vector3(0f, 200f, -3f)), Child(picks, "PickAssembled", new Vector3(0f, 60f, -3f)));
+        GameObject indent = Child(picks, "Indent", new Vector3(0f, 60f, -3f));
+        indent.AddComponent<MeshRenderer>();
+        CocktailPickAssembleController pickController = Assembler<CocktailPickAssembleController>(pick, pick, "CocktailPick",
+            Child(picks, "PickSeparated", new Vector3(0f, 200f, -3f)), Child(picks, "PickAssembled", new Vector3(0f, 60f, -3f)));
+        Set(pickController, "m_MoveType", Enum.Parse(typeof(AssembleController).GetNestedType("eMoveType", BindingFlags.NonPublic), "DRAG"));
+        Set(pickController, "m_IndentSprite", indent.AddComponent<LandanoSprite>());
         GameObject slicing = Child(root, "Slicing", Vector3.zero);
         GameObject sections = Child(slicing, "SliceSections", Vector3.zero);
         foreach (string section in new[] { "SliceSection01", "SliceSection02" })
@@ -221,7 +210,7 @@ public class PlacingStepTests : StepTest
             Child(lace, "End", new Vector3(60f, 0f, 0f));
         }
         GameObject candy = Child(top, "Candy", new Vector3(0f, 200f, -5f));
-        Assembler(candy, candy, "Candy", Child(top, "CandySeparated", new Vector3(0f, 200f, -5f)), Child(top, "CandyAssembled", new Vector3(0f, 20f, -5f)));
+        Assembler<AssembleController>(candy, candy, "Candy", Child(top, "CandySeparated", new Vector3(0f, 200f, -5f)), Child(top, "CandyAssembled", new Vector3(0f, 20f, -5f)));
         Kebabs kebabs = root.AddComponent<Kebabs>();
         Set(kebabs, "m_TopSkewer", top.transform);
         Set(kebabs, "m_BottomSkewer", bottom.transform);
@@ -241,14 +230,19 @@ public class PlacingStepTests : StepTest
     }
 
     // ---------- AddToAnchors ----------
-    [Fact]
-    public void TappingAPlateFillsThePlateAnchorAndNextMovesOn()
+    // The plate screen: the sandwich (its plate anchor at (0, 100)) comes in at (0, 120).
+    private UIButton PlateScene()
     {
         SandwichPrefab();
         AddToAnchorsSceneSetup setup = SceneSetupOf<AddToAnchorsSceneSetup>("AddToAnchorsStepView");
         setup.m_AnchorContainerAnchor = Child(setup.gameObject, "SandwichAnchor", new Vector3(0f, 120f, 0f)).transform;
-        UIButton next = NextButton("AddToAnchorsStepView");
+        return NextButton("AddToAnchorsStepView");
+    }
 
+    [Fact]
+    public void TappingAPlateFillsThePlateAnchorAndNextMovesOn()
+    {
+        UIButton next = PlateScene();
         AddToAnchorsRecipeStep step = OpenStep<AddToAnchorsRecipeStep>("Sandwich");
         EngineHost.Advance(2f);
         BakingTrayController tray = Tray();
@@ -256,21 +250,13 @@ public class PlacingStepTests : StepTest
 
         Tap(TrayItem(tray, "Plate2"));
 
-        RecipeItemAnchor anchor = Object.FindObjectsOfType<RecipeItemAnchor>().Single(a => a.AnchorType == "PlateAnchor");
+        RecipeItemAnchor anchor = AnchorsOf("PlateAnchor").Single();
         Assert.Equal("Plate2", anchor.ItemId);
         Assert.Equal("Plate2", ((GameObject)anchor.Item).name);
         Assert.True(next.gameObject.activeSelf);
         Tap(next.transform.position);
         Assert.Equal("GO_TO_BREAD_ADD_TO_ANCHOR_RECIPE_STEP", Actions.Last());
         Assert.Equal(1f, step.AddedItems["Plate2"]);
-    }
-
-    private UIButton PlateScene()
-    {
-        SandwichPrefab();
-        AddToAnchorsSceneSetup setup = SceneSetupOf<AddToAnchorsSceneSetup>("AddToAnchorsStepView");
-        setup.m_AnchorContainerAnchor = Child(setup.gameObject, "SandwichAnchor", new Vector3(0f, 120f, 0f)).transform;
-        return NextButton("AddToAnchorsStepView");
     }
 
     [Fact]
@@ -306,7 +292,7 @@ public class PlacingStepTests : StepTest
         OpenStep<AddToAnchorsRecipeStep>("Sandwich");
         EngineHost.Advance(2f);
 
-        DragAll(TrayItem(Tray(), "Plate2"), new Vector3(x, 100f, 0f));
+        Drag(TrayItem(Tray(), "Plate2"), new Vector3(x, 100f, 0f));
 
         Assert.Equal(placed ? "Plate2" : null, AnchorsOf("PlateAnchor").Single().ItemId);
         Assert.Equal(placed, next.gameObject.activeSelf);
@@ -331,7 +317,7 @@ public class PlacingStepTests : StepTest
         EngineHost.Advance(2f);
         Tap(TrayItem(Tray(), "WhiteBread"));
 
-        RecipeItemAnchor anchor = Object.FindObjectsOfType<RecipeItemAnchor>().Single(a => a.AnchorType == "BottomBreadAnchor");
+        RecipeItemAnchor anchor = AnchorsOf("BottomBreadAnchor").Single();
         BreadSlice placed = ((GameObject)anchor.Item).GetComponent<BreadSlice>();
         Assert.False(placed.GetBreadMask(3).activeSelf);
         Assert.True(placed.GetBreadMask(1).activeSelf);
@@ -352,7 +338,7 @@ public class PlacingStepTests : StepTest
         RecipeItem filling = RecipeManager.Instance.GetRecipeItem("SandwichFilling");
         Assert.Equal(new Vector3(-300f, -200f, 0f), filling.transform.position);
 
-        DragAll(filling.transform.position, new Vector3(0f, 100f, 0f));
+        Drag(filling.transform.position, new Vector3(0f, 100f, 0f));
         EngineHost.Advance(1f);
 
         Assert.Equal("GO_TO_BREAD_ASSEMBLING_RECIPE_STEP", Actions.Last());
@@ -368,7 +354,7 @@ public class PlacingStepTests : StepTest
         EngineHost.Advance(1f);
         RecipeItem filling = RecipeManager.Instance.GetRecipeItem("SandwichFilling");
 
-        DragAll(filling.transform.position, new Vector3(300f, -100f, 0f));
+        Drag(filling.transform.position, new Vector3(300f, -100f, 0f));
         EngineHost.Advance(1f);
 
         Assert.Equal(new Vector3(-300f, -200f, 0f), filling.transform.position);
@@ -392,7 +378,7 @@ public class PlacingStepTests : StepTest
         Assert.True(top.gameObject.activeInHierarchy);
         Assert.Equal(270f, top.localPosition.y, 1);
 
-        DragAll(top.position, top.position + new Vector3(0f, -200f, 0f));
+        Drag(top.position, top.position + new Vector3(0f, -200f, 0f));
         EngineHost.Advance(2f);
 
         Assert.Equal(60f, top.localPosition.y, 1);
@@ -412,7 +398,7 @@ public class PlacingStepTests : StepTest
         EngineHost.Advance(3f);
         Transform top = ((Sandwich)RecipeManager.Instance.GetRecipeItem("Sandwich")).TopBreadSlice.transform;
 
-        DragAll(top.position, top.position + new Vector3(0f, dy, 0f));
+        Drag(top.position, top.position + new Vector3(0f, dy, 0f));
         EngineHost.Advance(2f);
 
         Assert.Equal(270f, top.localPosition.y, 1);
@@ -433,12 +419,12 @@ public class PlacingStepTests : StepTest
         AddToAnchorsAndAssembleRecipeStep step = OpenStep<AddToAnchorsAndAssembleRecipeStep>("Sandwich");
         EngineHost.Advance(2f);
         Tap(TrayItem(Tray(), "CocktailPick2"));
-        RecipeItemAnchor anchor = Object.FindObjectsOfType<RecipeItemAnchor>().Single(a => a.AnchorType == "CocktailPickAnchor");
+        RecipeItemAnchor anchor = AnchorsOf("CocktailPickAnchor").Single();
         Assert.Equal("CocktailPick2", anchor.ItemId);
         Assert.Equal("CocktailPick2", step.SelectedItem);
         Assert.DoesNotContain("GO_TO_SLICING_RECIPE_STEP", Actions);
 
-        DragAll(anchor.transform.position, anchor.transform.position + new Vector3(0f, -150f, 0f));
+        Drag(anchor.transform.position, anchor.transform.position + new Vector3(0f, -150f, 0f));
         EngineHost.Advance(2f);
 
         Assert.Equal(60f, anchor.transform.localPosition.y, 1);
@@ -506,9 +492,9 @@ public class PlacingStepTests : StepTest
         EngineHost.Advance(2f);
         BakingTrayController tray = Tray();
 
-        DragAll(TrayItem(tray, "Strawberry"), new Vector3(0f, 150f, 0f));
+        Drag(TrayItem(tray, "Strawberry"), new Vector3(0f, 150f, 0f));
         Assert.False(next.gameObject.activeSelf);
-        DragAll(TrayItem(tray, "Banana"), new Vector3(0f, -50f, 0f));
+        Drag(TrayItem(tray, "Banana"), new Vector3(0f, -50f, 0f));
 
         ThreadController thread = RecipeManager.Instance.GetRecipeItem("Kebabs").GetComponent<ThreadController>();
         Assert.Equal(new[] { "Strawberry", "Banana" }, thread.ThreadingLaces.Select(l => l.ThreadableObjects.Single().ItemId));
@@ -527,15 +513,15 @@ public class PlacingStepTests : StepTest
         BakingTrayController tray = Tray();
         ThreadingLace[] laces = RecipeManager.Instance.GetRecipeItem("Kebabs").GetComponent<ThreadController>().ThreadingLaces.ToArray();
 
-        DragAll(TrayItem(tray, "Strawberry"), new Vector3(0f, 150f, 0f));
-        DragAll(TrayItem(tray, "Banana"), new Vector3(20f, 150f, 0f));
+        Drag(TrayItem(tray, "Strawberry"), new Vector3(0f, 150f, 0f));
+        Drag(TrayItem(tray, "Banana"), new Vector3(20f, 150f, 0f));
         Assert.Single(laces[0].ThreadableObjects);
         Assert.Empty(laces[1].ThreadableObjects);
         Assert.Single(Object.FindObjectsOfType<KebabThreadableObject>(), k => k.ThreadingController != null);
-        DragAll(TrayItem(tray, "Banana"), new Vector3(0f, -50f, 0f));
+        Drag(TrayItem(tray, "Banana"), new Vector3(0f, -50f, 0f));
         Assert.True(next.gameObject.activeSelf);
 
-        DragAll(laces[0].ThreadableObjects[0].transform.position, new Vector3(350f, 250f, 0f));
+        Drag(laces[0].ThreadableObjects[0].transform.position, new Vector3(350f, 250f, 0f));
 
         Assert.Empty(laces[0].ThreadableObjects);
         Assert.False(next.gameObject.activeSelf);
@@ -576,7 +562,7 @@ public class PlacingStepTests : StepTest
         EngineHost.Advance(2f);
         Assert.True(candy.GetComponent<BoxCollider>().enabled);
 
-        DragAll(candy.position, candy.position + new Vector3(0f, -200f, 0f));
+        Drag(candy.position, candy.position + new Vector3(0f, -200f, 0f));
         EngineHost.Advance(2f);
 
         Assert.Equal(20f, candy.localPosition.y, 1);
@@ -638,10 +624,10 @@ public class PlacingStepTests : StepTest
         MuffinCupDraggableItem[] cups = Object.FindObjectsOfType<MuffinCupDraggableItem>().OrderBy(c => c.transform.position.z).ToArray();
         Assert.Equal(2, cups.Length);
 
-        DragAll(cups[0].transform.position, new Vector3(-160f, 100f, 0f));
+        Drag(cups[0].transform.position, new Vector3(-160f, 100f, 0f));
         EngineHost.Advance(2f);
         Assert.DoesNotContain("GO_TO_BOWL_TRANSFER_RECIPE_STEP", Actions);
-        DragAll(cups[1].transform.position, new Vector3(-40f, 100f, 0f));
+        Drag(cups[1].transform.position, new Vector3(-40f, 100f, 0f));
         EngineHost.Advance(2f);
 
         Assert.All(cups, c => Assert.Same(plate.BowlContentController.CurrentBowlContent.transform, c.transform.parent));
@@ -664,7 +650,7 @@ public class PlacingStepTests : StepTest
         MuffinCupDraggableItem cup = Object.FindObjectsOfType<MuffinCupDraggableItem>().OrderBy(c => c.transform.position.z).First();
         Vector3 start = cup.transform.position;
 
-        DragAll(start, new Vector3(300f, 250f, 0f));
+        Drag(start, new Vector3(300f, 250f, 0f));
         EngineHost.Advance(1f);
 
         Assert.Equal(start, cup.transform.position);
@@ -713,7 +699,7 @@ public class PlacingStepTests : StepTest
 
         Tap(TrayItem(tray, "Cherry"));
         Assert.True(next.gameObject.activeSelf);
-        DragAll(TrayItem(tray, "Star"), new Vector3(80f, 20f, 0f));
+        Drag(TrayItem(tray, "Star"), new Vector3(80f, 20f, 0f));
 
         Assert.Equal(new[] { "Star", "Cherry" }, stage.StickersOnStage.Select(st => st.GetComponent<DroppedItem>().ItemId));
         // The dropped one stays where the dragged tray item was let go (the finger holds it off centre).
@@ -809,7 +795,7 @@ public class PlacingStepTests : StepTest
         RecipeItem snack = RecipeManager.Instance.GetRecipeItem("LunchBoxSnack");
         Assert.Equal(new Vector3(0.5f, 0.5f, 1f), lunchbox.transform.localScale);
 
-        DragAll(snack.transform.position, new Vector3(200f, 20f, 0f));
+        Drag(snack.transform.position, new Vector3(200f, 20f, 0f));
         EngineHost.Advance(2f);
 
         Assert.Equal(Vector3.one, lunchbox.transform.localScale);

@@ -34,7 +34,7 @@ public abstract class StepTest : GameTest
         RecipeManager manager = RecipeManager.Instance;
         manager.LoadRecipe(recipe);
         EngineHost.Frame();
-        while (!(manager.GetCurrentRecipeStep() is TStep))
+        for (int i = 0; i < manager.Recipe.NbRecipeSteps && !(manager.GetCurrentRecipeStep() is TStep); i++)
         {
             manager.GoToNextStep();
             EngineHost.Frame();
@@ -87,6 +87,7 @@ public abstract class StepTest : GameTest
         {
             EngineHost.Touch(Screen(to), TouchPhase.Ended);
         }
-        EngineHost.RunFrames(2);
+        // One touch of a finger a frame: the moves and the lift take their own frames.
+        EngineHost.RunFrames(moves + 2);
     }
 }

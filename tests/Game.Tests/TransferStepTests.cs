@@ -19,7 +19,7 @@ public class TransferStepTests : StepTest
     public void ApplianceSelectionTakesTheApplianceChosenInTheMenu()
     {
         ApplianceMenu menu = AddApplianceMenu();
-        PlainViewsExcept("ApplianceSelectionStepView");
+        PlainViewsExcept("ApplianceSelectionStepView", "ApplianceMenu");
         OpenStep<ApplianceSelectionRecipeStep>("Cupcake");
         Assert.Same(menu, FlowManager.Instance.CurrentView);
 
@@ -33,7 +33,7 @@ public class TransferStepTests : StepTest
     public void LunchboxApplianceSelectionTakesTheApplianceChosenInTheMenu()
     {
         ApplianceMenu menu = AddApplianceMenu();
-        PlainViewsExcept("LunchboxApplianceSelectionStepView");
+        PlainViewsExcept("LunchboxApplianceSelectionStepView", "ApplianceMenu");
         OpenStep<LunchboxApplianceSelectionRecipeStep>("Soup");
         Assert.Same(menu, FlowManager.Instance.CurrentView);
 
@@ -53,8 +53,7 @@ public class TransferStepTests : StepTest
         {
             InAppStore.Instance.SetPurchasedForTest("UnlockAllKitchenTools");
         }
-        AddApplianceMenu();
-        PlainViewsExcept("LunchboxApplianceSelectionStepView");
+        PlainViewsExcept("LunchboxApplianceSelectionStepView", "ApplianceMenu");
         PlayStep<LunchboxApplianceSelectionRecipeStep>("Soup");
 
         Assert.DoesNotContain("GO_TO_APPLIANCE_MENU", Actions);
@@ -75,29 +74,20 @@ public class TransferStepTests : StepTest
         Vector3 spoon = giver.m_Spoon.transform.position;
 
         Drag(spoon, Cup(receiver, 0), 10);
-        //S:a
-        EngineHost.Advance(0.5f);
-        //S:b
-        EngineHost.Advance(0.5f);
-        //S:c
-        EngineHost.Advance(0.5f);
-        //S:d
-        EngineHost.Advance(1.5f);
-        //S:e
+        EngineHost.Advance(3f);
         Assert.Equal(1, receiver.GetNumberOfRecipientsUnfilled());
         Assert.Equal(spoon, giver.m_Spoon.transform.position);
         Assert.Equal("GO_TO_SPOON_TRANSFER_RECIPE_STEP", Actions.Last());
+        // On its way to the second cup the spoon passes over the filled one.
         Drag(spoon, Cup(receiver, 1), 10);
-        //S:f
         EngineHost.Advance(3f);
-        //S:g
 
         Assert.Equal(0, receiver.GetNumberOfRecipientsUnfilled());
         Assert.Equal("GO_TO_BAKE_RECIPE_STEP", Actions.Last());
     }
 
     [Fact]
-    public void ASpoonReleasedAwayFromTheCupsGoesBackAndFillsNothing()
+    public void ASpoonReleasedAwayFromAnEmptyCupGoesBackAndFillsNothing()
     {
         BuildSpoonTransferScene();
         OpenStep<SpoonTransferRecipeStep>("Cupcake");
@@ -111,9 +101,13 @@ public class TransferStepTests : StepTest
         Assert.Equal(2, receiver.GetNumberOfRecipientsUnfilled());
         Assert.Equal(spoon, giver.m_Spoon.transform.position);
 
-        Drag(spoon, Cup(receiver, 1), 10);
+        Drag(spoon, Cup(receiver, 0), 10);
+        EngineHost.Advance(3f);
+        Drag(spoon, Cup(receiver, 0), 10);
         EngineHost.Advance(3f);
         Assert.Equal(1, receiver.GetNumberOfRecipientsUnfilled());
+        Assert.Equal(spoon, giver.m_Spoon.transform.position);
+        Assert.Equal("GO_TO_SPOON_TRANSFER_RECIPE_STEP", Actions.Last());
     }
 
     private static Vector3 Cup(SpoonBowlReceiver receiver, int index)
@@ -132,6 +126,7 @@ public class TransferStepTests : StepTest
 
         GameObject giver = Asset("Prefabs/GameScene/Bowl/SpoonBowl", typeof(BowlAndSpoon), typeof(MeshRenderer));
         giver.GetComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(200f, 200f, 0f));
+        WithContent(giver);
         GameObject spoon = Child(giver, "Spoon", new Vector3(0f, 120f, 0f), typeof(BakingTouchableObject), typeof(BoxCollider), typeof(SpoonTransferAnimation), typeof(Animation));
         spoon.GetComponent<BoxCollider>().size = new Vector3(60f, 100f, 1f);
         SpoonTransferAnimation animation = spoon.GetComponent<SpoonTransferAnimation>();
@@ -144,6 +139,7 @@ public class TransferStepTests : StepTest
 
         GameObject receiver = Asset("Prefabs/GameScene/Bowl/MuffinPlate", typeof(SpoonBowlReceiver), typeof(MeshRenderer));
         receiver.GetComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(300f, 100f, 0f));
+        WithContent(receiver);
         List<SpoonTransferAnchor> cups = new List<SpoonTransferAnchor>();
         for (int i = 0; i < 2; i++)
         {
@@ -284,21 +280,18 @@ public class TransferStepTests : StepTest
         tray.transform.position = new Vector3(0f, -300f, 0f);
     }
 
+    // A giving bowl: dragged by itself; its liquid pours while the device is tilted, for as long as
+    // its pour-in clip plays.
     private static GameObject PouringBowl(string path)
     {
         GameObject bowl = Asset(path, typeof(Bowl), typeof(BowlTransferController), typeof(BakingTouchableObject), typeof(BoxCollider), typeof(MeshRenderer));
         bowl.GetComponent<BoxCollider>().size = new Vector3(200f, 200f, 1f);
         bowl.GetComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(200f, 200f, 0f));
-        GameObject content = Child(bowl, "Mixture", Vector3.zero, typeof(DynamicLiquidMixture), typeof(Animation), typeof(PouringTilt), typeof(ParticleSystem));
-        DynamicLiquidMixture mixture = content.GetComponent<DynamicLiquidMixture>();
-        mixture.m_TransferParticleSystem = content.GetComponent<ParticleSystem>();
-        mixture.m_RefPath = Child(content, "RefPath", Vector3.zero, typeof(EdgeCollider2D)).GetComponent<EdgeCollider2D>();
-        mixture.m_RefPath.points = new[] { new Vector2(-100f, 80f), new Vector2(-80f, -80f) };
-        mixture.m_FacingPath = Child(content, "FacingPath", Vector3.zero, typeof(EdgeCollider2D)).GetComponent<EdgeCollider2D>();
-        mixture.m_FacingPath.points = new[] { new Vector2(100f, 80f), new Vector2(80f, -80f) };
-        mixture.m_RotationComponent = content.transform;
-        mixture.m_PouringTilt = content.GetComponent<PouringTilt>();
-        mixture.m_PouringAnimation = content.GetComponent<Animation>();
+        DynamicLiquidMixture mixture = Liquid<DynamicLiquidMixture>(bowl);
+        GameObject content = mixture.gameObject;
+        mixture.m_TransferParticleSystem = content.AddComponent<ParticleSystem>();
+        mixture.m_PouringTilt = content.AddComponent<PouringTilt>();
+        mixture.m_PouringAnimation = content.AddComponent<Animation>();
         mixture.m_PouringInAnimation = "PourIn";
         mixture.m_PouringOutAnimation = "PourOut";
         mixture.m_PouringAnimation.AddClip(new AnimationClip { length = 1f }, "PourIn");
@@ -311,6 +304,12 @@ public class TransferStepTests : StepTest
     {
         GameObject bowl = Asset(path, bowlType, typeof(BowlTransferController), typeof(MeshRenderer));
         bowl.GetComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(200f, 200f, 0f));
+        return WithContent(bowl);
+    }
+
+    // A bowl's content (every bowl has one).
+    private static GameObject WithContent(GameObject bowl)
+    {
         BowlContent content = Child(bowl, "Content", Vector3.zero, typeof(BowlContent)).GetComponent<BowlContent>();
         bowl.GetComponent<BowlContentController>().m_BowlContents.Add(content);
         return bowl;
@@ -322,6 +321,128 @@ public class TransferStepTests : StepTest
         Bowl bowl = (Bowl)RecipeManager.Instance.GetRecipeItem(id);
         bowl.AddIngredient("Milk", 1f);
         return bowl;
+    }
+
+    // ---------- slush pouring ----------
+
+    [Fact]
+    public void HoldingTheSlushButtonFillsTheGlassAndFinishesTheStep()
+    {
+        SlushContainer container = BuildSlushScene();
+        OpenStep<SlushPouringRecipeStep>("Soup");
+        EngineHost.Advance(2f);
+
+        EngineHost.Touch(Screen(container.transform.position), TouchPhase.Began);
+        EngineHost.Advance(10f);
+        Assert.InRange(Glass().CurrentMixtureRatio, 0.5f, 0.99f);
+        RunUntil(() => Glass().CurrentMixtureRatio >= 1f, 4f);
+        Assert.Equal("GO_TO_SLUSH_POURING_RECIPE_STEP", Actions.Last());
+        EngineHost.Advance(3f);
+
+        Assert.Equal("GO_TO_EMPTY_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void ReleasingTheSlushButtonEarlyLeavesTheGlassPartFullUntilItIsHeldAgain()
+    {
+        SlushContainer container = BuildSlushScene();
+        OpenStep<SlushPouringRecipeStep>("Soup");
+        EngineHost.Advance(2f);
+
+        EngineHost.Touch(Screen(container.transform.position), TouchPhase.Began);
+        EngineHost.Advance(5f);
+        EngineHost.Touch(Screen(container.transform.position), TouchPhase.Ended);
+        EngineHost.Advance(5f);
+        float partFull = Glass().CurrentMixtureRatio;
+        EngineHost.Advance(5f);
+        Assert.InRange(partFull, 0.3f, 0.6f);
+        Assert.Equal(partFull, Glass().CurrentMixtureRatio);
+        Assert.Equal("GO_TO_SLUSH_POURING_RECIPE_STEP", Actions.Last());
+
+        EngineHost.Touch(Screen(container.transform.position), TouchPhase.Began);
+        EngineHost.Advance(10f);
+        Assert.Equal("GO_TO_EMPTY_RECIPE_STEP", Actions.Last());
+    }
+
+    private static DynamicMixture Glass()
+    {
+        return (DynamicMixture)((Bowl)RecipeManager.Instance.GetRecipeItem("SlushGlass")).BowlContentController.CurrentBowlContent;
+    }
+
+    // The slush screen: the glass, the placeholder machine bowl that slides in, and the machine of
+    // the scene (one slush container with its hold button, its line to the nozzle, and the nozzle's
+    // line down into the glass).
+    private SlushContainer BuildSlushScene()
+    {
+        PlainViewsExcept("SlushPouringStepView");
+        GameObject view = Views["SlushPouringStepView"].gameObject;
+        GameObject setup = Child(view, "SceneSetup", Vector3.zero, typeof(SlushPouringSceneSetup));
+        setup.GetComponent<SlushPouringSceneSetup>().m_GlassAnchor = Child(setup, "GlassAnchor", new Vector3(150f, -200f, 0f)).transform;
+        Set(Views["SlushPouringStepView"], "m_SlushMachineAnchor", Child(view, "MachineAnchor", new Vector3(-150f, 0f, 0f)).transform);
+
+        GameObject glass = Asset("Prefabs/GameScene/Bowl/SlushGlass", typeof(SlushBowl), typeof(MeshRenderer));
+        glass.GetComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(100f, 150f, 0f));
+        glass.GetComponent<SlushBowl>().m_MixtureTop = Child(glass, "MixtureTop", new Vector3(0f, 50f, 0f)).transform;
+        SlushMixture slush = Liquid<SlushMixture>(glass);
+        slush.m_MovingBrushTarget = Child(slush.gameObject, "Brush", Vector3.zero).transform;
+        slush.m_SlushCanvas = Child(slush.gameObject, "Canvas", Vector3.zero, typeof(SlushCanvas)).GetComponent<SlushCanvas>();
+        slush.m_SlushCanvas.m_CreateCanvasTexture = false;
+        Set(slush, "m_LiquidTopAsset", Child(slush.gameObject, "Top", Vector3.zero, typeof(BudgeSprite)).GetComponent<BudgeSprite>());
+        glass.GetComponent<BowlContentController>().m_BowlContents.Add(slush);
+
+        GameObject machineBowl = Asset("Prefabs/GameScene/Bowl/SlushMachineBowl", typeof(SlushMachineBowl), typeof(MeshRenderer));
+        machineBowl.GetComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(200f, 200f, 0f));
+        WithContent(machineBowl);
+        Set(machineBowl.GetComponent<SlushMachineBowl>(), "m_SlushBowls", new List<Bowl> { WithContent(Child(machineBowl, "Tank", Vector3.zero, typeof(Bowl))).GetComponent<Bowl>() });
+
+        GameObject machine = Child(view, "SlushMachine", Vector3.zero, typeof(SlushMachineController));
+        machine.SetActive(false);
+        Set(Views["SlushPouringStepView"], "m_SlushMachineController", machine.GetComponent<SlushMachineController>());
+        GameObject nozzle = Child(machine, "Nozzle", new Vector3(150f, 100f, 0f), typeof(SlushOutputController), typeof(ParticleSystem));
+        SlushOutputController output = nozzle.GetComponent<SlushOutputController>();
+        output.m_ParticleSystem = nozzle.GetComponent<ParticleSystem>();
+        output.m_ParticleSystem.startSpeed = 500f;
+        SlushLine(output, nozzle.transform.position, new Vector3(150f, -150f, 0f));
+        Set(machine.GetComponent<SlushMachineController>(), "m_SlushOutputController", output);
+
+        GameObject tank = Child(machine, "Container", new Vector3(-250f, 150f, 0f), typeof(SlushContainer), typeof(UIButton), typeof(BoxCollider), typeof(SlushLineController));
+        tank.GetComponent<BoxCollider>().size = new Vector3(120f, 120f, 1f);
+        SlushContainer container = tank.GetComponent<SlushContainer>();
+        Set(container, "m_Button", tank.GetComponent<UIButton>());
+        Set(container, "m_Color", Color.red);
+        Set(container, "m_LineController", tank.GetComponent<SlushLineController>());
+        Set(container, "m_Mixture", Liquid<DynamicLiquidMixture>(tank));
+        SlushLine(tank.GetComponent<SlushLineController>(), tank.transform.position, nozzle.transform.position);
+        return container;
+    }
+
+    // A liquid content with its two side paths (160 high, 40 wider at the rim).
+    private static T Liquid<T>(GameObject container) where T : DynamicLiquidMixture
+    {
+        GameObject content = Child(container, "Liquid", Vector3.zero, typeof(T));
+        T liquid = content.GetComponent<T>();
+        liquid.m_RefPath = Child(content, "RefPath", Vector3.zero, typeof(EdgeCollider2D)).GetComponent<EdgeCollider2D>();
+        liquid.m_RefPath.points = new[] { new Vector2(-60f, 80f), new Vector2(-40f, -80f) };
+        liquid.m_FacingPath = Child(content, "FacingPath", Vector3.zero, typeof(EdgeCollider2D)).GetComponent<EdgeCollider2D>();
+        liquid.m_FacingPath.points = new[] { new Vector2(60f, 80f), new Vector2(40f, -80f) };
+        liquid.m_RotationComponent = content.transform;
+        return liquid;
+    }
+
+    // The moving slush line a line controller sends from one point to the next in half a second.
+    private static void SlushLine(SlushLineController controller, Vector3 from, Vector3 to)
+    {
+        GameObject segment = Asset("Test/SlushSegment" + controller.name, typeof(SlushLineRenderer));
+        GameObject line = Asset("Test/SlushLine" + controller.name, typeof(SlushLineMovementController));
+        Set(line.GetComponent<SlushLineMovementController>(), "m_MovingLinePrefab", segment.GetComponent<SlushLineRenderer>());
+        Set(controller, "m_LinePrefab", line);
+        Set(controller, "m_MovingLineParent", controller.transform);
+        Set(controller, "m_LineTime", 0.5f);
+        GameObject start = new GameObject("Start");
+        start.transform.position = from;
+        GameObject end = new GameObject("End");
+        end.transform.position = to;
+        Set(controller, "m_LinePoints", new List<Transform> { start.transform, end.transform });
     }
 
     // ---------- scene helpers ----------
@@ -367,11 +488,11 @@ public class TransferStepTests : StepTest
     }
 
     // The steps before the one played are passed with plain views in their place.
-    private void PlainViewsExcept(string keep)
+    private void PlainViewsExcept(params string[] keep)
     {
         foreach (string key in Views.Keys.ToList())
         {
-            if (key != keep)
+            if (!keep.Contains(key))
             {
                 GameObject go = new GameObject("Plain" + key);
                 go.SetActive(false);
@@ -405,7 +526,8 @@ public class TransferStepTests : StepTest
         return go;
     }
 
-    // The appliance menu popup and its two button prefabs (the standard one and the "Enhanced" one).
+    // The appliance menu popup (a view of the flow table) and its two button prefabs (the standard
+    // one and the "Enhanced" one).
     private ApplianceMenu AddApplianceMenu()
     {
         foreach (string name in new[] { "ApplianceButton", "ApplianceButtonEnhanced" })
@@ -413,11 +535,7 @@ public class TransferStepTests : StepTest
             GameObject button = Asset(RecipeAssetsLoader.PREFAB_ROOT + name, typeof(ApplianceButton), typeof(BoxCollider));
             button.GetComponent<BoxCollider>().size = new Vector3(150f, 150f, 1f);
         }
-        GameObject go = new GameObject("ApplianceMenu");
-        go.SetActive(false);
-        ApplianceMenu menu = go.AddComponent<ApplianceMenu>();
-        FlowManager.Instance.RegisterView("APPLIANCE_MENU", menu);
-        return menu;
+        return (ApplianceMenu)Views["ApplianceMenu"];
     }
 
     private static ApplianceButton MenuButton(ApplianceMenu menu, string appliance)

@@ -3,8 +3,8 @@ using UnityEngine;
 
 public class TouchableComponent
 {
-    // What touchables report to their observers about a touch. The upper-case and Touched/OffTouched
-    // names are other spellings the game reads for the same began/ended values.
+    // What touchables report to their observers about a touch. Touched/OffTouched are other
+    // spellings the game reads for the same began/ended values.
     public enum TouchableComponentState
     {
         TouchBegan,
@@ -12,9 +12,7 @@ public class TouchableComponent
         TouchEnded,
         TouchCancel,
         Touched = TouchBegan,
-        OffTouched = TouchEnded,
-        TOUCH_BEGAN = TouchBegan,
-        TOUCH_ENDED = TouchEnded
+        OffTouched = TouchEnded
     }
 
     private readonly ITouchable m_Touchable;
