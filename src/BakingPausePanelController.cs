@@ -6,8 +6,8 @@ using Object = UnityEngine.Object;
 /// panel prefab (Resources "Prefabs/GameScene/PausePanel") when first shown, and shows it only
 /// while the current step's RecipeStep.ShowPausePanel() allows it; the step screens show and hide
 /// it as steps open, and screens such as the appliance menu hide and show it again. Opening the
-/// panel pauses the game (PausePanel); when its home button starts the way out (the current view
-/// then quits the step), the panel is closed and the game resumed.
+/// panel pauses the game (PausePanel); closing it resumes the game, and when its home button starts
+/// the way out (the current view then quits the step), the panel is closed and the game resumed.
 /// </summary>
 public class BakingPausePanelController : Observer
 {
@@ -127,6 +127,12 @@ public class BakingPausePanelController : Observer
             && (PausePanel.ePanelEvent)args == PausePanel.ePanelEvent.START_CLOSING)
         {
             m_PausePanel.Close();
+            ResumeGame();
+        }
+        // The panel slid closed: the game goes on.
+        else if (m_PausePanel != null && (object)subject == (object)m_PausePanel && args is SidePanel.eState
+            && (SidePanel.eState)args == SidePanel.eState.CLOSED)
+        {
             ResumeGame();
         }
     }

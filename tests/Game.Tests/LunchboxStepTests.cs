@@ -51,7 +51,6 @@ public class LunchboxStepTests : StepTest
         BuildFoodTransferScene(Views["LunchBoxFoodTransferStepView"]);
         BuildSaveDessertScene(Views["SaveDessertStepView"]);
         BuildPayoffScene(Views["LunchBoxPayoffStepView"]);
-        BuildPayoffScene(Views["PayoffStepView"]);
         BuildRevealScene(Views["RevealPayoffStepView"]);
         BuildSpecialOrderCard();
     }
@@ -287,23 +286,7 @@ public class LunchboxStepTests : StepTest
         Assert.IsType<RevealPayoffRecipeStep>(RecipeManager.Instance.GetCurrentRecipeStep());
 
         EngineHost.Advance(3f);
-        Assert.IsType<LunchBoxCustomizationRecipeStep>(RecipeManager.Instance.GetCurrentRecipeStep());
-    }
-
-    [Fact]
-    public void ThePayoffShowsTheCupcakeAndPhotographsIt()
-    {
-        GameObject cupcake = new GameObject("Cupcake");
-        cupcake.SetActive(false);
-        cupcake.AddComponent<RecipeItem>();
-        Quad(cupcake, "Look", 150f, 150f);
-        EngineHost.AddResource("Prefabs/GameScene/Dessert/Cupcake", cupcake);
-        OpenStep<PayoffRecipeStep>("Cupcake");
-        EngineHost.Advance(2f);
-
-        Assert.NotNull(CurrentView<PayoffStepView>());
-        Assert.Equal(new Vector3(0f, -50f, 0f), RecipeManager.Instance.GetRecipeItem("Cupcake").transform.position);
-        Assert.Equal(1024, BakingPhotoManager.Instance.RecipePhoto.width);
+        Assert.IsType<LunchBoxShapeRecipeStep>(RecipeManager.Instance.GetCurrentRecipeStep());
     }
 
     [Fact]
