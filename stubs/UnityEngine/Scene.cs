@@ -80,6 +80,7 @@ namespace UnityEngine
             {
                 Component c = (Component)Activator.CreateInstance(type, true);
                 c.m_GameObject = go;
+                FillSerializedDefaults(c);
                 return c;
             }
             catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
@@ -645,6 +646,23 @@ namespace UnityEngine
                     if (!IsSerialized(f, t)) continue;
                     f.SetValue(dst, CloneValue(f.GetValue(src), map, 0));
                 }
+        }
+
+        // As Unity's serializer does for a new script, serialized strings, arrays and lists are never null.
+        static void FillSerializedDefaults(Component c)
+        {
+            for (Type t = c.GetType(); t != null && Array.IndexOf(s_EngineBases, t) < 0; t = t.BaseType)
+            {
+                if (t.Assembly == typeof(Object).Assembly && t.Namespace == "UnityEngine") continue;
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!IsSerialized(f, t) || f.GetValue(c) != null) continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(c, "");
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+                }
+            }
         }
 
         // Unity copies serialized fields: public or [SerializeField], not [NonSerialized]. The engine's own

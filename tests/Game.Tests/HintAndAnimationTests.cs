@@ -13,6 +13,14 @@ public class HintAndAnimationTests : StepTest
     private static readonly Vector3 CarrotPosition = new Vector3(0f, -3f, 0f);
     private static readonly Vector3 PotatoPosition = new Vector3(3f, -3f, 0f);
 
+    public HintAndAnimationTests()
+    {
+        // The inactivity managers that earlier tests left behind clear InactivityManager's instance
+        // when they are finalized: they go now, before this test makes its own.
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+    }
+
     #region Inactivity
 
     [Fact]
@@ -27,10 +35,10 @@ public class HintAndAnimationTests : StepTest
         Assert.NotNull(first);
         // The shake over, the next prompt comes after the first wait again.
         Assert.NotNull(AdvanceUntilShaking(ingredients, 7f, after: first));
-        Tap(ingredients.First(i => i.GetComponent<iTween>() == null).transform.position);
+        Tap(ingredients.First(i => !IsPrompting(i)).transform.position);
 
         Assert.Equal("GO_TO_INGREDIENT_CUTTING_RECIPE_STEP", Actions.Last());
-        Assert.All(ingredients, i => Assert.Null(i.GetComponent<iTween>()));
+        Assert.DoesNotContain(ingredients, IsPrompting);
         Assert.Null(AdvanceUntilShaking(ingredients, 15f));
     }
 
@@ -56,7 +64,7 @@ public class HintAndAnimationTests : StepTest
         for (int i = 0; i < 600; i++)
         {
             EngineHost.Advance(0.1f);
-            HashSet<InactivityObject> now = new HashSet<InactivityObject>(items.Where(o => o.GetComponent<iTween>() != null));
+            HashSet<InactivityObject> now = new HashSet<InactivityObject>(items.Where(IsPrompting));
             Assert.True(now.Count <= 1);
             picks.AddRange(now.Except(animating));
             animating = now;
@@ -67,7 +75,6 @@ public class HintAndAnimationTests : StepTest
         Assert.Equal(new[] { items[0], items[1], items[2] }, picks.Distinct().OrderBy(o => o.name));
 
         InactivityManager.Instance.StopAllInactivityObjects();
-        for (int i = 0; i < 150; i++) { EngineHost.Frame(); Console.WriteLine(Time.time + " " + string.Join(",", items.Take(3).Select(o => o.name + ":" + o.GetComponents<iTween>().Length))); }
         Assert.Null(AdvanceUntilShaking(items.Take(3).ToArray(), 15f));
     }
 
@@ -123,7 +130,7 @@ public class HintAndAnimationTests : StepTest
         for (float t = 0f; t < seconds; t += EngineHost.DefaultDeltaTime)
         {
             EngineHost.Frame();
-            InactivityObject animating = objects.FirstOrDefault(o => o != null && o.GetComponent<iTween>() != null);
+            InactivityObject animating = objects.FirstOrDefault(o => o != null && IsPrompting(o));
             if (animating == null)
             {
                 after = null;
@@ -134,6 +141,13 @@ public class HintAndAnimationTests : StepTest
             }
         }
         return null;
+    }
+
+    // Whether the object plays its idle shake or pulse (the tweens named "Inactivity").
+    private static bool IsPrompting(InactivityObject item)
+    {
+        FieldInfo name = typeof(iTween).GetField("m_Name", BindingFlags.Instance | BindingFlags.NonPublic);
+        return item.GetComponents<iTween>().Any(tween => (string)name.GetValue(tween) == "Inactivity");
     }
 
     // The soup's ingredient choice: a carrot and a potato, each with its idle prompt.
