@@ -24,6 +24,8 @@ public static class Program
         EngineHost.PersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LunchboxGame");
         EngineHost.Reset();
         BuildScene();
+        // The game's start creates each recipe's dynamic order (challenge).
+        DynamicOrderManager.Instance.Initialize();
         FlowManager flow = FlowManager.Instance;
         flow.ActionTriggered += (action, parameters) => Console.WriteLine(Describe(action, parameters, flow));
 

@@ -101,7 +101,7 @@ public class DynamicOrderRecipe
 
 		// The id joins the recipe name, the two-digit challenge index and the current time, e.g.
 		// "Cake_03_" plus the time for the fourth challenge.
-		SpecialOrder challenge = new SpecialOrder( m_Name + "_" + challengeLevel.ToString("00") + "_" + DateTime.Now , m_Name, string.Empty, false, null, nextChallenge.Reward, 0 );
+		SpecialOrder challenge = new SpecialOrder( m_Name + "_" + challengeLevel.ToString("00") + "_" + DateTime.Now , m_Name, string.Empty, false, new List<string>(), nextChallenge.Reward, 0 );
 		SpecialOrderRequest request = new SpecialOrderRequest( "Recipe", m_Name, DynamicOrderManager.Instance.RecipeIconPath, 0 );
 		challenge.AddRequest( request );
 

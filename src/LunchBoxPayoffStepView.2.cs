@@ -56,6 +56,14 @@ public class LunchBoxPayoffStepView<T> : PayoffStepView<T> where T : LunchBoxPay
         RecipeManager.Instance.NewlyCompletedSpecialOrder = m_SpecialOrder;
         RecipeManager.Instance.CompletedSpecialOrder = true;
 
+        // An order DynamicOrderManager made (named recipe_level_time, DynamicOrderRecipe.cs:104)
+        // is a challenge: completing it completes its level, unlocks its reward and makes the
+        // recipe's next order. The orders of SpecialOrders.xml (recipe_n) are not.
+        if (m_SpecialOrder.OrderName.Split('_').Length > 2)
+        {
+            DynamicOrderManager.Instance.CompleteOrder(m_SpecialOrder);
+        }
+
         if (m_SpecialOrderAnchor != null)
         {
             m_SpecialOrderItem = RecipeAssetsLoader.LoadAssetItem<SpecialOrderItem>(SPECIAL_ORDER_ITEM_PREFAB_NAME, string.Empty);

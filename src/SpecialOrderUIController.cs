@@ -119,12 +119,17 @@ public class SpecialOrderUIController : MonoBehaviour
         }
 
         /// <summary>
-        /// The friend shakes the head (an item refused, a locked gift chosen).
+        /// The friend shakes the head (an item refused, a locked gift chosen): the order is shown,
+        /// since the head is on its card.
         /// </summary>
         public void ShakeHead()
         {
-            LoadSpecialOrderItem();
-            if (m_SpecialOrderItem == null)
+            SpecialOrder specialOrder = GetCurrentSpecialOrder();
+            if (specialOrder != null)
+            {
+                ShowOrder(specialOrder);
+            }
+            if (m_SpecialOrderItem == null || !m_SpecialOrderItem.gameObject.activeSelf)
             {
                 return;
             }

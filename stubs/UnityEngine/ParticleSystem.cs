@@ -39,7 +39,8 @@ namespace UnityEngine
         public void Stop() { Stop(true); }
         public void Stop(bool withChildren)
         {
-            m_Playing = false; m_Paused = false; m_Time = 0f;
+            // A stop before the first frame wins over playOnAwake, as in Unity.
+            m_Playing = false; m_Paused = false; m_Time = 0f; m_AutoPlayed = true;
             if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) if (p != this) p.Stop(false);
         }
 

@@ -49,7 +49,14 @@ public abstract class GameTest : IDisposable
     {
         foreach (Type singleton in new[] { typeof(GalleryItemManager), typeof(SpecialOrderManager), typeof(DynamicOrderManager), typeof(InactivityManager) })
         {
-            singleton.GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            FieldInfo instance = singleton.GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static);
+            object old = instance.GetValue(null);
+            if (old != null)
+            {
+                // Their finalizers clear the static: a dropped manager must not clear a later test's one.
+                GC.SuppressFinalize(old);
+            }
+            instance.SetValue(null, null);
         }
         SpecialOrder.MaxRequests = (int)typeof(SpecialOrder).GetField("MAX_NB_REQUESTS", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).GetValue(null);
         RecipeManager.m_GalleryItemIndex = 0;

@@ -61,6 +61,7 @@ public class HintAndAnimationTests : StepTest
         // Each animation that starts is a pick: one every first wait and animation (about 5.8 s).
         List<InactivityObject> picks = new List<InactivityObject>();
         HashSet<InactivityObject> animating = new HashSet<InactivityObject>();
+        bool shook = false, pulsed = false;
         for (int i = 0; i < 600; i++)
         {
             EngineHost.Advance(0.1f);
@@ -68,11 +69,15 @@ public class HintAndAnimationTests : StepTest
             Assert.True(now.Count <= 1);
             picks.AddRange(now.Except(animating));
             animating = now;
+            shook |= items[0].transform.localPosition != Vector3.zero;
+            pulsed |= items[1].transform.localScale != Vector3.one;
+            Assert.Equal(Vector3.zero, items[1].transform.localPosition);
         }
 
         Assert.InRange(picks.Count, 9, 11);
         Assert.DoesNotContain(items[3], picks);
         Assert.Equal(new[] { items[0], items[1], items[2] }, picks.Distinct().OrderBy(o => o.name));
+        Assert.True(shook && pulsed);
 
         InactivityManager.Instance.StopAllInactivityObjects();
         Assert.Null(AdvanceUntilShaking(items.Take(3).ToArray(), 15f));
@@ -231,7 +236,489 @@ public class HintAndAnimationTests : StepTest
 
     #endregion
 
+    #region Hints
+
+    [Fact]
+    public void CyclingAnimationHint_PlaysItsCyclesThenWaitsItsIntervalAndPlaysAgainUntilStopped()
+    {
+        GameObject go = Inactive("Hint");
+        Animation animation = go.AddComponent<Animation>();
+        animation.playAutomatically = false;
+        AnimationClip clip = new AnimationClip { name = "Point", length = 1f, wrapMode = WrapMode.Loop };
+        // The clip tells the hint at the end of each cycle, as its animation event does.
+        clip.AddEvent(new AnimationEvent { functionName = "AnimationCycleComplete", time = 1f });
+        animation.clip = clip;
+        GameObject finger = Child(go.transform, "Finger", Vector3.zero);
+        CyclingAnimationHint hint = go.AddComponent<CyclingAnimationHint>();
+        Set(hint, "m_Hint", animation);
+        Set(hint, "m_AnimationCycles", 2);
+        Set(hint, "m_HintInterval", 3f);
+        go.SetActive(true);
+        Assert.False(go.activeSelf);
+
+        hint.StartAnimation();
+        EngineHost.Advance(1.9f);
+        Assert.True(animation.isPlaying);
+        Assert.True(finger.activeSelf);
+        EngineHost.Advance(0.2f);
+        Assert.False(animation.isPlaying);
+        Assert.False(finger.activeSelf);
+
+        // The interval does not count while the game is paused.
+        PauseManager.Instance.Pause();
+        EngineHost.Advance(4f);
+        Assert.False(animation.isPlaying);
+        PauseManager.Instance.Resume();
+        EngineHost.Advance(2.8f);
+        Assert.False(animation.isPlaying);
+        EngineHost.Advance(0.3f);
+        Assert.True(animation.isPlaying);
+        Assert.True(finger.activeSelf);
+
+        hint.StopAnimation();
+        EngineHost.Advance(10f);
+        Assert.False(animation.isPlaying);
+        Assert.False(finger.activeSelf);
+    }
+
+    [Fact]
+    public void PulsingHintAnimation_ShowsAndPulsesItsObjectOnlyBetweenStartAndStop()
+    {
+        GameObject go = Inactive("Hint");
+        GameObject pulse = Child(go.transform, "Pulse", Vector3.zero);
+        Animation animation = pulse.AddComponent<Animation>();
+        animation.playAutomatically = false;
+        animation.clip = new AnimationClip { name = "Pulse", length = 0.5f, wrapMode = WrapMode.Loop };
+        PulsingHintAnimation hint = go.AddComponent<PulsingHintAnimation>();
+        Set(hint, "m_Animation", animation);
+        go.SetActive(true);
+        EngineHost.RunFrames(2);
+        Assert.False(pulse.activeSelf);
+        Assert.Equal(0.5f, hint.m_AnimationDuration);
+
+        hint.StartAnimation();
+        EngineHost.Advance(2f);
+        Assert.True(pulse.activeSelf);
+        Assert.True(animation.IsPlaying("Pulse"));
+
+        hint.StopAnimation();
+        EngineHost.Frame();
+        Assert.False(pulse.activeSelf);
+        Assert.False(animation.isPlaying);
+    }
+
+    [Fact]
+    public void PulseHint_PulsesAroundTheScaleItHasWhenItStartsAndGoesBackToIt()
+    {
+        GameObject go = new GameObject("Item");
+        PulseHint pulse = go.AddComponent<PulseHint>();
+        // Placed at its size after it woke up, as a tray item is.
+        go.transform.localScale = new Vector3(2f, 2f, 2f);
+
+        pulse.StartPulsing();
+        List<float> scales = new List<float>();
+        for (int i = 0; i < 120; i++)
+        {
+            EngineHost.Frame();
+            scales.Add(go.transform.localScale.x);
+        }
+        pulse.StopPulsing();
+
+        Assert.InRange(scales.Max(), 2.19f, 2.2f);
+        Assert.InRange(scales.Min(), 1.8f, 1.81f);
+        Assert.Equal(new Vector3(2f, 2f, 2f), go.transform.localScale);
+    }
+
+    [Theory]
+    [InlineData(false, true, 40f, 0f)]
+    [InlineData(false, false, 0f, -30f)]
+    [InlineData(true, true, 40f, -30f)]
+    public void LunchboxLineHintArrow_TheArrowRunsFromTheStartTowardsTheEndAndStartsOver(bool diagonal, bool horizontal, float halfX, float halfY)
+    {
+        GameObject go = Inactive("LatchHint");
+        GameObject arrow = Child(go.transform, "Arrow", Vector3.zero);
+        LunchboxLineHintArrow hint = go.AddComponent<LunchboxLineHintArrow>();
+        hint.m_DiagonalLine = diagonal;
+        hint.m_HorizontalLine = horizontal;
+        Set(hint, "m_Arrow", arrow.transform);
+        Set(hint, "m_ArrowTail", Child(go.transform, "Tail", Vector3.zero).transform);
+        Set(hint, "m_EndPosition", Child(go.transform, "End", new Vector3(80f, -60f, 0f)).transform);
+        go.SetActive(true);
+        Assert.False(arrow.activeSelf);
+
+        hint.StartAnimation();
+        EngineHost.Advance(0.5f);
+        Assert.True(arrow.activeSelf);
+        AssertNear(new Vector3(halfX, halfY, 0f), arrow.transform.localPosition, 2.5f);
+        // A pass lasts a second; the next starts from the beginning.
+        EngineHost.Advance(0.75f);
+        AssertNear(new Vector3(halfX, halfY, 0f) * 0.5f, arrow.transform.localPosition, 2.5f);
+
+        hint.StopAnimation();
+        Assert.False(arrow.activeSelf);
+    }
+
+    [Fact]
+    public void NumberHintAnimation_TheOvenTimerShowsItsNumberWithSparklesThenHidesThemAndTellsItsObservers()
+    {
+        GameObject dial = Inactive("Dial");
+        NumberHintAnimation numbers = dial.AddComponent<NumberHintAnimation>();
+        numbers.m_Numbers = new[] { "15", "30", "45", "60" }.Select(n => Child(dial.transform, n, Vector3.zero)).ToList();
+        numbers.m_Sparkles = Child(dial.transform, "Sparkles", Vector3.zero);
+        dial.SetActive(true);
+        BakingConventionnalTimerHandle handle = new GameObject("Handle").AddComponent<BakingConventionnalTimerHandle>();
+        Set(handle, "m_NumberHintAnimation", numbers);
+        Heard heard = new Heard();
+        handle.RegisterObserver(heard);
+        EngineHost.Frame();
+        Assert.All(numbers.m_Numbers, n => Assert.False(n.activeSelf));
+
+        handle.Init(30f);
+        EngineHost.Advance(0.6f);
+        Assert.Equal(new[] { false, true, false, false }, numbers.m_Numbers.Select(n => n.activeSelf));
+        Assert.True(numbers.m_Sparkles.activeSelf);
+        Assert.Equal(new Vector3(0f, 0f, -1f), numbers.m_Sparkles.transform.localPosition);
+        Assert.Empty(heard.Args);
+
+        EngineHost.Advance(0.7f);
+        Assert.Equal(new object[] { BakingConventionnalTimerHandle.events.NUMBER_ANIMATION_OVER }, heard.Args);
+        Assert.False(numbers.m_Numbers[1].activeSelf);
+        Assert.False(numbers.m_Sparkles.activeSelf);
+    }
+
+    [Fact]
+    public void SprinklesHint_ItsParticlesCoverTheHintAndPlayOnlyBetweenStartAndStop()
+    {
+        Prefab(SprinklesHint.PARTICLES_HINT_PREFAB, typeof(ParticleSystem));
+        GameObject go = new GameObject("SprinklesHint");
+        go.transform.localScale = new Vector3(500f, 400f, 1f);
+        MeshRenderer area = go.AddComponent<MeshRenderer>();
+        SprinklesHint hint = go.AddComponent<SprinklesHint>();
+        EngineHost.Frame();
+        ParticleSystem particles = go.GetComponentInChildren<ParticleSystem>(true);
+        Assert.Equal(0f, area.material.color.a);
+        Assert.Equal(500f * 400f * SprinklesHint.EMISSION_RATIO, particles.emissionRate, 3);
+        Assert.Equal(SprinklesHint.LOCAL_POSITION, particles.transform.localPosition);
+        Assert.False(particles.isPlaying);
+
+        hint.StartAnimation();
+        Assert.True(particles.gameObject.activeSelf);
+        Assert.True(particles.isPlaying);
+
+        hint.StopAnimation();
+        Assert.False(particles.gameObject.activeSelf);
+        Assert.False(particles.isPlaying);
+    }
+
+    [Fact]
+    public void RevealCanvasHint_FadesInAndOutOverAndOverWhileActiveAndHoldsWhilePaused()
+    {
+        GameObject go = new GameObject("Hint");
+        MeshRenderer mask = go.AddComponent<MeshRenderer>();
+        RevealCanvasHint hint = go.AddComponent<RevealCanvasHint>();
+        Assert.False(mask.enabled);
+
+        hint.IsActive = true;
+        Assert.True(mask.enabled);
+        EngineHost.Advance(0.5f);
+        Assert.Equal(0.5f, mask.material.color.a, 1);
+        EngineHost.Advance(1f);
+        Assert.Equal(0.5f, mask.material.color.a, 1);
+        PauseManager.Instance.Pause();
+        EngineHost.Advance(3f);
+        Assert.Equal(0.5f, mask.material.color.a, 1);
+        PauseManager.Instance.Resume();
+        EngineHost.Advance(0.45f);
+        Assert.InRange(mask.material.color.a, 0f, 0.1f);
+        // Faded out, it fades in again.
+        EngineHost.Advance(0.6f);
+        Assert.Equal(0.5f, mask.material.color.a, 1);
+
+        hint.IsActive = false;
+        EngineHost.Advance(2f);
+        Assert.False(mask.enabled);
+        Assert.Equal(0f, mask.material.color.a);
+    }
+
+    private class Heard : IObserver
+    {
+        public readonly List<object> Args = new List<object>();
+
+        public void OnNotify(ISubject subject, object args)
+        {
+            Args.Add(args);
+        }
+    }
+
+    #endregion
+
+    #region Animations
+
+    [Fact]
+    public void UnityAnimation_ReportsTheEndOfItsClipOnceAndNotWhilePaused()
+    {
+        GameObject go = Inactive("Animated");
+        Animation animation = go.AddComponent<Animation>();
+        animation.playAutomatically = false;
+        animation.AddClip(new AnimationClip { length = 1f }, "Wave");
+        UnityAnimation unity = go.AddComponent<UnityAnimation>();
+        go.SetActive(true);
+        List<string> ended = new List<string>();
+        unity.m_OnAnimationEnd += ended.Add;
+
+        unity.Play("Missing");
+        unity.Play("Wave");
+        EngineHost.Advance(0.9f);
+        Assert.Empty(ended);
+        PauseManager.Instance.Pause();
+        EngineHost.Advance(1f);
+        Assert.Empty(ended);
+        PauseManager.Instance.Resume();
+        EngineHost.Advance(1f);
+
+        Assert.Equal(new[] { "Wave" }, ended);
+    }
+
+    [Fact]
+    public void UnityCycleAnimation_PlaysTheIntroThenCyclesUntilStopped()
+    {
+        GameObject go = Inactive("Animated");
+        Animation animation = go.AddComponent<Animation>();
+        animation.playAutomatically = false;
+        animation.AddClip(new AnimationClip { length = 0.5f }, "Intro");
+        animation.AddClip(new AnimationClip { length = 0.5f, wrapMode = WrapMode.Loop }, "Cycle");
+        UnityCycleAnimation cycle = go.AddComponent<UnityCycleAnimation>();
+        Set(cycle, "m_IntroClip", "Intro");
+        Set(cycle, "m_CycleClip", "Cycle");
+        go.SetActive(true);
+        List<string> ended = new List<string>();
+        cycle.m_OnAnimationEnd += ended.Add;
+
+        cycle.Play();
+        EngineHost.Advance(0.3f);
+        Assert.True(cycle.IsPlaying("Intro"));
+        EngineHost.Advance(3f);
+        Assert.True(cycle.IsPlaying("Cycle"));
+        Assert.Empty(ended);
+
+        cycle.Stop();
+        cycle.Play("Missing");
+        Assert.Equal(new[] { "Cycle", "Missing" }, ended);
+    }
+
+    [Fact]
+    public void BudgeAnimation_PlaysTheSpritesFirstClipAndReportsItsEnd()
+    {
+        GameObject go = Inactive("Sprite");
+        BudgeAnimatedSprite sprite = go.AddComponent<BudgeAnimatedSprite>();
+        sprite.AnimationData.AnimationClips.Add(SpriteClip("Blink", false));
+        BudgeAnimation budge = go.AddComponent<BudgeAnimation>();
+        go.SetActive(true);
+        List<string> ended = new List<string>();
+        budge.m_OnAnimationEnd += ended.Add;
+
+        budge.Play("Missing");
+        EngineHost.Advance(0.5f);
+        Assert.False(sprite.IsPlaying);
+        budge.Play();
+        Assert.True(sprite.IsPlaying);
+        EngineHost.Advance(0.5f);
+
+        Assert.False(sprite.IsPlaying);
+        Assert.Equal(new[] { "Blink" }, ended);
+    }
+
+    [Fact]
+    public void BudgeCycleAnimation_PlaysTheIntroThenCyclesUntilStoppedAndAMissingClipEndsAtOnce()
+    {
+        GameObject go = Inactive("Sprite");
+        BudgeAnimatedSprite sprite = go.AddComponent<BudgeAnimatedSprite>();
+        sprite.AnimationData.AnimationClips.Add(SpriteClip("Intro", false));
+        sprite.AnimationData.AnimationClips.Add(SpriteClip("Cycle", true));
+        BudgeCycleAnimation cycle = go.AddComponent<BudgeCycleAnimation>();
+        Set(cycle, "m_IntroClip", "Intro");
+        Set(cycle, "m_CycleClip", "Cycle");
+        go.SetActive(true);
+        List<string> ended = new List<string>();
+        cycle.m_OnAnimationEnd += ended.Add;
+
+        cycle.Play();
+        Assert.True(cycle.IsPlaying("Intro"));
+        EngineHost.Advance(2f);
+        Assert.True(cycle.IsPlaying("Cycle"));
+        Assert.True(sprite.IsPlaying);
+        Assert.Empty(ended);
+
+        cycle.Stop();
+        Assert.False(cycle.IsPlaying());
+        cycle.Play("Missing");
+        Assert.Equal(new[] { "Cycle", "Missing" }, ended);
+    }
+
+    [Fact]
+    public void HoverAnimation_BobsAroundWhereItStartsHoldsWhilePausedAndStaysWhereItStops()
+    {
+        GameObject go = new GameObject("BreadSlice");
+        HoverAnimation hover = go.AddComponent<HoverAnimation>();
+        go.transform.localPosition = new Vector3(1f, 2f, 0f);
+
+        hover.StartHovering(true);
+        List<float> heights = new List<float>();
+        for (int i = 0; i < 90; i++)
+        {
+            EngineHost.Frame();
+            heights.Add(go.transform.localPosition.y);
+        }
+        Assert.InRange(heights.Max(), 11.9f, 12f);
+        Assert.InRange(heights.Min(), -8f, -7.9f);
+        Assert.Equal(1f, go.transform.localPosition.x);
+
+        PauseManager.Instance.Pause();
+        Vector3 held = go.transform.localPosition;
+        EngineHost.Advance(1f);
+        Assert.Equal(held, go.transform.localPosition);
+        PauseManager.Instance.Resume();
+        EngineHost.Advance(0.1f);
+        hover.StopHovering();
+        Vector3 stopped = go.transform.localPosition;
+        EngineHost.Advance(1f);
+
+        Assert.Equal(stopped, go.transform.localPosition);
+    }
+
+    [Fact]
+    public void FloatingObject_AfterItsDelayDriftsFromPointToPointAroundWhereItWas()
+    {
+        GameObject go = Inactive("Cloud");
+        go.transform.localPosition = new Vector3(2f, 1f, 0f);
+        go.AddComponent<FloatingObject>();
+        Set(go.GetComponent<FloatingObject>(), "m_FloatingRadius", 0.5f);
+        go.SetActive(true);
+
+        PauseManager.Instance.Pause();
+        EngineHost.Advance(2f);
+        PauseManager.Instance.Resume();
+        EngineHost.Advance(0.9f);
+        Assert.Equal(new Vector3(2f, 1f, 0f), go.transform.localPosition);
+
+        HashSet<Vector3> places = new HashSet<Vector3>();
+        for (int i = 0; i < 300; i++)
+        {
+            EngineHost.Frame();
+            places.Add(go.transform.localPosition);
+            Assert.InRange(Vector3.Distance(go.transform.localPosition, new Vector3(2f, 1f, 0f)), 0f, 0.5001f);
+        }
+        Assert.True(places.Count > 100);
+    }
+
+    [Fact]
+    public void AnimateZAxisRotation_TheYardClockTurnsItsHandByItsAngleInItsTimeAndCallsBackOnce()
+    {
+        GameObject go = Inactive("MinuteHand");
+        SchoolYardContext.SchoolClock clock = go.AddComponent<SchoolYardContext.SchoolClock>();
+        Set(clock, "m_RotationAngle", 90f);
+        Set(clock, "m_UseFixedTime", true);
+        Set(clock, "m_AnimationTime", 2f);
+        go.SetActive(true);
+        List<GameObject> struck = new List<GameObject>();
+
+        clock.Play(struck.Add);
+        EngineHost.Advance(1f);
+        Assert.Equal(45f, go.transform.localEulerAngles.z, 0);
+        Assert.True(clock.IsAnimating);
+        // Longer frames overshoot the end: the last turn is cut to what was left.
+        EngineHost.RunFrames(50, 0.03f);
+
+        Assert.Equal(90f, go.transform.localEulerAngles.z, 1);
+        Assert.False(clock.IsAnimating);
+        Assert.Equal(new[] { go }, struck);
+    }
+
+    [Fact]
+    public void AnimateZAxisRotation_ClockwiseTurnsTheOtherWayAndAContinuousTurnNeverEnds()
+    {
+        GameObject clockwise = Inactive("Clockwise");
+        AnimateZAxisRotation turning = clockwise.AddComponent<AnimateZAxisRotation>();
+        Set(turning, "m_RotationAngle", 90f);
+        Set(turning, "m_UseFixedTime", true);
+        Set(turning, "m_Clockwise", true);
+        clockwise.SetActive(true);
+        GameObject wheel = Inactive("Wheel");
+        AnimateZAxisRotation spinning = wheel.AddComponent<AnimateZAxisRotation>();
+        Set(spinning, "m_StartOnAwake", true);
+        Set(spinning, "m_ContinuousRotation", true);
+        Set(spinning, "m_UseFixedTime", true);
+        Set(spinning, "m_AnimationTime", 4f);
+        wheel.SetActive(true);
+        int ends = 0;
+
+        turning.Animate(o => ends++);
+        EngineHost.Advance(3f);
+        Assert.Equal(270f, clockwise.transform.localEulerAngles.z, 1);
+        Assert.Equal(1, ends);
+        // A quarter turn a second, on and on.
+        Assert.Equal(270f, wheel.transform.localEulerAngles.z, 0);
+        Assert.True(spinning.IsAnimating);
+    }
+
+    [Fact]
+    public void PlayAnimationRandomly_PlaysWithinItsStartOffsetThenEveryTenToFifteenSecondsButNotWhilePaused()
+    {
+        GameObject go = new GameObject("Sticker");
+        Animation animation = go.AddComponent<Animation>();
+        animation.clip = new AnimationClip { name = "Wiggle", length = 1f };
+        go.AddComponent<PlayAnimationRandomly>();
+        List<float> plays = new List<float>();
+        bool wasPlaying = false;
+        Action watch = () =>
+        {
+            bool playing = animation.IsPlaying("Wiggle") && animation["Wiggle"].speed > 0f;
+            if (playing && !wasPlaying)
+            {
+                plays.Add(Time.time);
+            }
+            wasPlaying = playing;
+        };
+
+        for (int i = 0; i < 60 * 60; i++)
+        {
+            EngineHost.Frame();
+            watch();
+        }
+        PauseManager.Instance.Pause();
+        for (int i = 0; i < 60 * 30; i++)
+        {
+            EngineHost.Frame();
+            watch();
+        }
+
+        Assert.InRange(plays[0], 0f, 10.1f);
+        Assert.InRange(plays.Count, 4, 6);
+        Assert.All(plays.Zip(plays.Skip(1), (a, b) => b - a), gap => Assert.InRange(gap, 9.9f, 15.1f));
+        Assert.True(plays.Last() < 60.1f);
+    }
+
+    private static BudgeSpriteAnimationClip SpriteClip(string name, bool loop)
+    {
+        return new BudgeSpriteAnimationClip { ClipName = name, Frames = new List<string> { "a", "b", "c" }, FramesPerSecond = 10f, Loop = loop };
+    }
+
+    #endregion
+
     #region Helpers
+
+    // An object that wakes up when set active, once the fields the editor would set are given.
+    private static GameObject Inactive(string name)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        return go;
+    }
+
+    private static void AssertNear(Vector3 expected, Vector3 actual, float tolerance)
+    {
+        Assert.True(Vector3.Distance(expected, actual) <= tolerance, "expected " + expected + ", was " + actual);
+    }
 
     // A child object at that world position, touchable through a collider.
     private static GameObject Child(Transform parent, string name, Vector3 position)

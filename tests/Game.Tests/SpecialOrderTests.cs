@@ -1,0 +1,388 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// Special orders and challenges: the current order of a recipe shown in the step screens and its
+// popups, a request met by the item a step takes, the order completed at the recipe's end (the
+// next one unlocked, kept over a restart), and the dynamic orders the start makes (challenges by
+// level, items from the icon atlases, rewards unlocked). The sandwich is played through its bread
+// screen and its lunchbox payoff; the screens between them answer as plain views. The camera sees
+// the game's 1024 x 768 world units.
+public class SpecialOrderTests : StepTest
+{
+    private static readonly string[] PLAYED_SCREENS = { "BreadAddToAnchorStepView", "LunchBoxPayoffStepView" };
+
+    public SpecialOrderTests()
+    {
+        // The order managers' finalizers clear their static instance: the managers earlier tests
+        // dropped are finalized now, not in the middle of this test.
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+        DropOrderManagers();
+        Camera.main.orthographicSize = 384f;
+        foreach (string key in Views.Keys.Where(key => key != "IntroStepView" && !PLAYED_SCREENS.Contains(key)).ToList())
+        {
+            FlowManager.Instance.RegisterView(key, new GameObject("Bare" + key).AddComponent<View>());
+        }
+        Prefab("Prefabs/Cameras/InGamePhotoCamera", typeof(Camera));
+        BuildBreadScene();
+        BuildSpecialOrderCard();
+    }
+
+    // ---------- the order shown in the step screens and popups ----------
+
+    [Fact]
+    public void TheBreadTheOrderAsksForLightsItsStarOnTheOrderPanelAndInTheFirstSandwichNoOtherIsTaken()
+    {
+        Order("Sandwich_1").IsCompleted = true;
+        OpenStep<BreadAddToAnchorRecipeStep>("Sandwich");
+        EngineHost.Advance(2f);
+        Assert.Equal("Sandwich_2", RecipeManager.Instance.Recipe.CurrentSpecialOrder.OrderName);
+
+        Tap(TrayItem("WhiteBread"));
+        SpecialOrderItem card = SpecialOrderUIController.Instance.SpecialOrderUI.GetComponentInChildren<SpecialOrderItem>(true);
+        Assert.Null(BottomBread().Item);
+        Assert.True(card.gameObject.activeSelf);
+        Assert.True(card.GetComponent<Animation>().IsPlaying("ShakeHead"));
+        Assert.False(card.m_RequestContainers[0].m_CompletionStar.gameObject.activeSelf);
+
+        Tap(TrayItem("BrownBread"));
+        Assert.NotNull(BottomBread().Item);
+        Assert.True(card.gameObject.activeSelf);
+        SpecialOrderRequestItem request = card.m_RequestContainers[0];
+        Assert.Equal("BrownBread", request.RequestValue);
+        Assert.Equal("BrownBread", request.m_RequestIcon.GetComponent<BudgeSprite>().SpriteName);
+        Assert.NotNull(request.m_RequestIcon.GetComponent<BudgeSprite>().AtlasData);
+        Assert.True(request.m_CompletionStar.gameObject.activeSelf);
+
+        EngineHost.Advance(3.5f);
+        Assert.False(card.gameObject.activeSelf);
+    }
+
+    [Theory]
+    [InlineData("BrownBread", "SUCCESS")]
+    [InlineData("WhiteBread", "CLOSE")]
+    public void TheLunchboxOrderPopupFadesInTheStarsOfTheMetRequestsThenAnswers(string bread, string answer)
+    {
+        bool met = answer == "SUCCESS";
+        Order("Sandwich_1").IsCompleted = true;
+        SaveManager.Instance.Save("Sandwich_IsFirstTimeUserExperience", false);
+        OpenStep<BreadAddToAnchorRecipeStep>("Sandwich");
+        EngineHost.Advance(2f);
+        Tap(TrayItem(bread));
+        LunchboxSpecialOrdeScenePopup popup = LunchboxOrderPopup(out SidePanel panel, out SpecialOrderItemPause card);
+        BudgeSprite star = card.m_RequestContainers[0].m_CompletionStar;
+
+        popup.OnViewOpened();
+        EngineHost.Advance(1.3f);
+        Assert.Equal(SidePanel.eState.OPENED, panel.m_State);
+        Assert.Equal(met, star.gameObject.activeSelf);
+        if (met)
+        {
+            Assert.InRange(star.color.a, 0.2f, 0.8f);
+            Assert.DoesNotContain(answer, Actions);
+        }
+
+        EngineHost.Advance(2f);
+        Assert.Equal(answer, Actions.Last());
+    }
+
+    // ---------- requests met and orders completed ----------
+
+    [Theory]
+    [InlineData("BrownBread", true)]
+    [InlineData("WhiteBread", false)]
+    public void TheOrderACompletedOneUnlocksIsCompletedOnlyWithTheBreadItAsksForAndARestartKeepsBoth(string bread, bool completed)
+    {
+        // A sandwich made before: its order completed, and its first-time lesson over.
+        Order("Sandwich_1").IsCompleted = true;
+        SaveManager.Instance.Save("Sandwich_IsFirstTimeUserExperience", false);
+        Assert.False(Order("Sandwich_2").IsLocked);
+
+        PlaySandwich(bread);
+        Assert.Equal(completed, Order("Sandwich_2").IsCompleted);
+        Assert.Equal(completed, RecipeManager.Instance.NewlyCompletedSpecialOrder == Order("Sandwich_2"));
+        Assert.Equal(completed, LastParameters[RecipeManager.SPECIAL_ORDER_STATUS]);
+
+        Restart();
+        Assert.True(Order("Sandwich_1").IsCompleted);
+        Assert.False(Order("Sandwich_2").IsLocked);
+        Assert.Equal(completed, Order("Sandwich_2").IsCompleted);
+        Assert.Equal(completed ? null : "Sandwich_2", SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder("Sandwich")?.OrderName);
+    }
+
+    // ---------- dynamic orders (challenges) and rewards ----------
+
+    [Fact]
+    public void TheStartGivesEachRecipeTheChallengeOfItsFirstLevelAndARestartKeepsIt()
+    {
+        ChallengesOnly();
+        DynamicOrderManager.Instance.Initialize();
+
+        Assert.Equal(new[] { "Cupcake", "Kebabs", "Sandwich", "Soup" }, SpecialOrderManager.Instance.SpecialOrders.Select(order => order.Recipe).OrderBy(r => r));
+        SpecialOrder sandwich = SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder("Sandwich");
+        Assert.StartsWith("Sandwich_00_", sandwich.OrderName);
+        Assert.Equal("Lunchbox3", sandwich.RewardName);
+        Assert.Equal(new[] { "Recipe", "Bread" }, sandwich.Requests.Select(request => request.RequestType));
+        Assert.Equal(new[] { "RecipeIcons", "BreadIcons" }, sandwich.Requests.Select(request => request.IconPath));
+        Assert.Contains(sandwich.Requests[1].RequestValue, new[] { "WhiteBread", "BrownBread" });
+        Assert.Equal(new[] { "Recipe" }, SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder("Kebabs").Requests.Select(request => request.RequestType));
+
+        Restart();
+        ChallengesOnly();
+        DynamicOrderManager.Instance.Initialize();
+        SpecialOrder restored = SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder("Sandwich");
+        Assert.Equal(sandwich.OrderName, restored.OrderName);
+        Assert.Equal(sandwich.Requests.Select(request => request.RequestValue), restored.Requests.Select(request => request.RequestValue));
+        Assert.Equal("Lunchbox3", restored.RewardName);
+    }
+
+    [Fact]
+    public void ASandwichMadeAsTheChallengeAsksEarnsItsRewardAndBringsTheNextLevel()
+    {
+        ChallengesOnly();
+        DynamicOrderManager.Instance.Initialize();
+        SpecialOrder challenge = SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder("Sandwich");
+        Assert.False(RewardManager.IsAchievementComplete("Lunchbox3"));
+
+        PlaySandwich(challenge.Requests[1].RequestValue);
+
+        Assert.True(challenge.IsCompleted);
+        Assert.Same(challenge, RecipeManager.Instance.NewlyCompletedSpecialOrder);
+        Assert.True(RewardManager.IsAchievementComplete("Lunchbox3"));
+        SpecialOrder next = SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder("Sandwich");
+        Assert.StartsWith("Sandwich_01_", next.OrderName);
+        Assert.DoesNotContain(challenge, SpecialOrderManager.Instance.SpecialOrders);
+
+        Restart();
+        ChallengesOnly();
+        Assert.True(RewardManager.IsAchievementComplete("Lunchbox3"));
+        DynamicOrderManager.Instance.Initialize();
+        Assert.Equal(next.OrderName, SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder("Sandwich").OrderName);
+    }
+
+    [Fact]
+    public void AChallengeAsksForTheAtlasItemsLessIgnoredAndInactiveOnesAndForLockedOnesOnlyWhenItsLevelDoes()
+    {
+        ChallengesOnly();
+        Atlas("FillingIcons", "Ham", "Cheese", "Tuna", "Egg");
+        new GameObject("ActiveItemManager").AddComponent<ActiveItemManager>().m_InactiveItems.Add("Tuna");
+        LockedItems("{\"Egg\": [\"UnlockAllFillings\"]}");
+        EngineHost.AddResource("XML/Recipes/DynamicOrders", new TextAsset(
+            "<DynamicOrders recipeIconPath=\"RecipeIcons\">"
+            + "<ItemCategory name=\"Filling\" iconPath=\"FillingIcons\"><Ignore name=\"Cheese\"/></ItemCategory>"
+            + "<ItemCategory name=\"Bread\" iconPath=\"BreadIcons\"/>"
+            + "<Recipe name=\"Sandwich\"><Items><ItemCategory name=\"Filling\"/><ItemCategory name=\"Bread\"/></Items><Challenges>"
+            + "<Challenge level=\"1\" items=\"2\"/><Challenge level=\"2\" items=\"2\" lockedItems=\"1\"/></Challenges></Recipe>"
+            + "</DynamicOrders>"));
+        DynamicOrderManager.Instance.Initialize();
+
+        for (int order = 0; order < 10; order++)
+        {
+            SpecialOrder levelOne = SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder("Sandwich");
+            Assert.StartsWith("Sandwich_00_", levelOne.OrderName);
+            Assert.Equal(3, levelOne.Requests.Count);
+            Assert.All(levelOne.Requests.Skip(1), request => Assert.Contains(request.RequestValue, new[] { "Ham", "WhiteBread", "BrownBread" }));
+            DynamicOrderManager.Instance.ResetChallange("Sandwich");
+        }
+
+        DynamicOrderManager.Instance.CompleteOrder(SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder("Sandwich"));
+        SpecialOrder levelTwo = SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder("Sandwich");
+        Assert.StartsWith("Sandwich_01_", levelTwo.OrderName);
+        Assert.Equal(new[] { "Recipe", "Filling", "Bread" }, levelTwo.Requests.Select(request => request.RequestType));
+        Assert.Equal("Egg", levelTwo.Requests[1].RequestValue);
+
+        InAppStore.Instance.SetPurchasedForTest("UnlockAllFillings");
+        for (int order = 0; order < 10; order++)
+        {
+            DynamicOrderManager.Instance.ResetChallange("Sandwich");
+            Assert.Contains(SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder("Sandwich").Requests[1].RequestValue, new[] { "Ham", "Egg" });
+        }
+    }
+
+    // ---------- helpers ----------
+
+    private static SpecialOrder Order(string name)
+    {
+        return SpecialOrderManager.Instance.SpecialOrders.Single(order => order.OrderName == name);
+    }
+
+    // The challenges are the game's orders only when SpecialOrders.xml lists none.
+    private static void ChallengesOnly()
+    {
+        EngineHost.AddResource("XML/Recipes/SpecialOrders", new TextAsset("<orders/>"));
+    }
+
+    // The settings with this table of paid items (item -> the products that unlock it).
+    private static void LockedItems(string json)
+    {
+        JsonObject settings = JsonNode.Parse(File.ReadAllText(Path.Combine(EngineHost.ResourcesRoot, "Configuration.json"))).AsObject();
+        settings["LockedItems"] = JsonNode.Parse(json);
+        EngineHost.AddResource("Configuration", new TextAsset(settings.ToJsonString()));
+    }
+
+    // A placeholder icon atlas holding only its sprite names.
+    private static void Atlas(string iconPath, params string[] sprites)
+    {
+        GameObject atlas = new GameObject(iconPath);
+        atlas.AddComponent<BudgeSpriteAtlasData>().SpriteDataList = sprites.Select(sprite => new SpriteData { name = sprite }).ToList();
+        EngineHost.AddResource("SpriteCollections/Tray/Icons/" + iconPath, atlas);
+    }
+
+    // The game closed and opened again: the engine and the game's managers start over from the save.
+    private static void Restart()
+    {
+        EngineHost.Reset();
+        DropOrderManagers();
+    }
+
+    // Drops the order managers (kept from being finalized, which would clear the next instance).
+    private static void DropOrderManagers()
+    {
+        foreach (Type singleton in new[] { typeof(SpecialOrderManager), typeof(DynamicOrderManager) })
+        {
+            FieldInfo instance = singleton.GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static);
+            if (instance.GetValue(null) != null)
+            {
+                GC.SuppressFinalize(instance.GetValue(null));
+            }
+            instance.SetValue(null, null);
+        }
+    }
+
+    // Plays the sandwich from its bread screen: the bread tapped in the tray, then on to the
+    // lunchbox payoff, which ends the recipe.
+    private void PlaySandwich(string bread)
+    {
+        OpenStep<BreadAddToAnchorRecipeStep>("Sandwich");
+        EngineHost.Advance(2f);
+        Tap(TrayItem(bread));
+        Assert.Equal(bread, BottomBread().ItemId);
+        RecipeManager manager = RecipeManager.Instance;
+        while (!(manager.GetCurrentRecipeStep() is LunchBoxPayoffRecipeStep) && FlowManager.Instance.LastAction != "GO_TO_MAIN_MENU")
+        {
+            manager.GoToNextStep();
+            EngineHost.Frame();
+        }
+        EngineHost.Advance(1f);
+        Assert.Equal("GO_TO_MAIN_MENU", Actions.Last());
+    }
+
+    private static RecipeItemAnchor BottomBread()
+    {
+        return Object.FindObjectsOfType<RecipeItemAnchor>().Single(anchor => anchor.AnchorType == "BottomBreadAnchor");
+    }
+
+    private static Vector3 TrayItem(string itemId)
+    {
+        BakingTrayController tray = Object.FindObjectOfType<BakingTrayController>();
+        tray.transform.position = new Vector3(-300f, -300f, 0f);
+        return tray.TrayDataController.m_ScrollItemController.ItemContainers
+            .Select(c => c.GetComponent<ItemContainer>()).First(c => c.m_ItemId == itemId).transform.position;
+    }
+
+    // The bread screen: the sandwich's bottom bread anchor, the breads, and the listener that passes
+    // the added items on to the special order panel.
+    private void BuildBreadScene()
+    {
+        GameObject sandwich = new GameObject("Sandwich");
+        sandwich.SetActive(false);
+        sandwich.AddComponent<Dessert>();
+        GameObject anchor = Child(sandwich, "BottomBreadAnchor", Vector3.zero);
+        anchor.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+        Set(anchor.AddComponent<RecipeItemAnchor>(), "m_AnchorType", "BottomBreadAnchor");
+        EngineHost.AddResource("Prefabs/GameScene/Dessert/Sandwich", sandwich);
+        foreach (string bread in new[] { "WhiteBread", "BrownBread" })
+        {
+            GameObject prefab = new GameObject(bread);
+            prefab.SetActive(false);
+            EngineHost.AddResource("Prefabs/GameScene/AnchorItems/Breads/" + bread, prefab);
+        }
+
+        View view = Views["BreadAddToAnchorStepView"];
+        GameObject setupObject = Child(view.gameObject, "SceneSetup", Vector3.zero);
+        setupObject.AddComponent<AddToAnchorsSceneSetup>().m_AnchorContainerAnchor = Child(setupObject, "SandwichAnchor", new Vector3(0f, 120f, 0f)).transform;
+        GameObject next = Child(view.gameObject, "NextButton", new Vector3(450f, -330f, -10f));
+        next.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+        Set(view, "m_NextButton", next.AddComponent<UIButton>());
+        Child(view.gameObject, "SpecialOrderListener", Vector3.zero).AddComponent<CommonRecipeStepListener>();
+    }
+
+    // The special order card the panel shows: the friend's head that shakes, one request column
+    // (its icon and star) and the completion star.
+    private static void BuildSpecialOrderCard()
+    {
+        GameObject card = new GameObject("SpecialOrderItem");
+        card.SetActive(false);
+        SpecialOrderItem item = card.AddComponent<SpecialOrderItem>();
+        AnimationClip shake = new AnimationClip();
+        shake.length = 0.5f;
+        card.AddComponent<Animation>().AddClip(shake, "ShakeHead");
+        item.m_Star = Child(card, "Star", Vector3.zero);
+        item.m_RequestContainerSize = card.AddComponent<BoxCollider>();
+        item.m_RequestContainerSize.size = new Vector3(200f, 100f, 1f);
+        item.m_RequestContainers.Add(RequestColumn(card));
+        EngineHost.AddResource("Prefabs/GameScene/SpecialOrderItem", card);
+    }
+
+    private static SpecialOrderRequestItem RequestColumn(GameObject card)
+    {
+        SpecialOrderRequestItem request = Child(card, "Request", Vector3.zero).AddComponent<SpecialOrderRequestItem>();
+        request.m_RequestIcon = Child(request.gameObject, "Icon", Vector3.zero);
+        request.m_RequestIcon.AddComponent<BudgeSprite>();
+        request.m_CompletionStar = Child(request.gameObject, "Star", Vector3.zero).AddComponent<BudgeSprite>();
+        request.m_CompletionStar.gameObject.SetActive(false);
+        return request;
+    }
+
+    // The lunchbox's order popup: a side panel with its OK button and the order's card (one request
+    // column, its layouts for one and two requests).
+    private static LunchboxSpecialOrdeScenePopup LunchboxOrderPopup(out SidePanel panel, out SpecialOrderItemPause card)
+    {
+        GameObject popupObject = new GameObject("LunchboxOrderPopup");
+        popupObject.SetActive(false);
+        LunchboxSpecialOrdeScenePopup popup = popupObject.AddComponent<LunchboxSpecialOrdeScenePopup>();
+        panel = popupObject.AddComponent<SidePanel>();
+        GameObject cardObject = Child(popupObject, "Card", Vector3.zero);
+        card = cardObject.AddComponent<SpecialOrderItemPause>();
+        card.m_Star = Child(cardObject, "Star", Vector3.zero);
+        card.m_RequestContainerSize = cardObject.AddComponent<BoxCollider>();
+        card.m_RequestContainers.Add(RequestColumn(cardObject));
+        Set(card, "m_ItemRewardAnchors", new[] { "OneRequest", "TwoRequests" }.Select(name => Child(cardObject, name, Vector3.zero)).ToList());
+        GameObject ok = Child(popupObject, "OK", new Vector3(0f, -200f, 0f));
+        ok.AddComponent<BoxCollider>();
+        Set(popup, "m_OKButton", ok.AddComponent<UIButton>());
+        Set(popup, "m_Panel", panel);
+        Set(popup, "m_SpecialOrderItem", card);
+        popupObject.SetActive(true);
+        return popup;
+    }
+
+    private static GameObject Child(GameObject parent, string name, Vector3 localPosition)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        go.transform.localPosition = localPosition;
+        return go;
+    }
+
+    // Sets a field that the editor would have wired.
+    private static void Set(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null)
+            {
+                f.SetValue(target, value);
+                return;
+            }
+        }
+        throw new ArgumentException(target.GetType().Name + " has no field " + field);
+    }
+}
