@@ -4,7 +4,7 @@ using TelraTia.Extensions;
 
 /// <summary>
 /// Tap variant where each tap plays a particle drop; further taps are blocked until the particle
-/// animation reports back to idle.
+/// animation reports its add clip ended.
 /// </summary>
 public class TappableParticleIngredientObject : TappableIngredientObject
 {
@@ -31,8 +31,8 @@ public class TappableParticleIngredientObject : TappableIngredientObject
                 {
                     if (IsAllTapDone())
                     {
-                        // On the final tap the state change waits for the particles to return to
-                        // idle instead of happening in OnAllIngredientTapped.
+                        // On the final tap the state change waits for the particles' add clip to
+                        // end instead of happening in OnAllIngredientTapped.
                         UpdateToNextState(m_IsMarkedAsHiding ? eIngredientObjectState.NONE : eIngredientObjectState.EXIT);
                     }
                     else
