@@ -69,6 +69,7 @@ public class RecipeStepView<T> : View where T : RecipeStep
     private bool m_EndRecipeOnClose = false;
     private bool m_IsPromptRunning = false;
     private float m_PromptTimer = 0f;
+    private List<RecipeItem> m_RegisteredItems = new List<RecipeItem>();
     private eStateId m_State = eStateId.CLOSED;
     #endregion
 
@@ -203,6 +204,7 @@ public class RecipeStepView<T> : View where T : RecipeStep
         m_IsPromptRunning = false;
         m_CurrentApplianceTool = null;
         m_ItemsForTelemetry.Clear();
+        m_RegisteredItems.Clear();
         m_ItemPositionner.DestroyAllItems();
 
         // The step's components must exist before LoadStep and OnStepViewLoaded look them up.
@@ -537,7 +539,9 @@ public class RecipeStepView<T> : View where T : RecipeStep
         RecipeManager.Instance.OnStepClosing();
 
         m_IsHidingItems = true;
-        m_ItemPositionner.OnStepChange(m_StepState != eStepState.GOING_TO_PREVIOUS);
+        bool goingToNextStep = m_StepState != eStepState.GOING_TO_PREVIOUS;
+        KeepItemsOfStepOpenedAfter(goingToNextStep);
+        m_ItemPositionner.OnStepChange(goingToNextStep);
     }
 
     protected virtual void Reset()
@@ -662,11 +666,39 @@ public class RecipeStepView<T> : View where T : RecipeStep
         }
         item.SetupRecipeItem(position, scale, displayFromLeftSide, true, true, shouldMove);
         m_ItemPositionner.RegisterItem(item);
+        if (!m_RegisteredItems.Contains(item))
+        {
+            m_RegisteredItems.Add(item);
+        }
     }
 
     protected void UnregisterRecipeItem(RecipeItem item)
     {
         m_ItemPositionner.UnregisterItem(item);
+        m_RegisteredItems.Remove(item);
+    }
+
+    /// <summary>
+    /// The items of this view that the step opened next (or back) also uses are not slid out: that
+    /// step's view registers them again and slides them to its own places. This view's slide-out
+    /// starts a frame after that view's slide-in and would cancel it (the newer tween of an object
+    /// wins), leaving that view opening for ever.
+    /// </summary>
+    private void KeepItemsOfStepOpenedAfter(bool goingToNextStep)
+    {
+        RecipeStep step = GetStepOpenedAfter(goingToNextStep);
+        if (step == null)
+        {
+            return;
+        }
+        foreach (RecipeItem item in m_RegisteredItems)
+        {
+            if (item != null && step.IsUsingComponent(item.ItemID))
+            {
+                item.SetupRecipeItem(item.DisplayPosition, item.DisplayScale, item.DisplayFromLeftSide,
+                    item.ShouldHideOnPrevious && goingToNextStep, item.ShouldHideOnNextStep && !goingToNextStep, item.ShouldMove);
+            }
+        }
     }
     #endregion
 
@@ -1007,6 +1039,27 @@ public class RecipeStepView<T> : View where T : RecipeStep
         {
             BakingPausePanelController.Instance.Hide();
         }
+    }
+
+    /// <summary>
+    /// The step RecipeManager opens when this one is left forward (the next one whose requirements
+    /// are met) or back (the one before, passing over those skipped on previous); null for none.
+    /// </summary>
+    private RecipeStep GetStepOpenedAfter(bool goingToNextStep)
+    {
+        Recipe recipe = RecipeManager.Instance.Recipe;
+        if (recipe == null || m_RecipeStep == null)
+        {
+            return null;
+        }
+        int index = m_RecipeStep.StepIndex + (goingToNextStep ? 1 : -1);
+        RecipeStep step = recipe.GetRecipeStep(index);
+        while (step != null && (goingToNextStep ? !step.AreRequirementsMet() : step.ShouldSkipStepOnPrevious() && index > 0))
+        {
+            index += goingToNextStep ? 1 : -1;
+            step = recipe.GetRecipeStep(index);
+        }
+        return step;
     }
 
     /// <summary>

@@ -10,17 +10,15 @@ public class ApplianceStepTests : StepTest
 {
     public ApplianceStepTests()
     {
-        // The game's scenes frame the screen in pixels (CafeteriaZoom's default camera size, 384):
-        // its distances (the crank's 2-unit move threshold, tool speeds) are in those units.
-        Camera.main.orthographicSize = 384f;
+        CameraInScreenPoints();
 
         // The appliance menu's button prefabs, the plain and the enhanced one: boxes 150 wide.
         foreach (string prefab in new[] { "ApplianceButton", "ApplianceButtonEnhanced" })
         {
-            GameObject root = PrefabRoot(prefab);
+            GameObject root = InactiveObject(prefab);
             root.AddComponent<BoxCollider>().size = new Vector3(150f, 150f, 1f);
             root.AddComponent<ApplianceButton>();
-            Publish(RecipeAssetsLoader.PREFAB_ROOT + prefab, root);
+            EngineHost.AddResource(RecipeAssetsLoader.PREFAB_ROOT + prefab, root);
         }
     }
 
@@ -111,7 +109,7 @@ public class ApplianceStepTests : StepTest
     // controller that runs the mixing tool in it; when it explodes, its spill animation and flash.
     private static void MixingBowl(bool explodes)
     {
-        GameObject root = PrefabRoot("MixingBowl");
+        GameObject root = InactiveObject("MixingBowl");
         Sprite(root, new Vector3(400f, 200f, 1f));
         Bowl bowl = root.AddComponent<Bowl>();
         bowl.m_AddIngredientAnchor = Child(root, "AddIngredientAnchor", new Vector3(0f, 150f, 0f)).transform;
@@ -125,7 +123,7 @@ public class ApplianceStepTests : StepTest
         controller.m_ExplosionOnFail = explodes;
         controller.m_ExplosionAnimation = Child(root, "Explosion").AddComponent<Animation>();
         controller.m_FlashAnimation = Child(root, "Flash").AddComponent<BakingFlash>();
-        Publish(RecipeAssetsLoader.PREFAB_ROOT + "Bowl/MixingBowl", root);
+        EngineHost.AddResource(RecipeAssetsLoader.PREFAB_ROOT + "Bowl/MixingBowl", root);
     }
 
     // A volume of the mixture, 300 wide, as full when empty (the batter is in the bowl).
@@ -147,16 +145,16 @@ public class ApplianceStepTests : StepTest
     // The hand mixer: the finger drags it by a handle around its tip.
     private static void MixingToolPrefab()
     {
-        GameObject root = PrefabRoot("MixingTool");
+        GameObject root = InactiveObject("MixingTool");
         GameObject sprite = Sprite(root, new Vector3(40f, 200f, 1f));
         MixingTool tool = root.AddComponent<MixingTool>();
         tool.m_ToolSprite = sprite.AddComponent<BudgeSprite>();
         tool.m_FadingStartAnchor = Child(root, "FadingStart", new Vector3(0f, 50f, 0f)).transform;
         root.AddComponent<BoxCollider>().size = new Vector3(80f, 80f, 1f);
         tool.m_TouchableObject = root.AddComponent<BakingTouchableObject>();
-        Set(tool, "m_SubjectsList", new List<Subject> { tool.m_TouchableObject });
+        SetField(tool, "m_SubjectsList", new List<Subject> { tool.m_TouchableObject });
         tool.m_UseFading = false; // its picture is not clipped into the batter
-        Publish(RecipeAssetsLoader.PREFAB_ROOT + "MixingTool", root);
+        EngineHost.AddResource(RecipeAssetsLoader.PREFAB_ROOT + "MixingTool", root);
     }
 
     // ---- Bake
@@ -332,8 +330,8 @@ public class ApplianceStepTests : StepTest
         Blender();
         BlenderBasePrefab<T>(typeof(T).Name);
         GameObject view = Views["BlendStepView"].gameObject;
-        Set(Child(view, "SceneSetup").AddComponent<BlendSceneSetup>(), "m_BowlAnchor", Child(view, "BowlAnchor", new Vector3(-300f, 0f, 0f)).transform);
-        Set(view.GetComponent<BlendStepView>(), "m_BlenderBaseAnchor", Child(view, "BaseAnchor", new Vector3(0f, -150f, 0f)).transform);
+        SetField(Child(view, "SceneSetup").AddComponent<BlendSceneSetup>(), "m_BowlAnchor", Child(view, "BowlAnchor", new Vector3(-300f, 0f, 0f)).transform);
+        SetField(view.GetComponent<BlendStepView>(), "m_BlenderBaseAnchor", Child(view, "BaseAnchor", new Vector3(0f, -150f, 0f)).transform);
         Open<BlendRecipeStep>("Soup");
         ChooseAppliance(typeof(T).Name);
         EngineHost.Advance(4f); // the base slides in, the jug and then the lid go onto it
@@ -364,19 +362,19 @@ public class ApplianceStepTests : StepTest
     // The soup's blender jug: a bowl whose content controller drives the blend.
     private static void Blender()
     {
-        GameObject root = PrefabRoot("Blender");
+        GameObject root = InactiveObject("Blender");
         Sprite(root, new Vector3(150f, 200f, 1f));
         BlenderContentController controller = root.AddComponent<BlenderContentController>();
-        Set(controller, "m_BlenderLayerController", root.AddComponent<BlenderLayerController>());
+        SetField(controller, "m_BlenderLayerController", root.AddComponent<BlenderLayerController>());
         controller.m_BowlContents.Add(Child(root, "Content").AddComponent<BowlContent>());
-        Publish(RecipeAssetsLoader.PREFAB_ROOT + "Bowl/Blender", root);
+        EngineHost.AddResource(RecipeAssetsLoader.PREFAB_ROOT + "Bowl/Blender", root);
     }
 
     // A blender base: the anchors the jug and its lid go to, and its control (the crank's handle, or
     // the button) with a collider.
     private static void BlenderBasePrefab<T>(string name) where T : BlenderBase
     {
-        GameObject root = PrefabRoot(name);
+        GameObject root = InactiveObject(name);
         T blender = root.AddComponent<T>();
         Sprite(root, new Vector3(250f, 200f, 1f));
         blender.m_BlenderAnchor = Child(root, "BlenderAnchor", new Vector3(0f, 100f, 0f)).transform;
@@ -389,14 +387,14 @@ public class ApplianceStepTests : StepTest
         {
             manual.m_CrankingBehaviour = control.AddComponent<CrankingBehaviour>();
             manual.m_CrankingBehaviour.m_CenterPositionAnchor = root.transform;
-            Set(manual, "m_SubjectsList", new List<Subject> { manual.m_CrankingBehaviour });
+            SetField(manual, "m_SubjectsList", new List<Subject> { manual.m_CrankingBehaviour });
         }
         AutomaticBlender automatic = blender as AutomaticBlender;
         if (automatic != null)
         {
             automatic.m_BlendingButton = control.AddComponent<UIButton>();
         }
-        Publish(RecipeAssetsLoader.PREFAB_ROOT + name, root);
+        EngineHost.AddResource(RecipeAssetsLoader.PREFAB_ROOT + name, root);
     }
 
     // ---- helpers
@@ -409,12 +407,7 @@ public class ApplianceStepTests : StepTest
         Dictionary<string, string> flow = System.Xml.Linq.XDocument.Load(System.IO.Path.Combine(EngineHost.ResourcesRoot, "Flow.xml")).Root
             .Elements("action").Where(a => a.Attribute("view") != null).ToDictionary(a => (string)a.Attribute("name"), a => (string)a.Attribute("view"));
         string[] keep = { flow["GO_TO_" + BakingEnums.AssetNameToEnum(typeof(TStep).Name)], flow[RecipeStepView<RecipeStep>.APPLIANCE_MENU_ACTION] };
-        foreach (string key in Views.Keys.Where(k => !keep.Contains(k)).ToList())
-        {
-            GameObject plain = new GameObject("Plain" + key);
-            plain.SetActive(false);
-            FlowManager.Instance.RegisterView(key, plain.AddComponent<View>());
-        }
+        PlainViewsExcept(keep);
         return OpenStep<TStep>(recipe);
     }
 
@@ -444,29 +437,29 @@ public class ApplianceStepTests : StepTest
     // the returned world point), and the space and anchor the food sits on.
     private static Vector3 PushButtonAppliance<T>(string name, bool tap = false) where T : PushButtonApplianceTool
     {
-        GameObject root = PrefabRoot(name);
+        GameObject root = InactiveObject(name);
         T tool = root.AddComponent<T>();
         Type mechanic = typeof(PushButtonApplianceTool).GetField("m_Mechanic", BindingFlags.Instance | BindingFlags.NonPublic).FieldType;
-        Set(tool, "m_Mechanic", Enum.Parse(mechanic, tap ? "TAP" : "HOLD"));
+        SetField(tool, "m_Mechanic", Enum.Parse(mechanic, tap ? "TAP" : "HOLD"));
         GameObject meterObject = Child(root, "Meter");
         PushButtonApplianceToolMeter meter = meterObject.AddComponent<PushButtonApplianceToolMeter>();
-        Set(meter, "m_Needle", Child(meterObject, "Needle").transform);
-        Set(meter, "m_MinAnchor", Child(meterObject, "Min").transform);
-        Set(meter, "m_MaxAnchor", Child(meterObject, "Max", new Vector3(0f, 100f, 0f)).transform);
+        SetField(meter, "m_Needle", Child(meterObject, "Needle").transform);
+        SetField(meter, "m_MinAnchor", Child(meterObject, "Min").transform);
+        SetField(meter, "m_MaxAnchor", Child(meterObject, "Max", new Vector3(0f, 100f, 0f)).transform);
         GameObject buttonObject = Child(root, "Button", new Vector3(300f, -200f, 0f));
         buttonObject.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
         UIButton button = buttonObject.AddComponent<UIButton>();
         BoxCollider space = Child(root, "DessertSpace").AddComponent<BoxCollider>();
         space.size = new Vector3(400f, 300f, 1f);
-        Set(tool, "m_Meter", meter);
-        Set(tool, "m_ActivationButton", button);
-        Set(tool, "m_DessertSpace", space);
-        Set(tool, "m_DessertAnchor", Child(root, "DessertAnchor").transform);
+        SetField(tool, "m_Meter", meter);
+        SetField(tool, "m_ActivationButton", button);
+        SetField(tool, "m_DessertSpace", space);
+        SetField(tool, "m_DessertAnchor", Child(root, "DessertAnchor").transform);
         if (tool is Boiler)
         {
-            Set(tool, "m_Hint", Child(root, "Hint").AddComponent<HintAnimation>());
+            SetField(tool, "m_Hint", Child(root, "Hint").AddComponent<HintAnimation>());
         }
-        Publish(RecipeAssetsLoader.PREFAB_ROOT + name, root);
+        EngineHost.AddResource(RecipeAssetsLoader.PREFAB_ROOT + name, root);
         return buttonObject.transform.position;
     }
 
@@ -483,21 +476,6 @@ public class ApplianceStepTests : StepTest
 
     // ---- prefab building: what the editor saves with a prefab
 
-    private static GameObject PrefabRoot(string name)
-    {
-        GameObject root = new GameObject(name);
-        root.SetActive(false);
-        return root;
-    }
-
-    private static GameObject Child(GameObject parent, string name, Vector3 position = default)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        child.transform.localPosition = position;
-        return child;
-    }
-
     // The item's picture: a renderer of that size on a child.
     private static GameObject Sprite(GameObject item, Vector3 size)
     {
@@ -505,48 +483,5 @@ public class ApplianceStepTests : StepTest
         sprite.transform.localScale = size;
         sprite.AddComponent<MeshRenderer>();
         return sprite;
-    }
-
-    // Sets a serialized field, as the inspector does.
-    private static void Set(object target, string field, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-        throw new ArgumentException(target.GetType() + " has no field " + field);
-    }
-
-    // Serialized strings and arrays are never null in a saved prefab: empty when not set.
-    private static void Publish(string path, GameObject root)
-    {
-        foreach (MonoBehaviour behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))
-        {
-            for (Type type = behaviour.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
-            {
-                foreach (FieldInfo info in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    bool serialized = info.IsPublic || info.IsDefined(typeof(SerializeField), false);
-                    if (!serialized || info.GetValue(behaviour) != null)
-                    {
-                        continue;
-                    }
-                    if (info.FieldType == typeof(string))
-                    {
-                        info.SetValue(behaviour, string.Empty);
-                    }
-                    else if (info.FieldType.IsArray)
-                    {
-                        info.SetValue(behaviour, Array.CreateInstance(info.FieldType.GetElementType(), 0));
-                    }
-                }
-            }
-        }
-        EngineHost.AddResource(path, root);
     }
 }

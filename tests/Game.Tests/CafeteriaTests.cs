@@ -59,8 +59,7 @@ public class CafeteriaTests : StepTest
     private static Cafeteria Build()
     {
         Cafeteria c = new Cafeteria();
-        GameObject root = new GameObject("MAIN_MENU");
-        root.SetActive(false);
+        GameObject root = InactiveObject("MAIN_MENU");
         c.View = root.AddComponent<CafeteriaView>();
         c.Food = Child(root, "FoodObjects", Vector3.zero);
         c.Window = Child(root, "Window", Vector3.zero);
@@ -138,8 +137,7 @@ public class CafeteriaTests : StepTest
 
     private static T State<T>(GameObject context, eCafeteriaStateId id) where T : CafeteriaState
     {
-        GameObject go = new GameObject(id.ToString());
-        go.SetActive(false);
+        GameObject go = InactiveObject(id.ToString());
         go.transform.parent = context.transform;
         T state = go.AddComponent<T>();
         state.m_CafeteriaStateId = id;
@@ -293,8 +291,7 @@ public class CafeteriaTests : StepTest
     public void AFinishedRecipeHandsOverItsLunchboxAndGoesToTheSchoolYard()
     {
         Cafeteria c = Build();
-        GameObject shape = new GameObject("Shape1");
-        shape.SetActive(false);
+        GameObject shape = InactiveObject("Shape1");
         SelneRen textures = shape.AddComponent<SelneRen>();
         textures.m_ScalingParent = shape.transform;
         SetField(textures, "m_SurfaceTexture", Child(shape, "Surface", Vector3.zero).AddComponent<MeshRenderer>());
@@ -501,8 +498,7 @@ public class CafeteriaTests : StepTest
         {
             InAppStore.Instance.SetPurchasedForTest(PackDefinitionData.NorleRiaClubSandwich.ProductId);
         }
-        GameObject box = new GameObject(GiftSetter.GIFTBOX_PATH);
-        box.SetActive(false);
+        GameObject box = InactiveObject(GiftSetter.GIFTBOX_PATH);
         HKGiftBox giftBox = box.AddComponent<HKGiftBox>();
         giftBox.m_BowAnchor = Child(box, "Bow", Vector3.zero).AddComponent<BudgeSprite>();
         giftBox.m_BoxAnchor = Child(box, "Box", Vector3.zero).AddComponent<BudgeSprite>();
@@ -511,8 +507,7 @@ public class CafeteriaTests : StepTest
         box.SetActive(true);
         EngineHost.AddResource("Prefabs/Cafeteria/" + GiftSetter.GIFTBOX_PATH, box);
 
-        GameObject card = new GameObject("SandwichCard");
-        card.SetActive(false);
+        GameObject card = InactiveObject("SandwichCard");
         GameObject anchor = Child(card, "GiftAnchor", Vector3.zero);
         GiftSetter setter = card.AddComponent<GiftSetter>();
         SetField(setter, "m_FoodName", GameConstants.SANDWICH_RECIPE_NAME);
@@ -539,8 +534,7 @@ public class CafeteriaTests : StepTest
     {
         SalePopupView.SetSaleForTest(sale);
         Configure("SalePercentageOff", percentage);
-        GameObject tag = new GameObject("SaleTag");
-        tag.SetActive(false);
+        GameObject tag = InactiveObject("SaleTag");
         PercentageSaleTag saleTag = tag.AddComponent<PercentageSaleTag>();
         GameObject percentText = Child(tag, "Percentage", Vector3.zero);
         TextMesh text = percentText.AddComponent<TextMesh>();
@@ -560,8 +554,7 @@ public class CafeteriaTests : StepTest
     [Fact]
     public void TheSettingsTabsRestoreButtonSaysTheStoreCannotBeReached()
     {
-        GameObject tab = new GameObject("SettingsTab");
-        tab.SetActive(false);
+        GameObject tab = InactiveObject("SettingsTab");
         CustomSettingsTabView settings = tab.AddComponent<CustomSettingsTabView>();
         GameObject restore = Child(tab, "Restore", new Vector3(0f, -2f, 0f));
         restore.AddComponent<BoxCollider>();

@@ -88,7 +88,7 @@ public class CuttingStepTests : StepTest
         SandwichPrefab();
         KnifePrefab("RegularKnife");
         SlicingSceneSetup setup = Child(Views["SlicingStepView"].gameObject, "SceneSetup", Vector3.zero).AddComponent<SlicingSceneSetup>();
-        Set(setup, "m_DessertAnchor", Child(setup.gameObject, "DessertAnchor", new Vector3(0f, -0.5f, 0f)).transform);
+        SetField(setup, "m_DessertAnchor", Child(setup.gameObject, "DessertAnchor", new Vector3(0f, -0.5f, 0f)).transform);
         PassOverEarlierSteps("SlicingStepView");
         SlicingRecipeStep step = OpenStep<SlicingRecipeStep>("Sandwich");
         EngineHost.Advance(2f);
@@ -104,7 +104,7 @@ public class CuttingStepTests : StepTest
     public void SandwichSplitTakesTheSandwichOutTrimsItAndBringsItBack()
     {
         SandwichPrefab();
-        Set(Views["SandwichSplitStepView"], "m_OffScreenAnchor", Child(Views["SandwichSplitStepView"].gameObject, "OffScreen", new Vector3(12f, 0f, 0f)).transform);
+        SetField(Views["SandwichSplitStepView"], "m_OffScreenAnchor", Child(Views["SandwichSplitStepView"].gameObject, "OffScreen", new Vector3(12f, 0f, 0f)).transform);
         PassOverEarlierSteps("SandwichSplitStepView");
         SandwichSplitRecipeStep step = OpenStep<SandwichSplitRecipeStep>("Sandwich");
         Sandwich sandwich = (Sandwich)RecipeManager.Instance.GetRecipeItem("Sandwich");
@@ -149,9 +149,7 @@ public class CuttingStepTests : StepTest
     [InlineData("DynamicIngredientCuttingStepView", false)]
     public void NextIsOfferedAfterACutOnlyWhenTheCountIsARange(string viewKey, bool offered)
     {
-        GameObject next = Child(Views[viewKey].gameObject, "Next", new Vector3(5.5f, 4f, 0f));
-        next.AddComponent<BoxCollider>();
-        Set(Views[viewKey], "m_NextButton", next.AddComponent<UIButton>());
+        GameObject next = AddNextButton(Views[viewKey], new Vector3(5.5f, 4f, 0f), Vector3.one).gameObject;
         RecipeStep step = viewKey == "IngredientCuttingStepView"
             ? (RecipeStep)OpenCuttingStep<IngredientCuttingRecipeStep>("Soup", viewKey)
             : OpenCuttingStep<DynamicIngredientCuttingRecipeStep>("Soup", viewKey);
@@ -238,8 +236,7 @@ public class CuttingStepTests : StepTest
         {
             if (key != keep)
             {
-                GameObject go = new GameObject("PassedOver" + key);
-                go.SetActive(false);
+                GameObject go = InactiveObject("PassedOver" + key);
                 FlowManager.Instance.RegisterView(key, go.AddComponent<PassedOverStepView>());
             }
         }
@@ -274,29 +271,6 @@ public class CuttingStepTests : StepTest
         return go;
     }
 
-    private static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        go.transform.localPosition = localPosition;
-        return go;
-    }
-
-    // Sets a field the editor would have set on a prefab or scene object.
-    private static void Set(object target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
-
     // The cutting screen: the board on the left, the bowl on the right, the knife above it.
     private TSetup BuildCuttingScene<TSetup>(string viewKey) where TSetup : IngredientCuttingSceneSetup
     {
@@ -316,10 +290,10 @@ public class CuttingStepTests : StepTest
     private void CutoutScene()
     {
         CutAndCutoutSceneSetup setup = BuildCuttingScene<CutAndCutoutSceneSetup>("CutAndCutoutStepView");
-        Set(setup, "m_CutoutIngredientAnchor", Child(setup.gameObject, "CutoutFruitAnchor", new Vector3(-2f, 0f, 0f)).transform);
-        Set(setup, "m_CutoutToolAnchor", Child(setup.gameObject, "CutoutToolAnchor", new Vector3(3f, 2f, 0f)).transform);
+        SetField(setup, "m_CutoutIngredientAnchor", Child(setup.gameObject, "CutoutFruitAnchor", new Vector3(-2f, 0f, 0f)).transform);
+        SetField(setup, "m_CutoutToolAnchor", Child(setup.gameObject, "CutoutToolAnchor", new Vector3(3f, 2f, 0f)).transform);
         CutAndCutoutMovementController movement = Child(Views["CutAndCutoutStepView"].gameObject, "Movement", Vector3.zero).AddComponent<CutAndCutoutMovementController>();
-        Set(Views["CutAndCutoutStepView"], "m_MovementController", movement);
+        SetField(Views["CutAndCutoutStepView"], "m_MovementController", movement);
 
         GameObject kebabs = NewPrefab("Prefabs/GameScene/Dessert/Kebabs");
         kebabs.AddComponent<Kebabs>();
@@ -329,7 +303,7 @@ public class CuttingStepTests : StepTest
         toolObject.AddComponent<MeshRenderer>();
         toolObject.AddComponent<BoxCollider>();
         TouchController touch = toolObject.AddComponent<TouchController>();
-        Set(toolObject.AddComponent<CutAndCutoutTool>(), "m_TouchController", touch);
+        SetField(toolObject.AddComponent<CutAndCutoutTool>(), "m_TouchController", touch);
 
         foreach (string fruit in new[] { "Strawberry", "Banana" })
         {
@@ -337,10 +311,10 @@ public class CuttingStepTests : StepTest
             LandanoSprite sprite = fruitObject.AddComponent<LandanoSprite>();
             sprite.SwitchSprite(fruit + "Whole");
             CuttableFruit cuttable = fruitObject.AddComponent<CuttableFruit>();
-            Set(cuttable, "m_Sprite", sprite);
-            Set(cuttable, "m_SpriteIdCut", fruit + "Cut");
-            Set(cuttable, "m_SpriteIdUncut", fruit + "Whole");
-            Set(cuttable, "m_CutoutAnchor", Child(fruitObject, "CutoutAnchor", new Vector3(0f, 0.5f, 0f)).AddComponent<BoxCollider>());
+            SetField(cuttable, "m_Sprite", sprite);
+            SetField(cuttable, "m_SpriteIdCut", fruit + "Cut");
+            SetField(cuttable, "m_SpriteIdUncut", fruit + "Whole");
+            SetField(cuttable, "m_CutoutAnchor", Child(fruitObject, "CutoutAnchor", new Vector3(0f, 0.5f, 0f)).AddComponent<BoxCollider>());
         }
     }
 
@@ -354,13 +328,13 @@ public class CuttingStepTests : StepTest
         BreadSlice topBread = Child(sandwichObject, "TopBread", Vector3.zero).AddComponent<BreadSlice>();
         foreach (string piece in new[] { "Top", "Left", "Right", "Bottom" })
         {
-            Set(topBread, "m_" + piece + "Piece", Child(topBread.gameObject, piece, Vector3.zero).AddComponent<BudgeSprite>());
+            SetField(topBread, "m_" + piece + "Piece", Child(topBread.gameObject, piece, Vector3.zero).AddComponent<BudgeSprite>());
         }
-        Set(topBread, "m_Masks", new BudgeSprite[0]);
+        SetField(topBread, "m_Masks", new BudgeSprite[0]);
         SandwichCocktailPicks picks = Child(sandwichObject, "CocktailPicks", Vector3.zero).AddComponent<SandwichCocktailPicks>();
         foreach (string piece in new[] { "Top", "Left", "Right", "Bottom" })
         {
-            Set(picks, "m_CocktailPick" + piece, Child(picks.gameObject, piece, Vector3.zero));
+            SetField(picks, "m_CocktailPick" + piece, Child(picks.gameObject, piece, Vector3.zero));
         }
         GameObject slicing = Child(sandwichObject, "Slicing", Vector3.zero);
         SandwichSlicingSequence sequence = slicing.AddComponent<SandwichSlicingSequence>();
@@ -370,7 +344,7 @@ public class CuttingStepTests : StepTest
             bool across = i == 1;
             GameObject sectionObject = Child(sections, "SliceSection0" + (i + 1), Vector3.zero);
             SandwichSliceSection section = sectionObject.AddComponent<SandwichSliceSection>();
-            Set(section, "m_IsHorizontal", across);
+            SetField(section, "m_IsHorizontal", across);
             section.m_StartTip = Child(sectionObject, "Start", across ? new Vector3(-1.5f, 0f, 0f) : new Vector3(0f, 1.5f, 0f)).transform;
             section.m_EndTip = Child(sectionObject, "End", across ? new Vector3(1.5f, 0f, 0f) : new Vector3(0f, -1.5f, 0f)).transform;
             section.m_InsertionAnchor = Child(sectionObject, "Insertion", section.m_StartTip.localPosition + new Vector3(0f, 1f, 0f)).transform;
@@ -379,14 +353,14 @@ public class CuttingStepTests : StepTest
             HintPath(section);
             sequence.m_SliceSections.Add(section);
         }
-        Set(sequence, "m_SubjectsList", sequence.m_SliceSections.Cast<Subject>().ToList());
+        SetField(sequence, "m_SubjectsList", sequence.m_SliceSections.Cast<Subject>().ToList());
         Sandwich sandwich = sandwichObject.AddComponent<Sandwich>();
-        Set(sandwich, "m_TopBreadSlice", topBread);
-        Set(sandwich, "m_CocktailPicks", picks);
-        Set(sandwich, "m_Slicing", slicing);
-        Set(sandwich, "m_Spread", Child(sandwichObject, "Spread", Vector3.zero));
-        Set(sandwich, "m_WorldSpaceMaskAnchor", sandwichObject.transform);
-        Set(sandwich, "m_SubjectsList", new List<Subject> { sequence });
+        SetField(sandwich, "m_TopBreadSlice", topBread);
+        SetField(sandwich, "m_CocktailPicks", picks);
+        SetField(sandwich, "m_Slicing", slicing);
+        SetField(sandwich, "m_Spread", Child(sandwichObject, "Spread", Vector3.zero));
+        SetField(sandwich, "m_WorldSpaceMaskAnchor", sandwichObject.transform);
+        SetField(sandwich, "m_SubjectsList", new List<Subject> { sequence });
     }
 
     // A knife whose handle takes the touches; the knife listens to it as the prefab wires it.
@@ -402,7 +376,7 @@ public class CuttingStepTests : StepTest
         knife.m_TouchableObject = touchable;
         knife.m_ToolObject = blade.transform;
         knife.m_Displacement = new Vector3(0.05f, 0f, 0f);
-        Set(knife, "m_SubjectsList", new List<Subject> { touchable });
+        SetField(knife, "m_SubjectsList", new List<Subject> { touchable });
     }
 
     private void BowlPrefab(string name)
@@ -444,7 +418,7 @@ public class CuttingStepTests : StepTest
             HintPath(section);
             sequence.m_SliceSections.Add(section);
         }
-        Set(sequence, "m_SubjectsList", sequence.m_SliceSections.Cast<Subject>().ToList());
+        SetField(sequence, "m_SubjectsList", sequence.m_SliceSections.Cast<Subject>().ToList());
         return sequence;
     }
 

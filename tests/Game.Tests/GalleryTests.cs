@@ -17,17 +17,6 @@ public class GalleryTests : StepTest
 
     public GalleryTests()
     {
-        // The game's own singletons outlive the engine's reset, and the gallery folder stays that of
-        // the first test's save folder: each test starts with an empty gallery, as a new install.
-        foreach (Type singleton in new[] { typeof(GalleryItemManager), typeof(RecipeGallerySaver) })
-        {
-            singleton.GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        }
-        if (Directory.Exists(GameConstants.DIRECTORY_OF_FOOD_GALLERY_IMAGES))
-        {
-            Directory.Delete(GameConstants.DIRECTORY_OF_FOOD_GALLERY_IMAGES, true);
-        }
-        NativeMessageBox.Shown.Clear();
         BuildLunchboxPrefabs();
     }
 
@@ -230,20 +219,18 @@ public class GalleryTests : StepTest
     // prefab (an anchor for the lunchbox and a button over it).
     private static LunchboxGalleryController BuildGallery(int anchors)
     {
-        GameObject slot = new GameObject("GallerySlot");
-        slot.SetActive(false);
+        GameObject slot = InactiveObject("GallerySlot");
         GalleryDataSlotItem slotItem = slot.AddComponent<GalleryDataSlotItem>();
-        Set(slotItem, "m_ItemAnchor", Child(slot, "LunchboxAnchor").transform);
+        SetField(slotItem, "m_ItemAnchor", Child(slot, "LunchboxAnchor").transform);
         GameObject button = Child(slot, "Button", new Vector3(0f, 0f, -1f));
         button.AddComponent<BoxCollider>().size = new Vector3(1.5f, 1.5f, 1f);
-        Set(slotItem, "m_Button", button.AddComponent<UIButton>());
+        SetField(slotItem, "m_Button", button.AddComponent<UIButton>());
         EngineHost.AddResource("Prefabs/Gallery/GallerySlot", slot);
 
-        GameObject root = new GameObject("Gallery");
-        root.SetActive(false);
+        GameObject root = InactiveObject("Gallery");
         LunchboxGalleryController gallery = root.AddComponent<LunchboxGalleryController>();
-        Set(gallery, "m_SlotItemPrefab", slot);
-        Set(gallery, "m_SlotAnchors", Enumerable.Range(0, anchors).Select(i => Child(root, "Slot" + i, new Vector3(-3f + 3f * i, 0f, 0f)).transform).ToArray());
+        SetField(gallery, "m_SlotItemPrefab", slot);
+        SetField(gallery, "m_SlotAnchors", Enumerable.Range(0, anchors).Select(i => Child(root, "Slot" + i, new Vector3(-3f + 3f * i, 0f, 0f)).transform).ToArray());
         root.SetActive(true);
         return gallery;
     }
@@ -252,9 +239,9 @@ public class GalleryTests : StepTest
     private GalleryPolaroidView BuildPolaroid()
     {
         GalleryPolaroidView view = (GalleryPolaroidView)Views["GalleryPolaroidView"];
-        Set(view, "m_PolaroidLunchboxAnchor", Child(view.gameObject, "PolaroidAnchor", new Vector3(-2f, 1f, 0f)).transform);
-        Set(view, "m_FullScreenLunchboxAnchor", Child(view.gameObject, "FullScreenAnchor").transform);
-        Set(view, "m_RenderCamera", Child(view.gameObject, "PhotoCamera").AddComponent<Camera>());
+        SetField(view, "m_PolaroidLunchboxAnchor", Child(view.gameObject, "PolaroidAnchor", new Vector3(-2f, 1f, 0f)).transform);
+        SetField(view, "m_FullScreenLunchboxAnchor", Child(view.gameObject, "FullScreenAnchor").transform);
+        SetField(view, "m_RenderCamera", Child(view.gameObject, "PhotoCamera").AddComponent<Camera>());
         return view;
     }
 
@@ -264,8 +251,8 @@ public class GalleryTests : StepTest
         button.SetActive(false);
         button.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 1f);
         ShareButton share = button.AddComponent<ShareButton>();
-        Set(share, "m_Button", ShareButton.eButtonType.SHARE_EMAIL);
-        Set(share, "m_DisabledOverlay", Child(button, "Disabled").AddComponent<MeshRenderer>());
+        SetField(share, "m_Button", ShareButton.eButtonType.SHARE_EMAIL);
+        SetField(share, "m_DisabledOverlay", Child(button, "Disabled").AddComponent<MeshRenderer>());
         button.SetActive(true);
         return share;
     }
@@ -281,25 +268,18 @@ public class GalleryTests : StepTest
     {
         foreach (string shape in new[] { "Lunchbox1", "Lunchbox2", "Lunchbox3" })
         {
-            GameObject small = new GameObject(shape);
-            small.SetActive(false);
+            GameObject small = InactiveObject(shape);
             Textures(small);
             EngineHost.AddResource("Prefabs/Cafeteria/" + shape, small);
 
-            GameObject full = new GameObject(shape);
-            full.SetActive(false);
+            GameObject full = InactiveObject(shape);
             LunchboxShape lunchbox = full.AddComponent<LunchboxShape>();
             Animation lid = Child(full, "Lid").AddComponent<Animation>();
-            foreach (string clipName in new[] { "Open", "Close" })
-            {
-                AnimationClip clip = new AnimationClip();
-                clip.name = clipName;
-                clip.length = 0.5f;
-                lid.AddClip(clip, clipName);
-            }
-            Set(lunchbox, "m_LunchboxAnimation", lid);
-            Set(lunchbox, "m_LatchButton", Child(full, "Latch").AddComponent<UIButton>());
-            Set(lunchbox, "m_SelneRenTextures", Textures(full));
+            AddClip(lid, "Open", 0.5f);
+            AddClip(lid, "Close", 0.5f);
+            SetField(lunchbox, "m_LunchboxAnimation", lid);
+            SetField(lunchbox, "m_LatchButton", Child(full, "Latch").AddComponent<UIButton>());
+            SetField(lunchbox, "m_SelneRenTextures", Textures(full));
             EngineHost.AddResource("Prefabs/LunchboxCustomization/LunchboxShapes/" + shape, full);
         }
     }
@@ -308,31 +288,9 @@ public class GalleryTests : StepTest
     {
         SelneRen textures = Child(lunchbox, "SelneRen").AddComponent<SelneRen>();
         textures.m_ScalingParent = lunchbox.transform;
-        Set(textures, "m_SurfaceTexture", Child(textures.gameObject, "Surface").AddComponent<MeshRenderer>());
-        Set(textures, "m_SurfaceTextureStickers", Child(textures.gameObject, "Stickers").AddComponent<MeshRenderer>());
-        Set(textures, "m_GlitterTexture", Child(textures.gameObject, "Glitter").AddComponent<MeshRenderer>());
+        SetField(textures, "m_SurfaceTexture", Child(textures.gameObject, "Surface").AddComponent<MeshRenderer>());
+        SetField(textures, "m_SurfaceTextureStickers", Child(textures.gameObject, "Stickers").AddComponent<MeshRenderer>());
+        SetField(textures, "m_GlitterTexture", Child(textures.gameObject, "Glitter").AddComponent<MeshRenderer>());
         return textures;
-    }
-
-    private static GameObject Child(GameObject parent, string name, Vector3 localPosition = default)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        go.transform.localPosition = localPosition;
-        return go;
-    }
-
-    private static void Set(object target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return;
-            }
-        }
-        throw new ArgumentException(target.GetType().Name + " has no field " + field);
     }
 }

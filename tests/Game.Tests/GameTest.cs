@@ -44,10 +44,11 @@ public abstract class GameTest : IDisposable
         }
     }
 
-    // The game's own statics outlive the engine's reset: each test starts with none loaded.
+    // The game's own statics, and what the stand-ins recorded, outlive the engine's reset: each test starts
+    // with none loaded (a new install: the save folder, photo folders under it, is emptied too).
     private static void ResetGameStatics()
     {
-        foreach (Type singleton in new[] { typeof(GalleryItemManager), typeof(SpecialOrderManager), typeof(DynamicOrderManager), typeof(InactivityManager) })
+        foreach (Type singleton in new[] { typeof(GalleryItemManager), typeof(RecipeGallerySaver), typeof(BakingPhotoManager), typeof(SpecialOrderManager), typeof(DynamicOrderManager), typeof(InactivityManager) })
         {
             FieldInfo instance = singleton.GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static);
             object old = instance.GetValue(null);
@@ -61,7 +62,11 @@ public abstract class GameTest : IDisposable
         SpecialOrder.MaxRequests = (int)typeof(SpecialOrder).GetField("MAX_NB_REQUESTS", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).GetValue(null);
         RecipeManager.m_GalleryItemIndex = 0;
         RecipeManager.m_LastRewardEarned = RecipeManager.NO_REWARD_EARNED;
+        RecipeManager.m_StickerHintHasPlayed = false;
         Telemetry.Events.Clear();
+        NativeMessageBox.Shown.Clear();
+        CBWrapper.RequestedInterstitials.Clear();
+        SalePopupView.SetSaleForTest(false);
     }
 
     protected static Dictionary<string, object> LastParameters
@@ -75,5 +80,90 @@ public abstract class GameTest : IDisposable
         string json = File.ReadAllText(Path.Combine(EngineHost.ResourcesRoot, "Configuration.json"));
         json = Regex.Replace(json, "\"" + key + "\"\\s*:\\s*[^,\\n}]+", "\"" + key + "\": " + jsonValue);
         EngineHost.AddResource("Configuration", new TextAsset(json));
+    }
+
+    // ---------- scene objects, as the editor would have made and wired them ----------
+
+    // Sets a field the editor would have wired on a scene object or a prefab (private ones and those of
+    // base classes included).
+    protected static void SetField(object target, string name, object value)
+    {
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            if (field != null)
+            {
+                field.SetValue(target, value);
+                return;
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, name);
+    }
+
+    // A child object of parent at that local position, carrying these components.
+    protected static GameObject Child(GameObject parent, string name, Vector3 localPosition = default(Vector3), params Type[] components)
+    {
+        GameObject child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        child.transform.localPosition = localPosition;
+        foreach (Type type in components)
+        {
+            child.AddComponent(type);
+        }
+        return child;
+    }
+
+    protected static GameObject Child(Transform parent, string name, Vector3 localPosition = default(Vector3), params Type[] components)
+    {
+        return Child(parent.gameObject, name, localPosition, components);
+    }
+
+    // An object built inactive, as a prefab asset is: nothing of it wakes up before its fields are given.
+    protected static GameObject InactiveObject(string name)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        return go;
+    }
+
+    // Adds to the animation a clip of that name and length.
+    protected static AnimationClip AddClip(Animation animation, string name, float length)
+    {
+        AnimationClip clip = new AnimationClip();
+        clip.name = name;
+        clip.length = length;
+        animation.AddClip(clip, name);
+        return clip;
+    }
+
+    // ---------- touches, given in world coordinates through the main camera ----------
+
+    protected static Vector2 Screen(Vector3 world)
+    {
+        Vector3 screen = Camera.main.WorldToScreenPoint(world);
+        return new Vector2(screen.x, screen.y);
+    }
+
+    protected static void Tap(Vector3 world)
+    {
+        EngineHost.Touch(Screen(world), TouchPhase.Began);
+        EngineHost.Touch(Screen(world), TouchPhase.Ended);
+        EngineHost.RunFrames(3);
+    }
+
+    // A finger put down at from, moved to to in the given number of frames, and lifted there.
+    protected static void Drag(Vector3 from, Vector3 to, int moves = 10, bool lift = true)
+    {
+        EngineHost.Touch(Screen(from), TouchPhase.Began);
+        for (int i = 1; i <= moves; i++)
+        {
+            EngineHost.Touch(Screen(Vector3.Lerp(from, to, i / (float)moves)), TouchPhase.Moved);
+        }
+        if (lift)
+        {
+            EngineHost.Touch(Screen(to), TouchPhase.Ended);
+        }
+        // One touch of a finger a frame: the moves and the lift take their own frames.
+        EngineHost.RunFrames(moves + 2);
     }
 }

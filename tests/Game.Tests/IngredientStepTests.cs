@@ -25,7 +25,7 @@ public class IngredientStepTests : StepTest
         IngredientPrefab("Carrot", typeof(IngredientObject));
         IngredientPrefab("Potato", typeof(IngredientObject));
         SceneSetup<ChooseIngredientSceneSetup>(Views["ChooseIngredientStepView"], BowlPosition, new Vector3(0f, -3f, 0f), new Vector3(3f, -3f, 0f));
-        PlainScreen("IngredientCuttingStepView");
+        PlainViews("IngredientCuttingStepView");
 
         OpenStep<ChooseIngredientRecipeStep>("Soup");
         Tap(new Vector3(3f, -3f, 0f));
@@ -64,8 +64,7 @@ public class IngredientStepTests : StepTest
     public void AddMultipleIngredients_PouredIngredientsWaitWhileOthersDropIn()
     {
         // The scene holds the sequential screen for the add-ingredients action.
-        GameObject go = new GameObject("AddIngredientsStepView");
-        go.SetActive(false);
+        GameObject go = InactiveObject("AddIngredientsStepView");
         AddMultipleIngredientsStepView view = go.AddComponent<AddMultipleIngredientsStepView>();
         FlowManager.Instance.RegisterView("AddIngredientsStepView", view);
         CupcakeIngredientsScreen(view, dropping: true);
@@ -92,7 +91,7 @@ public class IngredientStepTests : StepTest
     public void AddDynamicIngredients_TrayPicksPouredInFinishTheStepAtTheCount()
     {
         SoupScreensBefore();
-        PlainScreen("CustomAddDynamicIngredientsStepView");
+        PlainViews("CustomAddDynamicIngredientsStepView");
         BowlPrefab("SoupPot");
         TrayPrefab();
         DropPrefab("Peas");
@@ -118,7 +117,7 @@ public class IngredientStepTests : StepTest
     [Fact]
     public void CustomAddDynamicIngredients_NextShowsFromTheMinimumAndTheMaximumFinishes()
     {
-        UIButton next = NextButton(Views["CustomAddDynamicIngredientsStepView"]);
+        UIButton next = AddNextButton(Views["CustomAddDynamicIngredientsStepView"], NextButtonPosition, Vector3.one);
         CustomAddDynamicIngredientsRecipeStep step = OpenCustomAddDynamic();
         EngineHost.Advance(1f);
         Assert.False(next.gameObject.activeSelf);
@@ -140,9 +139,9 @@ public class IngredientStepTests : StepTest
     public void AddFoodColoring_PickedColourDropsIntoTheBowl()
     {
         FoodColoringScreens();
-        PlainScreen("CustomFoodColoringStepView");
+        PlainViews("CustomFoodColoringStepView");
         DropperPrefab("FoodColoringRed", typeof(FoodColoringIngredientObject), 3);
-        NextButton(Views["AddFoodColoringStepView"]);
+        AddNextButton(Views["AddFoodColoringStepView"], NextButtonPosition, Vector3.one);
 
         AddFoodColoringRecipeStep step = OpenStep<AddFoodColoringRecipeStep>("Cupcake");
         Bowl bowl = (Bowl)RecipeManager.Instance.BowlsInRecipe["MixingBowl"];
@@ -161,15 +160,13 @@ public class IngredientStepTests : StepTest
     public void CustomFoodColoring_ThreeDropsOfThePickedColourFinishTheStep()
     {
         FoodColoringScreens();
-        PlainScreen("AddFoodColoringStepView");
-        PlainScreen("MixingStepView");
+        PlainViews("AddFoodColoringStepView", "MixingStepView");
         BowlPrefab("TransferCupcakePot");
         // The dropper holds more than the step takes: the third drop ends the step, not the dropper.
         GameObject dropper = DropperPrefab("FoodColoring", typeof(CustomFoodColoringIngredientObject), 5);
-        GameObject splash = new GameObject("Splash");
-        splash.transform.parent = dropper.transform;
+        GameObject splash = Child(dropper, "Splash");
         dropper.GetComponent<CustomFoodColoringIngredientObject>().m_SplashParticle = splash.AddComponent<ParticleSystem>();
-        NextButton(Views["CustomFoodColoringStepView"]);
+        AddNextButton(Views["CustomFoodColoringStepView"], NextButtonPosition, Vector3.one);
 
         CustomFoodColoringRecipeStep step = OpenStep<CustomFoodColoringRecipeStep>("Cupcake");
         Bowl pot = (Bowl)RecipeManager.Instance.BowlsInRecipe["TransferCupcakePot"];
@@ -233,7 +230,7 @@ public class IngredientStepTests : StepTest
         EngineHost.AddResource("XML/Recipes/Cupcake", new TextAsset(cupcake.Replace("<ScrollItem name=\"FoodColoringBlue\"/>", "")));
         FoodColoringScreens();
         DropperPrefab("FoodColoringRed", typeof(FoodColoringIngredientObject), 5);
-        UIButton next = NextButton(Views["AddFoodColoringStepView"]);
+        UIButton next = AddNextButton(Views["AddFoodColoringStepView"], NextButtonPosition, Vector3.one);
 
         OpenStep<AddFoodColoringRecipeStep>("Cupcake");
         EngineHost.Advance(1f);
@@ -262,7 +259,7 @@ public class IngredientStepTests : StepTest
         {
             if (dropping)
             {
-                Set(DropPrefab(name).GetComponent<IngredientObject>().m_TouchableObject, "m_IsUniqueSelectableObject", true);
+                SetField(DropPrefab(name).GetComponent<IngredientObject>().m_TouchableObject, "m_IsUniqueSelectableObject", true);
             }
             else
             {
@@ -271,22 +268,19 @@ public class IngredientStepTests : StepTest
         }
         TiltablePrefab("Milk");
         SceneSetup<AddIngredientsSceneSetup>(view, BowlPosition, Flour, Egg, Milk);
-        PlainScreen("AddFoodColoringStepView");
+        PlainViews("AddFoodColoringStepView");
     }
 
     // The soup's screens before its tray steps belong to other parts.
     private static void SoupScreensBefore()
     {
-        PlainScreen("ChooseIngredientStepView");
-        PlainScreen("IngredientCuttingStepView");
-        PlainScreen("DynamicIngredientCuttingStepView");
+        PlainViews("ChooseIngredientStepView", "IngredientCuttingStepView", "DynamicIngredientCuttingStepView");
     }
 
     private CustomAddDynamicIngredientsRecipeStep OpenCustomAddDynamic()
     {
         SoupScreensBefore();
-        PlainScreen("AddDynamicIngredientsStepView");
-        PlainScreen("LunchboxApplianceSelectionStepView");
+        PlainViews("AddDynamicIngredientsStepView", "LunchboxApplianceSelectionStepView");
         // The pot's transfer controller carries the hint shown while an ingredient waits.
         GameObject pot = BowlPrefab("SoupPot");
         HintAnimation hint = new GameObject("Hint").AddComponent<HintAnimation>();
@@ -303,41 +297,23 @@ public class IngredientStepTests : StepTest
     // The cupcake's colouring screens: the bowl anchor the screen places the bowl at, and the tray.
     private void FoodColoringScreens()
     {
-        PlainScreen("AddIngredientsStepView");
+        PlainViews("AddIngredientsStepView");
         BowlPrefab("MixingBowl");
         TrayPrefab();
         foreach (string key in new[] { "AddFoodColoringStepView", "CustomFoodColoringStepView" })
         {
             View view = Views[key];
-            Set(view, "m_BowlAnchor", Anchor(view.transform, BowlPosition));
+            SetField(view, "m_BowlAnchor", Child(view.transform, "Anchor", BowlPosition).transform);
         }
-    }
-
-    // A plain view takes the place of a screen that belongs to another part.
-    private static void PlainScreen(string viewKey)
-    {
-        FlowManager.Instance.RegisterView(viewKey, new GameObject(viewKey).AddComponent<View>());
     }
 
     // The scene setup of a screen: its bowl anchor and ingredient anchors.
     private static void SceneSetup<TSetup>(View view, Vector3 bowl, params Vector3[] ingredients) where TSetup : SceneSetup
     {
-        GameObject setupObject = new GameObject("Setup");
-        setupObject.transform.parent = view.transform;
+        GameObject setupObject = Child(view.gameObject, "Setup");
         TSetup setup = setupObject.AddComponent<TSetup>();
-        Set(setup, "m_BowlAnchor", Anchor(setupObject.transform, bowl));
-        Set(setup, "m_IngredientAnchors", ingredients.Select(p => Anchor(setupObject.transform, p)).ToList());
-    }
-
-    // The Next button of a screen, wired as a scene holds it.
-    private static UIButton NextButton(View view)
-    {
-        GameObject go = new GameObject("NextButton");
-        go.transform.position = NextButtonPosition;
-        go.AddComponent<BoxCollider>();
-        UIButton button = go.AddComponent<UIButton>();
-        Set(view, "m_NextButton", button);
-        return button;
+        SetField(setup, "m_BowlAnchor", Child(setupObject, "Anchor", bowl).transform);
+        SetField(setup, "m_IngredientAnchors", ingredients.Select(p => Child(setupObject, "Anchor", p).transform).ToList());
     }
 
     // A bowl of the recipe's components: one content, the anchor above it where ingredients pour and the
@@ -345,12 +321,11 @@ public class IngredientStepTests : StepTest
     private static GameObject BowlPrefab(string name)
     {
         GameObject prefab = Prefab("Prefabs/GameScene/Bowl/" + name, typeof(Bowl));
-        GameObject content = new GameObject("Content");
-        content.transform.parent = prefab.transform;
+        GameObject content = Child(prefab, "Content");
         prefab.GetComponent<BowlContentController>().m_BowlContents.Add(content.AddComponent<BowlContent>());
-        Set(prefab.GetComponent<BowlContentController>(), "m_LayerPath", "BowlLayers");
+        SetField(prefab.GetComponent<BowlContentController>(), "m_LayerPath", "BowlLayers");
         Bowl bowl = prefab.GetComponent<Bowl>();
-        bowl.m_AddIngredientAnchor = Anchor(prefab.transform, OverBowl - BowlPosition);
+        bowl.m_AddIngredientAnchor = Child(prefab, "Anchor", OverBowl - BowlPosition).transform;
         prefab.AddComponent<MeshRenderer>();
         bowl.m_DraggingZone = prefab.AddComponent<BoxCollider>();
         bowl.m_DraggingZone.size = new Vector3(3f, 3f, 1f);
@@ -361,15 +336,14 @@ public class IngredientStepTests : StepTest
     private static GameObject IngredientPrefab(string name, Type ingredientType)
     {
         GameObject prefab = Prefab("Prefabs/GameScene/" + name, ingredientType);
-        GameObject touch = new GameObject("Touch");
-        touch.transform.parent = prefab.transform;
+        GameObject touch = Child(prefab, "Touch");
         touch.AddComponent<MeshRenderer>();
         touch.AddComponent<BoxCollider>();
         BakingTouchableObject touchable = touch.AddComponent<BakingTouchableObject>();
         IngredientObject ingredient = (IngredientObject)prefab.GetComponent(ingredientType);
         ingredient.m_TouchableObject = touchable;
         ingredient.ItemID = name;
-        Set(ingredient, "m_SubjectsList", new List<Subject> { touchable });
+        SetField(ingredient, "m_SubjectsList", new List<Subject> { touchable });
         return prefab;
     }
 
@@ -377,8 +351,7 @@ public class IngredientStepTests : StepTest
     private static GameObject DropPrefab(string name)
     {
         GameObject prefab = IngredientPrefab(name, typeof(IngredientObject));
-        GameObject drop = new GameObject("Drop");
-        drop.transform.parent = prefab.transform;
+        GameObject drop = Child(prefab, "Drop");
         drop.AddComponent<Animation>();
         drop.AddComponent<IngredientDropAnimation>().m_DropSpeed = 5f;
         return prefab;
@@ -388,8 +361,7 @@ public class IngredientStepTests : StepTest
     private static void TiltablePrefab(string name)
     {
         GameObject prefab = IngredientPrefab(name, typeof(TiltableIngredientObject));
-        GameObject stream = new GameObject("Stream");
-        stream.transform.parent = prefab.transform;
+        GameObject stream = Child(prefab, "Stream");
         stream.AddComponent<Animation>().AddClip(new AnimationClip { wrapMode = WrapMode.Loop, length = 1f }, "IngredientTool_Shake");
         stream.AddComponent<LiquidAnimation>();
         prefab.GetComponent<TiltableIngredientObject>().m_Tilt = prefab.AddComponent<PouringTilt>();
@@ -401,8 +373,7 @@ public class IngredientStepTests : StepTest
         GameObject prefab = IngredientPrefab(name, dropperType);
         FoodColoringIngredientObject dropper = (FoodColoringIngredientObject)prefab.GetComponent(dropperType);
         dropper.m_NumberOfTap = taps;
-        GameObject drop = new GameObject("Drop");
-        drop.transform.parent = prefab.transform;
+        GameObject drop = Child(prefab, "Drop");
         dropper.m_Drop = drop.AddComponent<BudgeSprite>();
         return prefab;
     }
@@ -412,36 +383,12 @@ public class IngredientStepTests : StepTest
     private static void TrayPrefab()
     {
         GameObject prefab = Prefab("Prefabs/GameScene/Tray/DefaultTray", typeof(BakingTrayController));
-        GameObject list = new GameObject("List");
-        list.transform.parent = prefab.transform;
+        GameObject list = Child(prefab, "List");
         list.transform.localScale = Vector3.one / 60f;
         list.AddComponent<DraggableScrollItemController>().m_ItemDragDeltaTolerance = 0.5f;
         BakingTrayController tray = prefab.GetComponent<BakingTrayController>();
         tray.m_ClosedLocalPosition = new Vector3(0f, -10f, 0f);
         tray.m_OpenedLocalPosition = new Vector3(0f, -4f, 0f);
-    }
-
-    private static Transform Anchor(Transform parent, Vector3 position)
-    {
-        Transform anchor = new GameObject("Anchor").transform;
-        anchor.parent = parent;
-        anchor.localPosition = position;
-        return anchor;
-    }
-
-    // Sets a field that a scene or prefab gives in the editor.
-    private static void Set(object target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
     }
 
     #endregion

@@ -16,34 +16,13 @@ public class LunchboxStepTests : StepTest
 
     public LunchboxStepTests()
     {
-        // The game's own singletons outlive the engine's reset, and the photo folders stay those of
-        // the first test's save folder: each test starts without them.
-        foreach (Type singleton in new[] { typeof(DynamicOrderManager), typeof(GalleryItemManager), typeof(SpecialOrderManager), typeof(BakingPhotoManager) })
+        CameraInScreenPoints();
+        foreach (string key in LUNCHBOX_SCREENS)
         {
-            singleton.GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            // Bottom right.
+            AddNextButton(Views[key], new Vector3(420f, -320f, -20f), new Vector3(100f, 100f, 1f));
         }
-        foreach (string folder in new[] { GameConstants.DIRECTORY_OF_FOOD_GALLERY_IMAGES, GameConstants.DIRECTORY_OF_FOOD_EATING_IMAGES })
-        {
-            if (Directory.Exists(folder))
-            {
-                Directory.Delete(folder, true);
-            }
-        }
-        RecipeManager.m_StickerHintHasPlayed = false;
-        RecipeManager.m_LastRewardEarned = RecipeManager.NO_REWARD_EARNED;
-
-        Camera.main.orthographicSize = 384f;
-        foreach (string key in Views.Keys.ToList())
-        {
-            if (LUNCHBOX_SCREENS.Contains(key))
-            {
-                AddNextButton(Views[key]);
-            }
-            else
-            {
-                FlowManager.Instance.RegisterView(key, new GameObject("Bare" + key).AddComponent<View>());
-            }
-        }
+        PlainViewsExcept(LUNCHBOX_SCREENS);
         BuildLunchboxPrefabs();
         BuildTrayPrefabs();
         BuildStickerScene((LunchBoxStickerStepView)Views["LunchBoxStickerStepView"]);
@@ -378,60 +357,31 @@ public class LunchboxStepTests : StepTest
 
     // ---------- scene ----------
 
-    // Sets a field that the editor would have wired.
-    private static void Set(object target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return;
-            }
-        }
-        throw new ArgumentException(target.GetType().Name + " has no field " + field);
-    }
-
-    private static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        go.transform.localPosition = localPosition;
-        return go;
-    }
-
-    private static GameObject Child(GameObject parent, string name)
-    {
-        return Child(parent, name, Vector3.zero);
-    }
-
     // The lunchbox prefab (component LunchBoxManager) with its four layers, and the shape prefabs.
     private static void BuildLunchboxPrefabs()
     {
-        GameObject root = new GameObject("LunchBoxManager");
-        root.SetActive(false);
+        GameObject root = InactiveObject("LunchBoxManager");
         LunchboxManager manager = root.AddComponent<LunchboxManager>();
 
         ShapeLayer shapeLayer = Child(root, "ShapeLayer").AddComponent<ShapeLayer>();
 
         GameObject drawing = Child(root, "DrawingLayer", new Vector3(0f, 0f, -1f));
         DrawingLayer drawingLayer = drawing.AddComponent<DrawingLayer>();
-        Set(drawingLayer, "m_Canvas", Canvas(drawing, "DrawingCanvas"));
-        Set(drawingLayer, "m_GlitterMaskCanvas", Canvas(drawing, "GlitterMaskCanvas"));
+        SetField(drawingLayer, "m_Canvas", Canvas(drawing, "DrawingCanvas"));
+        SetField(drawingLayer, "m_GlitterMaskCanvas", Canvas(drawing, "GlitterMaskCanvas"));
 
         GameObject background = Child(root, "BackgroundLayer", new Vector3(0f, 0f, -0.5f));
         BackgroundLayer backgroundLayer = background.AddComponent<BackgroundLayer>();
-        Set(backgroundLayer, "m_BackgroundMeshRenderer", Quad(background, "Pattern", 600f, 450f));
+        SetField(backgroundLayer, "m_BackgroundMeshRenderer", Quad(background, "Pattern", 600f, 450f));
 
         GameObject stickers = Child(root, "StickerLayer", new Vector3(0f, 0f, -2f));
         StickerLayer stickerLayer = stickers.AddComponent<StickerLayer>();
-        Set(stickerLayer, "m_WorldSpaceMaskAnchor", Child(stickers, "MaskAnchor").transform);
+        SetField(stickerLayer, "m_WorldSpaceMaskAnchor", Child(stickers, "MaskAnchor").transform);
 
-        Set(manager, "m_ShapeLayer", shapeLayer);
-        Set(manager, "m_DrawingLayer", drawingLayer);
-        Set(manager, "m_BackgroundLayer", backgroundLayer);
-        Set(manager, "m_StickerLayer", stickerLayer);
+        SetField(manager, "m_ShapeLayer", shapeLayer);
+        SetField(manager, "m_DrawingLayer", drawingLayer);
+        SetField(manager, "m_BackgroundLayer", backgroundLayer);
+        SetField(manager, "m_StickerLayer", stickerLayer);
         EngineHost.AddResource("Prefabs/GameScene/RecipeItem/LunchBoxManager", root);
 
         foreach (string shape in new[] { "Lunchbox1", "Lunchbox2", "Lunchbox3" })
@@ -444,25 +394,21 @@ public class LunchboxStepTests : StepTest
     // lunchbox's draggable containers; locked items are covered by a gift box.
     private static void BuildTrayPrefabs()
     {
-        GameObject tray = new GameObject("LunchboxTray");
-        tray.SetActive(false);
+        GameObject tray = InactiveObject("LunchboxTray");
         tray.AddComponent<LunchboxTrayController>();
         tray.transform.localPosition = new Vector3(-300f, -320f, -10f);
         Child(tray, "ScrollItemController").AddComponent<LunchboxDraggableScrollItemController>();
         EngineHost.AddResource("Prefabs/GameScene/Tray/LunchboxTray", tray);
 
-        GameObject list = new GameObject("LunchboxCustomizationScrollData");
-        list.SetActive(false);
+        GameObject list = InactiveObject("LunchboxCustomizationScrollData");
         list.AddComponent<LunchboxCustomizationScrollData>();
         EngineHost.AddResource("Prefabs/GameScene/Tray/ScrollData/LunchboxCustomizationScrollData", list);
 
-        GameObject colour = new GameObject("ColorScrollDataItem");
-        colour.SetActive(false);
+        GameObject colour = InactiveObject("ColorScrollDataItem");
         colour.AddComponent<ColorScrollDataItem>().m_SpritesToTint = new BudgeSprite[0];
         EngineHost.AddResource("Prefabs/GameScene/Tray/ScrollDataItem/ColorScrollDataItem", colour);
 
-        GameObject gift = new GameObject("GiftBoxContainer");
-        gift.SetActive(false);
+        GameObject gift = InactiveObject("GiftBoxContainer");
         gift.AddComponent<HKGiftBox>();
         EngineHost.AddResource("Prefabs/GameScene/Tray/ScrollDataItem/GiftBoxContainer", gift);
     }
@@ -473,15 +419,14 @@ public class LunchboxStepTests : StepTest
     {
         CustomStickerOnStageManager stage = Child(view.gameObject, "StickerStage").AddComponent<CustomStickerOnStageManager>();
         stage.m_DropItemMaxOffset = new Vector2(20f, 20f);
-        Set(view, "m_StickerOnStageManager", stage);
-        Set(view, "m_StickerItemManager", Child(view.gameObject, "StickerItems").AddComponent<CustomStickerItemManager>());
+        SetField(view, "m_StickerOnStageManager", stage);
+        SetField(view, "m_StickerItemManager", Child(view.gameObject, "StickerItems").AddComponent<CustomStickerItemManager>());
         StickerGameManager game = Child(view.gameObject, "StickerGame").AddComponent<StickerGameManager>();
         BoxCollider trayArea = Child(view.gameObject, "TrayArea", new Vector3(0f, -320f, 0f)).AddComponent<BoxCollider>();
         trayArea.size = new Vector3(1024f, 128f, 1f);
         game.m_DeletionAreaColliders.Add(trayArea);
 
-        GameObject item = new GameObject("StickerScrollDataItem");
-        item.SetActive(false);
+        GameObject item = InactiveObject("StickerScrollDataItem");
         DraggableScrollDataItem data = item.AddComponent<DraggableScrollDataItem>();
         GameObject icon = Child(item, "Icon");
         icon.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-40f, -40f), new Vector2(40f, -40f), new Vector2(40f, 40f), new Vector2(-40f, 40f) };
@@ -490,8 +435,7 @@ public class LunchboxStepTests : StepTest
 
         foreach (string sticker in new[] { "Sticker1", "Sticker2" })
         {
-            GameObject prefab = new GameObject(sticker);
-            prefab.SetActive(false);
+            GameObject prefab = InactiveObject(sticker);
             Quad(prefab, "Visual", 80f, 80f);
             EngineHost.AddResource("Prefabs/GameScene/Stickers/" + sticker, prefab);
         }
@@ -505,32 +449,31 @@ public class LunchboxStepTests : StepTest
         Transform from = Child(setupObject, "From", new Vector3(-350f, 0f, -5f)).transform;
         Transform to = Child(setupObject, "To", new Vector3(0f, 0f, 0f)).transform;
         Transform middle = Child(setupObject, "Middle", new Vector3(-175f, 200f, -5f)).transform;
-        Set(setup, "m_FromAnchor", from);
-        Set(setup, "m_ToAnchor", to);
-        Set(setup, "m_CatmullRomToAnchors", new[] { from, middle, Child(setupObject, "Inside", new Vector3(0f, 50f, -5f)).transform });
+        SetField(setup, "m_FromAnchor", from);
+        SetField(setup, "m_ToAnchor", to);
+        SetField(setup, "m_CatmullRomToAnchors", new[] { from, middle, Child(setupObject, "Inside", new Vector3(0f, 50f, -5f)).transform });
     }
 
     // Where the save screen shows the lunchbox and photographs the food.
     private static void BuildSaveDessertScene(View view)
     {
-        Set(view, "m_MainAnchor", Child(view.gameObject, "MainAnchor", new Vector3(0f, 0f, 0f)).transform);
+        SetField(view, "m_MainAnchor", Child(view.gameObject, "MainAnchor", new Vector3(0f, 0f, 0f)).transform);
         GameObject setupObject = Child(view.gameObject, "SceneSetup");
-        Set(setupObject.AddComponent<SaveDessertSceneSetup>(), "m_SavedSceneItemAnchor", Child(setupObject, "FoodAnchor", new Vector3(0f, 0f, -5f)).transform);
+        SetField(setupObject.AddComponent<SaveDessertSceneSetup>(), "m_SavedSceneItemAnchor", Child(setupObject, "FoodAnchor", new Vector3(0f, 0f, -5f)).transform);
     }
 
     // The payoff screen: where the dish stands, the confetti and where the special order lands.
     private static void BuildPayoffScene(View view)
     {
-        Set(view, "m_MainAnchor", Child(view.gameObject, "MainAnchor", new Vector3(0f, -50f, 0f)).transform);
-        Set(view, "m_ConfettiMaker", Child(view.gameObject, "Confetti").AddComponent<ConfettiMaker>());
-        Set(view, "m_SpecialOrderAnchor", Child(view.gameObject, "SpecialOrderAnchor", new Vector3(350f, 250f, -20f)).transform);
+        SetField(view, "m_MainAnchor", Child(view.gameObject, "MainAnchor", new Vector3(0f, -50f, 0f)).transform);
+        SetField(view, "m_ConfettiMaker", Child(view.gameObject, "Confetti").AddComponent<ConfettiMaker>());
+        SetField(view, "m_SpecialOrderAnchor", Child(view.gameObject, "SpecialOrderAnchor", new Vector3(350f, 250f, -20f)).transform);
     }
 
     // The special order's card, with the star it shows once completed.
     private static void BuildSpecialOrderCard()
     {
-        GameObject card = new GameObject("SpecialOrderItem");
-        card.SetActive(false);
+        GameObject card = InactiveObject("SpecialOrderItem");
         SpecialOrderItem item = card.AddComponent<SpecialOrderItem>();
         item.m_Star = Child(card, "Star");
         item.m_Star.SetActive(false);
@@ -540,19 +483,11 @@ public class LunchboxStepTests : StepTest
     // The reveal screen: where the dish appears, and the reveal effect's delays.
     private static void BuildRevealScene(View view)
     {
-        Set(view, "m_MainAnchor", Child(view.gameObject, "MainAnchor", new Vector3(0f, -50f, 0f)).transform);
+        SetField(view, "m_MainAnchor", Child(view.gameObject, "MainAnchor", new Vector3(0f, -50f, 0f)).transform);
         RevealAnimation reveal = Child(view.gameObject, "Reveal").AddComponent<RevealAnimation>();
         reveal.m_AnimationDelay = 0.5f;
         reveal.m_RevealDelay = 0.5f;
-        Set(view, "m_RevealAnimation", reveal);
-    }
-
-    // The Next button of a step screen, bottom right.
-    private static void AddNextButton(View view)
-    {
-        GameObject button = Child(view.gameObject, "NextButton", new Vector3(420f, -320f, -20f));
-        button.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
-        Set(view, "m_NextButton", button.AddComponent<UIButton>());
+        SetField(view, "m_RevealAnimation", reveal);
     }
 
     private static MeshRenderer Quad(GameObject parent, string name, float width, float height)
@@ -573,50 +508,44 @@ public class LunchboxStepTests : StepTest
 
     private static GameObject Shape(string name)
     {
-        GameObject root = new GameObject(name);
-        root.SetActive(false);
+        GameObject root = InactiveObject(name);
         LunchboxShape shape = root.AddComponent<LunchboxShape>();
 
         GameObject lid = Child(root, "Lid");
         Animation animation = lid.AddComponent<Animation>();
         animation.playAutomatically = false;
-        foreach (string clipName in new[] { "Open", "Close" })
-        {
-            AnimationClip clip = new AnimationClip();
-            clip.name = clipName;
-            clip.length = 0.5f;
-            animation.AddClip(clip, clipName);
-        }
-        Set(shape, "m_LunchboxAnimation", animation);
+        AddClip(animation, "Open", 0.5f);
+        AddClip(animation, "Close", 0.5f);
+        SetField(shape, "m_LunchboxAnimation", animation);
 
         Child(lid, "NullMask");
-        Set(shape, "m_StickerOnTapPosition", Child(root, "StickerOnTap", new Vector3(0f, 0f, -3f)).transform);
+        SetField(shape, "m_StickerOnTapPosition", Child(root, "StickerOnTap", new Vector3(0f, 0f, -3f)).transform);
         PolygonCollider2D stickerArea = Child(root, "StickerArea").AddComponent<PolygonCollider2D>();
         stickerArea.points = new[] { new Vector2(-300f, -225f), new Vector2(300f, -225f), new Vector2(300f, 225f), new Vector2(-300f, 225f) };
-        Set(shape, "m_StickerCollider", stickerArea);
+        SetField(shape, "m_StickerCollider", stickerArea);
 
         GameObject latch = Child(root, "Latch", new Vector3(0f, -250f, -5f));
         latch.AddComponent<BoxCollider>().size = new Vector3(80f, 60f, 1f);
-        Set(shape, "m_LatchButton", latch.AddComponent<UIButton>());
+        SetField(shape, "m_LatchButton", latch.AddComponent<UIButton>());
 
         GameObject hint = Child(root, "LatchHint");
         LunchboxLineHintArrow arrow = hint.AddComponent<LunchboxLineHintArrow>();
-        Set(arrow, "m_Arrow", Child(hint, "Arrow").transform);
-        Set(arrow, "m_ArrowTail", Child(hint, "Tail").transform);
-        Set(arrow, "m_EndPosition", Child(hint, "End", new Vector3(0f, -60f, 0f)).transform);
-        Set(shape, "m_LatchHint", arrow);
+        SetField(arrow, "m_Arrow", Child(hint, "Arrow").transform);
+        SetField(arrow, "m_ArrowTail", Child(hint, "Tail").transform);
+        SetField(arrow, "m_EndPosition", Child(hint, "End", new Vector3(0f, -60f, 0f)).transform);
+        SetField(shape, "m_LatchHint", arrow);
 
-        Set(shape, "m_MaskScalingTransform", Child(root, "MaskScaling").transform);
+        SetField(shape, "m_MaskScalingTransform", Child(root, "MaskScaling").transform);
 
         GameObject textures = Child(root, "SelneRen");
         SelneRen selneRen = textures.AddComponent<SelneRen>();
         selneRen.m_ScalingParent = root.transform;
         MeshRenderer surface = Quad(textures, "Surface", 600f, 450f);
         surface.gameObject.AddComponent<WorldSpaceMask>();
-        Set(selneRen, "m_SurfaceTexture", surface);
-        Set(selneRen, "m_GlitterTexture", Quad(textures, "Glitter", 600f, 450f));
-        Set(shape, "m_SelneRenTextures", selneRen);
-        Set(shape, "m_GradientTexture", Child(root, "Gradient"));
+        SetField(selneRen, "m_SurfaceTexture", surface);
+        SetField(selneRen, "m_GlitterTexture", Quad(textures, "Glitter", 600f, 450f));
+        SetField(shape, "m_SelneRenTextures", selneRen);
+        SetField(shape, "m_GradientTexture", Child(root, "Gradient"));
         return root;
     }
 }

@@ -16,7 +16,7 @@ public class PaintingStepTests : StepTest
 
     public PaintingStepTests()
     {
-        Camera.main.orthographicSize = 384f;
+        CameraInScreenPoints();
     }
 
     [Fact]
@@ -48,7 +48,7 @@ public class PaintingStepTests : StepTest
         BuildScreen<GreaseSceneSetup>("GreaseStepView");
         GreaseButter butter = Tool<GreaseButter>("GreaseButter");
         butter.m_MinLocalScale = 0.2f;
-        GameObject tray = Asset("MuffinTray");
+        GameObject tray = InactiveObject("MuffinTray");
         tray.AddComponent<RecipeItem>();
         Surface<GreaseCanvas>("Grease", tray.transform, Vector3.zero, Side);
         EngineHost.AddResource("Prefabs/GameScene/RecipeItem/MuffinTray", tray);
@@ -257,7 +257,7 @@ public class PaintingStepTests : StepTest
         DippingSceneSetup setup = BuildScreen<DippingSceneSetup>("DippingStepView");
         setup.m_BowlAnchor.position = new Vector3(-380f, -250f, 0f);
         YoghurtBowlPrefab();
-        GameObject kebabs = Asset("Kebabs");
+        GameObject kebabs = InactiveObject("Kebabs");
         kebabs.AddComponent<Kebabs>();
         GameObject fruit = Child(kebabs.transform, "Fruit", new Vector3(0f, 80f, 0f));
         fruit.AddComponent<DippableFruit>();
@@ -287,20 +287,6 @@ public class PaintingStepTests : StepTest
     private UIButton NextButton;
     private BakingTrayController Tray;
 
-    // The screens of the other steps are plain views: the steps before are only passed.
-    private void PlainViewsExcept(params string[] keys)
-    {
-        foreach (string other in Views.Keys.ToList())
-        {
-            if (!keys.Contains(other))
-            {
-                GameObject plain = new GameObject("Plain" + other);
-                plain.SetActive(false);
-                FlowManager.Instance.RegisterView(other, plain.AddComponent<View>());
-            }
-        }
-    }
-
     // The screen of that view key, alone (the others plain): see AddScreen.
     private TSetup BuildScreen<TSetup>(string key, bool tray = false, Type viewType = null) where TSetup : SceneSetup
     {
@@ -313,14 +299,7 @@ public class PaintingStepTests : StepTest
     // tray, its tray along the bottom. NextButton and Tray are this screen's.
     private TSetup AddScreen<TSetup>(string key, bool tray = false, Type viewType = null) where TSetup : SceneSetup
     {
-        View view = Views[key];
-        if (viewType != null)
-        {
-            GameObject custom = new GameObject(viewType.Name);
-            custom.SetActive(false);
-            view = (View)custom.AddComponent(viewType);
-            FlowManager.Instance.RegisterView(key, view);
-        }
+        View view = viewType != null ? ReplaceView(key, viewType) : Views[key];
 
         GameObject setupObject = Child(view.transform, "SceneSetup", Vector3.zero);
         TSetup setup = setupObject.AddComponent<TSetup>();
@@ -336,10 +315,7 @@ public class PaintingStepTests : StepTest
             }
         }
 
-        GameObject next = Child(view.transform, "NextButton", NextPosition);
-        next.AddComponent<BoxCollider>().size = new Vector3(80f, 80f, 1f);
-        NextButton = next.AddComponent<UIButton>();
-        SetField(view, "m_NextButton", NextButton);
+        NextButton = AddNextButton(view, NextPosition, new Vector3(80f, 80f, 1f));
 
         if (tray)
         {
@@ -354,28 +330,6 @@ public class PaintingStepTests : StepTest
         EngineHost.Frame();
         view.gameObject.SetActive(false);
         return setup;
-    }
-
-    private static GameObject Child(Transform parent, string name, Vector3 position)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent;
-        go.transform.position = position;
-        return go;
-    }
-
-    private static void SetField(object target, string name, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
     }
 
     // Like OpenStep, for the first step of exactly this type (OpenStep stops at subclasses too:
@@ -401,18 +355,10 @@ public class PaintingStepTests : StepTest
 
     // ---------- prefabs ----------
 
-    // Prefabs are built inactive, as assets: nothing of theirs wakes up before they are instantiated.
-    private static GameObject Asset(string name)
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        return go;
-    }
-
     // The tool prefab: the tool on its root, its visual a touchable child.
     private static TTool Tool<TTool>(string name) where TTool : RevealingTool
     {
-        GameObject root = Asset(name);
+        GameObject root = InactiveObject(name);
         TTool tool = root.AddComponent<TTool>();
         GameObject visual = Child(root.transform, "Visual", Vector3.zero);
         visual.AddComponent<BoxCollider>().size = new Vector3(60f, 60f, 1f);
@@ -447,7 +393,7 @@ public class PaintingStepTests : StepTest
 
     private static void YoghurtBowlPrefab()
     {
-        GameObject bowl = Asset("YoghurtBowl");
+        GameObject bowl = InactiveObject("YoghurtBowl");
         Bowl yoghurt = bowl.AddComponent<Bowl>();
         bowl.AddComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(150f, 100f, 0f));
         yoghurt.m_AddIngredientAnchor = Child(bowl.transform, "AddIngredientAnchor", Vector3.zero).transform;
@@ -493,7 +439,7 @@ public class PaintingStepTests : StepTest
     // over it, its sprinkles canvas.
     private static GameObject CupcakePrefab()
     {
-        GameObject root = Asset("Cupcake");
+        GameObject root = InactiveObject("Cupcake");
         Cupcake cupcake = root.AddComponent<Cupcake>();
         GameObject body = Child(root.transform, "Cupcake", Vector3.zero);
         GameObject sprites = Child(body.transform, "Sprites", Vector3.zero);
@@ -510,7 +456,7 @@ public class PaintingStepTests : StepTest
     // sprinkles canvas; the top skewer is above the origin, the bottom one below.
     private static GameObject KebabsPrefab()
     {
-        GameObject root = Asset("Kebabs");
+        GameObject root = InactiveObject("Kebabs");
         Kebabs kebabs = root.AddComponent<Kebabs>();
         foreach (KeyValuePair<string, float> skewer in new Dictionary<string, float> { { "TopSkewer", 80f }, { "BottomSkewer", -80f } })
         {
@@ -527,7 +473,7 @@ public class PaintingStepTests : StepTest
     // The sprinkles of the tray: red and blue, each stamped with a small square brush.
     private static void SprinklesTray()
     {
-        GameObject list = Asset("Sprinkles");
+        GameObject list = InactiveObject("Sprinkles");
         foreach (KeyValuePair<string, Color> colour in new Dictionary<string, Color> { { "SprinklesRed", Color.red }, { "SprinklesBlue", Color.blue } })
         {
             SprinklesDataItem item = Child(list.transform, colour.Key, Vector3.zero).AddComponent<SprinklesDataItem>();
@@ -542,7 +488,8 @@ public class PaintingStepTests : StepTest
     // A painting surface under parent, measured by its evaluation when it is a revealing canvas.
     private static TCanvas Surface<TCanvas>(string name, Transform parent, Vector3 position, float height) where TCanvas : Canvas
     {
-        GameObject surface = Child(parent, name, position);
+        GameObject surface = Child(parent, name);
+        surface.transform.position = position;
         surface.transform.localScale = new Vector3(Side, height, 1f);
         TCanvas canvas = surface.AddComponent<TCanvas>();
         canvas.m_Renderer = surface.AddComponent<MeshRenderer>();
@@ -563,7 +510,7 @@ public class PaintingStepTests : StepTest
     {
         TCanvas sprinkles = Surface<TCanvas>("Sprinkles", parent, position + new Vector3(0f, 0f, -1f), Side);
         sprinkles.m_IsEnabled = false;
-        GameObject hint = Child(sprinkles.transform, "Hint", sprinkles.transform.position);
+        GameObject hint = Child(sprinkles.transform, "Hint");
         hint.AddComponent<MeshRenderer>();
         SetField(sprinkles, "m_Hint", hint.AddComponent<RevealCanvasHint>());
         return sprinkles;
@@ -578,7 +525,7 @@ public class PaintingStepTests : StepTest
     // The icing colours of the tray: pink and blue, each with a darker outline.
     private static void IcingsTray()
     {
-        GameObject list = Asset("Icings");
+        GameObject list = InactiveObject("Icings");
         foreach (KeyValuePair<string, Color> colour in new Dictionary<string, Color> { { "Pink", new Color(1f, 0.5f, 0.7f) }, { "Blue", Color.blue } })
         {
             IcingScrollDataItem item = Child(list.transform, colour.Key, Vector3.zero).AddComponent<IcingScrollDataItem>();

@@ -12,28 +12,10 @@ public class PlacingStepTests : StepTest
 {
     public PlacingStepTests()
     {
-        Camera.main.orthographicSize = 384f;
+        CameraInScreenPoints();
     }
 
     // ---------- helpers ----------
-    private static void Set(object target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
-
-    private static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        go.transform.localPosition = localPosition;
-        return go;
-    }
-
     private static void Visual(GameObject go, float size)
     {
         go.AddComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(size, size, 0f));
@@ -44,41 +26,20 @@ public class PlacingStepTests : StepTest
         GameObject go = Child(parent, type, localPosition);
         go.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
         RecipeItemAnchor anchor = go.AddComponent<RecipeItemAnchor>();
-        Set(anchor, "m_AnchorType", type);
+        SetField(anchor, "m_AnchorType", type);
         return anchor;
     }
 
     // The Next button a step screen holds (bottom right of the screen).
     private UIButton NextButton(string viewKey)
     {
-        GameObject go = Child(Views[viewKey].gameObject, "NextButton", new Vector3(450f, -330f, -10f));
-        go.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
-        UIButton button = go.AddComponent<UIButton>();
-        Set(Views[viewKey], "m_NextButton", button);
-        return button;
+        return AddNextButton(Views[viewKey], new Vector3(450f, -330f, -10f), new Vector3(100f, 100f, 1f));
     }
 
     private T SceneSetupOf<T>(string viewKey) where T : SceneSetup
     {
         GameObject go = Child(Views[viewKey].gameObject, "SceneSetup", Vector3.zero);
         return go.AddComponent<T>();
-    }
-
-    // Screens of other steps the flow passes through, as plain views that only open and close.
-    private static void Bare(params string[] viewKeys)
-    {
-        foreach (string key in viewKeys)
-        {
-            GameObject bare = new GameObject("Bare" + key);
-            bare.SetActive(false);
-            FlowManager.Instance.RegisterView(key, bare.AddComponent<View>());
-        }
-    }
-
-    // Every screen of the flow but these, as plain views.
-    private void BareAllBut(params string[] keep)
-    {
-        Bare(Views.Keys.Where(k => k != "IntroStepView" && !keep.Contains(k)).ToArray());
     }
 
     // Moves on through the loaded recipe's steps until the first one of type TStep is open.
@@ -121,26 +82,25 @@ public class PlacingStepTests : StepTest
         {
             holder.AddComponent<BoxCollider>().size = new Vector3(200f, 60f, 1f);
         }
-        Set(holder.AddComponent<BakingTouchableObject>(), "m_IsDraggable", false);
+        SetField(holder.AddComponent<BakingTouchableObject>(), "m_IsDraggable", false);
         T controller = holder.AddComponent<T>();
-        Set(controller, "m_AssemblingType", type);
-        Set(controller, "m_TopLayer", layer);
-        Set(controller, "m_TopLayerSeparatedAnchor", separated);
-        Set(controller, "m_TopLayerAssembledAnchor", assembled);
+        SetField(controller, "m_AssemblingType", type);
+        SetField(controller, "m_TopLayer", layer);
+        SetField(controller, "m_TopLayerSeparatedAnchor", separated);
+        SetField(controller, "m_TopLayerAssembledAnchor", assembled);
         return controller;
     }
 
     // The sandwich dessert: plate, bottom bread, top slice, picks, spread and slicing pieces.
     private static GameObject SandwichPrefab()
     {
-        GameObject root = new GameObject("Sandwich");
-        root.SetActive(false);
+        GameObject root = InactiveObject("Sandwich");
         Visual(root, 300f);
         Anchor(root, "PlateAnchor", new Vector3(0f, -20f, 0f));
         Anchor(root, "BottomBreadAnchor", new Vector3(0f, 0f, -1f));
         GameObject top = Child(root, "TopBreadSlice", new Vector3(0f, 60f, -2f));
         BreadSlice topSlice = top.AddComponent<BreadSlice>();
-        Set(topSlice, "m_Masks", new BudgeSprite[0]);
+        SetField(topSlice, "m_Masks", new BudgeSprite[0]);
         Assembler<AssembleController>(top, top, "Bread", Child(root, "TopSeparated", new Vector3(0f, 270f, -2f)), Child(root, "TopAssembled", new Vector3(0f, 60f, -2f)));
         GameObject picks = Child(root, "CocktailPicks", Vector3.zero);
         SandwichCocktailPicks cocktailPicks = picks.AddComponent<SandwichCocktailPicks>();
@@ -149,24 +109,24 @@ public class PlacingStepTests : StepTest
         indent.AddComponent<MeshRenderer>();
         CocktailPickAssembleController pickController = Assembler<CocktailPickAssembleController>(pick, pick, "CocktailPick",
             Child(picks, "PickSeparated", new Vector3(0f, 200f, -3f)), Child(picks, "PickAssembled", new Vector3(0f, 60f, -3f)));
-        Set(pickController, "m_MoveType", Enum.Parse(typeof(AssembleController).GetNestedType("eMoveType", BindingFlags.NonPublic), "DRAG"));
-        Set(pickController, "m_IndentSprite", indent.AddComponent<LandanoSprite>());
+        SetField(pickController, "m_MoveType", Enum.Parse(typeof(AssembleController).GetNestedType("eMoveType", BindingFlags.NonPublic), "DRAG"));
+        SetField(pickController, "m_IndentSprite", indent.AddComponent<LandanoSprite>());
         GameObject slicing = Child(root, "Slicing", Vector3.zero);
         GameObject sections = Child(slicing, "SliceSections", Vector3.zero);
         foreach (string section in new[] { "SliceSection01", "SliceSection02" })
         {
             GameObject s = Child(sections, section, Vector3.zero);
             SandwichSliceSection sliceSection = s.AddComponent<SandwichSliceSection>();
-            Set(sliceSection, "m_StartTip", Child(s, "StartTip", new Vector3(0f, 150f, 0f)).transform);
-            Set(sliceSection, "m_EndTip", Child(s, "EndTip", new Vector3(0f, -150f, 0f)).transform);
+            SetField(sliceSection, "m_StartTip", Child(s, "StartTip", new Vector3(0f, 150f, 0f)).transform);
+            SetField(sliceSection, "m_EndTip", Child(s, "EndTip", new Vector3(0f, -150f, 0f)).transform);
             Child(s, "Overlay", Vector3.zero).AddComponent<BudgeSprite>();
         }
         GameObject spread = Child(root, "Spread", Vector3.zero);
         Sandwich sandwich = root.AddComponent<Sandwich>();
-        Set(sandwich, "m_TopBreadSlice", topSlice);
-        Set(sandwich, "m_CocktailPicks", cocktailPicks);
-        Set(sandwich, "m_Slicing", slicing);
-        Set(sandwich, "m_Spread", spread);
+        SetField(sandwich, "m_TopBreadSlice", topSlice);
+        SetField(sandwich, "m_CocktailPicks", cocktailPicks);
+        SetField(sandwich, "m_Slicing", slicing);
+        SetField(sandwich, "m_Spread", spread);
         EngineHost.AddResource("Prefabs/GameScene/Dessert/Sandwich", root);
         return root;
     }
@@ -175,8 +135,7 @@ public class PlacingStepTests : StepTest
     // receiver's zone at (0, 100), the filling's start at (-300, -200).
     private DragToAnchorsSceneSetup SandwichFillingScene()
     {
-        GameObject filling = new GameObject("SandwichFilling");
-        filling.SetActive(false);
+        GameObject filling = InactiveObject("SandwichFilling");
         Visual(filling, 150f);
         filling.AddComponent<RecipeItem>();
         EngineHost.AddResource("Prefabs/GameScene/RecipeItem/SandwichFilling", filling);
@@ -184,8 +143,8 @@ public class PlacingStepTests : StepTest
         DragToAnchorsSceneSetup setup = SceneSetupOf<DragToAnchorsSceneSetup>("DragToAnchorsStepView");
         GameObject to = Child(setup.gameObject, "ToAnchor", new Vector3(0f, 100f, 0f));
         to.AddComponent<BoxCollider2D>().size = new Vector2(200f, 200f);
-        Set(setup, "m_ToAnchor", to.transform);
-        Set(setup, "m_FromAnchors", new System.Collections.Generic.List<Transform> { Child(setup.gameObject, "FromAnchor", new Vector3(-300f, -200f, 0f)).transform });
+        SetField(setup, "m_ToAnchor", to.transform);
+        SetField(setup, "m_FromAnchors", new System.Collections.Generic.List<Transform> { Child(setup.gameObject, "FromAnchor", new Vector3(-300f, -200f, 0f)).transform });
         return setup;
     }
 
@@ -194,8 +153,7 @@ public class PlacingStepTests : StepTest
     // one.
     private static GameObject KebabsPrefab()
     {
-        GameObject root = new GameObject("Kebabs");
-        root.SetActive(false);
+        GameObject root = InactiveObject("Kebabs");
         Visual(root, 300f);
         GameObject skewers = Child(root, "Skewers", Vector3.zero);
         GameObject top = Child(skewers, "TopSkewer", new Vector3(0f, 100f, 0f));
@@ -212,9 +170,9 @@ public class PlacingStepTests : StepTest
         GameObject candy = Child(top, "Candy", new Vector3(0f, 200f, -5f));
         Assembler<AssembleController>(candy, candy, "Candy", Child(top, "CandySeparated", new Vector3(0f, 200f, -5f)), Child(top, "CandyAssembled", new Vector3(0f, 20f, -5f)));
         Kebabs kebabs = root.AddComponent<Kebabs>();
-        Set(kebabs, "m_TopSkewer", top.transform);
-        Set(kebabs, "m_BottomSkewer", bottom.transform);
-        Set(kebabs, "m_Skewers", skewers.transform);
+        SetField(kebabs, "m_TopSkewer", top.transform);
+        SetField(kebabs, "m_BottomSkewer", bottom.transform);
+        SetField(kebabs, "m_Skewers", skewers.transform);
         root.AddComponent<ThreadController>();
         root.AddComponent<KebabThreadingController>();
         EngineHost.AddResource("Prefabs/GameScene/Dessert/Kebabs", root);
@@ -303,10 +261,9 @@ public class PlacingStepTests : StepTest
     public void TappingABreadPutsItUnderTheSandwichAndReskinsItsBottomSlice()
     {
         SandwichPrefab();
-        GameObject bread = new GameObject("WhiteBread");
-        bread.SetActive(false);
+        GameObject bread = InactiveObject("WhiteBread");
         BreadSlice slice = bread.AddComponent<BreadSlice>();
-        Set(slice, "m_Masks", Enumerable.Range(1, 3).Select(i => Child(bread, "Mask" + i, Vector3.zero).AddComponent<BudgeSprite>()).ToArray());
+        SetField(slice, "m_Masks", Enumerable.Range(1, 3).Select(i => Child(bread, "Mask" + i, Vector3.zero).AddComponent<BudgeSprite>()).ToArray());
         EngineHost.AddResource("Prefabs/GameScene/AnchorItems/Breads/WhiteBread", bread);
         AddToAnchorsSceneSetup setup = SceneSetupOf<AddToAnchorsSceneSetup>("BreadAddToAnchorStepView");
         setup.m_AnchorContainerAnchor = Child(setup.gameObject, "SandwichAnchor", new Vector3(0f, 120f, 0f)).transform;
@@ -414,7 +371,7 @@ public class PlacingStepTests : StepTest
         AddToAnchorsSceneSetup setup = SceneSetupOf<AddToAnchorsSceneSetup>("AddToAnchorsAndAssembleStepView");
         setup.m_AnchorContainerAnchor = Child(setup.gameObject, "SandwichAnchor", new Vector3(0f, -50f, 0f)).transform;
         SlicingSceneSetup slicing = SceneSetupOf<SlicingSceneSetup>("SlicingStepView");
-        Set(slicing, "m_DessertAnchor", slicing.transform);
+        SetField(slicing, "m_DessertAnchor", slicing.transform);
 
         AddToAnchorsAndAssembleRecipeStep step = OpenStep<AddToAnchorsAndAssembleRecipeStep>("Sandwich");
         EngineHost.Advance(2f);
@@ -436,8 +393,7 @@ public class PlacingStepTests : StepTest
     public void TappingASkewerPutsItOnBothSkewerAnchorsTheBottomOneFlipped()
     {
         KebabsPrefab();
-        GameObject flipped = new GameObject("Skewer2");
-        flipped.SetActive(false);
+        GameObject flipped = InactiveObject("Skewer2");
         Child(flipped, "FlippedMark", Vector3.zero);
         EngineHost.AddResource("Prefabs/GameScene/AnchorItems/Skewers/Flipped/Skewer2", flipped);
         AddToAnchorsSceneSetup setup = SceneSetupOf<AddToAnchorsSceneSetup>("KebabAddToAnchorsStepView");
@@ -467,20 +423,18 @@ public class PlacingStepTests : StepTest
     {
         KebabsPrefab();
         CuttingScene();
-        GameObject item = new GameObject("FruitScrollDataItem");
-        item.SetActive(false);
+        GameObject item = InactiveObject("FruitScrollDataItem");
         DraggableScrollDataItem dataItem = item.AddComponent<DraggableScrollDataItem>();
         GameObject piece = Child(item, "Piece", Vector3.zero);
         piece.AddComponent<BoxCollider>().size = new Vector3(120f, 120f, 1f);
         piece.AddComponent<KebabThreadableObject>().SmallerColliderSize = new Vector2(120f, 120f);
         dataItem.m_ToBeDisplayed = piece;
         EngineHost.AddResource("Prefabs/GameScene/Tray/ScrollDataItem/FruitScrollDataItem", item);
-        GameObject list = new GameObject("KebabScrollData");
-        list.SetActive(false);
+        GameObject list = InactiveObject("KebabScrollData");
         list.AddComponent<KebabScrollData>();
         EngineHost.AddResource("Prefabs/GameScene/Tray/ScrollData/KebabScrollData", list);
         ThreadingSceneSetup setup = SceneSetupOf<ThreadingSceneSetup>("ThreadingStepView");
-        Set(setup, "m_SkewerAnchor", Child(setup.gameObject, "SkewerAnchor", new Vector3(0f, 50f, 0f)).transform);
+        SetField(setup, "m_SkewerAnchor", Child(setup.gameObject, "SkewerAnchor", new Vector3(0f, 50f, 0f)).transform);
         return NextButton("ThreadingStepView");
     }
 
@@ -546,7 +500,7 @@ public class PlacingStepTests : StepTest
     public void SwipingTheCandyOntoTheFrozenKebabAssemblesItAndMovesOn()
     {
         ThreadingScene();
-        Bare("DippingStepView", "DipAndRevealStepView", "SprinklesStepView", "FreezeStepView");
+        PlainViews("DippingStepView", "DipAndRevealStepView", "SprinklesStepView", "FreezeStepView");
         AssembleSceneSetup setup = SceneSetupOf<AssembleSceneSetup>("AssemblingStepView");
         setup.m_DessertAnchor = Child(setup.gameObject, "DessertAnchor", new Vector3(0f, -100f, 0f)).transform;
 
@@ -574,9 +528,8 @@ public class PlacingStepTests : StepTest
     // (for each tray item) that comes in at (300, -100), the top cup nearest.
     private void MuffinScene()
     {
-        BareAllBut("AddOneToManyAnchorsStepView");
-        GameObject plate = new GameObject("MuffinPlate");
-        plate.SetActive(false);
+        PlainViewsExcept("IntroStepView", "AddOneToManyAnchorsStepView");
+        GameObject plate = InactiveObject("MuffinPlate");
         Visual(plate, 250f);
         MuffinPlate muffinPlate = plate.AddComponent<MuffinPlate>();
         plate.GetComponent<BowlContentController>().m_BowlContents.Add(Child(plate, "Content", Vector3.zero).AddComponent<BowlContent>());
@@ -584,16 +537,15 @@ public class PlacingStepTests : StepTest
         {
             Child(plate, "Hole", new Vector3(x, 0f, 0f)).AddComponent<BoxCollider2D>().size = new Vector2(80f, 80f);
         }
-        Set(muffinPlate, "m_SideView", Child(plate, "SideView", Vector3.zero));
-        Set(muffinPlate, "m_TopView", Child(plate, "TopView", Vector3.zero));
-        Set(muffinPlate, "m_SideViewCupsFront", new System.Collections.Generic.List<BudgeSprite>());
-        Set(muffinPlate, "m_SideViewCupsBack", new System.Collections.Generic.List<BudgeSprite>());
+        SetField(muffinPlate, "m_SideView", Child(plate, "SideView", Vector3.zero));
+        SetField(muffinPlate, "m_TopView", Child(plate, "TopView", Vector3.zero));
+        SetField(muffinPlate, "m_SideViewCupsFront", new System.Collections.Generic.List<BudgeSprite>());
+        SetField(muffinPlate, "m_SideViewCupsBack", new System.Collections.Generic.List<BudgeSprite>());
         EngineHost.AddResource("Prefabs/GameScene/Bowl/MuffinPlate", plate);
 
         foreach (string id in new[] { "MuffinCup1", "MuffinCup2" })
         {
-            GameObject cups = new GameObject(id);
-            cups.SetActive(false);
+            GameObject cups = InactiveObject(id);
             Visual(cups, 100f);
             cups.AddComponent<RecipeItem>();
             cups.AddComponent<MuffinCupDraggableItemManager>();
@@ -662,9 +614,8 @@ public class PlacingStepTests : StepTest
     // The cupcake at (0, 50) and the stage of stickers over it; a tapped sticker goes to (0, 100).
     private UIButton DecoratingScene()
     {
-        BareAllBut("DecoratingStepView");
-        GameObject root = new GameObject("Cupcake");
-        root.SetActive(false);
+        PlainViewsExcept("IntroStepView", "DecoratingStepView");
+        GameObject root = InactiveObject("Cupcake");
         Visual(root, 200f);
         Cupcake cupcake = root.AddComponent<Cupcake>();
         foreach (string part in new[] { "Icing", "Sprinkles" })
@@ -673,9 +624,9 @@ public class PlacingStepTests : StepTest
             Canvas canvas = part == "Icing" ? (Canvas)canvasObject.AddComponent<IcingCanvas>() : canvasObject.AddComponent<SprinklesCanvas>();
             canvas.m_CanvasSize = 8;
             canvas.m_Renderer = canvasObject.AddComponent<MeshRenderer>();
-            Set(cupcake, "m_" + part, canvas);
+            SetField(cupcake, "m_" + part, canvas);
         }
-        Set(cupcake, "m_CupcakeSprites", Child(root, "Sprites", Vector3.zero));
+        SetField(cupcake, "m_CupcakeSprites", Child(root, "Sprites", Vector3.zero));
         cupcake.DecorativeAnchor = Child(root, "DecorativeAnchor", Vector3.zero);
         EngineHost.AddResource("Prefabs/GameScene/Dessert/Cupcake", root);
 
@@ -717,11 +668,10 @@ public class PlacingStepTests : StepTest
     // the snack's start at (-300, -200), the full-size lunchbox at the origin.
     private LunchboxManager LunchboxScene()
     {
-        BareAllBut("LunchBoxDragToAnchorsStepView");
-        GameObject root = new GameObject("LunchBoxManager");
-        root.SetActive(false);
+        PlainViewsExcept("IntroStepView", "LunchBoxDragToAnchorsStepView");
+        GameObject root = InactiveObject("LunchBoxManager");
         LunchboxManager manager = root.AddComponent<LunchboxManager>();
-        Set(manager, "m_ShapeLayer", Child(root, "ShapeLayer", Vector3.zero).AddComponent<ShapeLayer>());
+        SetField(manager, "m_ShapeLayer", Child(root, "ShapeLayer", Vector3.zero).AddComponent<ShapeLayer>());
         DrawingLayer drawing = Child(root, "DrawingLayer", Vector3.zero).AddComponent<DrawingLayer>();
         foreach (string canvasField in new[] { "m_Canvas", "m_GlitterMaskCanvas" })
         {
@@ -729,42 +679,35 @@ public class PlacingStepTests : StepTest
             LunchboxCanvas canvas = canvasObject.AddComponent<LunchboxCanvas>();
             canvas.m_Renderer = canvasObject.AddComponent<MeshRenderer>();
             canvas.m_CanvasSize = 8;
-            Set(drawing, canvasField, canvas);
+            SetField(drawing, canvasField, canvas);
         }
-        Set(manager, "m_DrawingLayer", drawing);
+        SetField(manager, "m_DrawingLayer", drawing);
         BackgroundLayer background = Child(root, "BackgroundLayer", Vector3.zero).AddComponent<BackgroundLayer>();
-        Set(background, "m_BackgroundMeshRenderer", Child(background.gameObject, "Pattern", Vector3.zero).AddComponent<MeshRenderer>());
-        Set(manager, "m_BackgroundLayer", background);
+        SetField(background, "m_BackgroundMeshRenderer", Child(background.gameObject, "Pattern", Vector3.zero).AddComponent<MeshRenderer>());
+        SetField(manager, "m_BackgroundLayer", background);
         StickerLayer stickers = Child(root, "StickerLayer", Vector3.zero).AddComponent<StickerLayer>();
-        Set(stickers, "m_WorldSpaceMaskAnchor", stickers.transform);
-        Set(manager, "m_StickerLayer", stickers);
+        SetField(stickers, "m_WorldSpaceMaskAnchor", stickers.transform);
+        SetField(manager, "m_StickerLayer", stickers);
         EngineHost.AddResource("Prefabs/GameScene/RecipeItem/LunchBoxManager", root);
 
-        GameObject shapeRoot = new GameObject("Lunchbox1");
-        shapeRoot.SetActive(false);
+        GameObject shapeRoot = InactiveObject("Lunchbox1");
         LunchboxShape shape = shapeRoot.AddComponent<LunchboxShape>();
         Animation lid = Child(shapeRoot, "Lid", Vector3.zero).AddComponent<Animation>();
-        foreach (string clipName in new[] { "Open", "Close" })
-        {
-            AnimationClip clip = new AnimationClip();
-            clip.name = clipName;
-            clip.length = 0.5f;
-            lid.AddClip(clip, clipName);
-        }
-        Set(shape, "m_LunchboxAnimation", lid);
+        AddClip(lid, "Open", 0.5f);
+        AddClip(lid, "Close", 0.5f);
+        SetField(shape, "m_LunchboxAnimation", lid);
         GameObject latch = Child(shapeRoot, "Latch", new Vector3(0f, -250f, -5f));
         latch.AddComponent<BoxCollider>().size = new Vector3(80f, 60f, 1f);
-        Set(shape, "m_LatchButton", latch.AddComponent<UIButton>());
+        SetField(shape, "m_LatchButton", latch.AddComponent<UIButton>());
         LunchboxLineHintArrow hint = Child(shapeRoot, "LatchHint", Vector3.zero).AddComponent<LunchboxLineHintArrow>();
-        Set(hint, "m_Arrow", Child(hint.gameObject, "Arrow", Vector3.zero).transform);
-        Set(hint, "m_ArrowTail", Child(hint.gameObject, "Tail", Vector3.zero).transform);
-        Set(hint, "m_EndPosition", Child(hint.gameObject, "End", new Vector3(0f, -60f, 0f)).transform);
-        Set(shape, "m_LatchHint", hint);
-        Set(shape, "m_MaskScalingTransform", shapeRoot.transform);
+        SetField(hint, "m_Arrow", Child(hint.gameObject, "Arrow", Vector3.zero).transform);
+        SetField(hint, "m_ArrowTail", Child(hint.gameObject, "Tail", Vector3.zero).transform);
+        SetField(hint, "m_EndPosition", Child(hint.gameObject, "End", new Vector3(0f, -60f, 0f)).transform);
+        SetField(shape, "m_LatchHint", hint);
+        SetField(shape, "m_MaskScalingTransform", shapeRoot.transform);
         EngineHost.AddResource("Prefabs/LunchboxCustomization/LunchboxShapes/Lunchbox1", shapeRoot);
 
-        GameObject snack = new GameObject("LunchBoxSnack");
-        snack.SetActive(false);
+        GameObject snack = InactiveObject("LunchBoxSnack");
         Visual(snack, 100f);
         snack.AddComponent<RecipeItem>();
         EngineHost.AddResource("Prefabs/GameScene/RecipeItem/LunchBoxSnack", snack);
@@ -774,10 +717,10 @@ public class PlacingStepTests : StepTest
         GameObject to = Child(setup.gameObject, "ToAnchor", new Vector3(200f, 0f, 0f));
         to.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
         to.AddComponent<BoxCollider2D>().size = new Vector2(400f, 300f);
-        Set(setup, "m_ToAnchor", to.transform);
-        Set(setup, "m_FromAnchors", new System.Collections.Generic.List<Transform> { Child(setup.gameObject, "FromAnchor", new Vector3(-300f, -200f, 0f)).transform });
-        Set(Views["LunchBoxDragToAnchorsStepView"], "m_FullSizedLunchBox", Child(view, "FullSize", Vector3.zero).transform);
-        Set(Views["LunchBoxDragToAnchorsStepView"], "m_CurveHint", Child(view, "CurveHint", Vector3.zero).AddComponent<CurveHint>());
+        SetField(setup, "m_ToAnchor", to.transform);
+        SetField(setup, "m_FromAnchors", new System.Collections.Generic.List<Transform> { Child(setup.gameObject, "FromAnchor", new Vector3(-300f, -200f, 0f)).transform });
+        SetField(Views["LunchBoxDragToAnchorsStepView"], "m_FullSizedLunchBox", Child(view, "FullSize", Vector3.zero).transform);
+        SetField(Views["LunchBoxDragToAnchorsStepView"], "m_CurveHint", Child(view, "CurveHint", Vector3.zero).AddComponent<CurveHint>());
 
         // The lunchbox the shape screen left: its shape picked as that screen's tray does.
         RecipeManager.Instance.LoadRecipe("Sandwich");

@@ -56,8 +56,7 @@ public class SchoolYardTests : GameTest
         EngineHost.AddResource("Audio/Music/SELNEREN_Music_Intro", intro);
         EngineHost.AddResource("Audio/Music/Music_MM_Music", new AudioClip());
 
-        GameObject root = new GameObject("SCHOOL_YARD");
-        root.SetActive(false);
+        GameObject root = InactiveObject("SCHOOL_YARD");
         SchoolYardView view = root.AddComponent<SchoolYardView>();
         GameObject context = Child(root, "Context", Vector3.zero);
         y.Context = context.AddComponent<SchoolYardContext>();
@@ -113,8 +112,7 @@ public class SchoolYardTests : GameTest
     private static Eating BuildEating()
     {
         Eating e = new Eating();
-        GameObject root = new GameObject("EATING");
-        root.SetActive(false);
+        GameObject root = InactiveObject("EATING");
         e.View = root.AddComponent<EatingView>();
 
         e.Food = Child(root, "Food", Vector3.zero).AddComponent<MeshRenderer>();
@@ -177,16 +175,14 @@ public class SchoolYardTests : GameTest
     // one that opens in the yard.
     private static void LunchboxInGallery()
     {
-        GameObject small = new GameObject(SHAPE);
-        small.SetActive(false);
+        GameObject small = InactiveObject(SHAPE);
         SelneRen smallTextures = small.AddComponent<SelneRen>();
         smallTextures.m_ScalingParent = small.transform;
         SetField(smallTextures, "m_SurfaceTexture", Child(small, "Surface", Vector3.zero).AddComponent<MeshRenderer>());
         small.SetActive(true);
         EngineHost.AddResource("Prefabs/Cafeteria/" + SHAPE, small);
 
-        GameObject full = new GameObject(SHAPE);
-        full.SetActive(false);
+        GameObject full = InactiveObject(SHAPE);
         LunchboxShape shape = full.AddComponent<LunchboxShape>();
         Animation lid = Child(full, "Lid", Vector3.zero).AddComponent<Animation>();
         lid.playAutomatically = false;
@@ -302,8 +298,7 @@ public class SchoolYardTests : GameTest
 
     private static T State<T>(GameObject context, eSchoolYardStateId id) where T : SchoolYardState
     {
-        GameObject go = new GameObject(id.ToString());
-        go.SetActive(false);
+        GameObject go = InactiveObject(id.ToString());
         go.transform.parent = context.transform;
         T state = go.AddComponent<T>();
         state.m_SchoolYardStateId = id;
@@ -496,8 +491,7 @@ public class SchoolYardTests : GameTest
     [Fact]
     public void SoupIsDrunkWhileTheBowlIsHeldUntilItIsEmpty()
     {
-        GameObject thermos = new GameObject("Thermos");
-        thermos.SetActive(false);
+        GameObject thermos = InactiveObject("Thermos");
         LunchboxDrinkingItem soup = thermos.AddComponent<LunchboxDrinkingItem>();
         GameObject content = Child(thermos, "Liquid", Vector3.zero);
         DynamicLiquidMixture liquid = content.AddComponent<DynamicLiquidMixture>();
@@ -561,8 +555,7 @@ public class SchoolYardTests : GameTest
     {
         LunchboxInGallery();
         RecipeManager.m_GalleryItemIndex = 0;
-        GameObject root = new GameObject("Payoff");
-        root.SetActive(false);
+        GameObject root = InactiveObject("Payoff");
         PayoffContext context = root.AddComponent<PayoffContext>();
 
         // The gallery of lunchboxes, one slot per saved lunchbox, behind a touch blocker.
@@ -615,8 +608,7 @@ public class SchoolYardTests : GameTest
 
     private static T PayoffStateOf<T>(GameObject context, ePayoffStateId id) where T : PayoffState
     {
-        GameObject go = new GameObject(id.ToString());
-        go.SetActive(false);
+        GameObject go = InactiveObject(id.ToString());
         go.transform.parent = context.transform;
         T state = go.AddComponent<T>();
         state.m_PayoffStateId = id.ToString();

@@ -42,10 +42,10 @@ public class StepScreenTests : StepTest
         // Next button of the empty step.
         AddSpecialOrderPopup();
         View empty = Views["EmptyStepView"];
-        m_NextButton = Child(empty.transform, "Next", new Vector3(3f, -3f, 0f)).AddComponent<UIButton>();
-        m_Text = Child(empty.transform, "Text", Vector3.zero).AddComponent<TextMesh>();
-        Set(empty, "m_NextButton", m_NextButton);
-        Set(empty, "m_TextMesh", m_Text);
+        m_NextButton = Child(empty.transform, "Next", new Vector3(3f, -3f, 0f), typeof(BoxCollider)).AddComponent<UIButton>();
+        m_Text = Child(empty.transform, "Text", Vector3.zero, typeof(BoxCollider)).AddComponent<TextMesh>();
+        SetField(empty, "m_NextButton", m_NextButton);
+        SetField(empty, "m_TextMesh", m_Text);
     }
 
     [Fact]
@@ -142,7 +142,7 @@ public class StepScreenTests : StepTest
     public void TheHomeButtonOfThePausePanelLeavesTheRecipeStopped()
     {
         PausePanel prefab = PausePanelPrefab();
-        prefab.m_HomeButton = Child(prefab.transform, "Home", new Vector3(-4f, 3f, 0f)).AddComponent<HomeButton>();
+        prefab.m_HomeButton = Child(prefab.transform, "Home", new Vector3(-4f, 3f, 0f), typeof(BoxCollider)).AddComponent<HomeButton>();
         OpenStep<EmptyRecipeStep>(WALK);
         PausePanel panel = BakingPausePanelController.Instance.GetComponentInChildren<PausePanel>();
         panel.Open();
@@ -233,51 +233,26 @@ public class StepScreenTests : StepTest
     // The intro's special order popup: a side panel with its OK button and the order's card.
     private void AddSpecialOrderPopup()
     {
-        GameObject popupObject = Child(Views["IntroStepView"].transform, "SpecialOrderPopup", Vector3.zero);
+        GameObject popupObject = Child(Views["IntroStepView"].transform, "SpecialOrderPopup", Vector3.zero, typeof(BoxCollider));
         SpecialOrderScenePopup popup = popupObject.AddComponent<SpecialOrderScenePopup>();
         SpecialOrderItemPause card = popupObject.AddComponent<SpecialOrderItemPause>();
-        Set(card, "m_ItemRewardAnchors", Enumerable.Range(0, 6).Select(i => new GameObject("Anchors" + i)).ToList());
-        Set(popup, "m_Panel", popupObject.AddComponent<SidePanel>());
-        Set(popup, "m_OKButton", Child(popupObject.transform, "OK", new Vector3(0f, -2f, 0f)).AddComponent<UIButton>());
-        Set(popup, "m_SpecialOrderItem", card);
+        SetField(card, "m_ItemRewardAnchors", Enumerable.Range(0, 6).Select(i => new GameObject("Anchors" + i)).ToList());
+        SetField(popup, "m_Panel", popupObject.AddComponent<SidePanel>());
+        SetField(popup, "m_OKButton", Child(popupObject.transform, "OK", new Vector3(0f, -2f, 0f), typeof(BoxCollider)).AddComponent<UIButton>());
+        SetField(popup, "m_SpecialOrderItem", card);
     }
 
     // The pause panel prefab, with the card of the special order it shows.
     private static PausePanel PausePanelPrefab()
     {
         PausePanel panel = Prefab("Prefabs/GameScene/PausePanel", typeof(PausePanel)).GetComponent<PausePanel>();
-        panel.m_SpecialOrderItem = Child(panel.transform, "SpecialOrder", Vector3.zero).AddComponent<SpecialOrderItemPause>();
-        Set(panel.m_SpecialOrderItem, "m_ItemRewardAnchors", Enumerable.Range(0, 6).Select(i => new GameObject("Anchors" + i)).ToList());
+        panel.m_SpecialOrderItem = Child(panel.transform, "SpecialOrder", Vector3.zero, typeof(BoxCollider)).AddComponent<SpecialOrderItemPause>();
+        SetField(panel.m_SpecialOrderItem, "m_ItemRewardAnchors", Enumerable.Range(0, 6).Select(i => new GameObject("Anchors" + i)).ToList());
         return panel;
     }
 
     private void RemoveSpecialOrderPopup()
     {
         UnityEngine.Object.DestroyImmediate(Views["IntroStepView"].GetComponentInChildren<SpecialOrderScenePopup>(true).gameObject);
-    }
-
-    // A child object at that world position, touchable through a collider.
-    private static GameObject Child(Transform parent, string name, Vector3 position)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent;
-        child.transform.position = position;
-        child.AddComponent<BoxCollider>();
-        return child;
-    }
-
-    // Sets a field that the editor would have wired.
-    private static void Set(object target, string field, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-        throw new ArgumentException(field);
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml.Linq;
 using UnityEngine;
 
@@ -19,8 +20,7 @@ public abstract class StepTest : GameTest
             Type type = key == null ? null : typeof(RecipeManager).Assembly.GetType(key);
             if (type != null && typeof(View).IsAssignableFrom(type) && !Views.ContainsKey(key))
             {
-                GameObject go = new GameObject(key);
-                go.SetActive(false);
+                GameObject go = InactiveObject(key);
                 View view = (View)go.AddComponent(type);
                 FlowManager.Instance.RegisterView(key, view);
                 Views[key] = view;
@@ -51,8 +51,7 @@ public abstract class StepTest : GameTest
     // Makes Resources.Load(path) give an object carrying these components, as a prefab would.
     protected static GameObject Prefab(string path, params Type[] components)
     {
-        GameObject go = new GameObject(Path.GetFileName(path));
-        go.SetActive(false);
+        GameObject go = InactiveObject(Path.GetFileName(path));
         foreach (Type type in components)
         {
             go.AddComponent(type);
@@ -62,32 +61,48 @@ public abstract class StepTest : GameTest
         return go;
     }
 
-    protected static Vector2 Screen(Vector3 world)
+    // Plain views take the place of these screens: they only open and close (their steps are played by
+    // their own tests).
+    protected static void PlainViews(params string[] viewKeys)
     {
-        Vector3 screen = Camera.main.WorldToScreenPoint(world);
-        return new Vector2(screen.x, screen.y);
+        foreach (string key in viewKeys)
+        {
+            GameObject plain = InactiveObject("Plain" + key);
+            FlowManager.Instance.RegisterView(key, plain.AddComponent<View>());
+        }
     }
 
-    protected static void Tap(Vector3 world)
+    // Every screen of the flow table but these, as plain views.
+    protected void PlainViewsExcept(params string[] keep)
     {
-        EngineHost.Touch(Screen(world), TouchPhase.Began);
-        EngineHost.Touch(Screen(world), TouchPhase.Ended);
-        EngineHost.RunFrames(3);
+        PlainViews(Views.Keys.Where(key => !keep.Contains(key)).ToArray());
     }
 
-    // A finger put down at from, moved to to in the given number of frames, and lifted there.
-    protected static void Drag(Vector3 from, Vector3 to, int moves = 10, bool lift = true)
+    // A view of that class registered under the key in place of the flow table's one, as a scene may hold
+    // a subclass under it.
+    protected View ReplaceView(string key, Type viewType)
     {
-        EngineHost.Touch(Screen(from), TouchPhase.Began);
-        for (int i = 1; i <= moves; i++)
-        {
-            EngineHost.Touch(Screen(Vector3.Lerp(from, to, i / (float)moves)), TouchPhase.Moved);
-        }
-        if (lift)
-        {
-            EngineHost.Touch(Screen(to), TouchPhase.Ended);
-        }
-        // One touch of a finger a frame: the moves and the lift take their own frames.
-        EngineHost.RunFrames(moves + 2);
+        Views[key] = (View)InactiveObject(viewType.Name).AddComponent(viewType);
+        FlowManager.Instance.RegisterView(key, Views[key]);
+        return Views[key];
+    }
+
+    // The Next button of a step screen, wired as the scene holds it: a child of the view at that place,
+    // touched through a box of that size.
+    protected static UIButton AddNextButton(View view, Vector3 localPosition, Vector3 size)
+    {
+        GameObject go = Child(view.gameObject, "NextButton", localPosition, typeof(BoxCollider));
+        go.GetComponent<BoxCollider>().size = size;
+        UIButton button = go.AddComponent<UIButton>();
+        SetField(view, "m_NextButton", button);
+        return button;
+    }
+
+    // The game's scenes are laid out in screen points: a camera of size 384 shows 1024 x 768 world units,
+    // one a point, the origin at the centre of the screen (distances such as a drag's threshold or a
+    // tool's speed are in those units).
+    protected static void CameraInScreenPoints()
+    {
+        Camera.main.orthographicSize = 384f;
     }
 }

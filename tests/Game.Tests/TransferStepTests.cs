@@ -10,7 +10,7 @@ public class TransferStepTests : StepTest
 {
     public TransferStepTests()
     {
-        Camera.main.orthographicSize = 384f;
+        CameraInScreenPoints();
     }
 
     // ---------- appliance selection ----------
@@ -151,7 +151,7 @@ public class TransferStepTests : StepTest
             anchor.m_BottomAnchor = Child(cup, "Bottom", Vector3.zero).transform;
             cups.Add(anchor);
         }
-        Set(receiver.GetComponent<SpoonBowlReceiver>(), "m_Anchors", cups);
+        SetField(receiver.GetComponent<SpoonBowlReceiver>(), "m_Anchors", cups);
     }
 
     // ---------- bowl transfer ----------
@@ -169,10 +169,13 @@ public class TransferStepTests : StepTest
         Drag(from.transform.position, to.transform.position, 20);
         EngineHost.Advance(1f);
         EngineHost.Acceleration = new Vector3(-1f, 0f, -0.2f);
+        BowlTransferController controller = from.GetComponent<BowlTransferController>();
+        RunUntil(() => controller.IsTransferCompleted, 2f);
+        // The giving bowl is read before its last step's screen closes and destroys it.
+        Assert.Equal(milk * 0.5f, from.CurrentIngredientsInBowl["Milk"], 3);
         EngineHost.Advance(1f);
 
         Assert.Equal(milk * 0.5f, to.CurrentIngredientsInBowl["Milk"], 3);
-        Assert.Equal(milk * 0.5f, from.CurrentIngredientsInBowl["Milk"], 3);
         Assert.Equal("GO_TO_SPOON_TRANSFER_RECIPE_STEP", Actions.Last());
     }
 
@@ -252,10 +255,7 @@ public class TransferStepTests : StepTest
         PlainViewsExcept(viewKey);
         if (viewType != null)
         {
-            GameObject custom = new GameObject(viewType.Name);
-            custom.SetActive(false);
-            Views[viewKey] = (View)custom.AddComponent(viewType);
-            FlowManager.Instance.RegisterView(viewKey, Views[viewKey]);
+            ReplaceView(viewKey, viewType);
         }
         GameObject setup = Child(Views[viewKey].gameObject, "SceneSetup", Vector3.zero, typeof(BowlTransferSceneSetup));
         setup.GetComponent<BowlTransferSceneSetup>().m_BowlFromAnchor = Child(setup, "BowlFromAnchor", new Vector3(-250f, -100f, 0f)).transform;
@@ -268,8 +268,8 @@ public class TransferStepTests : StepTest
     private static void ThermosSprites()
     {
         GameObject cup = (GameObject)Resources.Load("Prefabs/GameScene/Bowl/SideSoupCup");
-        Set(cup.GetComponent<ThermosBowl>(), "m_ThermosFrontSprite", Child(cup, "Front", Vector3.zero, typeof(BudgeSprite)).GetComponent<BudgeSprite>());
-        Set(cup.GetComponent<ThermosBowl>(), "m_ThermosTopSprite", Child(cup, "Top", Vector3.zero, typeof(BudgeSprite)).GetComponent<BudgeSprite>());
+        SetField(cup.GetComponent<ThermosBowl>(), "m_ThermosFrontSprite", Child(cup, "Front", Vector3.zero, typeof(BudgeSprite)).GetComponent<BudgeSprite>());
+        SetField(cup.GetComponent<ThermosBowl>(), "m_ThermosTopSprite", Child(cup, "Top", Vector3.zero, typeof(BudgeSprite)).GetComponent<BudgeSprite>());
     }
 
     // The tray along the bottom of the screen, its items 120 apart from the centre rightwards.
@@ -378,7 +378,7 @@ public class TransferStepTests : StepTest
         GameObject view = Views["SlushPouringStepView"].gameObject;
         GameObject setup = Child(view, "SceneSetup", Vector3.zero, typeof(SlushPouringSceneSetup));
         setup.GetComponent<SlushPouringSceneSetup>().m_GlassAnchor = Child(setup, "GlassAnchor", new Vector3(150f, -200f, 0f)).transform;
-        Set(Views["SlushPouringStepView"], "m_SlushMachineAnchor", Child(view, "MachineAnchor", new Vector3(-150f, 0f, 0f)).transform);
+        SetField(Views["SlushPouringStepView"], "m_SlushMachineAnchor", Child(view, "MachineAnchor", new Vector3(-150f, 0f, 0f)).transform);
 
         GameObject glass = Asset("Prefabs/GameScene/Bowl/SlushGlass", typeof(SlushBowl), typeof(MeshRenderer));
         glass.GetComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(100f, 150f, 0f));
@@ -387,31 +387,31 @@ public class TransferStepTests : StepTest
         slush.m_MovingBrushTarget = Child(slush.gameObject, "Brush", Vector3.zero).transform;
         slush.m_SlushCanvas = Child(slush.gameObject, "Canvas", Vector3.zero, typeof(SlushCanvas)).GetComponent<SlushCanvas>();
         slush.m_SlushCanvas.m_CreateCanvasTexture = false;
-        Set(slush, "m_LiquidTopAsset", Child(slush.gameObject, "Top", Vector3.zero, typeof(BudgeSprite)).GetComponent<BudgeSprite>());
+        SetField(slush, "m_LiquidTopAsset", Child(slush.gameObject, "Top", Vector3.zero, typeof(BudgeSprite)).GetComponent<BudgeSprite>());
         glass.GetComponent<BowlContentController>().m_BowlContents.Add(slush);
 
         GameObject machineBowl = Asset("Prefabs/GameScene/Bowl/SlushMachineBowl", typeof(SlushMachineBowl), typeof(MeshRenderer));
         machineBowl.GetComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(200f, 200f, 0f));
         WithContent(machineBowl);
-        Set(machineBowl.GetComponent<SlushMachineBowl>(), "m_SlushBowls", new List<Bowl> { WithContent(Child(machineBowl, "Tank", Vector3.zero, typeof(Bowl))).GetComponent<Bowl>() });
+        SetField(machineBowl.GetComponent<SlushMachineBowl>(), "m_SlushBowls", new List<Bowl> { WithContent(Child(machineBowl, "Tank", Vector3.zero, typeof(Bowl))).GetComponent<Bowl>() });
 
         GameObject machine = Child(view, "SlushMachine", Vector3.zero, typeof(SlushMachineController));
         machine.SetActive(false);
-        Set(Views["SlushPouringStepView"], "m_SlushMachineController", machine.GetComponent<SlushMachineController>());
+        SetField(Views["SlushPouringStepView"], "m_SlushMachineController", machine.GetComponent<SlushMachineController>());
         GameObject nozzle = Child(machine, "Nozzle", new Vector3(150f, 100f, 0f), typeof(SlushOutputController), typeof(ParticleSystem));
         SlushOutputController output = nozzle.GetComponent<SlushOutputController>();
         output.m_ParticleSystem = nozzle.GetComponent<ParticleSystem>();
         output.m_ParticleSystem.startSpeed = 500f;
         SlushLine(output, nozzle.transform.position, new Vector3(150f, -150f, 0f));
-        Set(machine.GetComponent<SlushMachineController>(), "m_SlushOutputController", output);
+        SetField(machine.GetComponent<SlushMachineController>(), "m_SlushOutputController", output);
 
         GameObject tank = Child(machine, "Container", new Vector3(-250f, 150f, 0f), typeof(SlushContainer), typeof(UIButton), typeof(BoxCollider), typeof(SlushLineController));
         tank.GetComponent<BoxCollider>().size = new Vector3(120f, 120f, 1f);
         SlushContainer container = tank.GetComponent<SlushContainer>();
-        Set(container, "m_Button", tank.GetComponent<UIButton>());
-        Set(container, "m_Color", Color.red);
-        Set(container, "m_LineController", tank.GetComponent<SlushLineController>());
-        Set(container, "m_Mixture", Liquid<DynamicLiquidMixture>(tank));
+        SetField(container, "m_Button", tank.GetComponent<UIButton>());
+        SetField(container, "m_Color", Color.red);
+        SetField(container, "m_LineController", tank.GetComponent<SlushLineController>());
+        SetField(container, "m_Mixture", Liquid<DynamicLiquidMixture>(tank));
         SlushLine(tank.GetComponent<SlushLineController>(), tank.transform.position, nozzle.transform.position);
         return container;
     }
@@ -434,33 +434,18 @@ public class TransferStepTests : StepTest
     {
         GameObject segment = Asset("Test/SlushSegment" + controller.name, typeof(SlushLineRenderer));
         GameObject line = Asset("Test/SlushLine" + controller.name, typeof(SlushLineMovementController));
-        Set(line.GetComponent<SlushLineMovementController>(), "m_MovingLinePrefab", segment.GetComponent<SlushLineRenderer>());
-        Set(controller, "m_LinePrefab", line);
-        Set(controller, "m_MovingLineParent", controller.transform);
-        Set(controller, "m_LineTime", 0.5f);
+        SetField(line.GetComponent<SlushLineMovementController>(), "m_MovingLinePrefab", segment.GetComponent<SlushLineRenderer>());
+        SetField(controller, "m_LinePrefab", line);
+        SetField(controller, "m_MovingLineParent", controller.transform);
+        SetField(controller, "m_LineTime", 0.5f);
         GameObject start = new GameObject("Start");
         start.transform.position = from;
         GameObject end = new GameObject("End");
         end.transform.position = to;
-        Set(controller, "m_LinePoints", new List<Transform> { start.transform, end.transform });
+        SetField(controller, "m_LinePoints", new List<Transform> { start.transform, end.transform });
     }
 
     // ---------- scene helpers ----------
-
-    // Sets a field that a scene or prefab gives in the editor.
-    private static void Set(object target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            System.Reflection.FieldInfo f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return;
-            }
-        }
-        throw new ArgumentException(field);
-    }
 
     private static void RunUntil(Func<bool> condition, float seconds)
     {
@@ -487,42 +472,15 @@ public class TransferStepTests : StepTest
         EngineHost.RunFrames(3);
     }
 
-    // The steps before the one played are passed with plain views in their place.
-    private void PlainViewsExcept(params string[] keep)
-    {
-        foreach (string key in Views.Keys.ToList())
-        {
-            if (!keep.Contains(key))
-            {
-                GameObject go = new GameObject("Plain" + key);
-                go.SetActive(false);
-                FlowManager.Instance.RegisterView(key, go.AddComponent<View>());
-            }
-        }
-    }
-
     // A prefab asset built as the editor would: its components get their fields before any wakes up.
     private static GameObject Asset(string path, params Type[] components)
     {
-        GameObject go = new GameObject(System.IO.Path.GetFileName(path));
-        go.SetActive(false);
+        GameObject go = InactiveObject(System.IO.Path.GetFileName(path));
         foreach (Type type in components)
         {
             go.AddComponent(type);
         }
         EngineHost.AddResource(path, go);
-        return go;
-    }
-
-    private static GameObject Child(GameObject parent, string name, Vector3 localPosition, params Type[] components)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        go.transform.localPosition = localPosition;
-        foreach (Type type in components)
-        {
-            go.AddComponent(type);
-        }
         return go;
     }
 
