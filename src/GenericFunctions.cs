@@ -76,7 +76,8 @@ public static class GenericFunctions
 
     /// <summary>
     /// A recipe may be started when its pack is free or bought, or when trial runs are left (the
-    /// saved count, or the configured RecipeTrialCount when none is saved).
+    /// saved count, or the configured RecipeTrialCount when none is saved). The card that asks starts
+    /// the recipe at once, so a trial run that lets it start is used up.
     /// </summary>
     public static bool CheckRecipeUnlockedFreeOrTrialRunsAvailable(string recipeName)
     {
@@ -86,8 +87,14 @@ public static class GenericFunctions
             return true;
         }
 
-        int trialRuns = SaveManager.Instance.Load(MapRecipeNameToTrialKey(recipeName), ConfigurationManager.Instance.GetIntValue(GameConstants.RECIPE_TRIAL_KEY, 0));
-        return trialRuns > 0;
+        string trialKey = MapRecipeNameToTrialKey(recipeName);
+        int trialRuns = SaveManager.Instance.Load(trialKey, ConfigurationManager.Instance.GetIntValue(GameConstants.RECIPE_TRIAL_KEY, 0));
+        if (trialRuns <= 0)
+        {
+            return false;
+        }
+        SaveManager.Instance.Save(trialKey, trialRuns - 1);
+        return true;
     }
 
     /// <summary>

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Xml.Linq;
 using UnityEngine;
 
-public class FlowManager : MonoBehaviour
+public class FlowManager : ManagerSingleton<FlowManager>
 {
     // Resources path of the flow table.
     private const string FLOW_TABLE_PATH = "Flow";
@@ -21,8 +21,6 @@ public class FlowManager : MonoBehaviour
         public bool IsBack;    // goes back to the view before
     }
 
-    private static FlowManager s_Instance;
-
     private Dictionary<string, FlowEntry> m_Table;
     private readonly Dictionary<string, View> m_Views = new Dictionary<string, View>();
     // Keys of the views open under the current popup(s), bottom first.
@@ -35,23 +33,6 @@ public class FlowManager : MonoBehaviour
     // Raised after each TriggerAction, once the flow has answered it (CurrentViewKey / CurrentView).
     // Outside the game's API: for the host and tests.
     public event Action<string, Dictionary<string, object>> ActionTriggered;
-
-    public static FlowManager Instance
-    {
-        get
-        {
-            if (s_Instance == null)
-            {
-                s_Instance = new GameObject("FlowManager").AddComponent<FlowManager>();
-            }
-            return s_Instance;
-        }
-    }
-
-    public static bool IsInstanceNull
-    {
-        get { return s_Instance == null; }
-    }
 
     // The view on top (null when no view is registered under the current key).
     public View CurrentView
@@ -85,14 +66,15 @@ public class FlowManager : MonoBehaviour
         get { return m_LastParameters; }
     }
 
-    protected void Awake()
+    // A second flow manager goes at once: the first stays the one.
+    protected override void Awake()
     {
-        if (s_Instance != null && s_Instance != this)
+        if (!IsInstanceNull && Instance != this)
         {
             DestroyImmediate(gameObject);
             return;
         }
-        s_Instance = this;
+        base.Awake();
     }
 
     // Registers the view answering a view key of the flow table; it is hidden until the flow shows

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,190 +8,6 @@ using Xunit;
 // trial gate, the launch prompts, the menu panels, the gift box, the sale tag and the parents' menu tabs.
 public class CafeteriaTests : StepTest
 {
-    // The cafeteria scene as the editor wires it, built in code: the view, its context with the states as
-    // children, the character's animator, the thought bubble, the cards under the card state, the zoom targets.
-    private sealed class Cafeteria
-    {
-        public CafeteriaView View;
-        public CafeteriaContext Context;
-        public Animation Character;
-        public GameObject Food;
-        public GameObject Window;
-        public GameObject Bubble;
-        public UIPanel Panel;
-        public GameObject CounterAnchor;
-        public GameObject LunchboxAnchor;
-        public readonly Dictionary<string, RecipeCardButton> Cards = new Dictionary<string, RecipeCardButton>();
-
-        public string StateId
-        {
-            get { return Context.CurrentState == null ? null : Context.CurrentState.StateId; }
-        }
-    }
-
-    public CafeteriaTests()
-    {
-        // The game's statics outlive the engine's reset: each test starts with none loaded.
-        foreach (Type singleton in new[] { typeof(GalleryItemManager), typeof(SpecialOrderManager), typeof(DynamicOrderManager) })
-        {
-            singleton.GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        }
-        if (Directory.Exists(GameConstants.DIRECTORY_OF_FOOD_GALLERY_IMAGES))
-        {
-            Directory.Delete(GameConstants.DIRECTORY_OF_FOOD_GALLERY_IMAGES, true);
-        }
-        RecipeManager.m_GalleryItemIndex = 0;
-        // Loaded dynamic orders set the request cap of every order: back to the orders' own.
-        SpecialOrder.MaxRequests = (int)typeof(SpecialOrder).GetField("MAX_NB_REQUESTS", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).GetValue(null);
-        CBWrapper.RequestedInterstitials.Clear();
-        NativeMessageBox.Shown.Clear();
-        Telemetry.Events.Clear();
-        SalePopupView.SetSaleForTest(false);
-    }
-
-    public override void Dispose()
-    {
-        SalePopupView.SetSaleForTest(false);
-        base.Dispose();
-    }
-
-    private static Cafeteria Build()
-    {
-        Cafeteria c = new Cafeteria();
-        GameObject root = InactiveObject("MAIN_MENU");
-        c.View = root.AddComponent<CafeteriaView>();
-        c.Food = Child(root, "FoodObjects", Vector3.zero);
-        c.Window = Child(root, "Window", Vector3.zero);
-        SetField(c.View, "m_FoodObjects", c.Food);
-        SetField(c.View, "m_Window", c.Window);
-
-        GameObject context = Child(root, "Context", Vector3.zero);
-        c.Context = context.AddComponent<CafeteriaContext>();
-        c.View.m_Context = c.Context;
-        c.Character = context.AddComponent<Animation>();
-        AddClip(c.Character, "WalkIn", 1f);
-        AddClip(c.Character, "idle_zoom", 1f);
-        AddClip(c.Character, "GrabLunchAndGo", 2f);
-        HKAnimator animator = context.AddComponent<HKAnimator>();
-        SetField(animator, "m_Animation", c.Character);
-        c.Context.m_Animation = animator;
-        c.Bubble = Child(context, "ThoughtBubble", Vector3.zero);
-        SpecialOrderToughtBubble bubble = c.Bubble.AddComponent<SpecialOrderToughtBubble>();
-        // The bubble's layouts for one and for two requests (the orders of SpecialOrders.xml have one or two).
-        SetField(bubble, "m_ItemRewardAnchors", new List<GameObject> { Child(c.Bubble, "OneRequest", Vector3.zero), Child(c.Bubble, "TwoRequests", Vector3.zero) });
-        SetField(c.Context, "m_ToughtBubble", bubble);
-
-        // The card table: the camera's card zoom looks at it (world origin, size 5: the test camera's view).
-        GameObject table = Child(root, "CardTable", Vector3.zero);
-        GameObject counter = Child(root, "Counter", new Vector3(0f, -20f, 0f));
-
-        CafeteriaEnterState enter = State<CafeteriaEnterState>(context, eCafeteriaStateId.ENTER_STATE);
-        SetField(enter, "m_ZoomLocation", table.transform);
-        SetField(enter, "m_Size", 5f);
-        State<CafeteriaEnterFromClassroomState>(context, eCafeteriaStateId.ENTERFROMCLASSROOM_STATE);
-
-        CafeteriaZoom zoom = State<CafeteriaZoom>(context, eCafeteriaStateId.ZOOM_STATE);
-        GameObject blur = Child(root, "Blur", Vector3.zero);
-        Renderer blurRenderer = blur.AddComponent<MeshRenderer>();
-        zoom.m_ZoomTargets.Add(ZoomTarget("Selection", table.transform, 5f, eCafeteriaStateId.RECIPECARDSELECTION_STATE, blurRenderer));
-        zoom.m_ZoomTargets.Add(ZoomTarget("Done", counter.transform, 3f, eCafeteriaStateId.REQUIREMENTREVEAL_STATE, blurRenderer));
-
-        CafeteriaRecipeCardSelectionState cards = State<CafeteriaRecipeCardSelectionState>(context, eCafeteriaStateId.RECIPECARDSELECTION_STATE);
-        string[] recipes = { GameConstants.SANDWICH_RECIPE_NAME, GameConstants.KEBAB_RECIPE_NAME, GameConstants.CUPCAKE_RECIPE_NAME, GameConstants.SOUP_RECIPE_NAME };
-        string[] fields = { "m_SandwichButton", "m_KebabsButton", "m_CupcakeButton", "m_SoupButton" };
-        for (int i = 0; i < recipes.Length; i++)
-        {
-            RecipeCardButton card = Card(cards.gameObject, recipes[i], new Vector3(-3f + 2f * i, 0f, 0f));
-            SetField(cards, fields[i], card);
-            c.Cards[recipes[i]] = card;
-        }
-        GameObject menu = Child(root, "MainMenuUI", Vector3.zero);
-        MainMenuUIController controller = menu.AddComponent<MainMenuUIController>();
-        c.Panel = Child(menu, "Panel", Vector3.zero).AddComponent<UIPanel>();
-        SetField(controller, "m_Panels", new List<UIPanel> { c.Panel });
-        SetField(cards, "m_MainMenuUIController", controller);
-
-        State<CafeteriaRequirementRevealState>(context, eCafeteriaStateId.REQUIREMENTREVEAL_STATE);
-        State<CafeteriaEmptyState>(context, eCafeteriaStateId.EMPTY_STATE);
-        GrabLunchboxState grab = State<GrabLunchboxState>(context, eCafeteriaStateId.GRABLUNCHBOX_STATE);
-        c.CounterAnchor = Child(counter, "CounterAnchor", Vector3.zero);
-        c.LunchboxAnchor = Child(context, "HandAnchor", Vector3.zero);
-        SetField(grab, "m_CounterAnchor", c.CounterAnchor);
-        SetField(grab, "m_LunchboxAnchor", c.LunchboxAnchor);
-        SetField(grab, "m_ArmAnchor", c.LunchboxAnchor);
-        State<CafeteriaExitState>(context, eCafeteriaStateId.EXIT_STATE);
-
-        root.SetActive(true);
-        FlowManager.Instance.RegisterView("MAIN_MENU", c.View);
-        return c;
-    }
-
-    private static GameObject Child(GameObject parent, string name, Vector3 position)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        go.transform.position = position;
-        return go;
-    }
-
-    private static T State<T>(GameObject context, eCafeteriaStateId id) where T : CafeteriaState
-    {
-        GameObject go = InactiveObject(id.ToString());
-        go.transform.parent = context.transform;
-        T state = go.AddComponent<T>();
-        state.m_CafeteriaStateId = id;
-        go.SetActive(true);
-        return state;
-    }
-
-    private static RecipeCardButton Card(GameObject parent, string recipe, Vector3 position)
-    {
-        GameObject go = Child(parent, recipe + "Card", position);
-        go.AddComponent<BoxCollider>().size = new Vector3(1.5f, 2f, 1f);
-        RecipeCardButton card = go.AddComponent<RecipeCardButton>();
-        card.m_RecipeName = recipe;
-        go.AddComponent<RecipeCardButtonTelemetry>();
-        Animation bounce = Child(go, "Plate", position).AddComponent<Animation>();
-        AddClip(bounce, "Stop", 0.1f);
-        AddClip(bounce, "PlateHover", 1f);
-        return card;
-    }
-
-    private static CafeteriaZoom.ZoomTargetsStruct ZoomTarget(string id, Transform target, float size, eCafeteriaStateId next, Renderer blur)
-    {
-        CafeteriaZoom.ZoomTargetsStruct zoom = new CafeteriaZoom.ZoomTargetsStruct();
-        zoom.m_ZoomId = id;
-        zoom.m_TargetLocation = target;
-        zoom.m_Size = size;
-        zoom.m_TimeToZoom = 1f;
-        zoom.m_NextState = next;
-        zoom.m_BlurType = CafeteriaZoom.eZoomBlurState.IN;
-        zoom.m_Renderer = blur;
-        return zoom;
-    }
-
-    private static void AddClip(Animation animation, string name, float length)
-    {
-        AnimationClip clip = new AnimationClip();
-        clip.name = name;
-        clip.length = length;
-        animation.AddClip(clip, name);
-    }
-
-    private static void SetField(object target, string name, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
-    }
-
     // Opens the cafeteria through the flow and runs the frames its states need to start.
     private static void OpenMenu(Dictionary<string, object> parameters = null)
     {
@@ -238,7 +53,7 @@ public class CafeteriaTests : StepTest
     [Fact]
     public void ChoosingACardWithTrialRunsLeftWalksToTheRecipe()
     {
-        Cafeteria c = Build();
+        CafeteriaScene c = CafeteriaScene.Build();
         OpenMenu(Launch());
         Assert.Equal("RECIPECARDSELECTION_STATE", c.StateId);
         Assert.True(c.Panel.gameObject.activeSelf);
@@ -267,7 +82,7 @@ public class CafeteriaTests : StepTest
     [Fact]
     public void ComingFromTheSchoolYardWalksInThenZoomsOntoTheCards()
     {
-        Cafeteria c = Build();
+        CafeteriaScene c = CafeteriaScene.Build();
         Camera.main.orthographicSize = 10f;
         Camera.main.transform.position = new Vector3(8f, 6f, -500f);
         FlowManager.Instance.TriggerAction("GO_TO_SCHOOL_YARD");
@@ -290,7 +105,7 @@ public class CafeteriaTests : StepTest
     [Fact]
     public void AFinishedRecipeHandsOverItsLunchboxAndGoesToTheSchoolYard()
     {
-        Cafeteria c = Build();
+        CafeteriaScene c = CafeteriaScene.Build();
         GameObject shape = InactiveObject("Shape1");
         SelneRen textures = shape.AddComponent<SelneRen>();
         textures.m_ScalingParent = shape.transform;
@@ -320,7 +135,7 @@ public class CafeteriaTests : StepTest
     [Fact]
     public void LeavingARecipeThroughTheHomeButtonShowsTheCardsAgain()
     {
-        Cafeteria c = Build();
+        CafeteriaScene c = CafeteriaScene.Build();
         SaveManager.Instance.CompletedGameLoop = true;
         PlayAndLeaveRecipe(GameConstants.SOUP_RECIPE_NAME, true);
 
@@ -332,7 +147,7 @@ public class CafeteriaTests : StepTest
     [Fact]
     public void TheExitStateClearsTheLastSpecialOrderAndStopsTheMachine()
     {
-        Cafeteria c = Build();
+        CafeteriaScene c = CafeteriaScene.Build();
         OpenMenu();
         RecipeManager.Instance.m_LastSpecialOrder = SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder(GameConstants.SANDWICH_RECIPE_NAME);
         Assert.NotNull(RecipeManager.Instance.m_LastSpecialOrder);
@@ -346,7 +161,7 @@ public class CafeteriaTests : StepTest
     [Fact]
     public void AZoomWithNoTargetForItsIdStaysPut()
     {
-        Cafeteria c = Build();
+        CafeteriaScene c = CafeteriaScene.Build();
         OpenMenu();
         c.Context.Zoom = "Nowhere";
         c.Context.SetCurrentState(eCafeteriaStateId.ZOOM_STATE);
@@ -362,7 +177,7 @@ public class CafeteriaTests : StepTest
     public void ALockedRecipeOpensTheStoreForItsProduct()
     {
         Configure("RecipeTrialCount", "0");
-        Cafeteria c = Build();
+        CafeteriaScene c = CafeteriaScene.Build();
         LockedMenuItems lockMarker = Child(c.View.gameObject, "SoupLock", Vector3.zero).AddComponent<LockedMenuItems>();
         lockMarker.m_ProductId = PackDefinitionData.ScrumptiousSoup.ProductId;
         c.View.m_LockedMenuItems.Add(lockMarker);
@@ -393,7 +208,7 @@ public class CafeteriaTests : StepTest
     {
         Configure("RecipeTrialCount", "0");
         InAppStore.Instance.SetPurchasedForTest(bought);
-        Cafeteria c = Build();
+        CafeteriaScene c = CafeteriaScene.Build();
         OpenMenu();
         RecipeCardButton cupcake = c.Cards[GameConstants.CUPCAKE_RECIPE_NAME];
         Assert.Equal(starts, Bounces(cupcake));
@@ -415,19 +230,22 @@ public class CafeteriaTests : StepTest
         {
             SaveManager.Instance.Save(GameConstants.KEBAB_TRIAL_KEY, saved.Value);
         }
-        Cafeteria c = Build();
+        CafeteriaScene c = CafeteriaScene.Build();
         OpenMenu();
 
         Tap(c.Cards[GameConstants.KEBAB_RECIPE_NAME].transform.position);
         Assert.Equal(starts ? "ZOOM_STATE" : "RECIPECARDSELECTION_STATE", c.StateId);
         Assert.Equal(!starts, Actions.Contains("GO_TO_INFO_STORE"));
+        // A trial run that starts the recipe is used up.
+        int runs = saved.HasValue ? saved.Value : setting;
+        Assert.Equal(starts ? runs - 1 : runs, SaveManager.Instance.Load(GameConstants.KEBAB_TRIAL_KEY, setting));
     }
 
     [Fact]
     public void ARecipeInNoPackIsFree()
     {
         Configure("RecipeTrialCount", "0");
-        Cafeteria c = Build();
+        CafeteriaScene c = CafeteriaScene.Build();
         RecipeCardButton card = c.Cards[GameConstants.SOUP_RECIPE_NAME];
         card.m_RecipeName = "FreeRecipe";
         OpenMenu();
@@ -447,7 +265,7 @@ public class CafeteriaTests : StepTest
     public void InterstitialsFollowTheCompletedGameLoop(bool completedLoop, bool fullCycle, string expected)
     {
         SaveManager.Instance.CompletedGameLoop = completedLoop;
-        Cafeteria c = Build();
+        CafeteriaScene c = CafeteriaScene.Build();
         OpenMenu(fullCycle ? new Dictionary<string, object> { { "FULL CYCLE", true } } : Launch());
 
         Assert.Equal(expected, string.Join(",", CBWrapper.RequestedInterstitials));
@@ -460,7 +278,7 @@ public class CafeteriaTests : StepTest
     {
         SalePopupView.SetSaleForTest(true);
         SaveManager.Instance.CompletedGameLoop = true;
-        Cafeteria c = Build();
+        CafeteriaScene c = CafeteriaScene.Build();
         OpenMenu(Launch());
         Assert.Equal("GO_TO_SALE_POPUP", Actions[Actions.Count - 1]);
         Assert.False(Clickable(c.Cards[GameConstants.SANDWICH_RECIPE_NAME]));
@@ -476,7 +294,7 @@ public class CafeteriaTests : StepTest
     {
         SalePopupView.SetSaleForTest(true);
         InAppStore.Instance.SetPurchasedForTest(GameConstants.UNLOCK_ALL);
-        Cafeteria c = Build();
+        CafeteriaScene c = CafeteriaScene.Build();
         OpenMenu(Launch());
 
         Assert.DoesNotContain("GO_TO_SALE_POPUP", Actions);

@@ -45,7 +45,7 @@ public abstract class GameTest : IDisposable
     }
 
     // The game's own statics, and what the stand-ins recorded, outlive the engine's reset: each test starts
-    // with none loaded (a new install: the save folder, photo folders under it, is emptied too).
+    // with none loaded, as a new install.
     private static void ResetGameStatics()
     {
         foreach (Type singleton in new[] { typeof(GalleryItemManager), typeof(RecipeGallerySaver), typeof(BakingPhotoManager), typeof(SpecialOrderManager), typeof(DynamicOrderManager), typeof(InactivityManager) })
@@ -85,19 +85,10 @@ public abstract class GameTest : IDisposable
     // ---------- scene objects, as the editor would have made and wired them ----------
 
     // Sets a field the editor would have wired on a scene object or a prefab (private ones and those of
-    // base classes included).
+    // base classes included), as the start's scenes do.
     protected static void SetField(object target, string name, object value)
     {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
+        SceneWiring.SetField(target, name, value);
     }
 
     // A child object of parent at that local position, carrying these components.

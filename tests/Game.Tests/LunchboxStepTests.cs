@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -319,13 +318,7 @@ public class LunchboxStepTests : StepTest
     // Walks on from the current step to the next step of type TStep, and gives its screen.
     private static TView ContinueTo<TStep, TView>() where TStep : RecipeStep where TView : View
     {
-        RecipeManager manager = RecipeManager.Instance;
-        while (!(manager.GetCurrentRecipeStep() is TStep))
-        {
-            manager.GoToNextStep();
-            EngineHost.Frame();
-        }
-        EngineHost.RunFrames(2);
+        ContinueTo<TStep>();
         return (TView)FlowManager.Instance.CurrentView;
     }
 

@@ -42,19 +42,6 @@ public class PlacingStepTests : StepTest
         return go.AddComponent<T>();
     }
 
-    // Moves on through the loaded recipe's steps until the first one of type TStep is open.
-    private static TStep WalkTo<TStep>() where TStep : RecipeStep
-    {
-        RecipeManager manager = RecipeManager.Instance;
-        while (!(manager.GetCurrentRecipeStep() is TStep))
-        {
-            manager.GoToNextStep();
-            EngineHost.Frame();
-        }
-        EngineHost.RunFrames(2);
-        return (TStep)manager.GetCurrentRecipeStep();
-    }
-
     private static RecipeItemAnchor[] AnchorsOf(string type)
     {
         return Object.FindObjectsOfType<RecipeItemAnchor>().Where(a => a.AnchorType == type).ToArray();
@@ -320,18 +307,22 @@ public class PlacingStepTests : StepTest
     }
 
     // ---------- BreadAssembling ----------
-    [Fact]
-    public void SwipingTheTopSliceDownAssemblesTheSandwichAndMovesOn()
+    // The assembling screen, the sandwich at (0, -50), open: gives the sandwich's top slice.
+    private Transform OpenBreadAssembling()
     {
         SandwichPrefab();
         SandwichFillingScene();
         AssembleSceneSetup setup = SceneSetupOf<AssembleSceneSetup>("BreadAssemblingStepView");
         setup.m_DessertAnchor = Child(setup.gameObject, "DessertAnchor", new Vector3(0f, -50f, 0f)).transform;
-
         OpenStep<BreadAssemblingRecipeStep>("Sandwich");
         EngineHost.Advance(3f);
-        Sandwich sandwich = (Sandwich)RecipeManager.Instance.GetRecipeItem("Sandwich");
-        Transform top = sandwich.TopBreadSlice.transform;
+        return ((Sandwich)RecipeManager.Instance.GetRecipeItem("Sandwich")).TopBreadSlice.transform;
+    }
+
+    [Fact]
+    public void SwipingTheTopSliceDownAssemblesTheSandwichAndMovesOn()
+    {
+        Transform top = OpenBreadAssembling();
         Assert.True(top.gameObject.activeInHierarchy);
         Assert.Equal(270f, top.localPosition.y, 1);
 
@@ -347,13 +338,7 @@ public class PlacingStepTests : StepTest
     [InlineData(-8f)]
     public void ASwipeUpOrTooShortLeavesTheTopSliceApart(float dy)
     {
-        SandwichPrefab();
-        SandwichFillingScene();
-        AssembleSceneSetup setup = SceneSetupOf<AssembleSceneSetup>("BreadAssemblingStepView");
-        setup.m_DessertAnchor = Child(setup.gameObject, "DessertAnchor", new Vector3(0f, -50f, 0f)).transform;
-        OpenStep<BreadAssemblingRecipeStep>("Sandwich");
-        EngineHost.Advance(3f);
-        Transform top = ((Sandwich)RecipeManager.Instance.GetRecipeItem("Sandwich")).TopBreadSlice.transform;
+        Transform top = OpenBreadAssembling();
 
         Drag(top.position, top.position + new Vector3(0f, dy, 0f));
         EngineHost.Advance(2f);
@@ -490,7 +475,7 @@ public class PlacingStepTests : StepTest
         RecipeManager.Instance.LoadRecipe("Kebabs");
         ((IngredientCuttingRecipeStep)RecipeManager.Instance.Recipe.GetRecipeStep("Cutting")).AddIngredientsForStep("Banana", 1f, BakingEnums.eIngredientUnit.UNIT);
 
-        WalkTo<ThreadingRecipeStep>();
+        ContinueTo<ThreadingRecipeStep>();
 
         Assert.Equal(new[] { "Banana" }, Object.FindObjectOfType<KebabScrollData>().m_ComponentList.Select(item => item.m_ItemId));
     }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -12,28 +11,6 @@ using Xunit;
 public class SchoolYardTests : GameTest
 {
     private const string SHAPE = "Lunchbox1";
-
-    // The school yard scene as the editor wires it, built in code: the view, its context with the
-    // yard's characters and scenery, and the states under it.
-    private sealed class Yard
-    {
-        public SchoolYardContext Context;
-        public Animation NorleRia;
-        public Animation Bus;
-        public Animation Bell;
-        public GameObject JoeyRat;
-        public Transform Clock;
-        public Renderer Sky;
-        public Transform Hand;
-        public GameObject Bench;
-        public GameObject Overlay;
-        public readonly List<string> States = new List<string>();
-
-        public string StateId
-        {
-            get { return Context.CurrentState == null ? null : Context.CurrentState.StateId; }
-        }
-    }
 
     // The eating screen: the food's photo on a quad that the eating canvas covers, its evaluation,
     // the recipe button, the payoff animation and the prop anchors of the four recipes.
@@ -46,67 +23,6 @@ public class SchoolYardTests : GameTest
         public Animation Payoff;
         public Animation Hint;
         public Transform SandwichAnchor;
-    }
-
-    private static Yard BuildYard()
-    {
-        Yard y = new Yard();
-        AudioClip intro = new AudioClip();
-        intro.length = 12f;
-        EngineHost.AddResource("Audio/Music/SELNEREN_Music_Intro", intro);
-        EngineHost.AddResource("Audio/Music/Music_MM_Music", new AudioClip());
-
-        GameObject root = InactiveObject("SCHOOL_YARD");
-        SchoolYardView view = root.AddComponent<SchoolYardView>();
-        GameObject context = Child(root, "Context", Vector3.zero);
-        y.Context = context.AddComponent<SchoolYardContext>();
-        y.Context.StateBegun += state => y.States.Add(state.StateId);
-
-        HKAnimator norleRia = Animator<HKAnimator>(Child(context, "NorleRia", Vector3.zero), Clip("HKenterSchool", 2f), Clip("sit on bench with lunchbox", 2f));
-        y.NorleRia = norleRia.GetComponent<Animation>();
-        SetField(y.Context, "m_NorleRia", norleRia);
-        y.Hand = Child(norleRia.gameObject, "Hand", new Vector3(-2f, 1f, 0f)).transform;
-        SetField(y.Context, "m_LunchBoxHandAnchor", y.Hand);
-        HKAnimator joey = Animator<HKAnimator>(Child(context, "JoeyRat", Vector3.zero));
-        y.JoeyRat = joey.gameObject;
-        SetField(y.Context, "m_JoeyRatAnimation", joey);
-        SchoolYardContext.SchoolBus bus = Animator<SchoolYardContext.SchoolBus>(Child(context, "Bus", Vector3.zero), Clip("bus", 3f));
-        y.Bus = bus.GetComponent<Animation>();
-        SetField(y.Context, "m_Bus", bus);
-        // The clock's minute hand turns a full circle in a second.
-        SchoolYardContext.SchoolClock clock = Child(context, "MinuteHand", Vector3.zero).AddComponent<SchoolYardContext.SchoolClock>();
-        SetField(clock, "m_RotationAngle", 360f);
-        SetField(clock, "m_UseFixedTime", true);
-        SetField(clock, "m_AnimationTime", 1f);
-        y.Clock = clock.transform;
-        SetField(y.Context, "m_Clock", clock);
-        GameObject sky = Child(context, "Sky", Vector3.zero);
-        y.Sky = sky.AddComponent<MeshRenderer>();
-        SetField(y.Context, "m_SkyRenderer", sky);
-        SetField(y.Context, "m_FirstSkyLevel", Child(sky, "Clouds1", new Vector3(0f, 100f, 0f)));
-        SetField(y.Context, "m_SecondSkyLevel", Child(sky, "Clouds2", new Vector3(0f, 200f, 0f)));
-        y.Overlay = Child(context, "EatingOverlay", Vector3.zero);
-        y.Overlay.AddComponent<MeshRenderer>();
-        y.Overlay.SetActive(false);
-        SetField(y.Context, "m_EatingBackgroundOverlay", y.Overlay);
-        y.Bench = Child(context, "Bench", new Vector3(3f, -2f, 0f));
-        SetField(y.Context, "m_LunchBoxBenchAnchor", y.Bench);
-        SetField(y.Context, "m_LunchBoxShapeAnchor", Child(context, "LunchboxZoom", Vector3.zero).transform);
-
-        State<SchoolYardEnterState>(context, eSchoolYardStateId.ENTER_STATE);
-        State<SchoolYardIntroState>(context, eSchoolYardStateId.INTRO_STATE);
-        SchoolYardEnterSchoolState enterSchool = State<SchoolYardEnterSchoolState>(context, eSchoolYardStateId.ENTERSCHOOL_STATE);
-        HKAnimator bell = Animator<HKAnimator>(Child(context, "Bell", Vector3.zero), Clip("ring", 2f));
-        y.Bell = bell.GetComponent<Animation>();
-        SetField(enterSchool, "m_Bell", bell);
-        SchoolYardLunchboxOpeningState opening = State<SchoolYardLunchboxOpeningState>(context, eSchoolYardStateId.LUNCHBOXOPENING_STATE);
-        SetField(opening, "m_AnimationEventName", "sit on bench with lunchbox");
-        SetField(opening, "m_AnimationEventFireTime", 1f);
-        State<SchoolYardEatingState>(context, eSchoolYardStateId.EATING_STATE);
-
-        root.SetActive(true);
-        FlowManager.Instance.RegisterView("SCHOOL_YARD", view);
-        return y;
     }
 
     private static Eating BuildEating()
@@ -138,7 +54,7 @@ public class SchoolYardTests : GameTest
         GameObject payoff = Child(root, "Payoff", Vector3.zero);
         e.Payoff = payoff.AddComponent<Animation>();
         e.Payoff.playAutomatically = false;
-        e.Payoff.clip = Clip("Payoff", 2f);
+        e.Payoff.clip = AddClip(e.Payoff, "Payoff", 2f);
         SingleAnimationWrapper wrapper = payoff.AddComponent<SingleAnimationWrapper>();
         SetField(wrapper, "m_Animation", e.Payoff);
         SetField(e.View, "m_PayoffAnimation", wrapper);
@@ -147,7 +63,7 @@ public class SchoolYardTests : GameTest
         GameObject hint = Child(root, "Hint", Vector3.zero);
         EatingHint eatingHint = hint.AddComponent<EatingHint>();
         e.Hint = Child(hint, "Finger", Vector3.zero).AddComponent<Animation>();
-        e.Hint.AddClip(Clip("Rub", 1f), "Rub");
+        AddClip(e.Hint, "Rub", 1f);
         e.Hint.wrapMode = WrapMode.Loop;
         SetField(eatingHint, "m_Animation", e.Hint);
         SetField(eatingHint, "m_AnimationName", "Rub");
@@ -186,8 +102,8 @@ public class SchoolYardTests : GameTest
         LunchboxShape shape = full.AddComponent<LunchboxShape>();
         Animation lid = Child(full, "Lid", Vector3.zero).AddComponent<Animation>();
         lid.playAutomatically = false;
-        lid.AddClip(Clip("Open", 0.5f), "Open");
-        lid.AddClip(Clip("Close", 0.5f), "Close");
+        AddClip(lid, "Open", 0.5f);
+        AddClip(lid, "Close", 0.5f);
         SetField(shape, "m_LunchboxAnimation", lid);
         SetField(shape, "m_MaskScalingTransform", Child(full, "MaskScaling", Vector3.zero).transform);
         GameObject textures = Child(full, "SelneRen", Vector3.zero);
@@ -261,71 +177,12 @@ public class SchoolYardTests : GameTest
         }
     }
 
-    private static Vector2 Screen(Vector3 world)
-    {
-        Vector3 screen = Camera.main.WorldToScreenPoint(world);
-        return new Vector2(screen.x, screen.y);
-    }
-
-    private static GameObject Child(GameObject parent, string name, Vector3 position)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        go.transform.position = position;
-        return go;
-    }
-
-    private static AnimationClip Clip(string name, float length)
-    {
-        AnimationClip clip = new AnimationClip();
-        clip.name = name;
-        clip.length = length;
-        return clip;
-    }
-
-    private static T Animator<T>(GameObject go, params AnimationClip[] clips) where T : HKAnimator
-    {
-        Animation animation = go.AddComponent<Animation>();
-        animation.playAutomatically = false;
-        foreach (AnimationClip clip in clips)
-        {
-            animation.AddClip(clip, clip.name);
-        }
-        T animator = go.AddComponent<T>();
-        SetField(animator, "m_Animation", animation);
-        return animator;
-    }
-
-    private static T State<T>(GameObject context, eSchoolYardStateId id) where T : SchoolYardState
-    {
-        GameObject go = InactiveObject(id.ToString());
-        go.transform.parent = context.transform;
-        T state = go.AddComponent<T>();
-        state.m_SchoolYardStateId = id;
-        go.SetActive(true);
-        return state;
-    }
-
-    private static void SetField(object target, string name, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
-    }
-
     // ---------- the opening flow ----------
 
     [Fact]
     public void TheIntroBringsTheBusAndTheClockThenTheBellSendsTheChildrenToTheMainMenu()
     {
-        Yard y = BuildYard();
+        SchoolYardScene y = SchoolYardScene.Build();
         FlowManager.Instance.TriggerAction("GO_TO_SCHOOL_YARD");
         EngineHost.RunFrames(2);
         Assert.Equal(new[] { "ENTER_STATE", "INTRO_STATE" }, y.States);
@@ -361,7 +218,7 @@ public class SchoolYardTests : GameTest
     [Fact]
     public void AfterARecipeTheLunchboxIsCarriedToTheBenchAndOpenedForTheFoodToBeEaten()
     {
-        Yard y = BuildYard();
+        SchoolYardScene y = SchoolYardScene.Build();
         LunchboxInGallery();
         FinishSandwich(Photo(4, 4, (x, z) => 1f));
         Assert.Equal("MAIN_MENU", FlowManager.Instance.CurrentViewKey);
@@ -441,7 +298,7 @@ public class SchoolYardTests : GameTest
     [Fact]
     public void TheRecipeButtonLeavesTheFoodBackToTheYardWhoseIntroPlaysAgain()
     {
-        Yard y = BuildYard();
+        SchoolYardScene y = SchoolYardScene.Build();
         Eating e = BuildEating();
         LunchboxInGallery();
         FinishSandwich(Photo(4, 4, (x, z) => 1f));
@@ -450,9 +307,7 @@ public class SchoolYardTests : GameTest
         Assert.Same(e.View, FlowManager.Instance.CurrentView);
         y.States.Clear();
 
-        EngineHost.Touch(Screen(e.RecipeButton.transform.position), TouchPhase.Began);
-        EngineHost.Touch(Screen(e.RecipeButton.transform.position), TouchPhase.Ended);
-        EngineHost.RunFrames(3);
+        Tap(e.RecipeButton.transform.position);
 
         Assert.Equal("CLOSE", Actions.Last());
         Assert.False(File.Exists(PhotoFile));
@@ -592,9 +447,7 @@ public class SchoolYardTests : GameTest
         Assert.False(blocker.activeSelf);
         Assert.True(lunchboxButton.m_IsEnabled);
 
-        EngineHost.Touch(Screen(newButton.transform.position), TouchPhase.Began);
-        EngineHost.Touch(Screen(newButton.transform.position), TouchPhase.Ended);
-        EngineHost.RunFrames(3);
+        Tap(newButton.transform.position);
         Assert.Equal(-1, RecipeManager.m_GalleryItemIndex);
         Assert.Same(success, context.CurrentState);
         Assert.True(blocker.activeSelf);
@@ -608,12 +461,7 @@ public class SchoolYardTests : GameTest
 
     private static T PayoffStateOf<T>(GameObject context, ePayoffStateId id) where T : PayoffState
     {
-        GameObject go = InactiveObject(id.ToString());
-        go.transform.parent = context.transform;
-        T state = go.AddComponent<T>();
-        state.m_PayoffStateId = id.ToString();
-        go.SetActive(true);
-        return state;
+        return SceneWiring.StateObject<T>(context, id.ToString(), state => state.m_PayoffStateId = id.ToString());
     }
 
     private sealed class Listener : IObserver

@@ -43,6 +43,19 @@ public abstract class StepTest : GameTest
         return (TStep)manager.GetCurrentRecipeStep();
     }
 
+    // Moves on from the current step through the loaded recipe until a step of type TStep is open.
+    protected static TStep ContinueTo<TStep>() where TStep : RecipeStep
+    {
+        RecipeManager manager = RecipeManager.Instance;
+        while (!(manager.GetCurrentRecipeStep() is TStep))
+        {
+            manager.GoToNextStep();
+            EngineHost.Frame();
+        }
+        EngineHost.RunFrames(2);
+        return (TStep)manager.GetCurrentRecipeStep();
+    }
+
     protected TView CurrentView<TView>() where TView : View
     {
         return (TView)FlowManager.Instance.CurrentView;

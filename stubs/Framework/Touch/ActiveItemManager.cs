@@ -2,48 +2,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class ActiveItemManager : MonoBehaviour
+public class ActiveItemManager : ManagerSingleton<ActiveItemManager>
 {
-    private static ActiveItemManager s_Instance;
-
     public List<string> m_InactiveItems = new List<string>();
-
-    public static ActiveItemManager Instance
-    {
-        get
-        {
-            if (s_Instance == null)
-            {
-                s_Instance = FindObjectOfType<ActiveItemManager>();
-                if (s_Instance == null)
-                {
-                    s_Instance = new GameObject("ActiveItemManager").AddComponent<ActiveItemManager>();
-                }
-            }
-            return s_Instance;
-        }
-    }
-
-    public static bool IsInstanceNull
-    {
-        get { return s_Instance == null; }
-    }
-
-    protected void Awake()
-    {
-        if (s_Instance == null)
-        {
-            s_Instance = this;
-        }
-    }
-
-    protected void OnDestroy()
-    {
-        if (s_Instance == this)
-        {
-            s_Instance = null;
-        }
-    }
 
     public bool IsInactive(string itemId)
     {

@@ -2,53 +2,13 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class TouchManager : MonoBehaviour
+public class TouchManager : ManagerSingleton<TouchManager>
 {
-    private static TouchManager s_Instance;
-
     // In registration order; the offer order is worked out per touch.
     private readonly List<TouchHandler> m_Handlers = new List<TouchHandler>();
 
     // For each finger down, the handlers that claimed its touch, in claim order.
     private readonly Dictionary<int, List<TouchHandler>> m_Claims = new Dictionary<int, List<TouchHandler>>();
-
-    // Created on first use when no scene object holds one.
-    public static TouchManager Instance
-    {
-        get
-        {
-            if (s_Instance == null)
-            {
-                s_Instance = FindObjectOfType<TouchManager>();
-                if (s_Instance == null)
-                {
-                    s_Instance = new GameObject("TouchManager").AddComponent<TouchManager>();
-                }
-            }
-            return s_Instance;
-        }
-    }
-
-    public static bool IsInstanceNull
-    {
-        get { return s_Instance == null; }
-    }
-
-    protected void Awake()
-    {
-        if (s_Instance == null)
-        {
-            s_Instance = this;
-        }
-    }
-
-    protected void OnDestroy()
-    {
-        if (s_Instance == this)
-        {
-            s_Instance = null;
-        }
-    }
 
     public void AddHandler(TouchHandler handler)
     {
