@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Security;
 using UnityEngine;
 using Xunit;
 
@@ -68,6 +70,33 @@ public class RecipeCoreTests : GameTest
 
         Assert.Equal("PREVIOUS_STEP", LastParameters["STEP_NAVIGATION_KEY"]);
         Assert.Same(manager.Recipe.GetRecipeStep(mixing - 1), LastParameters["STEP"]);
+    }
+
+    // A step whose requirements are never met, as a recipe may hold.
+    private class UnmetStep : EmptyRecipeStep
+    {
+        public UnmetStep() : base(new SecurityElement("Empty"))
+        {
+        }
+
+        public override bool AreRequirementsMet()
+        {
+            return false;
+        }
+    }
+
+    [Fact]
+    public void AStepWhoseRequirementsAreNotMetIsPassedOver()
+    {
+        RecipeManager manager = RecipeManager.Instance;
+        manager.LoadRecipe("Sandwich");
+        List<RecipeStep> steps = (List<RecipeStep>)typeof(Recipe).GetField("m_RecipeSteps", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager.Recipe);
+        steps.Insert(1, new UnmetStep());
+
+        manager.GoToNextStep();
+
+        Assert.Same(steps[2], LastParameters["STEP"]);
+        Assert.Same(steps[2], manager.GetCurrentRecipeStep());
     }
 
     [Fact]
