@@ -13,14 +13,6 @@ public class HintAndAnimationTests : StepTest
     private static readonly Vector3 CarrotPosition = new Vector3(0f, -3f, 0f);
     private static readonly Vector3 PotatoPosition = new Vector3(3f, -3f, 0f);
 
-    public HintAndAnimationTests()
-    {
-        // The inactivity managers that earlier tests left behind clear InactivityManager's instance
-        // when they are finalized: they go now, before this test makes its own.
-        GC.Collect();
-        GC.WaitForPendingFinalizers();
-    }
-
     #region Inactivity
 
     [Fact]
@@ -89,7 +81,7 @@ public class HintAndAnimationTests : StepTest
         CountingInactivityView view = new GameObject("Screen").AddComponent<CountingInactivityView>();
         view.m_InactivityTimerData = new[] { new InactivityView.InactivityTimerData { m_Name = InactivityTimerName.PULSING_HINT1, m_Time = 2f } };
         FlowManager.Instance.RegisterView("MAIN_MENU", view);
-        FlowManager.Instance.RegisterView("SETTINGS", new GameObject("Settings").AddComponent<View>());
+        PlainViews("SETTINGS");
         FlowManager.Instance.TriggerAction("GO_TO_MAIN_MENU");
         EngineHost.Frame();
 
@@ -161,21 +153,18 @@ public class HintAndAnimationTests : StepTest
         foreach (string name in new[] { "Carrot", "Potato" })
         {
             GameObject prefab = Prefab("Prefabs/GameScene/" + name, typeof(IngredientObject), typeof(InactivityObject));
-            GameObject touch = new GameObject("Touch");
-            touch.transform.parent = prefab.transform;
-            touch.AddComponent<MeshRenderer>();
-            touch.AddComponent<BoxCollider>();
+            GameObject touch = Child(prefab, "Touch", Vector3.zero, typeof(MeshRenderer), typeof(BoxCollider));
             BakingTouchableObject touchable = touch.AddComponent<BakingTouchableObject>();
             IngredientObject ingredient = prefab.GetComponent<IngredientObject>();
             ingredient.m_TouchableObject = touchable;
             ingredient.ItemID = name;
-            Set(ingredient, "m_SubjectsList", new List<Subject> { touchable });
+            SetField(ingredient, "m_SubjectsList", new List<Subject> { touchable });
         }
-        GameObject setup = Child(Views["ChooseIngredientStepView"].transform, "Setup", Vector3.zero);
+        GameObject setup = Child(Views["ChooseIngredientStepView"].transform, "Setup");
         ChooseIngredientSceneSetup sceneSetup = setup.AddComponent<ChooseIngredientSceneSetup>();
-        Set(sceneSetup, "m_BowlAnchor", Child(setup.transform, "Bowl", new Vector3(-2f, 0f, 0f)).transform);
-        Set(sceneSetup, "m_IngredientAnchors", new List<Transform> { Child(setup.transform, "A", CarrotPosition).transform, Child(setup.transform, "B", PotatoPosition).transform });
-        FlowManager.Instance.RegisterView("IngredientCuttingStepView", new GameObject("Cutting").AddComponent<View>());
+        SetField(sceneSetup, "m_BowlAnchor", Child(setup, "Bowl", new Vector3(-2f, 0f, 0f)).transform);
+        SetField(sceneSetup, "m_IngredientAnchors", new List<Transform> { Child(setup, "A", CarrotPosition).transform, Child(setup, "B", PotatoPosition).transform });
+        PlainViews("IngredientCuttingStepView");
     }
 
     #endregion
@@ -186,7 +175,7 @@ public class HintAndAnimationTests : StepTest
     public void PausePanel_OpeningPausesTheGameAndClosingResumesIt()
     {
         PausePanel prefab = PausePanelPrefab<PausePanel>();
-        prefab.m_Overlay = Child(prefab.transform, "Overlay", Vector3.zero);
+        prefab.m_Overlay = Child(prefab.transform, "Overlay");
         ChooseIngredientScreen();
         OpenStep<ChooseIngredientRecipeStep>("Soup");
         PausePanel panel = BakingPausePanelController.Instance.GetComponentInChildren<PausePanel>();
@@ -212,7 +201,7 @@ public class HintAndAnimationTests : StepTest
     public void LunchboxPausePanel_TheChallengeIsHiddenWhenTheRecipeHidesIt(bool hideChallenge)
     {
         LunchboxPausePanel prefab = PausePanelPrefab<LunchboxPausePanel>();
-        prefab.m_SpecialOrderParent = Child(prefab.transform, "Challenge", Vector3.zero).transform;
+        prefab.m_SpecialOrderParent = Child(prefab.transform, "Challenge").transform;
         ChooseIngredientScreen();
         OpenStep<ChooseIngredientRecipeStep>("Soup");
         RecipeManager.Instance.HideChallenge = hideChallenge;
@@ -229,8 +218,8 @@ public class HintAndAnimationTests : StepTest
     private static TPanel PausePanelPrefab<TPanel>() where TPanel : PausePanel
     {
         TPanel panel = Prefab("Prefabs/GameScene/PausePanel", typeof(TPanel)).GetComponent<TPanel>();
-        panel.m_SpecialOrderItem = Child(panel.transform, "SpecialOrder", Vector3.zero).AddComponent<SpecialOrderItemPause>();
-        Set(panel.m_SpecialOrderItem, "m_ItemRewardAnchors", Enumerable.Range(0, 6).Select(i => new GameObject("Anchors" + i)).ToList());
+        panel.m_SpecialOrderItem = Child(panel.transform, "SpecialOrder").AddComponent<SpecialOrderItemPause>();
+        SetField(panel.m_SpecialOrderItem, "m_ItemRewardAnchors", Enumerable.Range(0, 6).Select(i => new GameObject("Anchors" + i)).ToList());
         return panel;
     }
 
@@ -241,18 +230,18 @@ public class HintAndAnimationTests : StepTest
     [Fact]
     public void CyclingAnimationHint_PlaysItsCyclesThenWaitsItsIntervalAndPlaysAgainUntilStopped()
     {
-        GameObject go = Inactive("Hint");
+        GameObject go = InactiveObject("Hint");
         Animation animation = go.AddComponent<Animation>();
         animation.playAutomatically = false;
         AnimationClip clip = new AnimationClip { name = "Point", length = 1f, wrapMode = WrapMode.Loop };
         // The clip tells the hint at the end of each cycle, as its animation event does.
         clip.AddEvent(new AnimationEvent { functionName = "AnimationCycleComplete", time = 1f });
         animation.clip = clip;
-        GameObject finger = Child(go.transform, "Finger", Vector3.zero);
+        GameObject finger = Child(go, "Finger");
         CyclingAnimationHint hint = go.AddComponent<CyclingAnimationHint>();
-        Set(hint, "m_Hint", animation);
-        Set(hint, "m_AnimationCycles", 2);
-        Set(hint, "m_HintInterval", 3f);
+        SetField(hint, "m_Hint", animation);
+        SetField(hint, "m_AnimationCycles", 2);
+        SetField(hint, "m_HintInterval", 3f);
         go.SetActive(true);
         Assert.False(go.activeSelf);
 
@@ -284,13 +273,13 @@ public class HintAndAnimationTests : StepTest
     [Fact]
     public void PulsingHintAnimation_ShowsAndPulsesItsObjectOnlyBetweenStartAndStop()
     {
-        GameObject go = Inactive("Hint");
-        GameObject pulse = Child(go.transform, "Pulse", Vector3.zero);
+        GameObject go = InactiveObject("Hint");
+        GameObject pulse = Child(go, "Pulse");
         Animation animation = pulse.AddComponent<Animation>();
         animation.playAutomatically = false;
         animation.clip = new AnimationClip { name = "Pulse", length = 0.5f, wrapMode = WrapMode.Loop };
         PulsingHintAnimation hint = go.AddComponent<PulsingHintAnimation>();
-        Set(hint, "m_Animation", animation);
+        SetField(hint, "m_Animation", animation);
         go.SetActive(true);
         EngineHost.RunFrames(2);
         Assert.False(pulse.activeSelf);
@@ -335,14 +324,14 @@ public class HintAndAnimationTests : StepTest
     [InlineData(true, true, 40f, -30f)]
     public void LunchboxLineHintArrow_TheArrowRunsFromTheStartTowardsTheEndAndStartsOver(bool diagonal, bool horizontal, float halfX, float halfY)
     {
-        GameObject go = Inactive("LatchHint");
-        GameObject arrow = Child(go.transform, "Arrow", Vector3.zero);
+        GameObject go = InactiveObject("LatchHint");
+        GameObject arrow = Child(go, "Arrow");
         LunchboxLineHintArrow hint = go.AddComponent<LunchboxLineHintArrow>();
         hint.m_DiagonalLine = diagonal;
         hint.m_HorizontalLine = horizontal;
-        Set(hint, "m_Arrow", arrow.transform);
-        Set(hint, "m_ArrowTail", Child(go.transform, "Tail", Vector3.zero).transform);
-        Set(hint, "m_EndPosition", Child(go.transform, "End", new Vector3(80f, -60f, 0f)).transform);
+        SetField(hint, "m_Arrow", arrow.transform);
+        SetField(hint, "m_ArrowTail", Child(go, "Tail").transform);
+        SetField(hint, "m_EndPosition", Child(go, "End", new Vector3(80f, -60f, 0f)).transform);
         go.SetActive(true);
         Assert.False(arrow.activeSelf);
 
@@ -361,13 +350,13 @@ public class HintAndAnimationTests : StepTest
     [Fact]
     public void NumberHintAnimation_TheOvenTimerShowsItsNumberWithSparklesThenHidesThemAndTellsItsObservers()
     {
-        GameObject dial = Inactive("Dial");
+        GameObject dial = InactiveObject("Dial");
         NumberHintAnimation numbers = dial.AddComponent<NumberHintAnimation>();
-        numbers.m_Numbers = new[] { "15", "30", "45", "60" }.Select(n => Child(dial.transform, n, Vector3.zero)).ToList();
-        numbers.m_Sparkles = Child(dial.transform, "Sparkles", Vector3.zero);
+        numbers.m_Numbers = new[] { "15", "30", "45", "60" }.Select(n => Child(dial, n)).ToList();
+        numbers.m_Sparkles = Child(dial, "Sparkles");
         dial.SetActive(true);
         BakingConventionnalTimerHandle handle = new GameObject("Handle").AddComponent<BakingConventionnalTimerHandle>();
-        Set(handle, "m_NumberHintAnimation", numbers);
+        SetField(handle, "m_NumberHintAnimation", numbers);
         Heard heard = new Heard();
         handle.RegisterObserver(heard);
         EngineHost.Frame();
@@ -457,10 +446,10 @@ public class HintAndAnimationTests : StepTest
     [Fact]
     public void UnityAnimation_ReportsTheEndOfItsClipOnceAndNotWhilePaused()
     {
-        GameObject go = Inactive("Animated");
+        GameObject go = InactiveObject("Animated");
         Animation animation = go.AddComponent<Animation>();
         animation.playAutomatically = false;
-        animation.AddClip(new AnimationClip { length = 1f }, "Wave");
+        AddClip(animation, "Wave", 1f);
         UnityAnimation unity = go.AddComponent<UnityAnimation>();
         go.SetActive(true);
         List<string> ended = new List<string>();
@@ -482,14 +471,14 @@ public class HintAndAnimationTests : StepTest
     [Fact]
     public void UnityCycleAnimation_PlaysTheIntroThenCyclesUntilStopped()
     {
-        GameObject go = Inactive("Animated");
+        GameObject go = InactiveObject("Animated");
         Animation animation = go.AddComponent<Animation>();
         animation.playAutomatically = false;
         animation.AddClip(new AnimationClip { length = 0.5f }, "Intro");
         animation.AddClip(new AnimationClip { length = 0.5f, wrapMode = WrapMode.Loop }, "Cycle");
         UnityCycleAnimation cycle = go.AddComponent<UnityCycleAnimation>();
-        Set(cycle, "m_IntroClip", "Intro");
-        Set(cycle, "m_CycleClip", "Cycle");
+        SetField(cycle, "m_IntroClip", "Intro");
+        SetField(cycle, "m_CycleClip", "Cycle");
         go.SetActive(true);
         List<string> ended = new List<string>();
         cycle.m_OnAnimationEnd += ended.Add;
@@ -509,7 +498,7 @@ public class HintAndAnimationTests : StepTest
     [Fact]
     public void BudgeAnimation_PlaysTheSpritesFirstClipAndReportsItsEnd()
     {
-        GameObject go = Inactive("Sprite");
+        GameObject go = InactiveObject("Sprite");
         BudgeAnimatedSprite sprite = go.AddComponent<BudgeAnimatedSprite>();
         sprite.AnimationData.AnimationClips.Add(SpriteClip("Blink", false));
         BudgeAnimation budge = go.AddComponent<BudgeAnimation>();
@@ -531,13 +520,13 @@ public class HintAndAnimationTests : StepTest
     [Fact]
     public void BudgeCycleAnimation_PlaysTheIntroThenCyclesUntilStoppedAndAMissingClipEndsAtOnce()
     {
-        GameObject go = Inactive("Sprite");
+        GameObject go = InactiveObject("Sprite");
         BudgeAnimatedSprite sprite = go.AddComponent<BudgeAnimatedSprite>();
         sprite.AnimationData.AnimationClips.Add(SpriteClip("Intro", false));
         sprite.AnimationData.AnimationClips.Add(SpriteClip("Cycle", true));
         BudgeCycleAnimation cycle = go.AddComponent<BudgeCycleAnimation>();
-        Set(cycle, "m_IntroClip", "Intro");
-        Set(cycle, "m_CycleClip", "Cycle");
+        SetField(cycle, "m_IntroClip", "Intro");
+        SetField(cycle, "m_CycleClip", "Cycle");
         go.SetActive(true);
         List<string> ended = new List<string>();
         cycle.m_OnAnimationEnd += ended.Add;
@@ -589,10 +578,10 @@ public class HintAndAnimationTests : StepTest
     [Fact]
     public void FloatingObject_AfterItsDelayDriftsFromPointToPointAroundWhereItWas()
     {
-        GameObject go = Inactive("Cloud");
+        GameObject go = InactiveObject("Cloud");
         go.transform.localPosition = new Vector3(2f, 1f, 0f);
         go.AddComponent<FloatingObject>();
-        Set(go.GetComponent<FloatingObject>(), "m_FloatingRadius", 0.5f);
+        SetField(go.GetComponent<FloatingObject>(), "m_FloatingRadius", 0.5f);
         go.SetActive(true);
 
         PauseManager.Instance.Pause();
@@ -614,11 +603,11 @@ public class HintAndAnimationTests : StepTest
     [Fact]
     public void AnimateZAxisRotation_TheYardClockTurnsItsHandByItsAngleInItsTimeAndCallsBackOnce()
     {
-        GameObject go = Inactive("MinuteHand");
+        GameObject go = InactiveObject("MinuteHand");
         SchoolYardContext.SchoolClock clock = go.AddComponent<SchoolYardContext.SchoolClock>();
-        Set(clock, "m_RotationAngle", 90f);
-        Set(clock, "m_UseFixedTime", true);
-        Set(clock, "m_AnimationTime", 2f);
+        SetField(clock, "m_RotationAngle", 90f);
+        SetField(clock, "m_UseFixedTime", true);
+        SetField(clock, "m_AnimationTime", 2f);
         go.SetActive(true);
         List<GameObject> struck = new List<GameObject>();
 
@@ -637,18 +626,18 @@ public class HintAndAnimationTests : StepTest
     [Fact]
     public void AnimateZAxisRotation_ClockwiseTurnsTheOtherWayAndAContinuousTurnNeverEnds()
     {
-        GameObject clockwise = Inactive("Clockwise");
+        GameObject clockwise = InactiveObject("Clockwise");
         AnimateZAxisRotation turning = clockwise.AddComponent<AnimateZAxisRotation>();
-        Set(turning, "m_RotationAngle", 90f);
-        Set(turning, "m_UseFixedTime", true);
-        Set(turning, "m_Clockwise", true);
+        SetField(turning, "m_RotationAngle", 90f);
+        SetField(turning, "m_UseFixedTime", true);
+        SetField(turning, "m_Clockwise", true);
         clockwise.SetActive(true);
-        GameObject wheel = Inactive("Wheel");
+        GameObject wheel = InactiveObject("Wheel");
         AnimateZAxisRotation spinning = wheel.AddComponent<AnimateZAxisRotation>();
-        Set(spinning, "m_StartOnAwake", true);
-        Set(spinning, "m_ContinuousRotation", true);
-        Set(spinning, "m_UseFixedTime", true);
-        Set(spinning, "m_AnimationTime", 4f);
+        SetField(spinning, "m_StartOnAwake", true);
+        SetField(spinning, "m_ContinuousRotation", true);
+        SetField(spinning, "m_UseFixedTime", true);
+        SetField(spinning, "m_AnimationTime", 4f);
         wheel.SetActive(true);
         int ends = 0;
 
@@ -707,42 +696,9 @@ public class HintAndAnimationTests : StepTest
 
     #region Helpers
 
-    // An object that wakes up when set active, once the fields the editor would set are given.
-    private static GameObject Inactive(string name)
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        return go;
-    }
-
     private static void AssertNear(Vector3 expected, Vector3 actual, float tolerance)
     {
         Assert.True(Vector3.Distance(expected, actual) <= tolerance, "expected " + expected + ", was " + actual);
-    }
-
-    // A child object at that world position, touchable through a collider.
-    private static GameObject Child(Transform parent, string name, Vector3 position)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent;
-        child.transform.position = position;
-        child.AddComponent<BoxCollider>();
-        return child;
-    }
-
-    // Sets a field that the editor would have wired.
-    private static void Set(object target, string field, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-        throw new ArgumentException(field);
     }
 
     #endregion

@@ -35,11 +35,7 @@ public class PaintingStepTests : StepTest
         Assert.Equal(0f, canvas.CanvasTexture.GetPixel(32, 56).a);
 
         Rub(canvas);
-        Assert.True(NextButton.gameObject.activeSelf);
-        Tap(NextPosition);
-        EngineHost.Advance(1f);
-
-        Assert.Equal("GO_TO_ICING_RECIPE_STEP", Actions.Last());
+        TapNextTo("GO_TO_ICING_RECIPE_STEP");
     }
 
     [Fact]
@@ -81,10 +77,7 @@ public class PaintingStepTests : StepTest
 
         Assert.Equal(Color.blue, canvas.CanvasTexture.GetPixel(32, 4));
         Assert.Equal(new[] { "Blue" }, step.AddedItems.Keys);
-        Assert.True(NextButton.gameObject.activeSelf);
-        Tap(NextPosition);
-        EngineHost.Advance(1f);
-        Assert.Equal("GO_TO_CUSTOM_ICING_RECIPE_STEP", Actions.Last());
+        TapNextTo("GO_TO_CUSTOM_ICING_RECIPE_STEP");
     }
 
     [Fact]
@@ -110,10 +103,7 @@ public class PaintingStepTests : StepTest
         Assert.False(NextButton.gameObject.activeSelf);
         Rub(canvas);
 
-        Assert.True(NextButton.gameObject.activeSelf);
-        Tap(NextPosition);
-        EngineHost.Advance(1f);
-        Assert.Equal("GO_TO_SPRINKLES_RECIPE_STEP", Actions.Last());
+        TapNextTo("GO_TO_SPRINKLES_RECIPE_STEP");
     }
 
     [Theory]
@@ -204,10 +194,7 @@ public class PaintingStepTests : StepTest
         Assert.True(tool.IsDipped());
         Rub(top);
 
-        Assert.True(NextButton.gameObject.activeSelf);
-        Tap(NextPosition);
-        EngineHost.Advance(1f);
-        Assert.Equal("GO_TO_SPRINKLES_RECIPE_STEP", Actions.Last());
+        TapNextTo("GO_TO_SPRINKLES_RECIPE_STEP");
     }
 
     [Theory]
@@ -286,6 +273,15 @@ public class PaintingStepTests : StepTest
 
     private UIButton NextButton;
     private BakingTrayController Tray;
+
+    // The Next button, shown, tapped: the flow moves on with that action.
+    private void TapNextTo(string action)
+    {
+        Assert.True(NextButton.gameObject.activeSelf);
+        Tap(NextPosition);
+        EngineHost.Advance(1f);
+        Assert.Equal(action, Actions.Last());
+    }
 
     // The screen of that view key, alone (the others plain): see AddScreen.
     private TSetup BuildScreen<TSetup>(string key, bool tray = false, Type viewType = null) where TSetup : SceneSetup

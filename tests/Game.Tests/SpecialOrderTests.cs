@@ -19,16 +19,8 @@ public class SpecialOrderTests : StepTest
 
     public SpecialOrderTests()
     {
-        // The order managers' finalizers clear their static instance: the managers earlier tests
-        // dropped are finalized now, not in the middle of this test.
-        GC.Collect();
-        GC.WaitForPendingFinalizers();
-        DropOrderManagers();
-        Camera.main.orthographicSize = 384f;
-        foreach (string key in Views.Keys.Where(key => key != "IntroStepView" && !PLAYED_SCREENS.Contains(key)).ToList())
-        {
-            FlowManager.Instance.RegisterView(key, new GameObject("Bare" + key).AddComponent<View>());
-        }
+        CameraInScreenPoints();
+        PlainViewsExcept(PLAYED_SCREENS.Append("IntroStepView").ToArray());
         Prefab("Prefabs/Cameras/InGamePhotoCamera", typeof(Camera));
         BuildBreadScene();
         BuildSpecialOrderCard();
@@ -290,40 +282,32 @@ public class SpecialOrderTests : StepTest
     // the added items on to the special order panel.
     private void BuildBreadScene()
     {
-        GameObject sandwich = new GameObject("Sandwich");
-        sandwich.SetActive(false);
+        GameObject sandwich = InactiveObject("Sandwich");
         sandwich.AddComponent<Dessert>();
-        GameObject anchor = Child(sandwich, "BottomBreadAnchor", Vector3.zero);
+        GameObject anchor = Child(sandwich, "BottomBreadAnchor");
         anchor.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
-        Set(anchor.AddComponent<RecipeItemAnchor>(), "m_AnchorType", "BottomBreadAnchor");
+        SetField(anchor.AddComponent<RecipeItemAnchor>(), "m_AnchorType", "BottomBreadAnchor");
         EngineHost.AddResource("Prefabs/GameScene/Dessert/Sandwich", sandwich);
         foreach (string bread in new[] { "WhiteBread", "BrownBread" })
         {
-            GameObject prefab = new GameObject(bread);
-            prefab.SetActive(false);
-            EngineHost.AddResource("Prefabs/GameScene/AnchorItems/Breads/" + bread, prefab);
+            EngineHost.AddResource("Prefabs/GameScene/AnchorItems/Breads/" + bread, InactiveObject(bread));
         }
 
         View view = Views["BreadAddToAnchorStepView"];
-        GameObject setupObject = Child(view.gameObject, "SceneSetup", Vector3.zero);
+        GameObject setupObject = Child(view.gameObject, "SceneSetup");
         setupObject.AddComponent<AddToAnchorsSceneSetup>().m_AnchorContainerAnchor = Child(setupObject, "SandwichAnchor", new Vector3(0f, 120f, 0f)).transform;
-        GameObject next = Child(view.gameObject, "NextButton", new Vector3(450f, -330f, -10f));
-        next.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
-        Set(view, "m_NextButton", next.AddComponent<UIButton>());
-        Child(view.gameObject, "SpecialOrderListener", Vector3.zero).AddComponent<CommonRecipeStepListener>();
+        AddNextButton(view, new Vector3(450f, -330f, -10f), new Vector3(100f, 100f, 1f));
+        Child(view.gameObject, "SpecialOrderListener").AddComponent<CommonRecipeStepListener>();
     }
 
     // The special order card the panel shows: the friend's head that shakes, one request column
     // (its icon and star) and the completion star.
     private static void BuildSpecialOrderCard()
     {
-        GameObject card = new GameObject("SpecialOrderItem");
-        card.SetActive(false);
+        GameObject card = InactiveObject("SpecialOrderItem");
         SpecialOrderItem item = card.AddComponent<SpecialOrderItem>();
-        AnimationClip shake = new AnimationClip();
-        shake.length = 0.5f;
-        card.AddComponent<Animation>().AddClip(shake, "ShakeHead");
-        item.m_Star = Child(card, "Star", Vector3.zero);
+        AddClip(card.AddComponent<Animation>(), "ShakeHead", 0.5f);
+        item.m_Star = Child(card, "Star");
         item.m_RequestContainerSize = card.AddComponent<BoxCollider>();
         item.m_RequestContainerSize.size = new Vector3(200f, 100f, 1f);
         item.m_RequestContainers.Add(RequestColumn(card));
@@ -332,10 +316,10 @@ public class SpecialOrderTests : StepTest
 
     private static SpecialOrderRequestItem RequestColumn(GameObject card)
     {
-        SpecialOrderRequestItem request = Child(card, "Request", Vector3.zero).AddComponent<SpecialOrderRequestItem>();
-        request.m_RequestIcon = Child(request.gameObject, "Icon", Vector3.zero);
+        SpecialOrderRequestItem request = Child(card, "Request").AddComponent<SpecialOrderRequestItem>();
+        request.m_RequestIcon = Child(request.gameObject, "Icon");
         request.m_RequestIcon.AddComponent<BudgeSprite>();
-        request.m_CompletionStar = Child(request.gameObject, "Star", Vector3.zero).AddComponent<BudgeSprite>();
+        request.m_CompletionStar = Child(request.gameObject, "Star").AddComponent<BudgeSprite>();
         request.m_CompletionStar.gameObject.SetActive(false);
         return request;
     }
@@ -344,45 +328,21 @@ public class SpecialOrderTests : StepTest
     // column, its layouts for one and two requests).
     private static LunchboxSpecialOrdeScenePopup LunchboxOrderPopup(out SidePanel panel, out SpecialOrderItemPause card)
     {
-        GameObject popupObject = new GameObject("LunchboxOrderPopup");
-        popupObject.SetActive(false);
+        GameObject popupObject = InactiveObject("LunchboxOrderPopup");
         LunchboxSpecialOrdeScenePopup popup = popupObject.AddComponent<LunchboxSpecialOrdeScenePopup>();
         panel = popupObject.AddComponent<SidePanel>();
-        GameObject cardObject = Child(popupObject, "Card", Vector3.zero);
+        GameObject cardObject = Child(popupObject, "Card");
         card = cardObject.AddComponent<SpecialOrderItemPause>();
-        card.m_Star = Child(cardObject, "Star", Vector3.zero);
+        card.m_Star = Child(cardObject, "Star");
         card.m_RequestContainerSize = cardObject.AddComponent<BoxCollider>();
         card.m_RequestContainers.Add(RequestColumn(cardObject));
-        Set(card, "m_ItemRewardAnchors", new[] { "OneRequest", "TwoRequests" }.Select(name => Child(cardObject, name, Vector3.zero)).ToList());
+        SetField(card, "m_ItemRewardAnchors", new[] { "OneRequest", "TwoRequests" }.Select(name => Child(cardObject, name)).ToList());
         GameObject ok = Child(popupObject, "OK", new Vector3(0f, -200f, 0f));
         ok.AddComponent<BoxCollider>();
-        Set(popup, "m_OKButton", ok.AddComponent<UIButton>());
-        Set(popup, "m_Panel", panel);
-        Set(popup, "m_SpecialOrderItem", card);
+        SetField(popup, "m_OKButton", ok.AddComponent<UIButton>());
+        SetField(popup, "m_Panel", panel);
+        SetField(popup, "m_SpecialOrderItem", card);
         popupObject.SetActive(true);
         return popup;
-    }
-
-    private static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        go.transform.localPosition = localPosition;
-        return go;
-    }
-
-    // Sets a field that the editor would have wired.
-    private static void Set(object target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return;
-            }
-        }
-        throw new ArgumentException(target.GetType().Name + " has no field " + field);
     }
 }

@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -38,7 +36,7 @@ public class StepHandoffTests : StepTest
         EngineHost.AddResource("XML/Recipes/" + RECIPE, new TextAsset(RECIPE_XML));
         EngineHost.AddResource("XML/Recipes/" + BACK_RECIPE, new TextAsset(BACK_RECIPE_XML));
         // The game's 1024x768 units: an item takes about a second to slide on or off screen.
-        Camera.main.orthographicSize = 384f;
+        CameraInScreenPoints();
         GameObject box = Prefab("Prefabs/GameScene/RecipeItem/Box", typeof(RecipeItem), typeof(MeshRenderer));
         box.GetComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(100f, 100f, 1f));
         SetAnchor(Views["SaveDessertStepView"], Vector3.zero);
@@ -74,18 +72,6 @@ public class StepHandoffTests : StepTest
     // The view's main anchor, which the scene wires in the editor.
     private static void SetAnchor(View view, Vector3 position)
     {
-        GameObject anchor = new GameObject("MainAnchor");
-        anchor.transform.parent = view.transform;
-        anchor.transform.position = position;
-        for (Type type = view.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField("m_MainAnchor", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(view, anchor.transform);
-                return;
-            }
-        }
-        throw new ArgumentException(view.GetType().Name + " has no main anchor");
+        SetField(view, "m_MainAnchor", Child(view.gameObject, "MainAnchor", position).transform);
     }
 }

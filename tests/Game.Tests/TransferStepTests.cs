@@ -18,12 +18,7 @@ public class TransferStepTests : StepTest
     [Fact]
     public void ApplianceSelectionTakesTheApplianceChosenInTheMenu()
     {
-        ApplianceMenu menu = AddApplianceMenu();
-        PlainViewsExcept("ApplianceSelectionStepView", "ApplianceMenu");
-        OpenStep<ApplianceSelectionRecipeStep>("Cupcake");
-        Assert.Same(menu, FlowManager.Instance.CurrentView);
-
-        Tap(MenuButton(menu, "AutomaticMixingTool").transform.position);
+        ChooseInApplianceMenu<ApplianceSelectionRecipeStep>("Cupcake", "ApplianceSelectionStepView", "AutomaticMixingTool");
 
         Assert.Equal("AutomaticMixingTool", RecipeManager.Instance.Recipe.SelectedAppliances["Mixer"]);
         Assert.Equal("GO_TO_ADD_INGREDIENTS_RECIPE_STEP", Actions.Last());
@@ -32,12 +27,7 @@ public class TransferStepTests : StepTest
     [Fact]
     public void LunchboxApplianceSelectionTakesTheApplianceChosenInTheMenu()
     {
-        ApplianceMenu menu = AddApplianceMenu();
-        PlainViewsExcept("LunchboxApplianceSelectionStepView", "ApplianceMenu");
-        OpenStep<LunchboxApplianceSelectionRecipeStep>("Soup");
-        Assert.Same(menu, FlowManager.Instance.CurrentView);
-
-        Tap(MenuButton(menu, "Boiler").transform.position);
+        ChooseInApplianceMenu<LunchboxApplianceSelectionRecipeStep>("Soup", "LunchboxApplianceSelectionStepView", "Boiler");
 
         Assert.Equal("Boiler", RecipeManager.Instance.Recipe.SelectedAppliances["Boiler"]);
         Assert.Equal("GO_TO_BOILING_RECIPE_STEP", Actions.Last());
@@ -61,16 +51,23 @@ public class TransferStepTests : StepTest
         Assert.Equal("GO_TO_BOILING_RECIPE_STEP", Actions.Last());
     }
 
+    // Opens the selection step of the recipe, which opens the appliance menu, and taps that appliance's button.
+    private void ChooseInApplianceMenu<TStep>(string recipe, string stepView, string appliance) where TStep : RecipeStep
+    {
+        ApplianceMenu menu = AddApplianceMenu();
+        PlainViewsExcept(stepView, "ApplianceMenu");
+        OpenStep<TStep>(recipe);
+        Assert.Same(menu, FlowManager.Instance.CurrentView);
+
+        Tap(MenuButton(menu, appliance).transform.position);
+    }
+
     // ---------- spoon transfer ----------
 
     [Fact]
     public void SpoonTransferFillsEveryCupSpoonfulBySpoonfulThenFinishes()
     {
-        BuildSpoonTransferScene();
-        OpenStep<SpoonTransferRecipeStep>("Cupcake");
-        EngineHost.Advance(2f);
-        BowlAndSpoon giver = (BowlAndSpoon)RecipeManager.Instance.GetRecipeItem("SpoonBowl");
-        SpoonBowlReceiver receiver = (SpoonBowlReceiver)RecipeManager.Instance.GetRecipeItem("MuffinPlate");
+        (BowlAndSpoon giver, SpoonBowlReceiver receiver) = OpenSpoonTransfer();
         Vector3 spoon = giver.m_Spoon.transform.position;
 
         Drag(spoon, Cup(receiver, 0), 10);
@@ -89,11 +86,7 @@ public class TransferStepTests : StepTest
     [Fact]
     public void ASpoonReleasedAwayFromAnEmptyCupGoesBackAndFillsNothing()
     {
-        BuildSpoonTransferScene();
-        OpenStep<SpoonTransferRecipeStep>("Cupcake");
-        EngineHost.Advance(2f);
-        BowlAndSpoon giver = (BowlAndSpoon)RecipeManager.Instance.GetRecipeItem("SpoonBowl");
-        SpoonBowlReceiver receiver = (SpoonBowlReceiver)RecipeManager.Instance.GetRecipeItem("MuffinPlate");
+        (BowlAndSpoon giver, SpoonBowlReceiver receiver) = OpenSpoonTransfer();
         Vector3 spoon = giver.m_Spoon.transform.position;
 
         Drag(spoon, spoon + new Vector3(200f, 150f, 0f), 10);
@@ -108,6 +101,15 @@ public class TransferStepTests : StepTest
         Assert.Equal(1, receiver.GetNumberOfRecipientsUnfilled());
         Assert.Equal(spoon, giver.m_Spoon.transform.position);
         Assert.Equal("GO_TO_SPOON_TRANSFER_RECIPE_STEP", Actions.Last());
+    }
+
+    // The spoon transfer step open and its bowl and plate in place.
+    private (BowlAndSpoon, SpoonBowlReceiver) OpenSpoonTransfer()
+    {
+        BuildSpoonTransferScene();
+        OpenStep<SpoonTransferRecipeStep>("Cupcake");
+        EngineHost.Advance(2f);
+        return ((BowlAndSpoon)RecipeManager.Instance.GetRecipeItem("SpoonBowl"), (SpoonBowlReceiver)RecipeManager.Instance.GetRecipeItem("MuffinPlate"));
     }
 
     private static Vector3 Cup(SpoonBowlReceiver receiver, int index)
@@ -159,18 +161,11 @@ public class TransferStepTests : StepTest
     [Fact]
     public void BowlTransferPoursTheTransferPercentageIntoTheReceivingBowl()
     {
-        BuildBowlTransferScene();
-        OpenStep<BowlTransferRecipeStep>("Cupcake");
-        Bowl from = FilledBowl("MixingBowl");
+        Bowl from = OpenBowlTransfer();
         Bowl to = (Bowl)RecipeManager.Instance.GetRecipeItem("MuffinPlate");
         float milk = from.CurrentIngredientsInBowl["Milk"];
-        EngineHost.Advance(2f);
 
-        Drag(from.transform.position, to.transform.position, 20);
-        EngineHost.Advance(1f);
-        EngineHost.Acceleration = new Vector3(-1f, 0f, -0.2f);
-        BowlTransferController controller = from.GetComponent<BowlTransferController>();
-        RunUntil(() => controller.IsTransferCompleted, 2f);
+        Pour(from, to.transform.position);
         // The giving bowl is read before its last step's screen closes and destroys it.
         Assert.Equal(milk * 0.5f, from.CurrentIngredientsInBowl["Milk"], 3);
         EngineHost.Advance(1f);
@@ -182,16 +177,9 @@ public class TransferStepTests : StepTest
     [Fact]
     public void CustomBowlTransferFinishesHalfASecondAfterTheFinalTransfer()
     {
-        BuildBowlTransferScene(viewType: typeof(CustomBowlTransferStepView));
-        OpenStep<BowlTransferRecipeStep>("Cupcake");
-        Bowl from = FilledBowl("MixingBowl");
-        EngineHost.Advance(2f);
-        Drag(from.transform.position, RecipeManager.Instance.GetRecipeItem("MuffinPlate").transform.position, 20);
-        EngineHost.Advance(1f);
+        Bowl from = OpenBowlTransfer(typeof(CustomBowlTransferStepView));
 
-        EngineHost.Acceleration = new Vector3(-1f, 0f, -0.2f);
-        BowlTransferController controller = from.GetComponent<BowlTransferController>();
-        RunUntil(() => controller.IsTransferCompleted, 2f);
+        Pour(from, RecipeManager.Instance.GetRecipeItem("MuffinPlate").transform.position);
         EngineHost.Advance(0.4f);
         Assert.Equal("GO_TO_BOWL_TRANSFER_RECIPE_STEP", Actions.Last());
         EngineHost.Advance(0.2f);
@@ -202,10 +190,7 @@ public class TransferStepTests : StepTest
     [Fact]
     public void ABowlDroppedAwayFromTheReceiverGoesBackAndPoursNothing()
     {
-        BuildBowlTransferScene();
-        OpenStep<BowlTransferRecipeStep>("Cupcake");
-        Bowl from = FilledBowl("MixingBowl");
-        EngineHost.Advance(2f);
+        Bowl from = OpenBowlTransfer();
         Vector3 rest = from.transform.position;
 
         Drag(rest, rest + new Vector3(100f, 200f, 0f), 5);
@@ -245,6 +230,27 @@ public class TransferStepTests : StepTest
         Assert.Equal("Thermos2", thermos.ThermosID);
         Assert.Equal(2f, thermos.CurrentIngredientsInBowl["Carrot"], 3);
         Assert.Equal("GO_TO_SLUSH_POURING_RECIPE_STEP", Actions.Last());
+    }
+
+    // The cupcake's bowl transfer step open (under that view class when one is given), its giving bowl
+    // filled and in place.
+    private Bowl OpenBowlTransfer(Type viewType = null)
+    {
+        BuildBowlTransferScene(viewType: viewType);
+        OpenStep<BowlTransferRecipeStep>("Cupcake");
+        Bowl from = FilledBowl("MixingBowl");
+        EngineHost.Advance(2f);
+        return from;
+    }
+
+    // Drags the giving bowl onto that place and tilts the device until the transfer is over.
+    private static void Pour(Bowl from, Vector3 to)
+    {
+        Drag(from.transform.position, to, 20);
+        EngineHost.Advance(1f);
+        EngineHost.Acceleration = new Vector3(-1f, 0f, -0.2f);
+        BowlTransferController controller = from.GetComponent<BowlTransferController>();
+        RunUntil(() => controller.IsTransferCompleted, 2f);
     }
 
     // The bowl transfer screen: its two anchors, the giving bowl (draggable, with a pouring
