@@ -37,8 +37,6 @@ namespace UnityEngine
         public static bool autorotateToLandscapeRight { get; set; }
         public static int sleepTimeout { get; set; }
 
-        public static void SetResolution(int width, int height, bool fullscreen) { s_Width = width; s_Height = height; }
-
         internal static void Reset() { s_Width = 1024; s_Height = 768; }
     }
 }

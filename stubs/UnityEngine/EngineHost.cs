@@ -50,14 +50,6 @@ namespace UnityEngine
             }
         }
 
-        // The app going to / coming back from the background: OnApplicationFocus(!paused) then OnApplicationPause(paused)
-        // to every script on an active object.
-        public static void ApplicationPause(bool paused)
-        {
-            Scene.SendToAll("OnApplicationFocus", !paused);
-            Scene.SendToAll("OnApplicationPause", paused);
-        }
-
         // Makes Resources.Load(path) return this asset (for the prefabs a scene would have). A GameObject becomes a
         // prefab: it leaves the scene (no Update, not found by Find), active as a template, and Instantiate copies it.
         public static void AddResource(string path, Object asset)

@@ -306,17 +306,6 @@ namespace UnityEngine
             return any;
         }
 
-        // OnApplicationFocus / OnApplicationPause (one bool argument) to every active script.
-        internal static void SendToAll(string message, bool value)
-        {
-            foreach (Component c in s_Components.ToArray())
-            {
-                if (c.m_Destroyed || !(c is MonoBehaviour) || !c.m_GameObject.activeInHierarchy) continue;
-                MethodInfo m = FindMethod(c.GetType(), message, 1);
-                if (m != null && m.GetParameters()[0].ParameterType == typeof(bool)) Call(m, c, new object[] { value });
-            }
-        }
-
         // ---------- frame loop ----------
 
         internal static void RunFrame()
