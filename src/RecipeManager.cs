@@ -240,6 +240,8 @@ public class RecipeManager : MonoBehaviour
     public void LoadRecipe(string recipeName, System.Collections.Generic.Dictionary<string, object> recipeParameters = null)
     {
 		string file_path = PATH + recipeName;
+		// The order completed by the recipe before is over: this recipe looks for its own.
+		m_NewlyCompletedSpecialOrder = null;
 		RecipeLang = LocalizationManager.Instance.Language;
 		m_Recipe = new Recipe(recipeName, file_path);
 		// A recipe with no steps loads nothing further and leaves the current step index

@@ -1004,6 +1004,25 @@ public class RecipeStepView<T> : View where T : RecipeStep
         return true;
     }
 
+    /// <summary>
+    /// The screen's SpecialOrderHint shows the requests of the current order this step can
+    /// accomplish, once the requests before them are met.
+    /// </summary>
+    private void DisplaySpecialOrderHint()
+    {
+        SpecialOrder specialOrder = GetCurrentSpecialOrder();
+        SpecialOrderHint hint = GetComponentInChildren<SpecialOrderHint>();
+        if (specialOrder == null || hint == null)
+        {
+            return;
+        }
+        List<SpecialOrderRequest> requests = specialOrder.FindRequestsAccomplishable(m_RecipeStep);
+        if (requests.Count > 0 && specialOrder.IsPastRequestsAccomplished(requests))
+        {
+            hint.DisplayHint(specialOrder, requests, null);
+        }
+    }
+
     private SpecialOrder GetCurrentSpecialOrder()
     {
         Recipe recipe = RecipeManager.Instance.Recipe;
@@ -1020,6 +1039,7 @@ public class RecipeStepView<T> : View where T : RecipeStep
         }
         m_IsStepStarted = true;
         OnStepStarted();
+        DisplaySpecialOrderHint();
     }
 
     private void UpdatePausePanel()

@@ -114,6 +114,7 @@ public class CafeteriaTests : StepTest
         EngineHost.AddResource("Prefabs/Cafeteria/Shape1", shape);
         GalleryItemManager.Instance.SaveLunchboxPhotosToGallery("Shape1", new Texture2D(2, 2), new Texture2D(2, 2), new Texture2D(2, 2), new Texture2D(2, 2), new Texture2D(2, 2));
         RecipeManager.m_GalleryItemIndex = 0;
+        DynamicOrderManager.Instance.Initialize();
 
         PlayAndLeaveRecipe(GameConstants.SANDWICH_RECIPE_NAME, false);
         Assert.Equal("GRABLUNCHBOX_STATE", c.StateId);
@@ -137,6 +138,7 @@ public class CafeteriaTests : StepTest
     {
         CafeteriaScene c = CafeteriaScene.Build();
         SaveManager.Instance.CompletedGameLoop = true;
+        DynamicOrderManager.Instance.Initialize();
         PlayAndLeaveRecipe(GameConstants.SOUP_RECIPE_NAME, true);
 
         Assert.Equal("RECIPECARDSELECTION_STATE", c.StateId);
@@ -148,6 +150,7 @@ public class CafeteriaTests : StepTest
     public void TheExitStateClearsTheLastSpecialOrderAndStopsTheMachine()
     {
         CafeteriaScene c = CafeteriaScene.Build();
+        DynamicOrderManager.Instance.Initialize();
         OpenMenu();
         RecipeManager.Instance.m_LastSpecialOrder = SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder(GameConstants.SANDWICH_RECIPE_NAME);
         Assert.NotNull(RecipeManager.Instance.m_LastSpecialOrder);

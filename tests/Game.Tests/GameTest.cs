@@ -82,6 +82,21 @@ public abstract class GameTest : IDisposable
         EngineHost.AddResource("Configuration", new TextAsset(json));
     }
 
+    // A file of special orders in place of the shipped one, which holds none (the challenges are the game's
+    // orders): Sandwich_1 unlocks the locked Sandwich_2, which asks for brown bread; one order for each other recipe.
+    protected static void FileOrders()
+    {
+        EngineHost.AddResource("XML/Recipes/SpecialOrders", new TextAsset("<orders>"
+            + "<order name=\"Sandwich_1\" recipe=\"Sandwich\" friend=\"Friend1\"><unlockOrder name=\"Sandwich_2\"/>"
+            + "<request type=\"Recipe\" value=\"Sandwich\" iconPath=\"RecipeIcons\"/></order>"
+            + "<order name=\"Sandwich_2\" recipe=\"Sandwich\" friend=\"Friend2\" locked=\"true\">"
+            + "<request type=\"Recipe\" value=\"Sandwich\" iconPath=\"RecipeIcons\"/><request type=\"Bread\" value=\"BrownBread\" iconPath=\"BreadIcons\"/></order>"
+            + "<order name=\"Kebabs_1\" recipe=\"Kebabs\" friend=\"Friend1\"><request type=\"Recipe\" value=\"Kebabs\" iconPath=\"RecipeIcons\"/></order>"
+            + "<order name=\"Soup_1\" recipe=\"Soup\" friend=\"Friend2\"><request type=\"Recipe\" value=\"Soup\" iconPath=\"RecipeIcons\"/></order>"
+            + "<order name=\"Cupcake_1\" recipe=\"Cupcake\" friend=\"Friend1\"><request type=\"Recipe\" value=\"Cupcake\" iconPath=\"RecipeIcons\"/></order>"
+            + "</orders>"));
+    }
+
     // ---------- scene objects, as the editor would have made and wired them ----------
 
     // Sets a field the editor would have wired on a scene object or a prefab (private ones and those of

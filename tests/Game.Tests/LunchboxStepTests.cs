@@ -229,6 +229,7 @@ public class LunchboxStepTests : StepTest
     [Fact]
     public void TheLunchboxPayoffThrowsConfettiCompletesTheOrderAndEndsTheRecipe()
     {
+        FileOrders();
         ChooseShape("Lunchbox1");
         LunchBoxStickerStepView stickers = ContinueTo<LunchBoxStickerRecipeStep, LunchBoxStickerStepView>();
         Tap(NextButton(stickers).transform.position);

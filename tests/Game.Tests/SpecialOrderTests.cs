@@ -31,6 +31,7 @@ public class SpecialOrderTests : StepTest
     [Fact]
     public void TheBreadTheOrderAsksForLightsItsStarOnTheOrderPanelAndInTheFirstSandwichNoOtherIsTaken()
     {
+        FileOrders();
         Order("Sandwich_1").IsCompleted = true;
         OpenStep<BreadAddToAnchorRecipeStep>("Sandwich");
         EngineHost.Advance(2f);
@@ -62,6 +63,7 @@ public class SpecialOrderTests : StepTest
     public void TheLunchboxOrderPopupFadesInTheStarsOfTheMetRequestsThenAnswers(string bread, string answer)
     {
         bool met = answer == "SUCCESS";
+        FileOrders();
         Order("Sandwich_1").IsCompleted = true;
         SaveManager.Instance.Save("Sandwich_IsFirstTimeUserExperience", false);
         OpenStep<BreadAddToAnchorRecipeStep>("Sandwich");
@@ -92,6 +94,7 @@ public class SpecialOrderTests : StepTest
     public void TheOrderACompletedOneUnlocksIsCompletedOnlyWithTheBreadItAsksForAndARestartKeepsBoth(string bread, bool completed)
     {
         // A sandwich made before: its order completed, and its first-time lesson over.
+        FileOrders();
         Order("Sandwich_1").IsCompleted = true;
         SaveManager.Instance.Save("Sandwich_IsFirstTimeUserExperience", false);
         Assert.False(Order("Sandwich_2").IsLocked);
@@ -102,6 +105,7 @@ public class SpecialOrderTests : StepTest
         Assert.Equal(completed, LastParameters[RecipeManager.SPECIAL_ORDER_STATUS]);
 
         Restart();
+        FileOrders();
         Assert.True(Order("Sandwich_1").IsCompleted);
         Assert.False(Order("Sandwich_2").IsLocked);
         Assert.Equal(completed, Order("Sandwich_2").IsCompleted);
@@ -113,7 +117,6 @@ public class SpecialOrderTests : StepTest
     [Fact]
     public void TheStartGivesEachRecipeTheChallengeOfItsFirstLevelAndARestartKeepsIt()
     {
-        ChallengesOnly();
         DynamicOrderManager.Instance.Initialize();
 
         Assert.Equal(new[] { "Cupcake", "Kebabs", "Sandwich", "Soup" }, SpecialOrderManager.Instance.SpecialOrders.Select(order => order.Recipe).OrderBy(r => r));
@@ -126,7 +129,6 @@ public class SpecialOrderTests : StepTest
         Assert.Equal(new[] { "Recipe" }, SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder("Kebabs").Requests.Select(request => request.RequestType));
 
         Restart();
-        ChallengesOnly();
         DynamicOrderManager.Instance.Initialize();
         SpecialOrder restored = SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder("Sandwich");
         Assert.Equal(sandwich.OrderName, restored.OrderName);
@@ -135,9 +137,8 @@ public class SpecialOrderTests : StepTest
     }
 
     [Fact]
-    public void ASandwichMadeAsTheChallengeAsksEarnsItsRewardAndBringsTheNextLevel()
+    public void TwoSandwichesMadeAsTheChallengesAskCompleteOneLevelThenTheNextAndARestartKeepsTheReward()
     {
-        ChallengesOnly();
         DynamicOrderManager.Instance.Initialize();
         SpecialOrder challenge = SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder("Sandwich");
         Assert.False(RewardManager.IsAchievementComplete("Lunchbox3"));
@@ -145,23 +146,44 @@ public class SpecialOrderTests : StepTest
         PlaySandwich(challenge.Requests[1].RequestValue);
 
         Assert.True(challenge.IsCompleted);
-        Assert.Same(challenge, RecipeManager.Instance.NewlyCompletedSpecialOrder);
         Assert.True(RewardManager.IsAchievementComplete("Lunchbox3"));
         SpecialOrder next = SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder("Sandwich");
         Assert.StartsWith("Sandwich_01_", next.OrderName);
         Assert.DoesNotContain(challenge, SpecialOrderManager.Instance.SpecialOrders);
 
+        PlaySandwich(next.Requests[1].RequestValue);
+
+        Assert.True(next.IsCompleted);
+        Assert.Same(next, RecipeManager.Instance.NewlyCompletedSpecialOrder);
+        // The next challenge is made (named after the clock's second, as the one just done here).
+        Assert.NotSame(next, SpecialOrderManager.Instance.SpecialOrders.Single(order => order.Recipe == "Sandwich"));
+
         Restart();
-        ChallengesOnly();
         Assert.True(RewardManager.IsAchievementComplete("Lunchbox3"));
+    }
+
+    [Fact]
+    public void TheHintShowsTheBreadTheChallengeAsksForWhenTheBreadScreenOpensAndNothingAtAStepThatTakesNoRequest()
+    {
         DynamicOrderManager.Instance.Initialize();
-        Assert.Equal(next.OrderName, SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder("Sandwich").OrderName);
+        string bread = SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder("Sandwich").Requests[1].RequestValue;
+        SpecialOrderHint breadHint = AddHint(Views["BreadAddToAnchorStepView"]);
+        SpecialOrderHint payoffHint = AddHint(Views["LunchBoxPayoffStepView"]);
+
+        OpenStep<BreadAddToAnchorRecipeStep>("Sandwich");
+        EngineHost.Advance(1.6f);
+        SpecialOrderItem card = breadHint.GetComponentInChildren<SpecialOrderItem>(true);
+        Assert.Equal(breadHint.m_DisplayedAnchor.position, card.transform.position);
+        Assert.Equal(bread, card.m_RequestContainers[0].RequestValue);
+
+        Tap(TrayItem(bread));
+        FinishSandwich();
+        Assert.Null(payoffHint.GetComponentInChildren<SpecialOrderItem>(true));
     }
 
     [Fact]
     public void AChallengeAsksForTheAtlasItemsLessIgnoredAndInactiveOnesAndForLockedOnesOnlyWhenItsLevelDoes()
     {
-        ChallengesOnly();
         Atlas("FillingIcons", "Ham", "Cheese", "Tuna", "Egg");
         new GameObject("ActiveItemManager").AddComponent<ActiveItemManager>().m_InactiveItems.Add("Tuna");
         LockedItems("{\"Egg\": [\"UnlockAllFillings\"]}");
@@ -202,12 +224,6 @@ public class SpecialOrderTests : StepTest
     private static SpecialOrder Order(string name)
     {
         return SpecialOrderManager.Instance.SpecialOrders.Single(order => order.OrderName == name);
-    }
-
-    // The challenges are the game's orders only when SpecialOrders.xml lists none.
-    private static void ChallengesOnly()
-    {
-        EngineHost.AddResource("XML/Recipes/SpecialOrders", new TextAsset("<orders/>"));
     }
 
     // The settings with this table of paid items (item -> the products that unlock it).
@@ -255,6 +271,12 @@ public class SpecialOrderTests : StepTest
         EngineHost.Advance(2f);
         Tap(TrayItem(bread));
         Assert.Equal(bread, BottomBread().ItemId);
+        FinishSandwich();
+    }
+
+    // Goes on from the current step to the lunchbox payoff, which ends the recipe.
+    private void FinishSandwich()
+    {
         RecipeManager manager = RecipeManager.Instance;
         while (!(manager.GetCurrentRecipeStep() is LunchBoxPayoffRecipeStep) && FlowManager.Instance.LastAction != "GO_TO_MAIN_MENU")
         {
@@ -263,6 +285,14 @@ public class SpecialOrderTests : StepTest
         }
         EngineHost.Advance(1f);
         Assert.Equal("GO_TO_MAIN_MENU", Actions.Last());
+    }
+
+    // The screen's special order hint: the order's card slides down to its anchor.
+    private static SpecialOrderHint AddHint(View view)
+    {
+        SpecialOrderHint hint = Child(view.gameObject, "SpecialOrderHint").AddComponent<SpecialOrderHint>();
+        hint.m_DisplayedAnchor = Child(hint.gameObject, "Displayed", new Vector3(0f, 250f, -20f)).transform;
+        return hint;
     }
 
     private static RecipeItemAnchor BottomBread()
@@ -284,6 +314,8 @@ public class SpecialOrderTests : StepTest
     {
         GameObject sandwich = InactiveObject("Sandwich");
         sandwich.AddComponent<Dessert>();
+        // What the sandwich shows: its width brings it in from the side of the screen.
+        Child(sandwich, "Picture", Vector3.zero, typeof(MeshRenderer)).GetComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(200f, 100f, 1f));
         GameObject anchor = Child(sandwich, "BottomBreadAnchor");
         anchor.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
         SetField(anchor.AddComponent<RecipeItemAnchor>(), "m_AnchorType", "BottomBreadAnchor");

@@ -81,6 +81,7 @@ public class StepScreenTests : StepTest
         UIButton ok = panel.GetComponentInChildren<UIButton>(true);
         // The next screen belongs to another part: a bare screen answers its action here.
         FlowManager.Instance.RegisterView("ChooseIngredientStepView", new GameObject("Next screen").AddComponent<View>());
+        DynamicOrderManager.Instance.Initialize();
 
         OpenStep<IntroRecipeStep>("Soup");
         EngineHost.Advance(1f);
