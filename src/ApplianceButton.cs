@@ -72,6 +72,14 @@ public class ApplianceButton : UIButton
         SetSelected(m_IsSelected);
     }
 
+    /// <summary>
+    /// A locked (not bought) appliance is no valid pick: its button takes no touch, so no tap is reported.
+    /// </summary>
+    public override bool OnTouchBegan(TouchEvent evt)
+    {
+        return LockableItem.IsItemUnlocked(m_ApplianceName) && base.OnTouchBegan(evt);
+    }
+
     public virtual void SetSelected(bool selected)
     {
         m_IsSelected = selected;

@@ -199,6 +199,20 @@ public class ApplianceStepTests : StepTest
         Assert.Equal("GO_TO_REVEALING_RECIPE_STEP", Actions.Last());
     }
 
+    [Fact]
+    public void BakeALockedOvenTappedInTheMenuIsNotChosenAndTheMenuStaysOpen()
+    {
+        PushButtonAppliance<ImprovedOven>("ImprovedOven");
+        Open<BakeRecipeStep>("Cupcake");
+
+        TapInApplianceMenu("ImprovedOven"); // not bought
+
+        Assert.Equal(RecipeStepView<RecipeStep>.APPLIANCE_MENU_ACTION, FlowManager.Instance.LastAction);
+        Assert.IsType<ApplianceMenu>(FlowManager.Instance.CurrentView);
+        Assert.False(RecipeManager.Instance.Recipe.SelectedAppliances.ContainsKey("Oven"));
+        Assert.Null(UnityEngine.Object.FindObjectOfType<Oven>());
+    }
+
     // ---- Freeze
 
     [Fact]
@@ -272,6 +286,22 @@ public class ApplianceStepTests : StepTest
         EngineHost.Advance(1.2f);
         Assert.True(boilerButton.m_IsEnabled);
         Assert.Equal("GO_TO_BOILING_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void BoilingTakesTheBoughtBoilerChosenInTheSelectionStep()
+    {
+        InAppStore.Instance.SetPurchasedForTest("UnlockAllKitchenTools"); // the improved boiler is bought
+        PushButtonAppliance<Boiler>("Boiler");
+        PushButtonAppliance<Boiler>("ImprovedBoiler");
+        PlainViewsExcept("LunchboxApplianceSelectionStepView", "BoilingStepView", "ApplianceMenu");
+        OpenStep<LunchboxApplianceSelectionRecipeStep>("Soup");
+
+        TapInApplianceMenu("ImprovedBoiler");
+        EngineHost.RunFrames(3);
+
+        Assert.Equal("GO_TO_BOILING_RECIPE_STEP", Actions.Last());
+        Assert.Equal("ImprovedBoiler", CurrentView<BoilingStepView>().Boiler.ItemID);
     }
 
     // ---- Blend
@@ -415,13 +445,19 @@ public class ApplianceStepTests : StepTest
     // button.
     private static void ChooseAppliance(string appliance)
     {
+        TapInApplianceMenu(appliance);
+        Assert.Equal("CLOSE", FlowManager.Instance.LastAction);
+    }
+
+    // Taps that appliance's button in the appliance menu, once the step has opened it.
+    private static void TapInApplianceMenu(string appliance)
+    {
         for (int i = 0; i < 300 && FlowManager.Instance.LastAction != RecipeStepView<RecipeStep>.APPLIANCE_MENU_ACTION; i++)
         {
             EngineHost.Frame();
         }
         ApplianceButton button = UnityEngine.Object.FindObjectsOfType<ApplianceButton>().Single(b => b.m_ApplianceName == appliance);
         Tap(button.transform.position);
-        Assert.Equal("CLOSE", FlowManager.Instance.LastAction);
     }
 
     // A finger on the world point for that long, then lifted there.

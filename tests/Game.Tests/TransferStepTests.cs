@@ -18,9 +18,9 @@ public class TransferStepTests : StepTest
     [Fact]
     public void ApplianceSelectionTakesTheApplianceChosenInTheMenu()
     {
-        ChooseInApplianceMenu<ApplianceSelectionRecipeStep>("Cupcake", "ApplianceSelectionStepView", "AutomaticMixingTool");
+        ChooseInApplianceMenu<ApplianceSelectionRecipeStep>("Cupcake", "ApplianceSelectionStepView", "MixingTool");
 
-        Assert.Equal("AutomaticMixingTool", RecipeManager.Instance.Recipe.SelectedAppliances["Mixer"]);
+        Assert.Equal("MixingTool", RecipeManager.Instance.Recipe.SelectedAppliances["Mixer"]);
         Assert.Equal("GO_TO_ADD_INGREDIENTS_RECIPE_STEP", Actions.Last());
     }
 
