@@ -41,8 +41,19 @@ public sealed class SchoolYardScene
         GameObject root = new GameObject("SCHOOL_YARD");
         root.SetActive(false);
         SchoolYardView view = root.AddComponent<SchoolYardView>();
+        SceneLoader.Add(view, scene => Load(y, scene, view));
+        Load(y, root, view);
+        root.SetActive(true);
+        FlowManager.Instance.RegisterView("SCHOOL_YARD", view);
+        return y;
+    }
+
+    // The yard's objects under root (not active: nothing wakes up before it is wired), wired to the view.
+    private static void Load(SchoolYardScene y, GameObject root, SchoolYardView view)
+    {
         GameObject context = Child(root, "Context", Vector3.zero);
         y.Context = context.AddComponent<SchoolYardContext>();
+        SetField(view, "m_Context", y.Context);
         y.Context.StateBegun += state => y.States.Add(state.StateId);
 
         HKAnimator norleRia = Animator<HKAnimator>(Child(context, "NorleRia", Vector3.zero), Clip("HKenterSchool", 2f), Clip("sit on bench with lunchbox", 2f));
@@ -86,10 +97,6 @@ public sealed class SchoolYardScene
         SetField(opening, "m_AnimationEventName", "sit on bench with lunchbox");
         SetField(opening, "m_AnimationEventFireTime", 1f);
         State<SchoolYardEatingState>(context, eSchoolYardStateId.EATING_STATE);
-
-        root.SetActive(true);
-        FlowManager.Instance.RegisterView("SCHOOL_YARD", view);
-        return y;
     }
 
     private static T State<T>(GameObject context, eSchoolYardStateId id) where T : SchoolYardState
@@ -124,6 +131,18 @@ public sealed class CafeteriaScene
         GameObject root = new GameObject("MAIN_MENU");
         root.SetActive(false);
         c.View = root.AddComponent<CafeteriaView>();
+        SceneLoader.Add(c.View, scene => Load(c, scene));
+        Load(c, root);
+        root.SetActive(true);
+        FlowManager.Instance.RegisterView("MAIN_MENU", c.View);
+        return c;
+    }
+
+    // The cafeteria's objects under root (not active: nothing wakes up before it is wired), wired to the view.
+    private static void Load(CafeteriaScene c, GameObject root)
+    {
+        // The view's locks are those of its scene, which holds none.
+        c.View.m_LockedMenuItems.Clear();
         c.Food = Child(root, "FoodObjects", Vector3.zero);
         c.Window = Child(root, "Window", Vector3.zero);
         SetField(c.View, "m_FoodObjects", c.Food);
@@ -183,10 +202,6 @@ public sealed class CafeteriaScene
         SetField(grab, "m_LunchboxAnchor", c.LunchboxAnchor);
         SetField(grab, "m_ArmAnchor", c.LunchboxAnchor);
         State<CafeteriaExitState>(context, eCafeteriaStateId.EXIT_STATE);
-
-        root.SetActive(true);
-        FlowManager.Instance.RegisterView("MAIN_MENU", c.View);
-        return c;
     }
 
     private static T State<T>(GameObject context, eCafeteriaStateId id) where T : CafeteriaState
@@ -205,6 +220,55 @@ public sealed class CafeteriaScene
         zoom.m_BlurType = CafeteriaZoom.eZoomBlurState.IN;
         zoom.m_Renderer = blur;
         return zoom;
+    }
+}
+
+// Unity's scene load, for a view whose scene the start builds in code: each time the flow opens the view again,
+// the objects under it go (their OnDestroy runs) and the scene's builder makes them anew, as loading the view's
+// scene again would give the game's states fresh objects. It runs as the flow shows the view's object, before
+// the view is loaded; the view itself, which the flow holds, stays and is wired to the new objects.
+public sealed class SceneLoader : MonoBehaviour
+{
+    private View m_View;
+    private Action<GameObject> m_Load;
+    private bool m_Opened;
+
+    // Given the view's object (not active yet) and its scene's builder, which builds under the object it is given.
+    public static void Add(View view, Action<GameObject> load)
+    {
+        SceneLoader loader = view.gameObject.AddComponent<SceneLoader>();
+        loader.m_View = view;
+        loader.m_Load = load;
+    }
+
+    private void OnEnable()
+    {
+        if (FlowManager.Instance.CurrentView != m_View)
+        {
+            return;
+        }
+        if (m_Opened)
+        {
+            Reload();
+        }
+        m_Opened = true;
+    }
+
+    private void Reload()
+    {
+        for (int i = transform.childCount - 1; i >= 0; i--)
+        {
+            DestroyImmediate(transform.GetChild(i).gameObject);
+        }
+        // Built and wired asleep, then woken up under the view.
+        GameObject scene = new GameObject(name);
+        scene.SetActive(false);
+        m_Load(scene);
+        while (scene.transform.childCount > 0)
+        {
+            scene.transform.GetChild(0).parent = transform;
+        }
+        DestroyImmediate(scene);
     }
 }
 

@@ -319,6 +319,33 @@ public class SchoolYardTests : GameTest
     }
 
     [Fact]
+    public void TheYardOpenedAgainAfterLunchPlaysItsIntroAndSendsTheChildrenToTheMainMenuAgain()
+    {
+        SchoolYardScene y = SchoolYardScene.Build();
+        Eating e = BuildEating();
+        LunchboxInGallery();
+        FlowManager.Instance.TriggerAction("GO_TO_SCHOOL_YARD");
+        EngineHost.Advance(10f);
+        Assert.Equal("GO_TO_MAIN_MENU", Actions.Last());
+        // After a recipe the lunchbox opens in the yard (the bus is put away); the recipe button leaves the food.
+        FinishSandwich(Photo(4, 4, (x, z) => 1f));
+        FlowManager.Instance.TriggerAction("GO_TO_SCHOOL_YARD");
+        EngineHost.Advance(5f);
+        Assert.Same(e.View, FlowManager.Instance.CurrentView);
+        Tap(e.RecipeButton.transform.position);
+
+        // The yard is as the scene loads it: the bus drives by again, and the bell sends the children in again.
+        Assert.Equal("INTRO_STATE", y.StateId);
+        EngineHost.Advance(5f);
+        Assert.True(y.Bus.gameObject.activeSelf);
+        Assert.True(y.Bus.IsPlaying("bus"));
+        EngineHost.Advance(5f);
+        Assert.Equal(new[] { "ENTER_STATE", "INTRO_STATE", "ENTERSCHOOL_STATE" }, y.States.Skip(6));
+        Assert.Equal("GO_TO_MAIN_MENU", Actions.Last());
+        Assert.Equal("MAIN_MENU", FlowManager.Instance.CurrentViewKey);
+    }
+
+    [Fact]
     public void TheHintShowsUntilTheFoodIsTouchedComesBackThreeSecondsLaterAndStopsOnceEaten()
     {
         Eating e = BuildEating();
