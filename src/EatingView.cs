@@ -112,7 +112,9 @@ public class EatingView : View
 		GenericFunctions.DeleteTextures(m_CurrentFood);
 		if(parameter is string)
 		{
-			FlowManager.Instance.TriggerAction(parameter as string);
+			// The return to the main menu ends the whole loop: the cafeteria reads it as a full cycle.
+			Dictionary<string, object> flowParameters = "GO_TO_MAIN_MENU".Equals(parameter) ? new Dictionary<string, object> { { GameConstants.FULL_CYCLE_KEY, true } } : null;
+			FlowManager.Instance.TriggerAction(parameter as string, flowParameters);
 		}
 	}
 

@@ -86,10 +86,10 @@ public class LunchBoxCustomizationStepView<T> : RecipeStepView<LunchBoxCustomiza
         if (!RecipeManager.m_LastRewardEarned.Equals("noreward"))
         {
             Hashtable recipeValue = ConfigurationManager.Instance.GetObjectValue(RecipeManager.Instance.Recipe.RecipeName) as Hashtable;
-            if (recipeValue != null)
+            if (recipeValue != null && recipeValue.ContainsKey(RecipeManager.m_LastRewardEarned))
             {
-                // The recipe's config table maps the earned reward key to a tray item id; if the
-                // key is absent the indexer gives null and ToString throws.
+                // The recipe's config table maps the earned reward key to a tray item id; a key
+                // another recipe's table holds stays pending.
                 string itemId = recipeValue[RecipeManager.m_LastRewardEarned].ToString();
                 ScrollDataItem scrollDataItem = m_TrayController.TrayDataController.m_ScrollItemController.ScrollData.GetScrollDataItemItemByItemId(itemId);
                 if (null != scrollDataItem)

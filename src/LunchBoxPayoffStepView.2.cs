@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// Lunchbox payoff: when the recipe's current special order has all its requests met it is marked
-/// completed here; then confetti, the completed order slides to its anchor, and the step ends.
-/// Going back un-completes the order (PayoffStepView.OnPreviousStep).
+/// completed here; then confetti, the completed order slides to its anchor, the payoff states of
+/// the screen's PayoffContext run (the reward earned, the order's result, the lunchbox chosen), and
+/// the step ends. Going back un-completes the order (PayoffStepView.OnPreviousStep).
 /// </summary>
 public class LunchBoxPayoffStepView<T> : PayoffStepView<T> where T : LunchBoxPayoffRecipeStep
 {
@@ -14,10 +15,14 @@ public class LunchBoxPayoffStepView<T> : PayoffStepView<T> where T : LunchBoxPay
         NONE,
         CONFETTI,
         SPECIAL_ORDER,
+        PAYOFF_STATES,
         DONE,
     }
 
     protected ePayoffPhase m_PayoffPhase = ePayoffPhase.NONE;
+
+    private PayoffContext m_PayoffContext;
+    private bool m_IsPayoffStateBegun;
 
     protected override void OnStepStarted()
     {
@@ -85,9 +90,45 @@ public class LunchBoxPayoffStepView<T> : PayoffStepView<T> where T : LunchBoxPay
             DisplaySpecialOrderOrFinish();
             break;
         case ePayoffPhase.SPECIAL_ORDER:
+            RunPayoffStatesOrFinish();
+            break;
+        }
+    }
+
+    /// <summary>
+    /// The step ends once the payoff states have run: the machine stops after the last one.
+    /// </summary>
+    protected override void Update()
+    {
+        base.Update();
+
+        if (m_PayoffPhase == ePayoffPhase.PAYOFF_STATES)
+        {
+            if (m_PayoffContext.CurrentState != null)
+            {
+                m_IsPayoffStateBegun = true;
+            }
+            else if (m_IsPayoffStateBegun)
+            {
+                m_PayoffPhase = ePayoffPhase.DONE;
+                OnStepFinish();
+            }
+        }
+    }
+
+    protected virtual void RunPayoffStatesOrFinish()
+    {
+        m_PayoffContext = GetComponentInChildren<PayoffContext>();
+        if (m_PayoffContext != null)
+        {
+            m_PayoffPhase = ePayoffPhase.PAYOFF_STATES;
+            m_IsPayoffStateBegun = false;
+            m_PayoffContext.SetCurrentState(ePayoffStateId.REWARDVALIDATION_STATE);
+        }
+        else
+        {
             m_PayoffPhase = ePayoffPhase.DONE;
             OnStepFinish();
-            break;
         }
     }
 
@@ -101,8 +142,7 @@ public class LunchBoxPayoffStepView<T> : PayoffStepView<T> where T : LunchBoxPay
         }
         else
         {
-            m_PayoffPhase = ePayoffPhase.DONE;
-            OnStepFinish();
+            RunPayoffStatesOrFinish();
         }
     }
 }

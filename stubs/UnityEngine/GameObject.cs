@@ -10,6 +10,8 @@ namespace UnityEngine
         internal Transform m_Transform;
         internal bool m_ActiveSelf = true;
         internal bool m_IsAsset;
+        // The root of a prefab's copy: the prefab's own wiring reaches no object above it.
+        internal bool m_IsPrefabInstanceRoot;
         string m_Tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }

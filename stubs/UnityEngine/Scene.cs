@@ -602,6 +602,7 @@ namespace UnityEngine
             }
             // 3. place the root.
             GameObject root = (GameObject)map[srcGo];
+            root.m_IsPrefabInstanceRoot = srcGo.m_IsAsset;
             Transform rt = root.m_Transform;
             if (parent != null)
             {

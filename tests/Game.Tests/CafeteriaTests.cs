@@ -44,7 +44,7 @@ public class CafeteriaTests : StepTest
     private static void ConfigureRecipeTable(string recipe, string jsonTable)
     {
         string json = File.ReadAllText(Path.Combine(EngineHost.ResourcesRoot, "Configuration.json"));
-        json = json.Replace("\"" + recipe + "\": {}", "\"" + recipe + "\": " + jsonTable);
+        json = System.Text.RegularExpressions.Regex.Replace(json, "\"" + recipe + "\": {[^}]*}", "\"" + recipe + "\": " + jsonTable);
         EngineHost.AddResource("Configuration", new TextAsset(json));
     }
 
