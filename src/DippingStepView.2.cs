@@ -64,6 +64,16 @@ public class DippingStepView<T> : RecipeStepView<T> where T : DippingRecipeStep
                 RegisterRecipeItem(appliance, applianceAnchor.position, applianceAnchor.localScale, false, true);
             }
             m_ItemPositionner.DisplaySingleItem(appliance, null);
+
+            // The dip and reveal tool comes in dry, set for dipping, and goes back to its anchor
+            // after each dip, as DipAndRevealStepView sets it.
+            DipAndRevealTool tool = appliance as DipAndRevealTool;
+            if (tool != null)
+            {
+                tool.HideDippingLayer();
+                tool.UpdateToolFunction(DipAndRevealTool.eFunction.DIPPING);
+                tool.SetInitialAnchorValues(CustomSceneSetup != null ? CustomSceneSetup.m_ApplianceAnchor : null);
+            }
         }
 
         base.InitAppliance(appliance);

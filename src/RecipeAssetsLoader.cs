@@ -4,9 +4,10 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// Creates the game's objects from their prefabs: Resources "Prefabs/GameScene/" + sub-folder +
-/// item name, instantiated and named after the item. A prefab that is not there (prefabs are
-/// editor assets) is replaced by a plain GameObject named after the item that carries only the
-/// requested component, with a warning; a caller asking for a GameObject gets the plain object.
+/// item name, instantiated under the name Unity gives it (the prefab's name + "(Clone)"), which the
+/// game's look-ups read. A prefab that is not there (prefabs are editor assets) is replaced by a
+/// plain GameObject of that name that carries only the requested component, with a warning; a
+/// caller asking for a GameObject gets the plain object.
 /// </summary>
 public static class RecipeAssetsLoader
 {
@@ -39,12 +40,11 @@ public static class RecipeAssetsLoader
         if (prefab != null)
         {
             instance = Object.Instantiate(prefab) as GameObject;
-            instance.name = itemName;
         }
         else
         {
-            Debug.LogWarning("RecipeAssetsLoader: no prefab at Resources/" + path + "; a plain object named " + itemName + " stands in.");
-            instance = new GameObject(itemName);
+            Debug.LogWarning("RecipeAssetsLoader: no prefab at Resources/" + path + "; a plain object named " + itemName + "(Clone) stands in.");
+            instance = new GameObject(itemName + "(Clone)");
         }
 
         if (itemType == null || itemType == typeof(GameObject))

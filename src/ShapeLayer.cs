@@ -46,6 +46,8 @@ public class ShapeLayer : LunchboxLayer
                 if (null != m_LunchboxShape)
                 {
                     oldShape = m_LunchboxShape.gameObject;
+                    // Inactive, so that the new shape's "NullMask" is the one that takes the layers.
+                    oldShape.SetActive(false);
                 }
 
                 // The name is set before CreateLunchbox because the new shape reads it back

@@ -54,6 +54,26 @@ public class LunchboxStepTests : StepTest
     }
 
     [Fact]
+    public void TheShapeCanBeChangedAgainAndTheLayersMoveOntoTheNewOne()
+    {
+        OpenStep<LunchBoxShapeRecipeStep>("Soup");
+        LunchBoxShapeStepView view = CurrentView<LunchBoxShapeStepView>();
+        LunchboxManager lunchbox = view.CurrentLunchboxManager;
+
+        Tap(TrayItem(view, "Lunchbox2"));
+        Tap(TrayItem(view, "Lunchbox1"));
+        Tap(TrayItem(view, "Lunchbox2"));
+
+        Transform mask = lunchbox.ShapeLayer.LunchboxShape.transform.Find("Lid/NullMask");
+        Assert.Equal(new[] { "Lunchbox2" }, lunchbox.ShapeLayer.GetComponentsInChildren<LunchboxShape>(true).Select(shape => shape.name));
+        Assert.Same(mask, lunchbox.DrawingLayer.transform.parent);
+        Assert.Same(mask, lunchbox.StickerLayer.transform.parent);
+        Assert.Same(mask, lunchbox.BackgroundLayer.transform.parent);
+        Tap(NextButton(view).transform.position);
+        Assert.NotNull(ContinueTo<LunchBoxDrawingRecipeStep, LunchBoxDrawingStepView>().CurrentLunchboxManager.DrawingLayer.DrawingCanvas);
+    }
+
+    [Fact]
     public void ALockedShapeShakesAndTheTrayGoesBackUntilItIsEarned()
     {
         Rewards("SHAPES", "Lunchbox3");
@@ -249,6 +269,18 @@ public class LunchboxStepTests : StepTest
         Assert.Equal("GO_TO_MAIN_MENU", Actions.Last());
         Assert.Equal(RecipeManager.eEndEvents.FINISHED, LastParameters[RecipeManager.RECIPE_END_EVENT_KEY]);
         Assert.Equal(true, LastParameters[RecipeManager.SPECIAL_ORDER_STATUS]);
+    }
+
+    [Fact]
+    public void TheLunchboxPayoffShowsTheLunchbox()
+    {
+        ChooseShape("Lunchbox1");
+        ContinueTo<LunchBoxPayoffRecipeStep>();
+        EngineHost.Advance(1f);
+
+        LunchboxManager lunchbox = (LunchboxManager)RecipeManager.Instance.GetRecipeItem("LunchBoxManager");
+        Assert.True(lunchbox.gameObject.activeInHierarchy);
+        Assert.Equal(new Vector3(0f, -50f, 0f), lunchbox.transform.position);
     }
 
     [Fact]

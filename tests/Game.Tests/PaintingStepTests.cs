@@ -239,33 +239,26 @@ public class PaintingStepTests : StepTest
     }
 
     [Fact]
-    public void DippingTheKebabInTheYoghurtCoatsItAndMovesOn()
+    public void DippingTheToolInTheYoghurtCoatsItAndMovesOn()
     {
         DippingSceneSetup setup = BuildScreen<DippingSceneSetup>("DippingStepView");
         setup.m_BowlAnchor.position = new Vector3(-380f, -250f, 0f);
+        setup.m_ApplianceAnchor.position = new Vector3(380f, 150f, 0f);
+        KebabsPrefab();
         YoghurtBowlPrefab();
-        GameObject kebabs = InactiveObject("Kebabs");
-        kebabs.AddComponent<Kebabs>();
-        GameObject fruit = Child(kebabs.transform, "Fruit", new Vector3(0f, 80f, 0f));
-        fruit.AddComponent<DippableFruit>();
-        fruit.AddComponent<BoxCollider>().size = new Vector3(60f, 60f, 1f);
-        fruit.AddComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(60f, 60f, 0f));
-        fruit.AddComponent<BakingTouchableObject>();
-        fruit.AddComponent<DippingController>();
-        EngineHost.AddResource("Prefabs/GameScene/Dessert/Kebabs", kebabs);
+        DipAndRevealToolPrefab();
         Open<DippingRecipeStep>("Kebabs");
-        DippableFruit dipped = UnityEngine.Object.FindObjectOfType<DippableFruit>();
-        Bowl bowl = (Bowl)RecipeManager.Instance.GetRecipeItem("YoghurtBowl");
+        DipAndRevealTool tool = UnityEngine.Object.FindObjectOfType<DipAndRevealTool>();
 
-        Drag(dipped.transform.position, new Vector3(0f, -100f, 0f), 4);
+        Drag(tool.m_ToolVisual.position, new Vector3(0f, -100f, 0f), 4);
         EngineHost.Advance(3f);
-        Assert.False(dipped.IsDipped());
+        Assert.False(tool.IsDipped());
+        Assert.Equal(new Vector3(380f, 150f, 0f), tool.transform.position);
         Assert.Equal("GO_TO_DIPPING_RECIPE_STEP", Actions.Last());
 
-        Drag(dipped.transform.position, bowl.transform.position, 8, false);
-        EngineHost.Advance(3f);
+        Dip(tool);
 
-        Assert.Equal(bowl.GetAverageTint(), dipped.Coat);
+        Assert.True(tool.IsDipped());
         Assert.Equal("GO_TO_DIP_AND_REVEAL_RECIPE_STEP", Actions.Last());
     }
 
@@ -376,7 +369,12 @@ public class PaintingStepTests : StepTest
         KebabsPrefab();
 
         YoghurtBowlPrefab();
+        DipAndRevealToolPrefab();
+    }
 
+    // The dip and reveal tool: its spread layer under its tip, its dipping controller on it.
+    private static void DipAndRevealToolPrefab()
+    {
         DipAndRevealTool tool = Tool<DipAndRevealTool>("DipAndRevealTool");
         tool.gameObject.AddComponent<RevealToolDippingController>();
         SetField(tool, "m_SpreadingPoint", Child(tool.transform, "SpreadingPoint", new Vector3(0f, -30f, 0f)).transform);
@@ -395,24 +393,6 @@ public class PaintingStepTests : StepTest
         yoghurt.m_AddIngredientAnchor = Child(bowl.transform, "AddIngredientAnchor", Vector3.zero).transform;
         bowl.GetComponent<BowlContentController>().m_BowlContents.Add(Child(bowl.transform, "Yoghurt", Vector3.zero).AddComponent<BowlContent>());
         EngineHost.AddResource("Prefabs/GameScene/Bowl/YoghurtBowl", bowl);
-    }
-
-    // A piece of the kebab that takes a coat of what it is dipped in. No class of the game makes a
-    // dessert dippable (DipAndRevealTool is the only IDippable), so the kebab prefab's script for it
-    // is played here.
-    public class DippableFruit : RecipeItem, IDippable
-    {
-        public Color? Coat;
-
-        public void RevealDippingLayer(Color color)
-        {
-            Coat = color;
-        }
-
-        public bool IsDipped()
-        {
-            return Coat.HasValue;
-        }
     }
 
     // Drags the tool into the bowl and lets it dip and come back.

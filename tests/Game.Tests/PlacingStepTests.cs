@@ -197,7 +197,7 @@ public class PlacingStepTests : StepTest
 
         RecipeItemAnchor anchor = AnchorsOf("PlateAnchor").Single();
         Assert.Equal("Plate2", anchor.ItemId);
-        Assert.Equal("Plate2", ((GameObject)anchor.Item).name);
+        Assert.Equal("Plate2(Clone)", ((GameObject)anchor.Item).name);
         Assert.True(next.gameObject.activeSelf);
         Tap(next.transform.position);
         Assert.Equal("GO_TO_BREAD_ADD_TO_ANCHOR_RECIPE_STEP", Actions.Last());
@@ -593,6 +593,23 @@ public class PlacingStepTests : StepTest
         Assert.Equal(start, cup.transform.position);
         Assert.Null(cup.CupHole);
         Assert.Contains(cup, cup.GetComponentInParent<MuffinCupDraggableItemManager>().Cups);
+    }
+
+    [Fact]
+    public void TappingTheCupsAlreadyShownKeepsThem()
+    {
+        MuffinScene();
+        OpenStep<AddOneToManyAnchorsRecipeStep>("Cupcake");
+        EngineHost.Advance(2f);
+        Tap(TrayItem(Tray(), "MuffinCup1"));
+        EngineHost.Advance(2f);
+        MuffinCupDraggableItemManager cups = Object.FindObjectOfType<MuffinCupDraggableItemManager>();
+
+        Tap(TrayItem(Tray(), "MuffinCup1"));
+        EngineHost.Advance(2f);
+
+        Assert.True(cups != null);
+        Assert.Same(cups, Object.FindObjectOfType<MuffinCupDraggableItemManager>());
     }
 
     // ---------- Decorating ----------

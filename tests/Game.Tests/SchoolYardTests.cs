@@ -267,8 +267,8 @@ public class SchoolYardTests : GameTest
         Texture photo = e.Food.material.GetTexture("_SrcTex");
         Assert.NotNull(photo);
         Assert.Equal(4, photo.width);
-        Assert.Equal(new[] { "Plate2" }, Names(e.SandwichAnchor.Find("PlateSelection")));
-        Assert.Equal(new[] { "PickStar", "PickStar" }, Names(e.SandwichAnchor.Find("CocktailPicksSelection")));
+        Assert.Equal(new[] { "Plate2(Clone)" }, Names(e.SandwichAnchor.Find("PlateSelection")));
+        Assert.Equal(new[] { "PickStar(Clone)", "PickStar(Clone)" }, Names(e.SandwichAnchor.Find("CocktailPicksSelection")));
 
         // Half the food is not a meal.
         Rub(e.Food, -4f, 0f);

@@ -24,6 +24,10 @@ public class SpecialOrderTests : StepTest
         Prefab("Prefabs/Cameras/InGamePhotoCamera", typeof(Camera));
         BuildBreadScene();
         BuildSpecialOrderCard();
+        // The lunchbox and where the payoff screen shows it.
+        Prefab("Prefabs/GameScene/RecipeItem/LunchBoxManager", typeof(RecipeItem), typeof(MeshRenderer));
+        View payoff = Views["LunchBoxPayoffStepView"];
+        SetField(payoff, "m_MainAnchor", Child(payoff.gameObject, "MainAnchor").transform);
     }
 
     // ---------- the order shown in the step screens and popups ----------
