@@ -289,6 +289,8 @@ public class SpecialOrderTests : StepTest
         }
         EngineHost.Advance(1f);
         Assert.Equal("GO_TO_MAIN_MENU", Actions.Last());
+        // The lunchbox slides out and the payoff screen closes, which ends the recipe.
+        EngineHost.Advance(2f);
     }
 
     // The screen's special order hint: the order's card slides down to its anchor.
