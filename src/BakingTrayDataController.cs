@@ -28,6 +28,8 @@ public class BakingTrayDataController : MonoBehaviour
     protected readonly Dictionary<string, ScrollData> m_ScrollDatas = new Dictionary<string, ScrollData>();
     protected readonly Dictionary<string, float> m_ScrollDataSpacings = new Dictionary<string, float>();
 
+    private BakingTrayData m_TrayData;
+
     /// <summary>
     /// The list the tray shows.
     /// </summary>
@@ -45,6 +47,23 @@ public class BakingTrayDataController : MonoBehaviour
         if (trayData == null)
         {
             return;
+        }
+
+        // The lists are built for one step's tray: another step's (of this recipe or of a later one)
+        // builds its own from its items, its locks and its rewards; the same step shown again keeps them.
+        if (trayData != m_TrayData)
+        {
+            foreach (ScrollData oldScrollData in m_ScrollDatas.Values)
+            {
+                if (oldScrollData != null)
+                {
+                    Destroy(oldScrollData.gameObject);
+                }
+            }
+            m_ScrollDataIds.Clear();
+            m_ScrollDatas.Clear();
+            m_ScrollDataSpacings.Clear();
+            m_TrayData = trayData;
         }
 
         foreach (KeyValuePair<string, BakingStepScrollData> pair in trayData.ScrollDatas)

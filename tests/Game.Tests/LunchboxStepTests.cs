@@ -319,6 +319,80 @@ public class LunchboxStepTests : StepTest
         Assert.Equal(Enumerable.Range(0, 8), gallery.GalleryItems.Select(item => item.ItemIndex));
     }
 
+    // ---------- the whole loop ----------
+
+    [Fact]
+    public void AWholeLoopOfTwoRecipesCarriesThePickedLunchboxToLunchWithItsPropsAndShowsTheRewardEarned()
+    {
+        // The start makes the challenges; the sandwich pack is bought (a gift box shows only on a bought
+        // recipe's card). Two lunchboxes were made before.
+        DynamicOrderManager.Instance.Initialize();
+        InAppStore.Instance.SetPurchasedForTest(PackDefinitionData.NorleRiaClubSandwich.ProductId);
+        CafeteriaScene c = CafeteriaScene.Build();
+        SchoolYardScene y = SchoolYardScene.Build();
+        SchoolYardTests.Eating e = SchoolYardTests.BuildEating();
+        BuildPlacingScreens();
+        LunchboxGalleryController gallery = BuildPayoffStates((LunchBoxPayoffStepView)Views["LunchBoxPayoffStepView"]);
+        BuildLoopPrefabs();
+        Texture2D photo = new Texture2D(2, 2);
+        GalleryItemManager.Instance.SaveLunchboxPhotosToGallery("Lunchbox1", photo, photo, photo, photo, photo);
+        GalleryItemManager.Instance.SaveLunchboxPhotosToGallery("Lunchbox3", photo, photo, photo, photo, photo);
+
+        FlowManager.Instance.TriggerAction("GO_TO_MAIN_MENU", new System.Collections.Generic.Dictionary<string, object> { { "LAUNCH_ACTIVATED", true } });
+        EngineHost.RunFrames(2);
+        Assert.Equal(1, GiftBoxesOn(c, GameConstants.SANDWICH_RECIPE_NAME));
+
+        // The sandwich: a plate, the bread the challenge asks for and a pick, then the lunchbox.
+        string bread = SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder(GameConstants.SANDWICH_RECIPE_NAME).Requests[1].RequestValue;
+        StartRecipeFromItsCard(c, GameConstants.SANDWICH_RECIPE_NAME);
+        TapInTray<AddToAnchorsRecipeStep>("Plate2");
+        TapInTray<BreadAddToAnchorRecipeStep>(bread);
+        TapInTray<AddToAnchorsAndAssembleRecipeStep>("CocktailPick1");
+        LunchBoxShapeStepView shapes = ContinueTo<LunchBoxShapeRecipeStep, LunchBoxShapeStepView>();
+        Tap(TrayItem(shapes, "Lunchbox2"));
+        Tap(NextButton(shapes).transform.position);
+        LunchBoxStickerStepView stickers = ContinueTo<LunchBoxStickerRecipeStep, LunchBoxStickerStepView>();
+        Tap(NextButton(stickers).transform.position);
+        PackTheFood();
+
+        // The payoff: the challenge completed, then the child picks the lunchbox made second.
+        EngineHost.Advance(12f);
+        Assert.True(RewardManager.IsAchievementComplete("Lunchbox3"));
+        Assert.Equal("Reward1", RecipeManager.m_LastRewardEarned);
+        Assert.Equal("LunchBoxPayoffStepView", FlowManager.Instance.CurrentViewKey);
+        GameObject slot = gallery.Slots.Single(s => s.GetComponent<GalleryDataSlotItem>().GalleryItem.ItemIndex == 1);
+        Tap(slot.GetComponentInChildren<UIButton>().transform.position);
+        EngineHost.Frame();
+        Assert.Equal(1, RecipeManager.m_GalleryItemIndex);
+        Assert.DoesNotContain("GO_TO_GALLERY_POLAROID", Actions);
+        Assert.Equal("GO_TO_MAIN_MENU", Actions.Last());
+        SceneCamera(5f);
+
+        // The cafeteria hands that lunchbox over, the yard opens it, and the sandwich is eaten with its props.
+        EngineHost.Advance(4f);
+        Assert.Equal("SCHOOL_YARD", FlowManager.Instance.CurrentViewKey);
+        EngineHost.Advance(5f);
+        Assert.Equal("GO_TO_EATING", Actions.Last());
+        Assert.StartsWith("Lunchbox3", y.Context.m_LunchBoxShape.name);
+        Assert.Equal(new[] { "Plate2(Clone)" }, SchoolYardTests.Names(e.SandwichAnchor.Find("PlateSelection")));
+        Assert.Equal(new[] { "CocktailPick1(Clone)" }, SchoolYardTests.Names(e.SandwichAnchor.Find("CocktailPicksSelection")));
+        SchoolYardTests.Rub(e.Food, -4f, 4f);
+        EngineHost.Advance(5f);
+
+        // Back in the cafeteria after the whole loop: the interstitial is asked for, the reward is no
+        // longer a gift.
+        Assert.Equal("MAIN_MENU", FlowManager.Instance.CurrentViewKey);
+        Assert.Contains("MainMenu", CBWrapper.RequestedInterstitials);
+        Assert.Equal(0, GiftBoxesOn(c, GameConstants.SANDWICH_RECIPE_NAME));
+
+        // The kebabs: the lunchbox earned pulses in the shape tray.
+        StartRecipeFromItsCard(c, GameConstants.KEBAB_RECIPE_NAME);
+        shapes = ContinueTo<LunchBoxShapeRecipeStep, LunchBoxShapeStepView>();
+        EngineHost.Advance(2f);
+        ScrollDataItem reward = shapes.GetComponentsInChildren<ScrollDataItem>(true).Single(item => item.m_ItemId == "Lunchbox3");
+        Assert.True(reward.m_ToBeDisplayed.GetComponentInChildren<BakingPulseHint>(true).IsPulsing);
+    }
+
     // ---------- playing ----------
 
     // Plays the food transfer: the food goes in, then the latch closes the lunchbox.
@@ -379,6 +453,136 @@ public class LunchboxStepTests : StepTest
     private static GameObject NextButton(View view)
     {
         return view.transform.Find("NextButton").gameObject;
+    }
+
+    // ---------- the whole loop's scenes ----------
+
+    // The screens of the sandwich's placing steps (plate, bread, picks), and the sandwich's anchors.
+    private void BuildPlacingScreens()
+    {
+        GameObject sandwich = InactiveObject("Sandwich");
+        sandwich.AddComponent<Dessert>();
+        Quad(sandwich, "Picture", 300f, 200f);
+        foreach (string anchorType in new[] { "PlateAnchor", "BottomBreadAnchor", "CocktailPickAnchor" })
+        {
+            GameObject anchor = Child(sandwich, anchorType);
+            anchor.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+            SetField(anchor.AddComponent<RecipeItemAnchor>(), "m_AnchorType", anchorType);
+        }
+        EngineHost.AddResource("Prefabs/GameScene/Dessert/Sandwich", sandwich);
+        foreach (Type viewType in new[] { typeof(AddToAnchorsStepView), typeof(BreadAddToAnchorStepView), typeof(AddToAnchorsAndAssembleStepView) })
+        {
+            GameObject setup = Child(ReplaceView(viewType.Name, viewType).gameObject, "SceneSetup");
+            setup.AddComponent<AddToAnchorsSceneSetup>().m_AnchorContainerAnchor = Child(setup, "SandwichAnchor", new Vector3(0f, 120f, 0f)).transform;
+        }
+    }
+
+    // The payoff's states under its screen: the reward earned, the order's result, then the lunchbox
+    // chosen in the gallery of the lunchboxes made (three slots at the bottom) or with the new
+    // lunchbox button.
+    private static LunchboxGalleryController BuildPayoffStates(View view)
+    {
+        GameObject states = Child(view.gameObject, "PayoffStates");
+        states.AddComponent<PayoffContext>();
+        PayoffStateOf<PayoffRewardValidationState>(states, ePayoffStateId.REWARDVALIDATION_STATE);
+        foreach (ePayoffStateId result in new[] { ePayoffStateId.REQUIREMENTSSUCCESS_STATE, ePayoffStateId.REQUIREMENTSFAIL_STATE })
+        {
+            SetField(PayoffStateOf<PayoffRequirementsState>(states, result), "m_NextStateId", ePayoffStateId.WANTLUNCHBOX_STATE.ToString());
+        }
+        PayoffWantLunchboxState want = PayoffStateOf<PayoffWantLunchboxState>(states, ePayoffStateId.WANTLUNCHBOX_STATE);
+
+        GameObject slot = InactiveObject("GallerySlot");
+        GalleryDataSlotItem slotItem = slot.AddComponent<GalleryDataSlotItem>();
+        SetField(slotItem, "m_ItemAnchor", Child(slot, "Anchor").transform);
+        GameObject button = Child(slot, "Button");
+        button.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+        SetField(slotItem, "m_Button", button.AddComponent<UIButton>());
+        slot.SetActive(true);
+        EngineHost.AddResource("Prefabs/Test/GallerySlot", slot);
+        GameObject galleryObject = Child(view.gameObject, "Gallery");
+        LunchboxGalleryController gallery = galleryObject.AddComponent<LunchboxGalleryController>();
+        SetField(gallery, "m_SlotItemPrefab", slot);
+        SetField(gallery, "m_SlotAnchors", new[] { -300f, -150f, 0f }.Select(x => Child(galleryObject, "Slot", new Vector3(x, -200f, -20f)).transform).ToArray());
+        SetField(gallery, "m_LunchBoxChoosingState", want);
+        SetField(want, "m_GalleryController", gallery);
+        GameObject newLunchbox = Child(view.gameObject, "NewLunchbox", new Vector3(150f, -200f, -20f));
+        newLunchbox.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+        SetField(want, "m_NewLunchBoxButton", newLunchbox.AddComponent<UIButton>());
+        return gallery;
+    }
+
+    private static T PayoffStateOf<T>(GameObject context, ePayoffStateId id) where T : PayoffState
+    {
+        return SceneWiring.StateObject<T>(context, id.ToString(), state => state.m_PayoffStateId = id.ToString());
+    }
+
+    // The small lunchboxes the gallery and the cafeteria show, the cards' gift box, and the trays'
+    // items with the pulse that shows a new one.
+    private static void BuildLoopPrefabs()
+    {
+        foreach (string shape in new[] { "Lunchbox1", "Lunchbox2", "Lunchbox3" })
+        {
+            GameObject small = InactiveObject(shape);
+            SelneRen textures = small.AddComponent<SelneRen>();
+            textures.m_ScalingParent = small.transform;
+            SetField(textures, "m_SurfaceTexture", Quad(small, "Surface", 60f, 45f));
+            small.SetActive(true);
+            EngineHost.AddResource("Prefabs/Cafeteria/" + shape, small);
+        }
+
+        GameObject box = InactiveObject(GiftSetter.GIFTBOX_PATH);
+        HKGiftBox giftBox = box.AddComponent<HKGiftBox>();
+        giftBox.m_BowAnchor = Child(box, "Bow").AddComponent<BudgeSprite>();
+        giftBox.m_BoxAnchor = Child(box, "Box").AddComponent<BudgeSprite>();
+        giftBox.m_Line1 = Child(box, "Line1").AddComponent<BudgeSprite>();
+        giftBox.m_Line2 = Child(box, "Line2").AddComponent<BudgeSprite>();
+        box.SetActive(true);
+        EngineHost.AddResource("Prefabs/Cafeteria/" + GiftSetter.GIFTBOX_PATH, box);
+
+        GameObject item = InactiveObject("DefaultScrollDataItem");
+        DraggableScrollDataItem data = item.AddComponent<DraggableScrollDataItem>();
+        data.m_ToBeDisplayed = Child(item, "Icon");
+        Child(data.m_ToBeDisplayed, "Pulse").AddComponent<BakingPulseHint>();
+        EngineHost.AddResource("Prefabs/GameScene/Tray/ScrollDataItem/DefaultScrollDataItem", item);
+    }
+
+    // The gift boxes that the recipe's card shows, through the card's gift setter.
+    private static int GiftBoxesOn(CafeteriaScene c, string recipe)
+    {
+        GameObject gift = InactiveObject("Gift");
+        gift.transform.parent = c.Cards[recipe].transform;
+        GiftSetter setter = gift.AddComponent<GiftSetter>();
+        GameObject anchor = Child(gift, "GiftAnchor");
+        SetField(setter, "m_FoodName", recipe);
+        SetField(setter, "m_GiftBoxAnchor", anchor);
+        gift.SetActive(true);
+        return anchor.transform.childCount;
+    }
+
+    // A tap on the recipe's card starts the recipe, whose scene's camera shows the game's 1024 x 768 units.
+    private static void StartRecipeFromItsCard(CafeteriaScene c, string recipe)
+    {
+        Tap(c.Cards[recipe].transform.position);
+        EngineHost.Advance(3.3f);
+        Assert.Equal(recipe, RecipeManager.Instance.Recipe.RecipeName);
+        SceneCamera(384f);
+    }
+
+    // The camera of the scene that opens (the cafeteria's and the yard's show fewer units).
+    private static void SceneCamera(float size)
+    {
+        Camera.main.orthographicSize = size;
+        Camera.main.transform.position = new Vector3(0f, 0f, Camera.main.transform.position.z);
+    }
+
+    // Walks on to the step's screen and taps the item in its tray, moved to the bottom left.
+    private static void TapInTray<TStep>(string itemId) where TStep : RecipeStep
+    {
+        ContinueTo<TStep>();
+        EngineHost.Advance(2f);
+        BakingTrayController tray = UnityEngine.Object.FindObjectOfType<BakingTrayController>();
+        tray.transform.position = new Vector3(-300f, -300f, 0f);
+        Tap(tray.TrayDataController.m_ScrollItemController.ItemContainers.Select(container => container.GetComponent<ItemContainer>()).First(container => container.m_ItemId == itemId).transform.position);
     }
 
     // ---------- scene ----------

@@ -13,8 +13,9 @@ public class SchoolYardTests : GameTest
     private const string SHAPE = "Lunchbox1";
 
     // The eating screen: the food's photo on a quad that the eating canvas covers, its evaluation,
-    // the recipe button, the payoff animation and the prop anchors of the four recipes.
-    private sealed class Eating
+    // the recipe button, the payoff animation and the prop anchors of the four recipes (the whole
+    // loop of LunchboxStepTests builds it too).
+    internal sealed class Eating
     {
         public EatingView View;
         public MeshRenderer Food;
@@ -25,7 +26,7 @@ public class SchoolYardTests : GameTest
         public Transform SandwichAnchor;
     }
 
-    private static Eating BuildEating()
+    internal static Eating BuildEating()
     {
         Eating e = new Eating();
         GameObject root = InactiveObject("EATING");
@@ -160,7 +161,7 @@ public class SchoolYardTests : GameTest
     }
 
     // Rubs the finger back and forth over the food, row by row, between these x.
-    private static void Rub(Renderer food, float fromX, float toX)
+    internal static void Rub(Renderer food, float fromX, float toX)
     {
         Bounds bounds = food.bounds;
         for (float y = bounds.min.y + 0.25f; y < bounds.max.y; y += 0.5f)
@@ -506,7 +507,7 @@ public class SchoolYardTests : GameTest
         }
     }
 
-    private static string[] Names(Transform anchor)
+    internal static string[] Names(Transform anchor)
     {
         List<string> names = new List<string>();
         for (int i = 0; i < anchor.childCount; i++)
