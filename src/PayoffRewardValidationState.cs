@@ -1,5 +1,4 @@
 using System.Collections;
-using UnityEngine;
 
 /// <summary>
 /// First payoff state: when the recipe completed its special order and the order gives a reward,
