@@ -306,6 +306,33 @@ public class CafeteriaTests : StepTest
 
     // ---------- the gift box, the sale tag and the settings tab ----------
 
+    // The gift box a card shows (the whole loop of LunchboxStepTests uses it too).
+    internal static void GiftBoxPrefab()
+    {
+        GameObject box = InactiveObject(GiftSetter.GIFTBOX_PATH);
+        HKGiftBox giftBox = box.AddComponent<HKGiftBox>();
+        giftBox.m_BowAnchor = Child(box, "Bow", Vector3.zero).AddComponent<BudgeSprite>();
+        giftBox.m_BoxAnchor = Child(box, "Box", Vector3.zero).AddComponent<BudgeSprite>();
+        giftBox.m_Line1 = Child(box, "Line1", Vector3.zero).AddComponent<BudgeSprite>();
+        giftBox.m_Line2 = Child(box, "Line2", Vector3.zero).AddComponent<BudgeSprite>();
+        box.SetActive(true);
+        EngineHost.AddResource("Prefabs/Cafeteria/" + GiftSetter.GIFTBOX_PATH, box);
+    }
+
+    // A card's gift setter for the recipe, under parent (none: a card of its own); gives the anchor the
+    // gift box goes under.
+    internal static GameObject GiftAnchor(Transform parent, string recipe)
+    {
+        GameObject card = InactiveObject(recipe + "Gift");
+        card.transform.parent = parent;
+        GameObject anchor = Child(card, "GiftAnchor", Vector3.zero);
+        GiftSetter setter = card.AddComponent<GiftSetter>();
+        SetField(setter, "m_FoodName", recipe);
+        SetField(setter, "m_GiftBoxAnchor", anchor);
+        card.SetActive(true);
+        return anchor;
+    }
+
     [Theory]
     [InlineData(true, true)]
     [InlineData(false, false)]
@@ -319,21 +346,8 @@ public class CafeteriaTests : StepTest
         {
             InAppStore.Instance.SetPurchasedForTest(PackDefinitionData.NorleRiaClubSandwich.ProductId);
         }
-        GameObject box = InactiveObject(GiftSetter.GIFTBOX_PATH);
-        HKGiftBox giftBox = box.AddComponent<HKGiftBox>();
-        giftBox.m_BowAnchor = Child(box, "Bow", Vector3.zero).AddComponent<BudgeSprite>();
-        giftBox.m_BoxAnchor = Child(box, "Box", Vector3.zero).AddComponent<BudgeSprite>();
-        giftBox.m_Line1 = Child(box, "Line1", Vector3.zero).AddComponent<BudgeSprite>();
-        giftBox.m_Line2 = Child(box, "Line2", Vector3.zero).AddComponent<BudgeSprite>();
-        box.SetActive(true);
-        EngineHost.AddResource("Prefabs/Cafeteria/" + GiftSetter.GIFTBOX_PATH, box);
-
-        GameObject card = InactiveObject("SandwichCard");
-        GameObject anchor = Child(card, "GiftAnchor", Vector3.zero);
-        GiftSetter setter = card.AddComponent<GiftSetter>();
-        SetField(setter, "m_FoodName", GameConstants.SANDWICH_RECIPE_NAME);
-        SetField(setter, "m_GiftBoxAnchor", anchor);
-        card.SetActive(true);
+        GiftBoxPrefab();
+        GameObject anchor = GiftAnchor(null, GameConstants.SANDWICH_RECIPE_NAME);
 
         Assert.Equal(shown ? 1 : 0, anchor.transform.childCount);
         if (shown)

@@ -340,7 +340,7 @@ public class LunchboxStepTests : StepTest
 
         FlowManager.Instance.TriggerAction("GO_TO_MAIN_MENU", new System.Collections.Generic.Dictionary<string, object> { { "LAUNCH_ACTIVATED", true } });
         EngineHost.RunFrames(2);
-        Assert.Equal(1, GiftBoxesOn(c, GameConstants.SANDWICH_RECIPE_NAME));
+        Assert.Equal(1, CafeteriaTests.GiftAnchor(c.Cards[GameConstants.SANDWICH_RECIPE_NAME].transform, GameConstants.SANDWICH_RECIPE_NAME).transform.childCount);
 
         // The sandwich: a plate, the bread the challenge asks for and a pick, then the lunchbox.
         string bread = SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder(GameConstants.SANDWICH_RECIPE_NAME).Requests[1].RequestValue;
@@ -383,7 +383,7 @@ public class LunchboxStepTests : StepTest
         // longer a gift.
         Assert.Equal("MAIN_MENU", FlowManager.Instance.CurrentViewKey);
         Assert.Contains("MainMenu", CBWrapper.RequestedInterstitials);
-        Assert.Equal(0, GiftBoxesOn(c, GameConstants.SANDWICH_RECIPE_NAME));
+        Assert.Equal(0, CafeteriaTests.GiftAnchor(c.Cards[GameConstants.SANDWICH_RECIPE_NAME].transform, GameConstants.SANDWICH_RECIPE_NAME).transform.childCount);
 
         // The kebabs: the lunchbox earned pulses in the shape tray.
         StartRecipeFromItsCard(c, GameConstants.KEBAB_RECIPE_NAME);
@@ -484,12 +484,12 @@ public class LunchboxStepTests : StepTest
     {
         GameObject states = Child(view.gameObject, "PayoffStates");
         states.AddComponent<PayoffContext>();
-        PayoffStateOf<PayoffRewardValidationState>(states, ePayoffStateId.REWARDVALIDATION_STATE);
+        SchoolYardTests.PayoffStateOf<PayoffRewardValidationState>(states, ePayoffStateId.REWARDVALIDATION_STATE);
         foreach (ePayoffStateId result in new[] { ePayoffStateId.REQUIREMENTSSUCCESS_STATE, ePayoffStateId.REQUIREMENTSFAIL_STATE })
         {
-            SetField(PayoffStateOf<PayoffRequirementsState>(states, result), "m_NextStateId", ePayoffStateId.WANTLUNCHBOX_STATE.ToString());
+            SetField(SchoolYardTests.PayoffStateOf<PayoffRequirementsState>(states, result), "m_NextStateId", ePayoffStateId.WANTLUNCHBOX_STATE.ToString());
         }
-        PayoffWantLunchboxState want = PayoffStateOf<PayoffWantLunchboxState>(states, ePayoffStateId.WANTLUNCHBOX_STATE);
+        PayoffWantLunchboxState want = SchoolYardTests.PayoffStateOf<PayoffWantLunchboxState>(states, ePayoffStateId.WANTLUNCHBOX_STATE);
 
         GameObject slot = InactiveObject("GallerySlot");
         GalleryDataSlotItem slotItem = slot.AddComponent<GalleryDataSlotItem>();
@@ -511,11 +511,6 @@ public class LunchboxStepTests : StepTest
         return gallery;
     }
 
-    private static T PayoffStateOf<T>(GameObject context, ePayoffStateId id) where T : PayoffState
-    {
-        return SceneWiring.StateObject<T>(context, id.ToString(), state => state.m_PayoffStateId = id.ToString());
-    }
-
     // The small lunchboxes the gallery and the cafeteria show, the cards' gift box, and the trays'
     // items with the pulse that shows a new one.
     private static void BuildLoopPrefabs()
@@ -530,33 +525,13 @@ public class LunchboxStepTests : StepTest
             EngineHost.AddResource("Prefabs/Cafeteria/" + shape, small);
         }
 
-        GameObject box = InactiveObject(GiftSetter.GIFTBOX_PATH);
-        HKGiftBox giftBox = box.AddComponent<HKGiftBox>();
-        giftBox.m_BowAnchor = Child(box, "Bow").AddComponent<BudgeSprite>();
-        giftBox.m_BoxAnchor = Child(box, "Box").AddComponent<BudgeSprite>();
-        giftBox.m_Line1 = Child(box, "Line1").AddComponent<BudgeSprite>();
-        giftBox.m_Line2 = Child(box, "Line2").AddComponent<BudgeSprite>();
-        box.SetActive(true);
-        EngineHost.AddResource("Prefabs/Cafeteria/" + GiftSetter.GIFTBOX_PATH, box);
+        CafeteriaTests.GiftBoxPrefab();
 
         GameObject item = InactiveObject("DefaultScrollDataItem");
         DraggableScrollDataItem data = item.AddComponent<DraggableScrollDataItem>();
         data.m_ToBeDisplayed = Child(item, "Icon");
         Child(data.m_ToBeDisplayed, "Pulse").AddComponent<BakingPulseHint>();
         EngineHost.AddResource("Prefabs/GameScene/Tray/ScrollDataItem/DefaultScrollDataItem", item);
-    }
-
-    // The gift boxes that the recipe's card shows, through the card's gift setter.
-    private static int GiftBoxesOn(CafeteriaScene c, string recipe)
-    {
-        GameObject gift = InactiveObject("Gift");
-        gift.transform.parent = c.Cards[recipe].transform;
-        GiftSetter setter = gift.AddComponent<GiftSetter>();
-        GameObject anchor = Child(gift, "GiftAnchor");
-        SetField(setter, "m_FoodName", recipe);
-        SetField(setter, "m_GiftBoxAnchor", anchor);
-        gift.SetActive(true);
-        return anchor.transform.childCount;
     }
 
     // A tap on the recipe's card starts the recipe, whose scene's camera shows the game's 1024 x 768 units.

@@ -487,7 +487,7 @@ public class SchoolYardTests : GameTest
         Assert.Null(context.CurrentState);
     }
 
-    private static T PayoffStateOf<T>(GameObject context, ePayoffStateId id) where T : PayoffState
+    internal static T PayoffStateOf<T>(GameObject context, ePayoffStateId id) where T : PayoffState
     {
         return SceneWiring.StateObject<T>(context, id.ToString(), state => state.m_PayoffStateId = id.ToString());
     }
