@@ -555,9 +555,7 @@ public class LunchboxStepTests : StepTest
     {
         ContinueTo<TStep>();
         EngineHost.Advance(2f);
-        BakingTrayController tray = UnityEngine.Object.FindObjectOfType<BakingTrayController>();
-        tray.transform.position = new Vector3(-300f, -300f, 0f);
-        Tap(tray.TrayDataController.m_ScrollItemController.ItemContainers.Select(container => container.GetComponent<ItemContainer>()).First(container => container.m_ItemId == itemId).transform.position);
+        Tap(TrayItem(Tray(), itemId));
     }
 
     // ---------- scene ----------

@@ -47,20 +47,6 @@ public class PlacingStepTests : StepTest
         return Object.FindObjectsOfType<RecipeItemAnchor>().Where(a => a.AnchorType == type).ToArray();
     }
 
-    // The step's tray (built from its XML, no prefab), moved to the bottom left: items 120 apart.
-    private static BakingTrayController Tray()
-    {
-        BakingTrayController tray = Object.FindObjectOfType<BakingTrayController>();
-        tray.transform.position = new Vector3(-300f, -300f, 0f);
-        return tray;
-    }
-
-    private static Vector3 TrayItem(BakingTrayController tray, string itemId)
-    {
-        return tray.TrayDataController.m_ScrollItemController.ItemContainers
-            .Select(c => c.GetComponent<ItemContainer>()).First(c => c.m_ItemId == itemId).transform.position;
-    }
-
     // A layer assembled by a vertical swipe down (or, for a pick, a drag down) from its separated
     // anchor to its assembled one.
     private static T Assembler<T>(GameObject holder, GameObject layer, string type, GameObject separated, GameObject assembled) where T : AssembleController

@@ -41,14 +41,14 @@ public class SpecialOrderTests : StepTest
         EngineHost.Advance(2f);
         Assert.Equal("Sandwich_2", RecipeManager.Instance.Recipe.CurrentSpecialOrder.OrderName);
 
-        Tap(TrayItem("WhiteBread"));
+        Tap(TrayItem(Tray(), "WhiteBread"));
         SpecialOrderItem card = SpecialOrderUIController.Instance.SpecialOrderUI.GetComponentInChildren<SpecialOrderItem>(true);
         Assert.Null(BottomBread().Item);
         Assert.True(card.gameObject.activeSelf);
         Assert.True(card.GetComponent<Animation>().IsPlaying("ShakeHead"));
         Assert.False(card.m_RequestContainers[0].m_CompletionStar.gameObject.activeSelf);
 
-        Tap(TrayItem("BrownBread"));
+        Tap(TrayItem(Tray(), "BrownBread"));
         Assert.NotNull(BottomBread().Item);
         Assert.True(card.gameObject.activeSelf);
         SpecialOrderRequestItem request = card.m_RequestContainers[0];
@@ -72,7 +72,7 @@ public class SpecialOrderTests : StepTest
         SaveManager.Instance.Save("Sandwich_IsFirstTimeUserExperience", false);
         OpenStep<BreadAddToAnchorRecipeStep>("Sandwich");
         EngineHost.Advance(2f);
-        Tap(TrayItem(bread));
+        Tap(TrayItem(Tray(), bread));
         LunchboxSpecialOrdeScenePopup popup = LunchboxOrderPopup(out SidePanel panel, out SpecialOrderItemPause card);
         BudgeSprite star = card.m_RequestContainers[0].m_CompletionStar;
 
@@ -180,7 +180,7 @@ public class SpecialOrderTests : StepTest
         Assert.Equal(breadHint.m_DisplayedAnchor.position, card.transform.position);
         Assert.Equal(bread, card.m_RequestContainers[0].RequestValue);
 
-        Tap(TrayItem(bread));
+        Tap(TrayItem(Tray(), bread));
         FinishSandwich();
         Assert.Null(payoffHint.GetComponentInChildren<SpecialOrderItem>(true));
     }
@@ -273,7 +273,7 @@ public class SpecialOrderTests : StepTest
     {
         OpenStep<BreadAddToAnchorRecipeStep>("Sandwich");
         EngineHost.Advance(2f);
-        Tap(TrayItem(bread));
+        Tap(TrayItem(Tray(), bread));
         Assert.Equal(bread, BottomBread().ItemId);
         FinishSandwich();
     }
@@ -304,14 +304,6 @@ public class SpecialOrderTests : StepTest
     private static RecipeItemAnchor BottomBread()
     {
         return Object.FindObjectsOfType<RecipeItemAnchor>().Single(anchor => anchor.AnchorType == "BottomBreadAnchor");
-    }
-
-    private static Vector3 TrayItem(string itemId)
-    {
-        BakingTrayController tray = Object.FindObjectOfType<BakingTrayController>();
-        tray.transform.position = new Vector3(-300f, -300f, 0f);
-        return tray.TrayDataController.m_ScrollItemController.ItemContainers
-            .Select(c => c.GetComponent<ItemContainer>()).First(c => c.m_ItemId == itemId).transform.position;
     }
 
     // The bread screen: the sandwich's bottom bread anchor, the breads, and the listener that passes

@@ -74,6 +74,20 @@ public abstract class StepTest : GameTest
         return go;
     }
 
+    // The step's tray (built from its XML, no prefab), moved to the bottom left: items 120 apart.
+    protected static BakingTrayController Tray()
+    {
+        BakingTrayController tray = UnityEngine.Object.FindObjectOfType<BakingTrayController>();
+        tray.transform.position = new Vector3(-300f, -300f, 0f);
+        return tray;
+    }
+
+    protected static Vector3 TrayItem(BakingTrayController tray, string itemId)
+    {
+        return tray.TrayDataController.m_ScrollItemController.ItemContainers
+            .Select(c => c.GetComponent<ItemContainer>()).First(c => c.m_ItemId == itemId).transform.position;
+    }
+
     // Plain views take the place of these screens: they only open and close (their steps are played by
     // their own tests).
     protected static void PlainViews(params string[] viewKeys)
