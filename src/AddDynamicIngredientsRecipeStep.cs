@@ -86,8 +86,8 @@ public class AddDynamicIngredientsRecipeStep : AddIngredientsRecipeStep
            
             if (child.Attributes.ContainsKey(ATTRIBUTE_INGREDIENT_QUANTITY))
             {
-                // Parsed as int, so a fractional quantity such as 1.5 throws a format error.
-                m_IngredientQuantity = int.Parse(child.Attribute(ATTRIBUTE_INGREDIENT_QUANTITY));
+                // Parsed as float, so a fractional quantity such as 1.5 is accepted.
+                m_IngredientQuantity = float.Parse(child.Attribute(ATTRIBUTE_INGREDIENT_QUANTITY), System.Globalization.CultureInfo.InvariantCulture);
             }
 
             if (child.Attributes.ContainsKey(ATTRIBUTE_INGREDIENT_TYPE))
