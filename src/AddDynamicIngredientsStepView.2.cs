@@ -155,10 +155,11 @@ public class AddDynamicIngredientsStepView<T> : AddIngredientsStepView<T>, IBaki
 	/// </summary>
 	protected virtual void ShowTray()
 	{
-		// Next is offered when the exact count is open (NumberToAdd of -1) or the added count
-		// already lies within min..max inclusive. With min 1, max 3 and 0 added, it stays hidden.
+		// Next is offered when the exact count is open (NumberToAdd of -1) or, without an exact count,
+		// the added count already lies within min..max inclusive. With min 1, max 3 and 0 added, it stays hidden.
 		if((m_RecipeStep.UseExactNumberOfIngredients && m_RecipeStep.NumberToAdd == -1)
-			|| (m_RecipeStep.AddedIngredientsForInstruction.Count <= m_RecipeStep.MaxNumberOfIngredients
+			|| (!m_RecipeStep.UseExactNumberOfIngredients
+			&& m_RecipeStep.AddedIngredientsForInstruction.Count <= m_RecipeStep.MaxNumberOfIngredients
 			&& m_RecipeStep.AddedIngredientsForInstruction.Count >= m_RecipeStep.MinNumberOfIngredients)) {
 			ShowNextButton();
 		}
