@@ -83,6 +83,11 @@ public class AddIngredientsStepView<T> : RecipeStepView<T> where T : AddIngredie
     /// The m_unique selected ingredient object.
     /// </summary>
     protected IngredientObject m_UniqueSelectedIngredientObject;
+
+    /// <summary>
+    /// True while the to-add entry for the parameter ingredient was created by LoadIngredientFromParameters.
+    /// </summary>
+    private bool m_ParameterIngredientAddedToList = false;
     #endregion
 
     #region Properties
@@ -363,6 +368,7 @@ public class AddIngredientsStepView<T> : RecipeStepView<T> where T : AddIngredie
             if (!m_RecipeStep.ToAddIngredientsList.ContainsKey(loadedIngredient.IngredientType))
             {
                 m_RecipeStep.ToAddIngredientsList.Add(ingredientObject.RecipeIngredient.IngredientType, new List<RecipeIngredient>() { ingredientObject.RecipeIngredient });
+                m_ParameterIngredientAddedToList = true;
             }
 
             // Quantity is added to the recipe every time this runs; RemoveParameterIngredients
@@ -641,11 +647,20 @@ public class AddIngredientsStepView<T> : RecipeStepView<T> where T : AddIngredie
         //If this Recipestep has Ingredient Parameter, BAKE Ingredient using Instruction must Re-Init.
         if (m_RecipeStep.StepParameters != null && m_RecipeStep.StepParameters.ContainsKey("Ingredient"))
         {
-            string tempIngredientType = ((RecipeIngredient)m_RecipeStep.StepParameters["Ingredient"]).IngredientType;
+            RecipeIngredient parameterIngredient = (RecipeIngredient)m_RecipeStep.StepParameters["Ingredient"];
+            string tempIngredientType = parameterIngredient.IngredientType;
             // Takes back the initial quantity that LoadIngredientFromParameters added, then
             // removes the entry that method created.
-            RecipeManager.Instance.RemoveIngredientFromRecipe(tempIngredientType, m_RecipeStep.ToAddIngredientsList[tempIngredientType][0].InitialQuantity);
-            m_RecipeStep.ToAddIngredientsList.Remove(tempIngredientType);
+            if (m_ParameterIngredientAddedToList)
+            {
+                RecipeManager.Instance.RemoveIngredientFromRecipe(tempIngredientType, m_RecipeStep.ToAddIngredientsList[tempIngredientType][0].InitialQuantity);
+                m_RecipeStep.ToAddIngredientsList.Remove(tempIngredientType);
+                m_ParameterIngredientAddedToList = false;
+            }
+            else
+            {
+                RecipeManager.Instance.RemoveIngredientFromRecipe(tempIngredientType, parameterIngredient.InitialQuantity);
+            }
         }
     }
 
