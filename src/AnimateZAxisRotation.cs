@@ -97,9 +97,6 @@ public class AnimateZAxisRotation : MonoBehaviour
 				{
 					m_IsAnimating = false;
 
-					// call the event done
-					RotationObjectEnd (gameObject);
-
 					// account for the overrage, we move the remaing amount
 					if( rotationAngle >= 0.0f )
 					{
@@ -120,6 +117,12 @@ public class AnimateZAxisRotation : MonoBehaviour
 			// set the new state
 			eulerAngle.z += rotationAngle;
 			transform.localEulerAngles = eulerAngle;
+
+			// call the event done once the final step is applied
+			if (m_IsAnimating == false)
+			{
+				RotationObjectEnd (gameObject);
+			}
 		}
 	}
 
@@ -131,6 +134,13 @@ public class AnimateZAxisRotation : MonoBehaviour
 	{
 		// show the beginning of the animation
 		ShowAnimationStart();
+
+		// undo the direction sign so it is not applied twice, then recompute the angle
+		if( m_Clockwise )
+		{
+			m_AnimationSpeed *= -1.0f;
+		}
+		SetRotatingAngle( );
 
 		// The delegate is set after ShowAnimationStart, so it only hears about this run.
 		m_IsAnimating = true;
@@ -223,7 +233,12 @@ public class AnimateZAxisRotation : MonoBehaviour
 	public void ShowAnimationEnd()
 	{
 		// set to the end rotation
-		transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, m_RotationAngle);
+		float endZ = m_RotationAngle;
+		if( m_RelativeRotation )
+		{
+			endZ = m_StartingEulerAngle.z + Mathf.Sign( m_AnimationSpeed ) * Mathf.Abs( m_RotationAngle );
+		}
+		transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, endZ);
 	}
 
 	/// <summary>
@@ -236,14 +251,16 @@ public class AnimateZAxisRotation : MonoBehaviour
 
 	private void RotationObjectEnd(GameObject animatedObj)
 	{
-		// call the event end
-		if (m_RotationCompleteDelegate != null)
-		{
-			// Cleared after the call, so each Animate request gets at most one callback.
-			m_RotationCompleteDelegate (animatedObj);
-		}
-		
+		RotationCompleteDelegate completeDelegate = m_RotationCompleteDelegate;
+
 		// reset
 		m_RotationCompleteDelegate = null;
+
+		// call the event end
+		if (completeDelegate != null)
+		{
+			// Cleared before the call, so each Animate request gets at most one callback.
+			completeDelegate (animatedObj);
+		}
 	}
 }
