@@ -265,14 +265,14 @@ public class AssembleController : SubjectObserver
     /// <param name="position">Position.</param>
     protected virtual void OnTouchMoved(Vector3 position)
     {
-        // Drag starts a tween toward the assembled anchor on the first move; the manual
-        // positioning below runs as well.
+        // Drag notifies observers that assembling began on the first move; the manual
+        // positioning below moves the layer.
         if (m_MoveType == eMoveType.DRAG && !m_IsAssembled)
         {
             if (!m_IsAssembling)
             {
                 m_IsAssembling = true;
-                StartAssembling();
+                NotifyObservers(eAssemblingEvent.ASSEMBLING);
             }
             float _AssembledDessertPositionY = m_TopLayerAssembledAnchor.transform.position.y;
             // The layer snaps once the finger gets within m_DragSnapThreshold of the assembled
