@@ -88,7 +88,7 @@ public class AssemblingStepView<T> : RecipeStepView<T> where T : AssemblingRecip
     protected override void OnPreviousStep()
     {
         base.OnPreviousStep();
-        // m_AssembledCount is not cleared here.
+        // m_AssembledCount is cleared by ResetAssembling.
         ResetAssembling();
     }
 
@@ -126,6 +126,7 @@ public class AssemblingStepView<T> : RecipeStepView<T> where T : AssemblingRecip
     /// </summary>
     protected virtual void ResetAssembling()
     {
+        m_AssembledCount = 0;
         if (m_Dessert != null)
         {
             // m_AssembleControllers is non-null whenever m_Dessert is, since both are set together
