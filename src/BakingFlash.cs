@@ -116,13 +116,14 @@ public class BakingFlash : MonoBehaviour
 		m_CurrentState = eState.FLASH_OUT;
 		m_Timer = m_TimeFlashOut;
 		
-		if(m_OnFlashInCompleted != null)
-		{
-			m_OnFlashInCompleted();
-		}
-		
-		// Cleared after the call, so each Play delivers the fade-in callback at most once.
+		OnStateCompleted onFlashIn = m_OnFlashInCompleted;
+		// Cleared before the call, so each Play delivers the fade-in callback at most once.
 		m_OnFlashInCompleted = null;
+		
+		if(onFlashIn != null)
+		{
+			onFlashIn();
+		}
 	}
 	
 	protected virtual void OnFlashOutCompleted()
@@ -132,11 +133,12 @@ public class BakingFlash : MonoBehaviour
 		
 		m_CurrentState = eState.IDLE;
 		
-		if(m_OnFlashOutCompleted != null)
-		{
-			m_OnFlashOutCompleted();
-		}
-		
+		OnStateCompleted onFlashOut = m_OnFlashOutCompleted;
 		m_OnFlashOutCompleted = null;
+		
+		if(onFlashOut != null)
+		{
+			onFlashOut();
+		}
 	}
 }

@@ -106,11 +106,12 @@ public class RecipeItem : SubjectObserver {
 
         m_ItemState = eItemState.DISPLAYED;
 
-        if ( m_DisplayStateDelegate != null ) {
-            // The delegate runs before observers are notified, and is cleared after the call, so
-            // one it sets inside itself is lost.
-            m_DisplayStateDelegate();
-            m_DisplayStateDelegate = null;
+        StateEventDelegate displayStateDelegate = m_DisplayStateDelegate;
+        m_DisplayStateDelegate = null;
+        if ( displayStateDelegate != null ) {
+            // The delegate runs before observers are notified, and is cleared before the call, so
+            // one it sets inside itself is kept.
+            displayStateDelegate();
         }
 
         NotifyObservers( m_ItemState );
@@ -120,9 +121,10 @@ public class RecipeItem : SubjectObserver {
         // Hiding is finished, so the hiding flag is cleared before callbacks and observers run.
         m_IsMarkedAsHiding = false;
 
-        if ( m_HiddenStateDelegate != null ) {
-            m_HiddenStateDelegate();
-            m_HiddenStateDelegate = null;
+        StateEventDelegate hiddenStateDelegate = m_HiddenStateDelegate;
+        m_HiddenStateDelegate = null;
+        if ( hiddenStateDelegate != null ) {
+            hiddenStateDelegate();
         }
 
         NotifyObservers( m_ItemState );
