@@ -18,6 +18,7 @@ public class BakingPulseNextButtonAnimation : MonoBehaviour
 	
 	protected virtual void Start()
 	{
+		m_InitialScale = transform.localScale;
 		m_CurrentTimeRemainingToPlayVO = DEFAULT_VO_DELAY;
 		StartPulsing();
 	}
