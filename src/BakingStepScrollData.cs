@@ -197,9 +197,9 @@ public class BakingStepScrollData
             }
             if (scrollDataElement.Attributes.ContainsKey(SPACING_BETWEEN_ITEMS_TAG))
             {
-                // float.Parse uses the current culture, so a value such as "12.5" can fail or be
-                // misread under a comma-decimal locale.
-                m_Spacing = float.Parse(scrollDataElement.Attribute(SPACING_BETWEEN_ITEMS_TAG));
+                // Parsed with the invariant culture, so a value such as "12.5" reads the same
+                // under any locale.
+                m_Spacing = float.Parse(scrollDataElement.Attribute(SPACING_BETWEEN_ITEMS_TAG), System.Globalization.CultureInfo.InvariantCulture);
             }
 			if (scrollDataElement.Attributes.ContainsKey(CENTERED_TRAY_ITEMS_TAG))
 			{
