@@ -347,7 +347,8 @@ public class BakingVOController : MonoBehaviour
 		{
 			m_IsVOPlaying = true;
 			
-			if(!SaveManager.IsInstanceNull && SaveManager.Instance.IsVOSFXOn)
+			if(!SaveManager.IsInstanceNull && SaveManager.Instance.IsVOSFXOn
+				&& !(m_VOInfoToPlay.m_DoNotPlayTime > 0 && m_CurrentDoNotPlays.ContainsKey(m_VOInfoToPlay.m_VOPath)))
 			{
 				AudioManager.Instance.PlayVOSFX(m_VOInfoToPlay.m_VOPath);
 				
@@ -355,8 +356,8 @@ public class BakingVOController : MonoBehaviour
 				// off can play later.
 				if(m_VOInfoToPlay.m_DoNotPlayTime > 0)
 				{
-					// Dictionary.Add throws if the path is already blocked; PlayVO's check
-					// prevents that for lines started through it.
+					// Dictionary.Add throws if the path is already blocked; the check above
+					// prevents that.
 					m_CurrentDoNotPlays.Add(m_VOInfoToPlay.m_VOPath, m_VOInfoToPlay.m_DoNotPlayTime);
 				}
 			}
@@ -373,6 +374,7 @@ public class BakingVOController : MonoBehaviour
 		// otherwise it starts now.
 		if(m_IsActive && m_VOAnimation != null)
 		{
+			m_VOAnimation.m_OnTransitionEnded -= OnPlayVO;
 			m_VOAnimation.m_OnTransitionEnded += OnPlayVO;
 			m_VOAnimation.PlayAnimation( queuedVO.m_AnimationName );
 		}
