@@ -247,7 +247,7 @@ public class BlenderContentController : BowlContentController
             {
                 m_BlenderAnimation[m_BlenderStartAnimationName].speed = speed;
             }
-            else
+            else if(!string.IsNullOrEmpty(m_BlenderCycleAnimationName))
             {
                 if(!m_BlenderAnimation.IsPlaying(m_BlenderCycleAnimationName))
                 {
