@@ -180,10 +180,11 @@ public class BlenderLayerController : MonoBehaviour
 
             // Only the first collider-bearing layer rests on m_MinLayer. Later ones rest on the
             // top of the previous collider layer.
-            if (m_Layers.Count > 1)
-            {
-                BlenderLayer previousLayerWithCollider = GetLastLayerContainingCollider(m_Layers.IndexOf(lastLayerWithCollider) - 1);
+            int lastColliderIndex = m_Layers.IndexOf(lastLayerWithCollider);
+            BlenderLayer previousLayerWithCollider = lastColliderIndex > 0 ? GetLastLayerContainingCollider(lastColliderIndex - 1) : null;
 
+            if (previousLayerWithCollider != null)
+            {
                 float previousLayerTopHeight = previousLayerWithCollider.transform.position.y + previousLayerWithCollider.GetComponent<BoxCollider>().size.y/2f + previousLayerWithCollider.GetComponent<BoxCollider>().center.y;
 
                 position = new Vector3(position.x, previousLayerTopHeight, position.z);
@@ -207,7 +208,7 @@ public class BlenderLayerController : MonoBehaviour
             
             CheckReachedTop();
         }
-        else
+        else if (lastLayerWithCollider != null)
         {
             lastLayerWithCollider.RemoveContent();
         }
