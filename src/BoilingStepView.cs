@@ -90,7 +90,7 @@ public class BoilingStepView<T> : RecipeStepView<T> where T : BoilingRecipeStep 
                         SendEvent(EVENT_BOILER_SUCCESS, null);
                         break;
                     case Boiler.eState.FAIL:
-                        SendEvent(EVENT_BOILER_SUCCESS, null);
+                        SendEvent(EVENT_BOILER_FAIL, null);
                         break;
                 }                
             }
