@@ -233,9 +233,10 @@ public class Bowl : GenericBowl {
 
 		foreach(string colorType in m_FoodColoring.Keys) {
 			// Negative amounts are passed through AddIngredient, which removes them from the
-			// ingredient dictionary, not from m_FoodColoring; the colouring entries stay in place.
+			// ingredient dictionary, not from m_FoodColoring; the colouring entries are cleared after the loop.
 			AddIngredient(colorType, -m_FoodColoring[colorType]);
 		}
+		m_FoodColoring.Clear();
 
 		UpdateAverageTint();
 	}
