@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Security;
 
 /// <summary>
@@ -152,27 +153,27 @@ public class BowlTransferRecipeStep : RecipeStep
             if (child.Attributes.ContainsKey(TRANSFER_PERCENTAGE_ATTRIBUTE_KEY))
             {
                 string transferValue = child.Attribute(TRANSFER_PERCENTAGE_ATTRIBUTE_KEY);
-                // float.Parse and bool.Parse below use the current culture and throw on malformed
+                // float.Parse below uses the invariant culture; float.Parse and bool.Parse throw on malformed
                 // text, so one bad attribute aborts loading the step.
-                m_TransferPercentage = float.Parse(transferValue);
+                m_TransferPercentage = float.Parse(transferValue, CultureInfo.InvariantCulture);
             }
 
             if (child.Attributes.ContainsKey(BOWL_TO_BEFORE_FILL_KEY))
             {
                 string bowlToBeforeFill = child.Attribute(BOWL_TO_BEFORE_FILL_KEY);
-                m_BowlTo_BeforeFill = float.Parse(bowlToBeforeFill);
+                m_BowlTo_BeforeFill = float.Parse(bowlToBeforeFill, CultureInfo.InvariantCulture);
             }
 
             if (child.Attributes.ContainsKey(BOWL_FROM_BEFORE_FILL_KEY))
             {
                 string bowQFromBeforeFill = child.Attribute(BOWL_FROM_BEFORE_FILL_KEY);
-                m_BowlFrom_BeforeFill = float.Parse(bowQFromBeforeFill);
+                m_BowlFrom_BeforeFill = float.Parse(bowQFromBeforeFill, CultureInfo.InvariantCulture);
             }
 
             if (child.Attributes.ContainsKey(BOWL_TO_AFTER_FILL_KEY))
             {
                 string bowlToAfterFill = child.Attribute(BOWL_TO_AFTER_FILL_KEY);
-                m_BowlTo_AfterFill = float.Parse(bowlToAfterFill);
+                m_BowlTo_AfterFill = float.Parse(bowlToAfterFill, CultureInfo.InvariantCulture);
             }
 
             if (child.Attributes.ContainsKey(MOVE_TO_POURING_ANCHOR_KEY))
