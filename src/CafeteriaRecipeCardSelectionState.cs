@@ -52,6 +52,7 @@ public class CafeteriaRecipeCardSelectionState : CafeteriaState
         base.Init();
 
         // Refresh runs again whenever Swrve finishes initializing; OnEnd removes this handler.
+        SwrveComponent.m_OnSwrveInitialized -= Refresh;
         SwrveComponent.m_OnSwrveInitialized += Refresh;
 
         m_CafeteriaContext.ToughtBubble.gameObject.SetActive(false);
