@@ -32,12 +32,12 @@ public class CafeteriaScrollData : LockedScrollData
             bool pack2Free  = GenericFunctions.IsPackFree(productId2);
 
             // Sort the first item after the second when only it is unlocked.
-            if ((unlocked1 && !unlocked2) || (unlocked1 && pack2Free))
+            if ((unlocked1 && !unlocked2) || (unlocked1 && pack2Free && !pack1Free))
             {
                 returnVal = 1;
             }
             // Sort the first item before the second when only the second is unlocked.
-            else if ((!unlocked1 && unlocked2) || (unlocked2 && pack1Free))
+            else if ((!unlocked1 && unlocked2) || (unlocked2 && pack1Free && !pack2Free))
             {
                 returnVal = -1;
             }
