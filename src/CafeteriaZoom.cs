@@ -61,7 +61,7 @@ public class CafeteriaZoom : CafeteriaState
     public List<ZoomTargetsStruct> m_ZoomTargets = new List<ZoomTargetsStruct>();
 
     /// <summary>
-    /// Returned by CalculateSize only when the start size already equals the target size.
+    /// Default orthographic camera size.
     /// </summary>
     private const float DEFAULT_SIZE = 384.0f;
     /// <summary>
@@ -234,7 +234,7 @@ public class CafeteriaZoom : CafeteriaState
     /// <returns></returns>
     private float CalculateSize(float ratio) 
     {
-        float returnSize = DEFAULT_SIZE;
+        float returnSize = m_CurrentZoom.Size;
 
         // Example: start 384, target 200 gives a difference of 184, so size = 184 * (1 - ratio) +
         // 200, which is 384 at ratio 0 and 200 at ratio 1. Zooming out from 200 to 384 uses 184 *
