@@ -22,7 +22,7 @@ public class CheckmarkExtended : Checkmark
             m_PreviousScale = transform.localScale;
             // Re-runs only when the parent scale changes, so the sprite's scale is divided by the
             // new parent scale each time.
-            m_Sprite.transform.localScale = new Vector3(FADE_TIME / m_PreviousScale.x, FADE_TIME / m_PreviousScale.y, 1.0f);
+            m_Sprite.transform.localScale = new Vector3(1.0f / m_PreviousScale.x, 1.0f / m_PreviousScale.y, 1.0f);
         }
 
         // While paused the timer does not advance, so the fade resumes where it stopped.
