@@ -153,9 +153,9 @@ public class ChooseIngredientStepView<T> : RecipeStepView<T> where T : ChooseIng
         if (m_ChoosenIngredient != null)
         {
             parameters.Add("Ingredient", m_ChoosenIngredient.RecipeIngredient);
-            // Add throws if an ingredient of this type was already kept, for example when choosing
+            // Replaces any ingredient of this type already kept, for example when choosing
             // again after returning to this step.
-            RecipeManager.Instance.PersistantIngredients.Add(m_ChoosenIngredient.RecipeIngredient.IngredientType, m_ChoosenIngredient);
+            RecipeManager.Instance.PersistantIngredients[m_ChoosenIngredient.RecipeIngredient.IngredientType] = m_ChoosenIngredient;
             PrepareChoosenIngredient();
         }
 
