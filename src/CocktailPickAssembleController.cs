@@ -135,6 +135,10 @@ public class CocktailPickAssembleController : SnapToAnchorAssembleController {
     // PRIVATE METHODS
     //--------------------------------------------------------------------------
     private void SetIndentSpriteAlpha(float alpha) {        
+        if (m_IndentSprite == null) {
+            return;
+        }
+
         // Renderer.material gives this renderer its own material instance, so the alpha change
         // affects only this sprite.
         Material indentSpriteMaterial = m_IndentSprite.renderer.material;
