@@ -60,9 +60,9 @@ public class CocktailPickHeightClipper : MonoBehaviour {
     //--------------------------------------------------------------------------
     public void UpdateClipPositions() {
         if (m_Anchor != null) {            
-            // Recomputed every frame from the object's y plus its bounds top, minus the anchor's
-            // y, so the band follows the pick as it moves.
-            TopPosition = gameObject.transform.position.y + m_Renderer.bounds.max.y - m_Anchor.position.y;
+            // Recomputed every frame from the renderer's world-space bounds top, so the band
+            // follows the pick as it moves.
+            TopPosition = m_Renderer.bounds.max.y;
             BottomPosition = m_Anchor.position.y;
         }
     }
