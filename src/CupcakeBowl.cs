@@ -104,6 +104,10 @@ public class CupcakeBowl : Bowl
         switch (m_CurrentState)
         {
 
+            case eState.EMPTY:
+                m_Ingredients.SetActive(true);
+                break;
+
             case eState.EGG_BEGONE:
                 // Hides the ingredient objects once the egg has been used.
                 m_Ingredients.SetActive(false);
