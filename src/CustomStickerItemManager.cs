@@ -75,6 +75,12 @@ public class CustomStickerItemManager : ItemManager
     {
         if (!CanPlaceSticker(itemContainer.m_ItemId))
         {
+            if (m_IsItemDragged)
+            {
+                StickerGameManager.Instance.EndStickerDrag(itemContainer.gameObject, itemContainer.CurrentTouchedPosition);
+                m_IsItemDragged = false;
+            }
+
             return;
         }
 
