@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using System.Security;
+using System.Globalization;
 
 /// <summary>
 /// Concrete implem of RecipeStep for the topping add step, adding a new type
@@ -194,15 +195,15 @@ public class DecoratingRecipeStep : RecipeStep
 			{
 				// Unlike the minimum, scales use float.Parse, so a non-numeric value throws and
 				// stops the step from loading.
-				m_StickerStartScale = float.Parse(child.Attribute(STICKER_START_SCALE));
+				m_StickerStartScale = float.Parse(child.Attribute(STICKER_START_SCALE), CultureInfo.InvariantCulture);
 			}
 			if(child.Attributes.ContainsKey(STICKER_DRAG_SCALE))
 			{
-				m_DragScale = float.Parse(child.Attribute(STICKER_DRAG_SCALE));
+				m_DragScale = float.Parse(child.Attribute(STICKER_DRAG_SCALE), CultureInfo.InvariantCulture);
 			}
 			if(child.Attributes.ContainsKey(STICKER_MAX_SCALE))
 			{
-				m_StickerMaxScale = float.Parse(child.Attribute(STICKER_MAX_SCALE));
+				m_StickerMaxScale = float.Parse(child.Attribute(STICKER_MAX_SCALE), CultureInfo.InvariantCulture);
 			}
 		}
 	}
