@@ -177,6 +177,7 @@ public class DragLimitedBehaviour : TouchBehaviour
             }
 
             OnHitTarget();
+            return;
         }
 
         // With the default threshold of 1, the target counts as hit only once progress reaches
