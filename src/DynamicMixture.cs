@@ -347,9 +347,9 @@ public class DynamicMixture : BowlContent, IPouring
 		for (int i = 0; i < path.pointCount - 1; i++)
 		{
 			// Steps narrower than UNIQUE_SLOPE_DIFFERENCE_PERMITTED in x count as vertical and get
-			// slope 0, avoiding huge or infinite slopes from near-zero divisions.
+			// slope float.MaxValue, avoiding infinite slopes from near-zero divisions.
 			float diffX = Mathf.Abs(path.points[i + 1].x - path.points[i].x) < UNIQUE_SLOPE_DIFFERENCE_PERMITTED ? 0f : path.points[i + 1].x - path.points[i].x;
-			float slope = diffX != 0 ? (path.points[i + 1].y - path.points[i].y) / diffX : 0f;
+			float slope = diffX != 0 ? (path.points[i + 1].y - path.points[i].y) / diffX : float.MaxValue;
 
 			if (segmentStartIndex >= 0)
 			{
@@ -421,9 +421,9 @@ public class DynamicMixture : BowlContent, IPouring
 
 	protected virtual void UpdatePouring()
 	{
-		// Re-applies the current ratio to refresh the world-space lines; the ratio multiplier is
-		// applied again each frame.
-		SetMixtureRatio(m_CurrentMixRatio);
+		// Re-applies the current ratio to refresh the world-space lines and the content; the
+		// multiplier is taken out first, as SetMixtureRatio applies it again.
+		SetMixtureRatio(m_CurrentMixRatio / m_RatioMultiplier);
 
 		if (m_IsContentPouringOut)
 		{
