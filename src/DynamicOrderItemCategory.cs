@@ -196,8 +196,8 @@ public class DynamicOrderItemCategory
 	/// </remarks>
     public DynamicOrderItem GetRandomItem(bool lockedItem)
     {
-        // Refill only when the pool is empty; m_UsableItems is never read when picking, only
-        // trimmed after each pick.
+        // Refill only when the pool is empty; picks prefer m_UsableItems, which is trimmed
+        // after each pick.
         if(m_UsableItems.Count == 0)
         {
             m_UsableItems.AddRange(m_Items);
@@ -234,7 +234,11 @@ public class DynamicOrderItemCategory
     {
         // Random.Range with int arguments excludes the maximum, so every index from 0 to Count - 1
         // can be chosen.
-        List<DynamicOrderItem> lockedItems = m_Items.Where(dynamicOrderItem => dynamicOrderItem.IsItemLocked).ToList();
+        List<DynamicOrderItem> lockedItems = m_UsableItems.Where(dynamicOrderItem => dynamicOrderItem.IsItemLocked).ToList();
+        if(lockedItems.Count == 0)
+        {
+            lockedItems = m_Items.Where(dynamicOrderItem => dynamicOrderItem.IsItemLocked).ToList();
+        }
         if(lockedItems.Count > 0)
         {
             return lockedItems[UnityEngine.Random.Range(0, lockedItems.Count)];
@@ -249,7 +253,11 @@ public class DynamicOrderItemCategory
     public DynamicOrderItem GetUnlockedItem()
     {
         // This is the same selection as GetLockedItem with the filter inverted.
-        List<DynamicOrderItem> unlockedItems = m_Items.Where(dynamicOrderItem => !dynamicOrderItem.IsItemLocked).ToList();
+        List<DynamicOrderItem> unlockedItems = m_UsableItems.Where(dynamicOrderItem => !dynamicOrderItem.IsItemLocked).ToList();
+        if(unlockedItems.Count == 0)
+        {
+            unlockedItems = m_Items.Where(dynamicOrderItem => !dynamicOrderItem.IsItemLocked).ToList();
+        }
         if(unlockedItems.Count > 0)
         {
             return unlockedItems[UnityEngine.Random.Range(0, unlockedItems.Count)];
