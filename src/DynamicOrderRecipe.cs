@@ -116,6 +116,10 @@ public class DynamicOrderRecipe
 		int actualLockedItemsCount = 0;
 		for( int itemIndex = 0; itemIndex < numberOfLockedItems; ++itemIndex )
 		{
+			if( !m_UsableItemCategories.Any( category => category.LockedItemCount > 0 || category.UnlockedItemCount > 0 ) )
+			{
+				break;
+			}
 			specialOrder.AddRequest( GetNewRequest( true ) );
 			++actualLockedItemsCount;
 		}
@@ -123,6 +127,10 @@ public class DynamicOrderRecipe
 		//Make sure we're grabbing the right amount of items when there is not enough locked items
 		for( int itemIndex = actualLockedItemsCount; itemIndex < numberOfItems; ++itemIndex )
 		{
+			if( !m_UsableItemCategories.Any( category => category.UnlockedItemCount > 0 ) )
+			{
+				break;
+			}
 			specialOrder.AddRequest( GetNewRequest( false ) );
 		}
 
@@ -177,8 +185,7 @@ public class DynamicOrderRecipe
 			}
 			
 		}
-		// Reached even when no category was found, so a recipe with no usable unlocked items
-		// throws here.
+		// AddSpecialOrderRequests asks only while a usable category has items, so one is found.
 		DynamicOrderItem item = randomCategory.GetRandomItem(lockedItem);
 		
 		requestType = randomCategory.Name;
