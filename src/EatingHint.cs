@@ -60,6 +60,7 @@ public class EatingHint : Observer
 
 	private void StopAll()
 	{
+		m_DelayTimer.m_OnDone -= StartHint;
 		EndHint();
 		BoxCollider coll = m_Canvas.GetComponent<BoxCollider>();
 		if(coll != null)
