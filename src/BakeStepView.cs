@@ -278,8 +278,12 @@ public class BakeStepView<T> : RecipeStepView<T> where T : BakeRecipeStep
     {
         if (m_FlashAnimation != null)
         {
-            // Reset runs when the flash finishes; without a flash animation no reset ever happens.
+            // With a flash animation, Reset runs when the flash finishes.
             m_FlashAnimation.Play(Reset, null);
+        }
+        else
+        {
+            Reset();
         }
     }
 

@@ -279,8 +279,12 @@ public class FreezeStepView<T> : RecipeStepView<T> where T : FreezeRecipeStep
     {
         if (m_FlashAnimation != null)
         {
-            // Reset runs only as the completion callback of the flash animation.
+            // With a flash animation, Reset runs as its completion callback.
             m_FlashAnimation.Play(new BakingFlash.OnStateCompleted(Reset), null);
+        }
+        else
+        {
+            Reset();
         }
     }
 
