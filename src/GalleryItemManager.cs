@@ -140,11 +140,11 @@ public class GalleryItemManager
 
 	private void Load()
 	{
-		// Probes each slot up to the limit; passing the running count means a gap in the stored
+		// Probes each slot up to the limit; renumbering afterwards means a gap in the stored
 		// slots moves later items down, so slots 0 and 2 load as 0 and 1.
 		for(int i = 0; i < GetNbTotalItems(); ++i)
 		{
-			GalleryItemData galleryItemData = new GalleryItemData(m_GalleryItemsData.Count);
+			GalleryItemData galleryItemData = new GalleryItemData(i);
 			if(galleryItemData.Exist())
 			{
 				m_GalleryItemsData.Add(galleryItemData);
@@ -155,6 +155,7 @@ public class GalleryItemManager
 				galleryItemData = null;
 			}
 		}
+		ReorderItems();
 	}
 
 
