@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -66,9 +67,9 @@ public class Ingredient
 
         if (attributesList.ContainsKey("Intensity"))
         {
-            // float.Parse uses the current culture and throws on bad text; a missing intensity
+            // float.Parse uses the invariant culture and throws on bad text; a missing intensity
             // defaults to 1.
-            m_Intensity = float.Parse(attributesList["Intensity"]);
+            m_Intensity = float.Parse(attributesList["Intensity"], CultureInfo.InvariantCulture);
         }
         else
         {
@@ -78,7 +79,7 @@ public class Ingredient
 
         if (attributesList.ContainsKey("UnitToMl"))
         {            
-            m_UnitToMl = float.Parse(attributesList["UnitToMl"]);
+            m_UnitToMl = float.Parse(attributesList["UnitToMl"], CultureInfo.InvariantCulture);
         }
 
         if (attributesList.ContainsKey("Color"))
