@@ -686,9 +686,11 @@ public class IngredientCuttingStepView<T> : RecipeStepView<T>, IBakingTrayListen
 		}
 		if (m_Bowl == null)
 		{
-			// Looks the bowl up by key directly, so a missing key throws here, unlike the guarded
-			// lookup in LoadStep.
-			m_Bowl = (RecipeManager.Instance.BowlsInRecipe[RecipeManager.Instance.GetCurrentRecipeStep().RecipeStepBowl(string.Empty)] as Bowl);
+			// Looks the bowl up by key, guarded like the lookup in LoadStep.
+			if (RecipeManager.Instance.BowlsInRecipe.ContainsKey(RecipeManager.Instance.GetCurrentRecipeStep().RecipeStepBowl(string.Empty)))
+			{
+				m_Bowl = (RecipeManager.Instance.BowlsInRecipe[RecipeManager.Instance.GetCurrentRecipeStep().RecipeStepBowl(string.Empty)] as Bowl);
+			}
 		}
 		if (!(m_Bowl != null))
 		{
