@@ -14,8 +14,8 @@ public class ItemSelectedHover : MonoBehaviour
 
 	private void Awake()
 	{
-		// The rest height is read from the current local y, since a ratio of 0 gives a sine of 0.
-		m_InitialPosition = GetPositionFromRatio(0f);
+		// The rest height is read from the current local position.
+		m_InitialPosition = transform.localPosition;
 		m_Timer.m_OnUpdate += TimerUpdate;
 		m_Timer.m_OnDone += TimerDone;
 	}
