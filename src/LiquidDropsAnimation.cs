@@ -112,6 +112,8 @@ public class LiquidDropsAnimation : IngredientAnimation
 	protected override void OnAddAnimationStarted()
 	{
 		base.OnAddAnimationStarted();
+        m_CurrentDropIndex = 0;
+        m_DropTimer = 0;
         m_IsDropping = true;
 	}
 
