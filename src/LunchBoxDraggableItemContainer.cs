@@ -14,8 +14,7 @@ public class LunchBoxDraggableItemContainer : DraggableItemContainer
 	private const string GO_TO_MAIN_MENU = "GO_TO_MAIN_MENU";
 
     /// <summary>
-    /// LOCKED is entered for an empty id or a recipe id; nothing in this class sets ITEM again once
-    /// LOCKED.
+    /// LOCKED is entered for an empty id or a recipe id; ITEM is entered for any other id.
     /// </summary>
     public enum eState     
     {
@@ -97,6 +96,10 @@ public class LunchBoxDraggableItemContainer : DraggableItemContainer
         if (string.IsNullOrEmpty(m_ItemId) || GenericFunctions.IsRecipe(m_ItemId))
         {
             m_CurrentState = eState.LOCKED;
+        }
+        else
+        {
+            m_CurrentState = eState.ITEM;
         }
     }
 
