@@ -91,8 +91,9 @@ public class LunchBoxEatingObjectLoader : MonoBehaviour
 				DestroyChildren(m_SandwichAnchor, PLATE_STEP);
 				DestroyChildren(m_SandwichAnchor, TOOTHPICK_STEP);
 				break;
-			// No cleanup is done here for cupcake props.
+			// Cupcake props are limited to the plate sub-anchor.
 			case "Cupcake":
+				DestroyChildren(m_CupcakeAnchor, PLATE_STEP);
 				break;
 			case "Soup":
 				DestroyChildren(m_SoupAnchor);
