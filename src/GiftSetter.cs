@@ -261,8 +261,8 @@ public class GiftSetter : MonoBehaviour
         HKGiftBox grftboxScript = instantiatedPrefab.GetComponent<HKGiftBox>();
         Hashtable giftBoxCustomization = GIFT_BOX_COLORS[GIFTBOX_PATH + index] as Hashtable;
 
-        ApplyColor(grftboxScript.m_BowAnchor.GetComponent<LandanoSprite>(),   (Color)giftBoxCustomization["Box"]);
-        ApplyColor(grftboxScript.m_BoxAnchor.GetComponent<LandanoSprite>(),   (Color)giftBoxCustomization["Bow"]);
+        ApplyColor(grftboxScript.m_BowAnchor.GetComponent<LandanoSprite>(),   (Color)giftBoxCustomization["Bow"]);
+        ApplyColor(grftboxScript.m_BoxAnchor.GetComponent<LandanoSprite>(),   (Color)giftBoxCustomization["Box"]);
         ApplyColor(grftboxScript.m_Line1.GetComponent<LandanoSprite>(),       (Color)giftBoxCustomization["Lines"]);
         ApplyColor(grftboxScript.m_Line2.GetComponent<LandanoSprite>(),       (Color)giftBoxCustomization["Lines"]);
     }

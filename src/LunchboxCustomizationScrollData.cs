@@ -56,8 +56,8 @@ public class LunchboxCustomizationScrollData : LockedScrollData
                 HKGiftBox gift = giftPrefab.GetComponent<HKGiftBox>();
                 
                 Hashtable cardColors = GiftSetter.GIFT_BOX_COLORS["GiftBoxCard" + itemIndex] as Hashtable;
-                GiftSetter.ApplyColor(gift.m_BowAnchor, (Color)cardColors["Box"]);
-                GiftSetter.ApplyColor(gift.m_BoxAnchor, (Color)cardColors["Bow"]);
+                GiftSetter.ApplyColor(gift.m_BowAnchor, (Color)cardColors["Bow"]);
+                GiftSetter.ApplyColor(gift.m_BoxAnchor, (Color)cardColors["Box"]);
                 GiftSetter.ApplyColor(gift.m_Line1,     (Color)cardColors["Lines"]);
                 GiftSetter.ApplyColor(gift.m_Line2,     (Color)cardColors["Lines"]);
                 
