@@ -315,9 +315,9 @@ public class LunchboxGalleryController : SubjectObserver
 			int slotIndex = 0;
 			if (m_ReverseOrder)
 			{
-				// In reverse order the last slot in the list goes on the first anchor, matching
-				// how LoadSlots placed them.
-				slotIndex = m_Slots.Count - 1;
+				// Slots are stored in anchor order in both modes, matching how LoadSlots
+				// placed them, so the first slot in the list goes on the first anchor.
+				slotIndex = 0;
 			}
 
 			for (int i = 0; i < m_SlotAnchors.Length; ++i)
@@ -336,7 +336,7 @@ public class LunchboxGalleryController : SubjectObserver
 
 				if (m_ReverseOrder)
 				{
-					--slotIndex;
+					++slotIndex;
 				}
 				else
 				{
