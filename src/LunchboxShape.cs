@@ -85,6 +85,10 @@ public class LunchboxShape : Observer
 
     private OnLatchPress LatchPressDelegate;
 
+    private Texture m_SurfaceTextureCopy;
+    private Texture m_StickerTextureCopy;
+    private Texture m_GlitterTextureCopy;
+
     public Transform StickerOnTapPosition
     {
         get { return m_StickerOnTapPosition; }
@@ -348,17 +352,23 @@ public class LunchboxShape : Observer
             if (null != item.FullResolutionTexture)
             {
                 // The textures are copied before CleanItem releases the item's own data.
-                m_SelneRenTextures.SurfaceTexture.material.SetTexture("_MainTex", Instantiate(item.FullResolutionTexture) as Texture);
+                if (null != m_SurfaceTextureCopy) Destroy(m_SurfaceTextureCopy);
+                m_SurfaceTextureCopy = Instantiate(item.FullResolutionTexture) as Texture;
+                m_SelneRenTextures.SurfaceTexture.material.SetTexture("_MainTex", m_SurfaceTextureCopy);
             }
 
             if ( (null != item.FullResolutionStickerTexture) && (null != m_SelneRenTextures.SurfaceTextureStickers))
             {
-                m_SelneRenTextures.SurfaceTextureStickers.material.SetTexture("_MainTex", Instantiate(item.FullResolutionStickerTexture) as Texture);
+                if (null != m_StickerTextureCopy) Destroy(m_StickerTextureCopy);
+                m_StickerTextureCopy = Instantiate(item.FullResolutionStickerTexture) as Texture;
+                m_SelneRenTextures.SurfaceTextureStickers.material.SetTexture("_MainTex", m_StickerTextureCopy);
             }
 
             if (null != item.FullResolutionGlitter)
             {
-                m_SelneRenTextures.GlitterTexture.material.SetTexture("_MainTex", Instantiate(item.FullResolutionGlitter) as Texture);
+                if (null != m_GlitterTextureCopy) Destroy(m_GlitterTextureCopy);
+                m_GlitterTextureCopy = Instantiate(item.FullResolutionGlitter) as Texture;
+                m_SelneRenTextures.GlitterTexture.material.SetTexture("_MainTex", m_GlitterTextureCopy);
             }
             item.CleanItem();
         }   
