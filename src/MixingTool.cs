@@ -138,7 +138,8 @@ public class MixingTool : ApplianceTool
             if (m_MixtureVolume != null)
             {
                 // The limit uses m_Mixture, so ScalableMixture must be set before this volume.
-                m_MaxMixingDistance = m_Mixture.GetHighestVolumeSize();
+                float diameter = Mathf.Max(m_Mixture.GetHighestVolumeSize(), MIN_MIXING_MOVEMENT_THRESHOLD);
+                m_MaxMixingDistance = Mathf.Clamp(diameter - MAX_MIXING_MOVEMENT_THRESHOLD, 0.0f, diameter);
             }
         }
     }
