@@ -126,7 +126,7 @@ public class MixingToolController : SubjectObserver
         // Waits for the explosion animation to finish, then counts down m_ReplayabilityResetTimer
         // before restoring the mixture and re-positioning the tool. The timer keeps decreasing on
         // the reset frame, but Reset clears m_IsExploding, so the countdown stops there.
-        if (m_IsExploding && !m_ExplosionAnimation.isPlaying)
+        if (m_IsExploding && (m_ExplosionAnimation == null || !m_ExplosionAnimation.isPlaying))
         {
             if (m_ReplayabilityResetTimer <= 0f)
             {
@@ -500,7 +500,8 @@ public class MixingToolController : SubjectObserver
         m_MixingTool.Reset();
 
         m_IsExploding = false;
-        m_ExplosionAnimation.gameObject.SetActive(false);
+        if (m_ExplosionAnimation != null)
+            m_ExplosionAnimation.gameObject.SetActive(false);
 
         m_FlashAnimation.Play(null, null);
     }
