@@ -152,6 +152,7 @@ public class MuffinPlate : Bowl
 		{
             case eState.EMPTY_PLATE:
                 m_SideView.SetActive(false);
+                m_TopView.SetActive(true);
                 break;
 			case eState.OVEN:
 				m_SideView.SetActive(true);
