@@ -89,8 +89,9 @@ public class OvenConventionnal : ApplianceTool
             }
             else
             {
-                // Cooling is never cleared here, so COOLDOWN_ENDED is sent again on every frame
-                // after the heat drops below 0.
+                // Cooling is cleared here, so COOLDOWN_ENDED is sent once after the heat drops
+                // below 0.
+                m_IsCoolingDown = false;
                 NotifyObservers(eOvenConventionnalEvent.COOLDOWN_ENDED);
             }
         }
