@@ -55,6 +55,8 @@ public class PowderAnimation : GenericDropIngredientAnimation
 	{
 		base.OnAddAnimationStarted();
 		
+		m_Timer = 0f;
+		m_CurrentDropIndex = 0;
 		m_IsPouring = true;
 	}
 
