@@ -914,9 +914,16 @@ public class PushButtonApplianceTool : ApplianceTool
 			m_TapMechanicTimeSpentInOKState -= Time.deltaTime;
 		}
 
-		// The ratio keeps rising without any input while FAILING, so in HOLD the meter heads to 1
-		// and FAIL unless the button is released first.
-		IncreaseCompletion();
+		// In HOLD the ratio keeps rising without any input while FAILING, so the meter heads to 1
+		// and FAIL unless the button is released first. In TAP it drains as in the other states.
+		if (m_Mechanic == eMechanic.TAP)
+		{
+			DecreaseCompletion();
+		}
+		else
+		{
+			IncreaseCompletion();
+		}
 	}
 
 	/// <summary>
