@@ -215,6 +215,7 @@ public class RecipeManager : MonoBehaviour
 
 	protected void OnDestroy()
 	{
+		if (m_Instance != this) return;
 		// Recipe state is released before the shared ingredient table is cleared and set to null.
 		Dispose();
 		UnloadIngredients();
@@ -433,13 +434,14 @@ public class RecipeManager : MonoBehaviour
 	public List<RecipeItem> GetRecipeItems(List<string> itemIDs)
 	{
 		List<RecipeItem> result = new List<RecipeItem>();
+		List<string> remaining = new List<string>(itemIDs);
 		string found = string.Empty;
 		foreach (var items in m_PersistentItems.Values)
 		{
 			foreach (var item in items)
 			{
 				// An ID found in several type dictionaries is added once per match.
-				foreach(var itemId in itemIDs)
+				foreach(var itemId in remaining)
 				{
 					if (itemId.Equals(item.Key))
 					{
@@ -447,21 +449,20 @@ public class RecipeManager : MonoBehaviour
 						result.Add(item.Value);
 					}
 				}
-				// Runs after each persistent item, removing the last ID that matched, which
-				// changes the caller's list.
-				itemIDs.Remove(found);
+				// Runs after each persistent item, removing the last ID that matched from the
+				// working copy.
+				remaining.Remove(found);
 			}
 		}
-		// If any requested item was already persistent, only those are returned and the rest are
-		// not loaded.
-		if (result.Count > 0)
+		// If every requested item was already persistent, those are returned without loading.
+		if (remaining.Count == 0)
 		{
 			return result;
 		}
 
-		// Otherwise each ID is loaded from the current recipe's components; an ID with no
-		// component adds a null entry.
-		foreach (var item in itemIDs)
+		// Otherwise each remaining ID is loaded from the current recipe's components; an ID with
+		// no component adds a null entry.
+		foreach (var item in remaining)
 		{
 			result.Add(LoadStepPersistantObject(item));
 		}
