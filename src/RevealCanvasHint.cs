@@ -50,15 +50,14 @@ public class RevealCanvasHint : MonoBehaviour
         {
             return m_IsActive;
         }
-        // Setting true while already active falls to the else branch and stops the hint, so a
-        // repeated true leaves it hidden with the flag still true.
+        // Setting true while already active leaves the running hint untouched.
         set
         {
             if (value && value != m_IsActive)
             {
                 StartHint();
             }
-            else
+            else if (!value)
             {
                 StopHint();
             }
