@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Security;
 using TelraTia.Extensions;
@@ -1443,14 +1444,14 @@ public class RecipeStep
                 if (voiceOverElement.Attributes.Contains(VOICE_OVER_PROMPT_TIME_ATTRIBUTE))
                 {
                     // try to parse, but if not we'll just prompt at 0.0
-                    float.TryParse(voiceOverElement.Attribute(VOICE_OVER_PROMPT_TIME_ATTRIBUTE), out timeToPromptUser);
+                    float.TryParse(voiceOverElement.Attribute(VOICE_OVER_PROMPT_TIME_ATTRIBUTE), NumberStyles.Float, CultureInfo.InvariantCulture, out timeToPromptUser);
                 }
                 // -1 is the "not given" sentinel tested below.
                 float firstTimeToPromptUser = -1.0f;
                 if(voiceOverElement.Attributes.Contains(VOICE_OVER_FIRST_PROMPT_TIME_ATTRIBUTE))
                 {
                     // try to parse, but if not we'll fall back to the prompt time
-                    float.TryParse(voiceOverElement.Attribute(VOICE_OVER_FIRST_PROMPT_TIME_ATTRIBUTE), out firstTimeToPromptUser);
+                    float.TryParse(voiceOverElement.Attribute(VOICE_OVER_FIRST_PROMPT_TIME_ATTRIBUTE), NumberStyles.Float, CultureInfo.InvariantCulture, out firstTimeToPromptUser);
                 }
 
                 // grab the info
@@ -1570,7 +1571,7 @@ public class RecipeStep
                 if (!string.IsNullOrEmpty(playTimeString))
                 {
                     // A missing or unparsable doNotPlayTime leaves 0.
-                    float.TryParse(playTimeString, out playTime);
+                    float.TryParse(playTimeString, NumberStyles.Float, CultureInfo.InvariantCulture, out playTime);
                 }
 
                 // A fresh sVOInfo starts with no prompt timing. LoadPromptVoiceOvers fills that in

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Security;
 
 /// <summary>
@@ -61,7 +62,7 @@ public class RevealingRecipeStep : RecipeStep
                 string value = child.Attribute(REVEALING_COMPLETION_THRESHOLD_KEY);
                 // An unparsable value leaves the threshold at zero, since TryParse writes its
                 // default on failure.
-                float.TryParse(value, out m_CompletionThreshold);
+                float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out m_CompletionThreshold);
             }
             if (child.Attributes.ContainsKey(CANVAS_PARENT_KEY))
             {
