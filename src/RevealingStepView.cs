@@ -328,16 +328,16 @@ public class RevealingStepView<T> : RecipeStepView<T>, IBakingTrayListener where
 
     protected virtual void SetTool(string applianceName)
     {
-        // Reads the tool's ID before the null check, so the tool must exist when this runs.
-        if (applianceName != m_RevealingTool.ItemID)
+        // Loads the named tool when no tool is loaded or a different one is loaded.
+        if (m_RevealingTool == null || applianceName != m_RevealingTool.ItemID)
         {
             if (m_RevealingTool != null)
             {
                 UnregisterRecipeItem(m_RevealingTool);
                 Object.DestroyImmediate(m_RevealingTool.gameObject);
             }
-            // The cast leaves the tool null if the loaded tool is not an icing tool.
-            m_RevealingTool = LoadApplianceTool(applianceName) as IcingTool;
+            // The cast leaves the tool null if the loaded tool is not a revealing tool.
+            m_RevealingTool = LoadApplianceTool(applianceName) as RevealingTool;
             PlaceTool();
             SetRevealingMode();
         }
