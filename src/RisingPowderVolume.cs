@@ -97,12 +97,12 @@ public class RisingPowderVolume : Volume
 
 			m_Volume.renderer.material.color = new Color(Mathf.Lerp(m_CurrentColor.r, m_NewColor.r, m_CurrentLerpT), Mathf.Lerp(m_CurrentColor.g, m_NewColor.g, m_CurrentLerpT), Mathf.Lerp(m_CurrentColor.b, m_NewColor.b, m_CurrentLerpT), currentAlpha.a);
 
-			// A changeTime of 0 makes this step infinite, finishing the fade on the next frame,
-			// though that frame still draws the start colour.
+			// A changeTime of 0 makes this step infinite, finishing the fade on its first frame.
 			m_CurrentLerpT += Time.deltaTime / m_ColorChangeTime;
 
 			if (m_CurrentLerpT >= 1)
 			{
+				m_Volume.renderer.material.color = new Color(m_NewColor.r, m_NewColor.g, m_NewColor.b, currentAlpha.a);
 				m_UpdateColor = false;
 				m_CurrentLerpT = 0;
 			}
