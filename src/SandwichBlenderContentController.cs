@@ -67,7 +67,7 @@ public class SandwichBlenderContentController : BlenderContentController
 		// 0.75.
 		SetAnimationAlpha( 1f - m_CurrentRatio );
 		
-		UpdateBlendedSpritesColor( 1f );
+		UpdateBlendedSpritesColor( m_CurrentRatio );
 		
 		UpdateBlenderBowlContent( m_CurrentRatio );
 	}
@@ -150,8 +150,8 @@ public class SandwichBlenderContentController : BlenderContentController
 		foreach ( BudgeSprite sprite in m_BlendedSprites )
 		{
 			sprite.color = Color.Lerp( sprite.color, m_AverageTint, ratio );
-			// Alpha follows ratio only while ratio is below m_MaxBlendedAlpha. Blending passes 1,
-			// so alpha is never changed during blending; only the 0 passed in Awake sets it.
+			// Alpha follows ratio only while ratio is below m_MaxBlendedAlpha; past it, the lerp
+			// takes alpha on toward the tint's.
 			if ( ratio < m_MaxBlendedAlpha )
 			{
 				SetAlpha( sprite, ratio );
