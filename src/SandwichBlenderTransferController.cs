@@ -21,7 +21,7 @@ public class SandwichBlenderTransferController : BowlTransferController
 	{
 		base.EnableBowlTransfer( enable );
 		
-		if (null != m_HintAnimation && null != FlowManager.Instance.CurrentView) 
+		if (enable && null != m_HintAnimation && null != FlowManager.Instance.CurrentView) 
 		{
 			// The hint is reparented under the current view before it starts, so it is shown in
 			// that view's hierarchy.
