@@ -438,6 +438,8 @@ public class ScalableMixture : BowlContent
 
 	public override void UpdateContentAverageTint(float liquidRatio, float powderRatio, Color averageTint)
 	{
+		SetLiquidVolumeRatio(liquidRatio);
+
 		// Apply transparency according to incoming ratio
 		Color colorToPaint = averageTint;
 		// Liquid fades in over its first 20 percent of fill: at ratio 0.1 the colour is half as
@@ -445,8 +447,6 @@ public class ScalableMixture : BowlContent
 		colorToPaint.a *= Mathf.Clamp01(m_LiquidVolume.Ratio / 0.2f);
 
 		MixColor = colorToPaint;
-	
-		SetLiquidVolumeRatio(liquidRatio);
 		
 		if (m_PowderVolume != null)
 		{
