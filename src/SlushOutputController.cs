@@ -70,8 +70,8 @@ m_ParticleSystem.startLifetime = CalculateTime();
 
 // Completion happens when the landed fill reaches the limit, or when no input is active and the
 // reserved plus landed amount already meets the limit.
-if (m_CurrentFillRatio >= FILL_COMPLETE_VALUE || 
-(m_ActiveOutputs.Count == 0 && !CanFill()))
+if (m_Active && (m_CurrentFillRatio >= FILL_COMPLETE_VALUE || 
+(m_ActiveOutputs.Count == 0 && !CanFill())))
 {
 m_Active = false;
 NotifyObservers(eOutputEvent.Complete);
@@ -136,7 +136,10 @@ IsPouring = true;
 public IEnumerator WaitAndStop( float time)
 {
 yield return new WaitForSeconds(time);
+if (m_ActiveOutputs.Count == 0)
+{
 IsPouring = false;
+}
 }
 #endregion
 #region Notifications
