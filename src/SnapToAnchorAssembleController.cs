@@ -65,9 +65,9 @@ public class SnapToAnchorAssembleController : AssembleController
 
             //we can't use diff because it's not true. the object has moved because the whole messages picks it up
             float posYAssembled = m_TopLayerAssembledAnchor.transform.position.y;
-            // The layer always moves by the absolute drag distance, toward the assembled anchor
-            // when the direction is DOWN.
-            float currentYPos = this.transform.position.y - Mathf.Abs(diff);
+            // The layer moves by the drag distance, toward the assembled anchor in the
+            // configured direction.
+            float currentYPos = this.transform.position.y + diff;
 
             // Snaps into place once the layer is within m_DragSnapThreshold of the assembled
             // anchor.
