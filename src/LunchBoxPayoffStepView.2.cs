@@ -71,6 +71,10 @@ public class LunchBoxPayoffStepView<T> : PayoffStepView<T> where T : LunchBoxPay
 
         if (m_SpecialOrderAnchor != null)
         {
+            if (m_SpecialOrderItem != null)
+            {
+                Destroy(m_SpecialOrderItem.gameObject);
+            }
             m_SpecialOrderItem = RecipeAssetsLoader.LoadAssetItem<SpecialOrderItem>(SPECIAL_ORDER_ITEM_PREFAB_NAME, string.Empty);
             if (m_SpecialOrderItem != null)
             {

@@ -114,6 +114,9 @@ public class SpecialOrderHint : Observer {
 		m_OnHiddenDelegate = onHiddenDelegate;
 		
 		// instanciate new special order item
+		if (m_SpecialOrderItem != null) {
+			Destroy(m_SpecialOrderItem.gameObject);
+		}
 		m_SpecialOrderItem = RecipeAssetsLoader.LoadAssetItem<SpecialOrderItem>("SpecialOrderItem", string.Empty);
 		m_SpecialOrderItem.UpdateItem(specialOrder, false);
 		
