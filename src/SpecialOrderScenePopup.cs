@@ -41,8 +41,9 @@ public class SpecialOrderScenePopup : ViewComponent
 		}
 		else
 		{
-			// With no current order observers hear Closed, yet the panel still opens below.
+			// With no current order observers hear Closed and the panel stays shut.
 			NotifyObservers(ePanelAction.Closed);
+			return;
 		}
 
 		ShowOrderPanel();
