@@ -141,7 +141,7 @@ public class SpecialOrderItemPause : SpecialOrderItem
 	private bool IsRibbon(SpecialOrder specialOrder) {
 		Hashtable table = ConfigurationManager.Instance.GetObjectValue(specialOrder.Recipe, null) as Hashtable;
 		// Counts as a ribbon when the recipe's configuration lists the reward with an empty value.
-		bool isRibbon = table != null && table.ContainsKey(specialOrder.RewardName) && string.IsNullOrEmpty(table[specialOrder.RewardName].ToString());
+		bool isRibbon = table != null && !string.IsNullOrEmpty(specialOrder.RewardName) && table.ContainsKey(specialOrder.RewardName) && string.IsNullOrEmpty(table[specialOrder.RewardName].ToString());
 		bool hasNoReward = string.IsNullOrEmpty(specialOrder.RewardName);
 		
 		return isRibbon || hasNoReward;

@@ -58,8 +58,8 @@ public class SpecialOrderToughtBubble : SpecialOrderItem
 			Hashtable objectValue = ConfigurationManager.Instance.GetObjectValue(m_SpecialOrder.Recipe) as Hashtable;
 			// An order is a ribbon reward when it has no reward name, or when the recipe config
 			// maps the reward name to an empty value.
-			bool flag = objectValue != null && objectValue.ContainsKey(m_SpecialOrder.RewardName) && string.IsNullOrEmpty(objectValue[m_SpecialOrder.RewardName].ToString());
 			bool flag2 = string.IsNullOrEmpty(m_SpecialOrder.RewardName);
+			bool flag = !flag2 && objectValue != null && objectValue.ContainsKey(m_SpecialOrder.RewardName) && string.IsNullOrEmpty(objectValue[m_SpecialOrder.RewardName].ToString());
 			return flag || flag2;
 		}
 		return false;
