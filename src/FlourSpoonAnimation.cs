@@ -49,10 +49,10 @@ public class FlourSpoonAnimation : SpoonAnimation {
 			}
 		}
 
-		// OnTargetReached can be called on every frame after this time, because the check does not
-		// stop after the first call.
+		// OnTargetReached is called once per drop, on the first frame past this time.
 		float targetReached = m_DropTime * m_PreStartTime;
-		if (m_CurrentTime >= targetReached) {
+		if (!m_TargetReachedNotified && m_CurrentTime >= targetReached) {
+			m_TargetReachedNotified = true;
 			OnTargetReached();
 		}
 	}

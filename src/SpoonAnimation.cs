@@ -17,6 +17,7 @@ public class SpoonAnimation : GenericDropIngredientAnimation
 	protected float m_CurrentTime;
     protected BudgeSprite[] m_Sprites;
 	protected bool m_IsDropping = false;
+	protected bool m_TargetReachedNotified = false;
 	protected float m_DropTime;
 	protected short m_CurrentDropOrder = 0;
 	
@@ -79,6 +80,7 @@ public class SpoonAnimation : GenericDropIngredientAnimation
 			
             m_Sprites = m_Asset.GetComponentsInChildren<BudgeSprite>();
 
+			m_TargetReachedNotified = false;
 			m_IsDropping = true;
 			
 			if (null != m_RandomDropSFX && m_RandomDropSFX.Length > 0) {
@@ -154,10 +156,11 @@ public class SpoonAnimation : GenericDropIngredientAnimation
 		
 		// Notify the start of add ingredient animation, to let it prepare the drop when it will reach the bottom
 		float timeBeforeEnd = m_DropTime * m_PreStartTime;
-		// With m_PreStartTime below 1, listeners hear early. This check keeps firing on every
-		// frame after the threshold while dropping continues.
-		if (m_CurrentTime >= timeBeforeEnd)
+		// With m_PreStartTime below 1, listeners hear early. This check fires once per drop,
+		// on the first frame past the threshold.
+		if (!m_TargetReachedNotified && m_CurrentTime >= timeBeforeEnd)
 		{
+			m_TargetReachedNotified = true;
 			OnTargetReached();
 		}
 	}
