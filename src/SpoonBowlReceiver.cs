@@ -19,6 +19,7 @@ public class SpoonBowlReceiver : Bowl, ISpoonTransferReceiver
         {
             SpoonTransferAnchor current = enumerator.Current;
             current.gameObject.SetActive(true);
+            current.m_DraggingZone.enabled = true;
         }
     }
 
