@@ -62,8 +62,8 @@ public class SprinklesCanvas : TouchableCanvas
 
 	public void SetPixelPerfectBrushScale(float brushScale)
 	{
-		// Pixels per world unit across the larger renderer side; e.g. a 512 px canvas over 4 units
-		// gives 128, before dividing by the brush width.
+		// Pixels per world unit across the larger renderer side, times the brush width that the
+		// next line divides out again, so at scale 1 a brush texel covers one world unit.
 		float ratio = m_CanvasTexture.width * m_BrushTexture.width / Mathf.Max(m_Renderer.bounds.size.x, m_Renderer.bounds.size.y);
 		float pixelPerfect = ratio / m_BrushTexture.width;
 
@@ -99,8 +99,8 @@ public class SprinklesCanvas : TouchableCanvas
 		
 		if(m_HideHintOnTouch)
 		{
-			// Assumes m_Hint is set whenever hiding on touch is enabled.
-			m_Hint.IsActive = false;			
+			// Hides the hint when one is assigned.
+			StopHint();
 		}
 		
 		m_DistanceSinceLastRender = 0;
