@@ -281,14 +281,20 @@ public class StepItemPositionner : SubjectObserver
 	#region PROTECTED_METHODS
 	protected virtual void HideAllMovingItems()
 	{
-		foreach(RecipeItem item in m_MovingItems)
+		foreach(RecipeItem item in new List<RecipeItem>(m_MovingItems))
 		{
 			HideItem(item);
 		}
 
 		// HIDDING is set after the loop, so an inactive item completing synchronously inside
-		// HideItem does not yet end the batch; the last asynchronous tween completion does.
+		// HideItem does not yet end the batch; the last asynchronous tween completion does,
+		// or the check below when every item completed synchronously.
 		m_CurrentState = eStates.HIDDING;
+		if(m_MovingItems.Count == 0)
+		{
+			m_CurrentState = eStates.IDLE;
+			NotifyObservers(eEvents.ItemsHidden);
+		}
 	}
 
 	protected virtual void DisplayItem(RecipeItem item)
@@ -305,7 +311,7 @@ public class StepItemPositionner : SubjectObserver
 			Vector3 displayPosition = item.DisplayPosition;
 			// Left side: x = left edge - (right extent + 10). Example: edge -400, extent 60 gives
 			// -470, fully outside.
-			displayPosition.x = GetScreenEdge(item.DisplayFromLeftSide) + (item.DisplayFromLeftSide ? -1 : 1) * (GetItemOffset(item.gameObject, item.DisplayFromLeftSide) + ITEM_HIDDEN_BUFFER);
+			displayPosition.x = GetScreenEdge(item.DisplayFromLeftSide) + (item.DisplayFromLeftSide ? -1 : 1) * (item.gameObject.GetComponentsInChildren<Renderer>().Length > 0 ? GetItemOffset(item.gameObject, item.DisplayFromLeftSide) + ITEM_HIDDEN_BUFFER : ITEM_DEFAULT_OFFSET);
 			displayPosition.y = item.DisplayPosition.y;
 			displayPosition.z = item.DisplayPosition.z;
 			item.transform.position = displayPosition;
