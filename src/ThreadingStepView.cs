@@ -42,8 +42,11 @@ public class ThreadingStepView<T> : RecipeStepView<T> where T : ThreadingRecipeS
             this.m_ThreadingController = this.m_SkewerItem.GetComponent<ThreadingController>();
             this.m_ThreadingController.ThreadController = this.m_SkewerItem.GetComponent<ThreadController>();
         }
-        // Runs even without a skewer, so a missing skewer throws here.
-        this.m_ThreadingController.ThreadController.RegisterObserver(this);
+        // Registers only when a skewer and its threading controller were found.
+        if (this.m_ThreadingController != null)
+        {
+            this.m_ThreadingController.ThreadController.RegisterObserver(this);
+        }
         this.SendEvent("ON_VIEW_LOADED", null);
     }
 
