@@ -114,11 +114,10 @@ public class TouchController : Subject , ITouchable{
     protected void InitBehaviour() {
         switch ( m_TouchBehaviourType ) {
             case eTouchBehaviour.Drag: m_TouchBehaviour = new DragBehaviour( this ); break;
-            // Crank and Swipe create no behaviour: on first setup m_TouchBehaviour stays null and
-            // InitValues fails, and later it keeps the previous type's behaviour.
-            case eTouchBehaviour.Crank: break;
+            // Crank and Swipe have no dedicated behaviour and use the standard one.
+            case eTouchBehaviour.Crank: m_TouchBehaviour = new TouchBehaviour( this ); break;
             case eTouchBehaviour.CrankFlick: m_TouchBehaviour = new CrankFlickBehaviour( this ); break;
-            case eTouchBehaviour.Swipe: break;
+            case eTouchBehaviour.Swipe: m_TouchBehaviour = new TouchBehaviour( this ); break;
             case eTouchBehaviour.Flick: m_TouchBehaviour = new FlickBehaviour( this ); break;
             case eTouchBehaviour.DragLimited: m_TouchBehaviour = new DragLimitedBehaviour( this ); break;
             case eTouchBehaviour.CircleAnywhere: m_TouchBehaviour = new CircleAnywhereBehaviour( this ); break;
