@@ -200,6 +200,24 @@ public class ApplianceStepTests : StepTest
     }
 
     [Fact]
+    public void BakeHeldPastTheOkBandWithoutAFlashStillResetsTheOven()
+    {
+        Vector3 button = PushButtonAppliance<Oven>("Oven");
+        Open<BakeRecipeStep>("Cupcake");
+        ChooseAppliance("Oven");
+        UIButton ovenButton = CurrentView<BakeStepView>().SelectedOven.GetComponentInChildren<UIButton>();
+
+        Hold(button, 3.2f);
+        Assert.False(ovenButton.m_IsEnabled);
+        EngineHost.Advance(2f);
+        Assert.True(ovenButton.m_IsEnabled);
+
+        Hold(button, 2.4f);
+        EngineHost.Advance(0.5f);
+        Assert.Equal("GO_TO_REVEALING_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
     public void BakeALockedOvenTappedInTheMenuIsNotChosenAndTheMenuStaysOpen()
     {
         PushButtonAppliance<ImprovedOven>("ImprovedOven");
@@ -247,6 +265,25 @@ public class ApplianceStepTests : StepTest
         for (int i = 0; i < 10; i++)
         {
             Tap(button); // ten taps in half a second fill the meter
+        }
+        EngineHost.Advance(0.5f);
+
+        Assert.False(freezerButton.m_IsEnabled);
+        EngineHost.Advance(2f);
+        Assert.True(freezerButton.m_IsEnabled);
+        Assert.Equal("GO_TO_FREEZE_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void FreezeOverfrozenWithoutAFlashStillResetsTheFreezer()
+    {
+        Vector3 button = PushButtonAppliance<Freezer>("Freezer", tap: true);
+        Open<FreezeRecipeStep>("Kebabs");
+        UIButton freezerButton = CurrentView<FreezeStepView>().SelectedFreezer.GetComponentInChildren<UIButton>();
+
+        for (int i = 0; i < 10; i++)
+        {
+            Tap(button);
         }
         EngineHost.Advance(0.5f);
 

@@ -114,6 +114,28 @@ public class IngredientStepTests : StepTest
     }
 
     [Fact]
+    public void AddDynamicIngredients_WithAnExactCountNextIsNotOfferedBeforeAnyPick()
+    {
+        SoupScreensBefore();
+        PlainViews("CustomAddDynamicIngredientsStepView");
+        BowlPrefab("SoupPot");
+        TrayPrefab();
+        DropPrefab("Peas");
+        DropPrefab("Carrot");
+        SceneSetup<AddIngredientsSceneSetup>(Views["AddDynamicIngredientsStepView"], BowlPosition, Picked);
+        UIButton next = AddNextButton(Views["AddDynamicIngredientsStepView"], NextButtonPosition, Vector3.one);
+
+        OpenStep<AddDynamicIngredientsRecipeStep>("Soup");
+        EngineHost.Advance(1f);
+        Assert.False(next.gameObject.activeSelf);
+        TapInTray(1);
+        PourPicked();
+
+        Assert.False(next.gameObject.activeSelf);
+        Assert.Equal("GO_TO_ADD_DYNAMIC_INGREDIENTS_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
     public void CustomAddDynamicIngredients_NextShowsFromTheMinimumAndTheMaximumFinishes()
     {
         UIButton next = AddNextButton(Views["CustomAddDynamicIngredientsStepView"], NextButtonPosition, Vector3.one);
