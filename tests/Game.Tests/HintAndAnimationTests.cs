@@ -624,6 +624,30 @@ public class HintAndAnimationTests : StepTest
     }
 
     [Fact]
+    public void AnimateZAxisRotation_AClockPlayedAgainFromItsCallbackTurnsItsWholeAngleAgain()
+    {
+        GameObject go = InactiveObject("MinuteHand");
+        SchoolYardContext.SchoolClock clock = go.AddComponent<SchoolYardContext.SchoolClock>();
+        SetField(clock, "m_RotationAngle", 90f);
+        SetField(clock, "m_UseFixedTime", true);
+        SetField(clock, "m_AnimationTime", 2f);
+        go.SetActive(true);
+        List<GameObject> struck = new List<GameObject>();
+
+        clock.Play(hand => { struck.Add(hand); clock.Play(struck.Add); });
+        EngineHost.Advance(2.1f);
+        Assert.Single(struck);
+        Assert.True(clock.IsAnimating);
+        Assert.InRange(go.transform.localEulerAngles.z, 0f, 10f);
+        EngineHost.Advance(0.9f);
+        Assert.InRange(go.transform.localEulerAngles.z, 40f, 50f);
+        EngineHost.Advance(1.5f);
+
+        Assert.Equal(90f, go.transform.localEulerAngles.z, 1);
+        Assert.Equal(new[] { go, go }, struck);
+    }
+
+    [Fact]
     public void AnimateZAxisRotation_ClockwiseTurnsTheOtherWayAndAContinuousTurnNeverEnds()
     {
         GameObject clockwise = InactiveObject("Clockwise");

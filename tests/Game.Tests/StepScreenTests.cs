@@ -225,6 +225,38 @@ public class StepScreenTests : StepTest
         Assert.True(BakingVOController.Instance.CanPlayVO);
     }
 
+    [Fact]
+    public void ALineListedTwiceWithADoNotPlayTimeIsSaidOnceAndTheNextLineFollows()
+    {
+        AddWalkRecipe(@"<VoiceOvers><IntroVoiceOver>
+            <VoiceOver path=""VO/First"" animationType=""TalkFirst"" doNotPlayTime=""10""/>
+            <VoiceOver path=""VO/First"" animationType=""TalkFirst"" doNotPlayTime=""10""/>
+            <VoiceOver path=""VO/Second"" animationType=""TalkSecond""/>
+          </IntroVoiceOver></VoiceOvers>");
+        EngineHost.AddResource("VO/First", new AudioClip { length = 1f });
+        EngineHost.AddResource("VO/Second", new AudioClip { length = 1f });
+        GameObject window = Prefab("Prefabs/VOController/VOAnimation", typeof(Animation), typeof(VOAnimation));
+        Animation mouth = window.GetComponent<Animation>();
+        mouth.AddClip(new AnimationClip { length = 1f }, "TalkFirst");
+        mouth.AddClip(new AnimationClip { length = 1f }, "TalkSecond");
+        RemoveSpecialOrderPopup();
+        OpenStep<IntroRecipeStep>(WALK);
+        EngineHost.Advance(1f);
+        VOAnimation chef = BakingVOController.Instance.VOAnimation;
+
+        RecipeManager.Instance.GoToNextStep();
+        EngineHost.Advance(0.5f);
+        Assert.True(chef.m_Animation.IsPlaying("TalkFirst"));
+        // The second copy is still blocked when its turn comes, and is skipped.
+        EngineHost.Advance(1.5f);
+        Assert.True(chef.m_Animation.IsPlaying("TalkSecond"));
+        Assert.True(AudioManager.Instance.IsVOSFXPlaying());
+
+        EngineHost.Advance(1.5f);
+        Assert.False(AudioManager.Instance.IsVOSFXPlaying());
+        Assert.True(BakingVOController.Instance.CanPlayVO);
+    }
+
     private static void AddWalkRecipe(string emptyStepContent)
     {
         EngineHost.AddResource("XML/Recipes/" + WALK, new TextAsset(string.Format(WALK_XML, emptyStepContent)));

@@ -103,6 +103,28 @@ public class TransferStepTests : StepTest
         Assert.Equal("GO_TO_SPOON_TRANSFER_RECIPE_STEP", Actions.Last());
     }
 
+    [Fact]
+    public void GoingBackToTheSpoonTransferOffersEveryCupAgain()
+    {
+        (BowlAndSpoon giver, SpoonBowlReceiver receiver) = OpenSpoonTransfer();
+        Vector3 spoon = giver.m_Spoon.transform.position;
+        Drag(spoon, Cup(receiver, 0), 10);
+        EngineHost.Advance(3f);
+        Drag(spoon, Cup(receiver, 1), 10);
+        EngineHost.Advance(3f);
+        Assert.Equal("GO_TO_BAKE_RECIPE_STEP", Actions.Last());
+
+        RecipeManager.Instance.GoToPreviousStep();
+        EngineHost.Advance(2f);
+        Assert.Equal(2, receiver.GetNumberOfRecipientsUnfilled());
+        giver = (BowlAndSpoon)RecipeManager.Instance.GetRecipeItem("SpoonBowl");
+        Drag(giver.m_Spoon.transform.position, Cup(receiver, 0), 10);
+        EngineHost.Advance(3f);
+
+        Assert.Equal(1, receiver.GetNumberOfRecipientsUnfilled());
+        Assert.Equal("GO_TO_SPOON_TRANSFER_RECIPE_STEP", Actions.Last());
+    }
+
     // The spoon transfer step open and its bowl and plate in place.
     private (BowlAndSpoon, SpoonBowlReceiver) OpenSpoonTransfer()
     {
