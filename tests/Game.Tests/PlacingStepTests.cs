@@ -494,6 +494,72 @@ public class PlacingStepTests : StepTest
         Assert.Equal("GO_TO_REVEAL_PAYOFF_RECIPE_STEP", Actions.Last());
     }
 
+    // The assembling screen of the kebabs, its candy set up as given, open and playable: gives the candy.
+    private Transform OpenCandyAssembling(Action<GameObject> candySetup)
+    {
+        ThreadingScene();
+        candySetup(Resources.Load<GameObject>("Prefabs/GameScene/Dessert/Kebabs").transform.Find("Skewers/TopSkewer/Candy").gameObject);
+        PlainViews("DippingStepView", "DipAndRevealStepView", "SprinklesStepView", "FreezeStepView");
+        AssembleSceneSetup setup = SceneSetupOf<AssembleSceneSetup>("AssemblingStepView");
+        setup.m_DessertAnchor = Child(setup.gameObject, "DessertAnchor", new Vector3(0f, -100f, 0f)).transform;
+        OpenStep<AssemblingRecipeStep>("Kebabs");
+        Kebabs kebabs = (Kebabs)RecipeManager.Instance.GetRecipeItem("Kebabs");
+        for (int i = 0; i < 3; i++)
+        {
+            kebabs.UpdateState();
+        }
+        EngineHost.Advance(2f);
+        return kebabs.transform.Find("Skewers/TopSkewer/Candy");
+    }
+
+    private static object NestedEnum(string type, string name)
+    {
+        return Enum.Parse(typeof(AssembleController).GetNestedType(type, BindingFlags.NonPublic), name);
+    }
+
+    // A candy moved by drag follows the finger only: let go short of the kebab, it stays there.
+    [Fact]
+    public void ACandyDraggedShortOfTheKebabStaysThereUntilDraggedOntoIt()
+    {
+        Transform candy = OpenCandyAssembling(c => SetField(c.GetComponent<AssembleController>(), "m_MoveType", NestedEnum("eMoveType", "DRAG")));
+
+        Drag(candy.position, candy.position + new Vector3(0f, -60f, 0f));
+        EngineHost.Advance(2f);
+
+        Assert.Equal(140f, candy.localPosition.y, 1);
+        Assert.Equal("GO_TO_ASSEMBLING_RECIPE_STEP", Actions.Last());
+
+        Drag(candy.position, candy.position + new Vector3(0f, -150f, 0f));
+        EngineHost.Advance(2f);
+
+        Assert.Equal(20f, candy.localPosition.y, 1);
+        Assert.Equal("GO_TO_REVEAL_PAYOFF_RECIPE_STEP", Actions.Last());
+    }
+
+    // A snapping candy set to go up, from below the kebab, is dragged up onto it.
+    [Fact]
+    public void ASnappingCandyDraggedUpOntoTheKebabAssemblesItAndMovesOn()
+    {
+        Transform candy = OpenCandyAssembling(c =>
+        {
+            GameObject skewer = c.transform.parent.gameObject;
+            Object.DestroyImmediate(c.GetComponent<AssembleController>());
+            Object.DestroyImmediate(c.GetComponent<BakingTouchableObject>());
+            c.transform.localPosition = new Vector3(0f, -150f, -5f);
+            SnapToAnchorAssembleController controller = Assembler<SnapToAnchorAssembleController>(c, c, "Candy",
+                Child(skewer, "CandyBelow", new Vector3(0f, -150f, -5f)), skewer.transform.Find("CandyAssembled").gameObject);
+            SetField(controller, "m_MoveType", NestedEnum("eMoveType", "DRAG"));
+            SetField(controller, "m_MoveDirection", NestedEnum("eMoveDirection", "UP"));
+        });
+        Assert.Equal(-150f, candy.localPosition.y, 1);
+
+        Drag(candy.position, candy.position + new Vector3(0f, 200f, 0f));
+        EngineHost.Advance(2f);
+
+        Assert.Equal(20f, candy.localPosition.y, 1);
+        Assert.Equal("GO_TO_REVEAL_PAYOFF_RECIPE_STEP", Actions.Last());
+    }
+
     // ---------- AddOneToManyAnchors ----------
     // The muffin plate at (-100, 100) with its two holes at x -160 and -40, and a set of two cups
     // (for each tray item) that comes in at (300, -100), the top cup nearest.
