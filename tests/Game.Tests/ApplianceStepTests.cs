@@ -293,6 +293,23 @@ public class ApplianceStepTests : StepTest
         Assert.Equal("GO_TO_FREEZE_RECIPE_STEP", Actions.Last());
     }
 
+    [Fact]
+    public void FreezeTappingJustPastTheOkBandDrainsBackInsteadOfFailingAtOnce()
+    {
+        Vector3 button = PushButtonAppliance<Freezer>("Freezer", tap: true);
+        Open<FreezeRecipeStep>("Kebabs");
+        UIButton freezerButton = CurrentView<FreezeStepView>().SelectedFreezer.GetComponentInChildren<UIButton>();
+
+        for (int i = 0; i < 4; i++)
+        {
+            Tap(button); // four quick taps: about 0.9, in the failing band but short of full
+        }
+        EngineHost.Advance(1f);
+
+        Assert.True(freezerButton.m_IsEnabled);
+        Assert.Equal("GO_TO_FREEZE_RECIPE_STEP", Actions.Last());
+    }
+
     // ---- Boiling
 
     [Fact]
@@ -323,6 +340,19 @@ public class ApplianceStepTests : StepTest
         EngineHost.Advance(1.2f);
         Assert.True(boilerButton.m_IsEnabled);
         Assert.Equal("GO_TO_BOILING_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void BoilingHeldPastTheOkBandTellsTheListenersOfAFailNotASuccess()
+    {
+        Vector3 button = PushButtonAppliance<Boiler>("Boiler");
+        Open<BoilingRecipeStep>("Soup");
+        EventRecorder events = Child(Views["BoilingStepView"].gameObject, "Listener").AddComponent<EventRecorder>();
+
+        Hold(button, 3.4f); // 0.85: past the boiler's OK band
+
+        Assert.Contains(BoilingStepView.EVENT_BOILER_FAIL, events.Events);
+        Assert.DoesNotContain(BoilingStepView.EVENT_BOILER_SUCCESS, events.Events);
     }
 
     [Fact]

@@ -151,6 +151,24 @@ public class PaintingStepTests : StepTest
     }
 
     [Fact]
+    public void SprinklesAreStampedOnAKebabWhoseCanvasesHaveNoHint()
+    {
+        BuildScreen<SprinklesSceneSetup>("SprinklesStepView", tray: true);
+        foreach (SprinklesCanvas canvas in KebabsPrefab().GetComponentsInChildren<SprinklesCanvas>(true))
+        {
+            SetField(canvas, "m_Hint", null);
+        }
+        SprinklesTray();
+        Open<SprinklesRecipeStep>("Kebabs");
+        SprinklesCanvas top = Canvases<SprinklesCanvas>("Kebabs").First(c => c.transform.parent.name == "TopSkewer");
+
+        Tap(TrayItem("SprinklesRed"));
+        Tap(new Vector3(0f, 80f, 0f));
+
+        Assert.Equal(Color.red, top.CanvasTexture.GetPixel(32, 32));
+    }
+
+    [Fact]
     public void CustomSprinklesSlidesTheZoomedCupcakeInStampsAndZoomsOutOnNext()
     {
         PlainViewsExcept("IcingStepView", "CustomIcingStepView", "SprinklesStepView");
