@@ -103,6 +103,22 @@ public class CafeteriaTests : StepTest
     }
 
     [Fact]
+    public void AZoomOntoTheSizeTheCameraAlreadyHasKeepsThatSize()
+    {
+        CafeteriaScene c = CafeteriaScene.Build();
+        Camera.main.orthographicSize = 5f;
+        Camera.main.transform.position = new Vector3(8f, 6f, -500f);
+        FlowManager.Instance.TriggerAction("GO_TO_SCHOOL_YARD");
+        OpenMenu();
+        EngineHost.Advance(1.1f);
+        Assert.Equal("ZOOM_STATE", c.StateId);
+
+        EngineHost.Advance(0.5f);
+        Assert.Equal(5f, Camera.main.orthographicSize, 3);
+        Assert.InRange(Camera.main.transform.position.x, 0.1f, 7.9f);
+    }
+
+    [Fact]
     public void AFinishedRecipeHandsOverItsLunchboxAndGoesToTheSchoolYard()
     {
         CafeteriaScene c = CafeteriaScene.Build();

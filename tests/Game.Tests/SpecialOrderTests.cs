@@ -223,6 +223,24 @@ public class SpecialOrderTests : StepTest
         }
     }
 
+    [Fact]
+    public void AChallengeWhoseCategoryHasNoActiveItemAsksForTheRecipeOnly()
+    {
+        Atlas("FillingIcons", "Tuna");
+        new GameObject("ActiveItemManager").AddComponent<ActiveItemManager>().m_InactiveItems.Add("Tuna");
+        EngineHost.AddResource("XML/Recipes/DynamicOrders", new TextAsset(
+            "<DynamicOrders recipeIconPath=\"RecipeIcons\">"
+            + "<ItemCategory name=\"Filling\" iconPath=\"FillingIcons\"/>"
+            + "<Recipe name=\"Sandwich\"><Items><ItemCategory name=\"Filling\"/></Items><Challenges>"
+            + "<Challenge level=\"1\" items=\"1\"/></Challenges></Recipe>"
+            + "</DynamicOrders>"));
+        DynamicOrderManager.Instance.Initialize();
+
+        SpecialOrder order = SpecialOrderManager.Instance.FindFirstIncompleteSpecialOrder("Sandwich");
+        Assert.StartsWith("Sandwich_00_", order.OrderName);
+        Assert.Equal(new[] { "Recipe" }, order.Requests.Select(request => request.RequestType));
+    }
+
     // ---------- helpers ----------
 
     private static SpecialOrder Order(string name)

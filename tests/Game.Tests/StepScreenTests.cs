@@ -75,6 +75,17 @@ public class StepScreenTests : StepTest
     }
 
     [Fact]
+    public void WithNoSpecialOrderTheIntroPopupStaysShut()
+    {
+        SidePanel panel = Views["IntroStepView"].GetComponentInChildren<SidePanel>(true);
+        RecipeManager.Instance.LoadRecipe(WALK);
+        EngineHost.Advance(1f);
+
+        Assert.Equal("EmptyStepView", FlowManager.Instance.CurrentViewKey);
+        Assert.Equal(SidePanel.eState.CLOSED, panel.m_State);
+    }
+
+    [Fact]
     public void ClosingTheSpecialOrderPopupMovesTheIntroOn()
     {
         SidePanel panel = Views["IntroStepView"].GetComponentInChildren<SidePanel>(true);
