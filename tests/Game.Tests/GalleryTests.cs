@@ -66,6 +66,27 @@ public class GalleryTests : StepTest
     }
 
     [Fact]
+    public void ALunchboxWhoseSaveWasCutShortDoesNotHideTheLaterOnesAtTheNextStart()
+    {
+        for (int i = 1; i <= 3; i++)
+        {
+            SaveLunchbox("Lunchbox" + i, i);
+        }
+        // The second lunchbox lost its glitter file.
+        File.Delete(Path.Combine(GameConstants.DIRECTORY_OF_FOOD_GALLERY_IMAGES, "GalleryItem_1_Glitter.png"));
+
+        Restart();
+        var items = GalleryItemManager.Instance.GalleryItems;
+        foreach (GalleryItemData item in items)
+        {
+            item.LoadShapeID();
+        }
+        Assert.Equal(new[] { "Lunchbox1", "Lunchbox3" }, items.Select(item => item.ShapeID));
+        Assert.Equal(new[] { 0, 1 }, items.Select(item => item.ItemIndex));
+        Assert.Equal(Colour(3, SURFACE), Pixel(items[1].FullResolutionTexture));
+    }
+
+    [Fact]
     public void TheGallerySlotsShowTheSavedLunchboxesAndATapOpensThePolaroid()
     {
         SaveLunchbox("Lunchbox1", 1);
@@ -116,6 +137,25 @@ public class GalleryTests : StepTest
         Assert.Null(shown.ThumbnailStickerTexture);
         Assert.True(shown.Exist());
         Assert.Equal(2, GalleryItemManager.Instance.GalleryItems.Count);
+    }
+
+    [Fact]
+    public void ANewestFirstGalleryKeepsItsOrderWhenALunchboxIsTakenOut()
+    {
+        for (int i = 1; i <= 3; i++)
+        {
+            SaveLunchbox("Lunchbox" + i, i);
+        }
+        Restart();
+        LunchboxGalleryController gallery = BuildGallery(3, true);
+        Transform[] anchors = gallery.GetComponentsInChildren<Transform>().Where(t => t.name.StartsWith("Slot")).ToArray();
+
+        // The cafeteria takes out the lunchbox picked for the recipe (the second one saved).
+        gallery.RemoveItemByAddedIndex(1);
+
+        Assert.Equal(new[] { "Lunchbox3", "Lunchbox1" }, gallery.Slots.Select(slot => slot.GetComponent<GalleryDataSlotItem>().GalleryItem.ShapeID));
+        Assert.Same(anchors[0], gallery.Slots[0].transform.parent);
+        Assert.Same(anchors[1], gallery.Slots[1].transform.parent);
     }
 
     [Fact]
@@ -217,7 +257,7 @@ public class GalleryTests : StepTest
 
     // The gallery as a scene holds it: the controller with its slot anchors in a row, and the slot
     // prefab (an anchor for the lunchbox and a button over it).
-    private static LunchboxGalleryController BuildGallery(int anchors)
+    private static LunchboxGalleryController BuildGallery(int anchors, bool newestFirst = false)
     {
         GameObject slot = InactiveObject("GallerySlot");
         GalleryDataSlotItem slotItem = slot.AddComponent<GalleryDataSlotItem>();
@@ -230,6 +270,7 @@ public class GalleryTests : StepTest
         GameObject root = InactiveObject("Gallery");
         LunchboxGalleryController gallery = root.AddComponent<LunchboxGalleryController>();
         SetField(gallery, "m_SlotItemPrefab", slot);
+        SetField(gallery, "m_ReverseOrder", newestFirst);
         SetField(gallery, "m_SlotAnchors", Enumerable.Range(0, anchors).Select(i => Child(root, "Slot" + i, new Vector3(-3f + 3f * i, 0f, 0f)).transform).ToArray());
         root.SetActive(true);
         return gallery;

@@ -205,6 +205,22 @@ public class LunchboxStepTests : StepTest
     }
 
     [Fact]
+    public void ALockedStickerDraggedToTheLunchboxHidesTheDeletionAreaAgain()
+    {
+        Rewards("STICKERS", "Sticker1", "Sticker2");
+        ChooseShape("Lunchbox1");
+        LunchBoxStickerStepView view = ContinueTo<LunchBoxStickerRecipeStep, LunchBoxStickerStepView>();
+        GameObject highlight = Child(view.gameObject, "DeletionHighlight");
+        SetField(StickerGameManager.Instance, "m_DeletionAreaHighlight", highlight);
+        Vector3 lunchbox = view.CurrentLunchboxManager.ShapeLayer.StickerCollider.bounds.center;
+
+        Stroke(TrayItem(view, "Sticker1"), lunchbox);
+
+        Assert.Empty(view.CurrentLunchboxManager.StickerLayer.Stickers);
+        Assert.False(highlight.activeSelf);
+    }
+
+    [Fact]
     public void TheFoodGoesIntoTheLunchboxWhichClosesOnTheLatch()
     {
         ChooseShape("Lunchbox1");
