@@ -68,12 +68,26 @@ public class ApplianceStepTests : StepTest
         Assert.Equal("GO_TO_BOWL_COPY_RECIPE_STEP", Actions.Last());
     }
 
+    [Fact]
+    public void MixingPastTheExtraTurnsInABowlWithoutASpillAnimationStartsOver()
+    {
+        MixingTool tool = OpenMixing(explodes: true, spillAnimation: false);
+
+        Stir(tool, 17f); // ten turns mix, six more spill
+        EngineHost.Advance(3f);
+        Assert.Equal(0f, tool.TotalAngle);
+        Assert.True(tool.IsInsideBowl);
+
+        Stir(tool, 10.5f);
+        Assert.Equal("GO_TO_BOWL_COPY_RECIPE_STEP", Actions.Last());
+    }
+
     // ---- Mixing helpers
 
     // Opens the cupcake's mixing step with the hand mixer; the tool is brought into the bowl.
-    private MixingTool OpenMixing(bool explodes)
+    private MixingTool OpenMixing(bool explodes, bool spillAnimation = true)
     {
-        MixingBowl(explodes);
+        MixingBowl(explodes, spillAnimation);
         MixingToolPrefab();
         GameObject view = Views["MixingStepView"].gameObject;
         MixingSceneSetup setup = Child(view, "SceneSetup").AddComponent<MixingSceneSetup>();
@@ -107,7 +121,7 @@ public class ApplianceStepTests : StepTest
 
     // The cupcake's mixing bowl: its mixture (liquid, powder and mixed powder volumes) and the
     // controller that runs the mixing tool in it; when it explodes, its spill animation and flash.
-    private static void MixingBowl(bool explodes)
+    private static void MixingBowl(bool explodes, bool spillAnimation)
     {
         GameObject root = InactiveObject("MixingBowl");
         Sprite(root, new Vector3(400f, 200f, 1f));
@@ -121,7 +135,7 @@ public class ApplianceStepTests : StepTest
         root.GetComponent<BowlContentController>().m_BowlContents.Add(scalable);
         MixingToolController controller = root.AddComponent<MixingToolController>();
         controller.m_ExplosionOnFail = explodes;
-        controller.m_ExplosionAnimation = Child(root, "Explosion").AddComponent<Animation>();
+        controller.m_ExplosionAnimation = spillAnimation ? Child(root, "Explosion").AddComponent<Animation>() : null;
         controller.m_FlashAnimation = Child(root, "Flash").AddComponent<BakingFlash>();
         EngineHost.AddResource(RecipeAssetsLoader.PREFAB_ROOT + "Bowl/MixingBowl", root);
     }
@@ -421,10 +435,31 @@ public class ApplianceStepTests : StepTest
         Assert.Equal("GO_TO_THERMOS_SELECTION_BOWL_TRANSFER_RECIPE_STEP", Actions.Last());
     }
 
-    // Opens the soup's blend step with that blender picked; the jug and lid are mounted on it.
-    private T OpenBlend<T>() where T : BlenderBase
+    [Fact]
+    public void BlendWithAJugThatHasOnlyAStartClipBlendsAndFinishes()
     {
-        Blender();
+        ManualBlender blender = OpenBlend<ManualBlender>(jug =>
+        {
+            Animation animation = Child(jug.gameObject, "Blades").AddComponent<Animation>();
+            AddClip(animation, "Start", 0.5f);
+            SetField(jug, "m_BlenderAnimation", animation);
+            SetField(jug, "m_BlenderStartAnimationName", "Start");
+        });
+
+        Crank(blender, 8f);
+
+        EngineHost.Advance(0.5f);
+        Assert.Equal("GO_TO_THERMOS_SELECTION_BOWL_TRANSFER_RECIPE_STEP", Actions.Last());
+    }
+
+    // Opens the soup's blend step with that blender picked; the jug and lid are mounted on it.
+    private T OpenBlend<T>(Action<BlenderContentController> jug = null) where T : BlenderBase
+    {
+        BlenderContentController controller = Blender();
+        if (jug != null)
+        {
+            jug(controller);
+        }
         BlenderBasePrefab<T>(typeof(T).Name);
         GameObject view = Views["BlendStepView"].gameObject;
         SetField(Child(view, "SceneSetup").AddComponent<BlendSceneSetup>(), "m_BowlAnchor", Child(view, "BowlAnchor", new Vector3(-300f, 0f, 0f)).transform);
@@ -457,7 +492,7 @@ public class ApplianceStepTests : StepTest
     }
 
     // The soup's blender jug: a bowl whose content controller drives the blend.
-    private static void Blender()
+    private static BlenderContentController Blender()
     {
         GameObject root = InactiveObject("Blender");
         Sprite(root, new Vector3(150f, 200f, 1f));
@@ -465,6 +500,7 @@ public class ApplianceStepTests : StepTest
         SetField(controller, "m_BlenderLayerController", root.AddComponent<BlenderLayerController>());
         controller.m_BowlContents.Add(Child(root, "Content").AddComponent<BowlContent>());
         EngineHost.AddResource(RecipeAssetsLoader.PREFAB_ROOT + "Bowl/Blender", root);
+        return controller;
     }
 
     // A blender base: the anchors the jug and its lid go to, and its control (the crank's handle, or

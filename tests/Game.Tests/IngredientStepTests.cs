@@ -203,6 +203,26 @@ public class IngredientStepTests : StepTest
         Assert.Equal("GO_TO_MIXING_RECIPE_STEP", Actions.Last());
     }
 
+    [Fact]
+    public void BowlCopy_TheCopiedColouringReplacesTheBowlsOwn()
+    {
+        PlainViewsExcept("BowlCopyStepView");
+        BowlPrefab("MixingBowl");
+        BowlPrefab("TransferCupcakePot");
+        OpenStep<MixingRecipeStep>("Cupcake");
+        Bowl bowl = (Bowl)RecipeManager.Instance.GetRecipeItem("MixingBowl");
+        Bowl pot = (Bowl)RecipeManager.Instance.GetRecipeItem("TransferCupcakePot");
+        RecipeManager.Instance.AddIngredientToRecipe("FoodColoringRed", 2f, BakingEnums.eIngredientUnit.DROP);
+        bowl.AddFoodColoring("FoodColoringRed", 2f);
+        RecipeManager.Instance.AddIngredientToRecipe("FoodColoringBlue", 3f, BakingEnums.eIngredientUnit.DROP);
+        pot.AddFoodColoring("FoodColoringBlue", 3f);
+
+        RecipeManager.Instance.GoToNextStep();
+        EngineHost.RunFrames(3);
+
+        Assert.Equal(new Dictionary<string, float> { { "FoodColoringBlue", 3f } }, bowl.FoodColoringIngredients);
+    }
+
     #endregion
 
     #region Rules
