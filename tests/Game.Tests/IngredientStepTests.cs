@@ -114,6 +114,28 @@ public class IngredientStepTests : StepTest
     }
 
     [Fact]
+    public void AddDynamicIngredients_WithAnExactCountNextIsNotOfferedBeforeAnyPick()
+    {
+        SoupScreensBefore();
+        PlainViews("CustomAddDynamicIngredientsStepView");
+        BowlPrefab("SoupPot");
+        TrayPrefab();
+        DropPrefab("Peas");
+        DropPrefab("Carrot");
+        SceneSetup<AddIngredientsSceneSetup>(Views["AddDynamicIngredientsStepView"], BowlPosition, Picked);
+        UIButton next = AddNextButton(Views["AddDynamicIngredientsStepView"], NextButtonPosition, Vector3.one);
+
+        OpenStep<AddDynamicIngredientsRecipeStep>("Soup");
+        EngineHost.Advance(1f);
+        Assert.False(next.gameObject.activeSelf);
+        TapInTray(1);
+        PourPicked();
+
+        Assert.False(next.gameObject.activeSelf);
+        Assert.Equal("GO_TO_ADD_DYNAMIC_INGREDIENTS_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
     public void CustomAddDynamicIngredients_NextShowsFromTheMinimumAndTheMaximumFinishes()
     {
         UIButton next = AddNextButton(Views["CustomAddDynamicIngredientsStepView"], NextButtonPosition, Vector3.one);
@@ -179,6 +201,26 @@ public class IngredientStepTests : StepTest
         Assert.Equal(3f, step.AddedItems["FoodColoringRed"]);
         Assert.Equal(3f, pot.FoodColoringIngredients["FoodColoringRed"]);
         Assert.Equal("GO_TO_MIXING_RECIPE_STEP", Actions.Last());
+    }
+
+    [Fact]
+    public void BowlCopy_TheCopiedColouringReplacesTheBowlsOwn()
+    {
+        PlainViewsExcept("BowlCopyStepView");
+        BowlPrefab("MixingBowl");
+        BowlPrefab("TransferCupcakePot");
+        OpenStep<MixingRecipeStep>("Cupcake");
+        Bowl bowl = (Bowl)RecipeManager.Instance.GetRecipeItem("MixingBowl");
+        Bowl pot = (Bowl)RecipeManager.Instance.GetRecipeItem("TransferCupcakePot");
+        RecipeManager.Instance.AddIngredientToRecipe("FoodColoringRed", 2f, BakingEnums.eIngredientUnit.DROP);
+        bowl.AddFoodColoring("FoodColoringRed", 2f);
+        RecipeManager.Instance.AddIngredientToRecipe("FoodColoringBlue", 3f, BakingEnums.eIngredientUnit.DROP);
+        pot.AddFoodColoring("FoodColoringBlue", 3f);
+
+        RecipeManager.Instance.GoToNextStep();
+        EngineHost.RunFrames(3);
+
+        Assert.Equal(new Dictionary<string, float> { { "FoodColoringBlue", 3f } }, bowl.FoodColoringIngredients);
     }
 
     #endregion
