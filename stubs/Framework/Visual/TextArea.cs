@@ -66,7 +66,7 @@ public class TextArea : MonoBehaviour
         GameObject lineObject = NewLine(lineNumber);
         foreach (string word in m_Words)
         {
-            GameObject wordObject = (GameObject)Instantiate(m_NormalTextPrefab);
+            GameObject wordObject = Instantiate(m_NormalTextPrefab);
             TextMesh textMesh = wordObject.GetComponent<TextMesh>();
             textMesh.text = word;
             textMesh.renderer.material.color = m_LetterColor;
