@@ -12,7 +12,7 @@ public class DraggableItemContainerManager : MonoBehaviour
     internal static GameObject CloneInPlace(GameObject objToClone)
     {
         Transform original = objToClone.transform;
-        GameObject clone = (GameObject)Instantiate(objToClone);
+        GameObject clone = Instantiate(objToClone);
         clone.name = objToClone.name;
         clone.transform.parent = original.parent;
         clone.transform.localPosition = original.localPosition;
