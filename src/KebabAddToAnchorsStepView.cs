@@ -40,11 +40,10 @@ public class KebabAddToAnchorsStepView<T> : AddToAnchorsStepView<T> where T : Ke
     protected override void FindAnchors()
     {
         base.FindAnchors();
-        RecipeItemAnchor[] array = (RecipeItemAnchor[])Object.FindObjectsOfType(typeof(RecipeItemAnchor));
-        RecipeItemAnchor[] array2 = array;
-        for (int i = 0; i < array2.Length; i++)
+        RecipeItemAnchor[] sceneAnchors = (RecipeItemAnchor[])Object.FindObjectsOfType(typeof(RecipeItemAnchor));
+        for (int i = 0; i < sceneAnchors.Length; i++)
         {
-            RecipeItemAnchor recipeItemAnchor = array2[i];
+            RecipeItemAnchor recipeItemAnchor = sceneAnchors[i];
             if (recipeItemAnchor.AnchorType == this.m_RecipeStep.SecondAnchorType)
             {
                 this.m_SecondSetOfAnchors.Add(recipeItemAnchor);
@@ -80,15 +79,15 @@ public class KebabAddToAnchorsStepView<T> : AddToAnchorsStepView<T> where T : Ke
             }
             this.RemoveItem(anchor.ItemId, 1f);
             anchor.RemoveItem();
-            object obj2 = this.LoadSecondItem(itemContainer.m_ItemId);
-            if (obj2 != null)
+            object secondItem = this.LoadSecondItem(itemContainer.m_ItemId);
+            if (secondItem != null)
             {
-                anchor.SetItem(itemContainer.m_ItemId, obj2);
+                anchor.SetItem(itemContainer.m_ItemId, secondItem);
                 this.OnItemSetToAnchor(itemContainer.m_ItemId);
                 this.AddItem(anchor.ItemId, 1f);
                 if (this.m_RecipeStep.AddToRecipeManager)
                 {
-                    this.RegisterToRecipeManager(itemContainer.m_ItemId, obj2);
+                    this.RegisterToRecipeManager(itemContainer.m_ItemId, secondItem);
                 }
             }
         }
