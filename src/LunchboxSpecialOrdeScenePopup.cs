@@ -76,13 +76,13 @@ public class LunchboxSpecialOrdeScenePopup : SpecialOrderScenePopup
 	private void NextFade()
 	{
 		// Counting starts one ahead of m_Count, but the star is read from index m_Count.
-		int num = m_Count + 1;
-		if (num < m_NumberOfRequest && num < m_CurrentOrder.Requests.Count)
+		int nextRequestIndex = m_Count + 1;
+		if (nextRequestIndex < m_NumberOfRequest && nextRequestIndex < m_CurrentOrder.Requests.Count)
 		{
 			// Requests that are not accomplished are skipped by recursion, without a fade.
-			if(!m_CurrentOrder.Requests[num].IsAccomplished)
+			if(!m_CurrentOrder.Requests[nextRequestIndex].IsAccomplished)
 			{
-				num++;
+				nextRequestIndex++;
 				m_Count++;
 				NextFade();
 			}
