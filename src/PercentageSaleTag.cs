@@ -10,29 +10,29 @@ public class PercentageSaleTag : MonoBehaviour
     {
         // Without the percentage text there is nothing to show, so the store text is also left
         // untouched.
-        if (!((Object)this.m_PercentageSaleText != (Object)null))
+        if (this.m_PercentageSaleText == null)
             return;
-        bool flag = false;
+        bool showPercentage = false;
         if (SalePopupView.ShowSaleInCurrentCountry())
         {
-            string str = LocalizationManager.Instance.GetLocalizedString(this.m_LocalizedPercentageTextKey);
-            if (!string.IsNullOrEmpty(str))
+            string percentageFormat = LocalizationManager.Instance.GetLocalizedString(this.m_LocalizedPercentageTextKey);
+            if (!string.IsNullOrEmpty(percentageFormat))
             {
                 // A percentage of zero or below, or a missing setting (default 0), hides the
                 // percentage tag.
-                int intValue = ConfigurationManager.Instance.GetIntValue("SalePercentageOff", 0);
-                if (intValue > 0)
+                int percentageOff = ConfigurationManager.Instance.GetIntValue("SalePercentageOff", 0);
+                if (percentageOff > 0)
                 {
-                    flag = true;
+                    showPercentage = true;
                     // The key's format string takes the percentage as argument 0, e.g. 25.
-                    this.m_PercentageSaleText.UpdateText(string.Format(str, intValue));
+                    this.m_PercentageSaleText.UpdateText(string.Format(percentageFormat, percentageOff));
                 }
             }
         }
-        ((Component)this.m_PercentageSaleText).gameObject.SetActive(flag);
+        this.m_PercentageSaleText.gameObject.SetActive(showPercentage);
         // The store sale text shows exactly when the percentage tag is hidden.
-        if (!((Object)this.m_StoreSaleText != (Object)null))
+        if (this.m_StoreSaleText == null)
             return;
-        ((Component)this.m_StoreSaleText).gameObject.SetActive(!flag);
+        this.m_StoreSaleText.gameObject.SetActive(!showPercentage);
     }
 }
