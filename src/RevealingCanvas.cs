@@ -190,8 +190,8 @@ public class RevealingCanvas : TouchableCanvas
     {
         // Divides by the larger axis scale; a 512 canvas at scale 2 and brush 0.5 gives 0.5 * 512
         // / 2 = 128 before gameplay scale.
-        float num = Mathf.Max(m_Renderer.transform.localScale.x, m_Renderer.transform.localScale.y);
-        return initialBrushScale * (float)m_CanvasSize / num * m_GameplayScale;
+        float largerAxisScale = Mathf.Max(m_Renderer.transform.localScale.x, m_Renderer.transform.localScale.y);
+        return initialBrushScale * (float)m_CanvasSize / largerAxisScale * m_GameplayScale;
     }
 
     private void UpdateCanvasEvaluation(Vector2 touchPosition)
@@ -199,11 +199,11 @@ public class RevealingCanvas : TouchableCanvas
         if (m_Evaluation != null)
         {
             Vector3 position = new Vector3(touchPosition.x, touchPosition.y, 0f);
-            Vector3 vector = CameraManager.Instance.MainCamera.ScreenToWorldPoint(position);
+            Vector3 worldPosition = CameraManager.Instance.MainCamera.ScreenToWorldPoint(position);
             // Tests the segment from the previous world point to this one, so the previous point
             // must be set before the first call.
-            m_Evaluation.TestHits(vector, m_LastTouchPosition, m_CurrentEvaluationCheckpointID);
-            m_LastTouchPosition = vector;
+            m_Evaluation.TestHits(worldPosition, m_LastTouchPosition, m_CurrentEvaluationCheckpointID);
+            m_LastTouchPosition = worldPosition;
         }
     }
 
@@ -220,10 +220,10 @@ public class RevealingCanvas : TouchableCanvas
         if (result)
         {
             Vector3 position = new Vector3(evt.position.x, evt.position.y, 0f);
-            Vector3 vector = CameraManager.Instance.MainCamera.ScreenToWorldPoint(position);
+            Vector3 worldPosition = CameraManager.Instance.MainCamera.ScreenToWorldPoint(position);
             // Seeding the previous point with the same spot makes the first test a single point,
             // not a line from a stale position.
-            m_LastTouchPosition = vector;
+            m_LastTouchPosition = worldPosition;
             UpdateCanvasEvaluation(evt.position);
         }
         return result;
