@@ -161,7 +161,7 @@ public class RevealingStepView<T> : RecipeStepView<T>, IBakingTrayListener where
         BoxCollider applianceButtonsAnchor = CustomSceneSetup.m_ApplianceButtonsAnchor;
         // Slot height splits the anchor height minus gaps of 50 between buttons; height 400 with 3
         // buttons gives (400 - 100) / 3 = 100.
-        float num = (applianceButtonsAnchor.size.y - 50f * (float)(appliances.Count - 1)) / (float)appliances.Count;
+        float slotHeight = (applianceButtonsAnchor.size.y - 50f * (float)(appliances.Count - 1)) / (float)appliances.Count;
         for (int i = 0; i < appliances.Count; i++)
         {
             ApplianceButton applianceButton = RecipeAssetsLoader.LoadAssetItem<ApplianceButton>(appliances[i], string.Empty);
@@ -171,18 +171,18 @@ public class RevealingStepView<T> : RecipeStepView<T>, IBakingTrayListener where
                 m_ApplianceButtons.Add(applianceButton);
                 applianceButton.RegisterObserver(this);
                 applianceButton.Init(appliances[i]);
-                float num2 = applianceButtonsAnchor.transform.position.x;
+                float buttonX = applianceButtonsAnchor.transform.position.x;
                 // The first button's center is half a slot below the anchor top; each next one
                 // moves down a slot plus one gap.
-                float num3 = applianceButtonsAnchor.bounds.max.y - num / 2f;
+                float buttonY = applianceButtonsAnchor.bounds.max.y - slotHeight / 2f;
                 float z = applianceButtonsAnchor.transform.position.z;
-                num3 -= (float)i * (num + 50f);
+                buttonY -= (float)i * (slotHeight + 50f);
                 Vector3 size = applianceButton.GetComponent<BoxCollider>().bounds.size;
                 // Scales each button so its collider height matches the slot height, keeping its
                 // aspect.
-                float num4 = applianceButton.transform.localScale.x * num / size.y;
-                float num5 = applianceButton.transform.localScale.y * num / size.y;
-                InterpolationAnimation interpolationAnimation = InterpolationAnimation.InterpolateObject(applianceButton.gameObject, new Vector3(num2, num3, z), Vector3.zero, new Vector3(num4, num5, 1f), 1f, InterpolationAnimation.EaseInOutType.Quad, null, true);
+                float scaleX = applianceButton.transform.localScale.x * slotHeight / size.y;
+                float scaleY = applianceButton.transform.localScale.y * slotHeight / size.y;
+                InterpolationAnimation interpolationAnimation = InterpolationAnimation.InterpolateObject(applianceButton.gameObject, new Vector3(buttonX, buttonY, z), Vector3.zero, new Vector3(scaleX, scaleY, 1f), 1f, InterpolationAnimation.EaseInOutType.Quad, null, true);
                 interpolationAnimation._IsLocal = false;
                 interpolationAnimation.StartAnimation();
                 m_ApplianceButtonAnimations.Add(interpolationAnimation);
@@ -190,10 +190,10 @@ public class RevealingStepView<T> : RecipeStepView<T>, IBakingTrayListener where
         }
         if (m_ApplianceButtons != null && m_ApplianceButtons.Count > 0)
         {
-            foreach (ApplianceButton applianceButton2 in m_ApplianceButtons)
+            foreach (ApplianceButton button in m_ApplianceButtons)
             {
                 // Marks the button of the tool already loaded as selected.
-                applianceButton2.SetSelected(applianceButton2.m_ApplianceName == m_RevealingTool.ItemID);
+                button.SetSelected(button.m_ApplianceName == m_RevealingTool.ItemID);
             }
         }
     }
@@ -352,22 +352,22 @@ public class RevealingStepView<T> : RecipeStepView<T>, IBakingTrayListener where
 
     protected virtual void CheckCompletion()
     {
-        int num = 0;
+        int completedCount = 0;
         RevealingCanvas[] canvas = m_Canvas;
         foreach (RevealingCanvas revealingCanvas in canvas)
         {
             if (revealingCanvas.Evaluation.IsCompleted)
             {
-                num++;
+                completedCount++;
             }
         }
         // Counts finished canvases: all must finish in all-areas mode, otherwise any one is
         // enough.
-        if (m_RecipeStep.CompleteOnAllCanvasFilled && num == m_Canvas.Length)
+        if (m_RecipeStep.CompleteOnAllCanvasFilled && completedCount == m_Canvas.Length)
         {
             OnRevealingCompleted();
         }
-        else if (!m_RecipeStep.CompleteOnAllCanvasFilled && num >= 1)
+        else if (!m_RecipeStep.CompleteOnAllCanvasFilled && completedCount >= 1)
         {
             OnRevealingCompleted();
         }
