@@ -68,8 +68,7 @@ public class RevealingStepView<T> : RecipeStepView<T>, IBakingTrayListener where
         base.OnDestroy();
         if (m_Canvas != null)
         {
-            RevealingCanvas[] canvas = m_Canvas;
-            foreach (RevealingCanvas revealingCanvas in canvas)
+            foreach (RevealingCanvas revealingCanvas in m_Canvas)
             {
                 if (revealingCanvas != null)
                 {
@@ -200,8 +199,7 @@ public class RevealingStepView<T> : RecipeStepView<T>, IBakingTrayListener where
 
     protected virtual void ClearCanvas()
     {
-        RevealingCanvas[] canvas = m_Canvas;
-        foreach (RevealingCanvas revealingCanvas in canvas)
+        foreach (RevealingCanvas revealingCanvas in m_Canvas)
         {
             // Canvases are disabled so painting waits for the next enabling step.
             revealingCanvas.Clear(Color.clear);
@@ -212,8 +210,7 @@ public class RevealingStepView<T> : RecipeStepView<T>, IBakingTrayListener where
 
     protected virtual void GenerateCheckpoints()
     {
-        RevealingCanvas[] canvas = m_Canvas;
-        foreach (RevealingCanvas revealingCanvas in canvas)
+        foreach (RevealingCanvas revealingCanvas in m_Canvas)
         {
             revealingCanvas.Evaluation.GenerateCheckpoints();
         }
@@ -221,8 +218,7 @@ public class RevealingStepView<T> : RecipeStepView<T>, IBakingTrayListener where
 
     protected virtual void StartCanvasHint()
     {
-        RevealingCanvas[] canvas = m_Canvas;
-        foreach (RevealingCanvas revealingCanvas in canvas)
+        foreach (RevealingCanvas revealingCanvas in m_Canvas)
         {
             revealingCanvas.StartHint();
         }
@@ -233,8 +229,7 @@ public class RevealingStepView<T> : RecipeStepView<T>, IBakingTrayListener where
     /// </summary>
     protected virtual void StopCanvasHint(bool force = false)
     {
-        RevealingCanvas[] canvas = m_Canvas;
-        foreach (RevealingCanvas revealingCanvas in canvas)
+        foreach (RevealingCanvas revealingCanvas in m_Canvas)
         {
             if (force)
             {
@@ -245,8 +240,7 @@ public class RevealingStepView<T> : RecipeStepView<T>, IBakingTrayListener where
 
     protected virtual void SetCanvasEnabled(bool isEnabled)
     {
-        RevealingCanvas[] canvas = m_Canvas;
-        foreach (RevealingCanvas revealingCanvas in canvas)
+        foreach (RevealingCanvas revealingCanvas in m_Canvas)
         {
             revealingCanvas.IsEnabled = isEnabled;
         }
@@ -259,8 +253,7 @@ public class RevealingStepView<T> : RecipeStepView<T>, IBakingTrayListener where
             // With no parent name, inactive canvases are included too; the named-parent search
             // below only finds active ones.
             m_Canvas = m_TargetItem.GetComponentsInChildren<RevealingCanvas>(true);
-            RevealingCanvas[] canvas = m_Canvas;
-            foreach (RevealingCanvas revealingCanvas in canvas)
+            foreach (RevealingCanvas revealingCanvas in m_Canvas)
             {
                 if (revealingCanvas != null)
                 {
@@ -297,8 +290,7 @@ public class RevealingStepView<T> : RecipeStepView<T>, IBakingTrayListener where
 
     protected virtual void SetRevealingMode()
     {
-        RevealingCanvas[] canvas = m_Canvas;
-        foreach (RevealingCanvas revealingCanvas in canvas)
+        foreach (RevealingCanvas revealingCanvas in m_Canvas)
         {
             revealingCanvas.SetBrushScale(m_RevealingTool.m_InLineBrushScale, m_RevealingTool.m_OutLineBrushScale);
             revealingCanvas.BrushTexture = m_RevealingTool.m_BrushTexture;
@@ -353,8 +345,7 @@ public class RevealingStepView<T> : RecipeStepView<T>, IBakingTrayListener where
     protected virtual void CheckCompletion()
     {
         int completedCount = 0;
-        RevealingCanvas[] canvas = m_Canvas;
-        foreach (RevealingCanvas revealingCanvas in canvas)
+        foreach (RevealingCanvas revealingCanvas in m_Canvas)
         {
             if (revealingCanvas.Evaluation.IsCompleted)
             {
