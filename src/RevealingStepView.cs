@@ -160,7 +160,7 @@ public class RevealingStepView<T> : RecipeStepView<T>, IBakingTrayListener where
         BoxCollider applianceButtonsAnchor = CustomSceneSetup.m_ApplianceButtonsAnchor;
         // Slot height splits the anchor height minus gaps of 50 between buttons; height 400 with 3
         // buttons gives (400 - 100) / 3 = 100.
-        float slotHeight = (applianceButtonsAnchor.size.y - 50f * (float)(appliances.Count - 1)) / (float)appliances.Count;
+        float slotHeight = (applianceButtonsAnchor.size.y - PADDING_BETWEEN_BUTTONS * (float)(appliances.Count - 1)) / (float)appliances.Count;
         for (int i = 0; i < appliances.Count; i++)
         {
             ApplianceButton applianceButton = RecipeAssetsLoader.LoadAssetItem<ApplianceButton>(appliances[i], string.Empty);
@@ -175,13 +175,13 @@ public class RevealingStepView<T> : RecipeStepView<T>, IBakingTrayListener where
                 // moves down a slot plus one gap.
                 float buttonY = applianceButtonsAnchor.bounds.max.y - slotHeight / 2f;
                 float z = applianceButtonsAnchor.transform.position.z;
-                buttonY -= (float)i * (slotHeight + 50f);
+                buttonY -= (float)i * (slotHeight + PADDING_BETWEEN_BUTTONS);
                 Vector3 size = applianceButton.GetComponent<BoxCollider>().bounds.size;
                 // Scales each button so its collider height matches the slot height, keeping its
                 // aspect.
                 float scaleX = applianceButton.transform.localScale.x * slotHeight / size.y;
                 float scaleY = applianceButton.transform.localScale.y * slotHeight / size.y;
-                InterpolationAnimation interpolationAnimation = InterpolationAnimation.InterpolateObject(applianceButton.gameObject, new Vector3(buttonX, buttonY, z), Vector3.zero, new Vector3(scaleX, scaleY, 1f), 1f, InterpolationAnimation.EaseInOutType.Quad, null, true);
+                InterpolationAnimation interpolationAnimation = InterpolationAnimation.InterpolateObject(applianceButton.gameObject, new Vector3(buttonX, buttonY, z), Vector3.zero, new Vector3(scaleX, scaleY, 1f), BUTTON_PLACEMENT_DURATION, InterpolationAnimation.EaseInOutType.Quad, null, true);
                 interpolationAnimation._IsLocal = false;
                 interpolationAnimation.StartAnimation();
                 m_ApplianceButtonAnimations.Add(interpolationAnimation);
