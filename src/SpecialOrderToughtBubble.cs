@@ -55,20 +55,20 @@ public class SpecialOrderToughtBubble : SpecialOrderItem
 	{
 		if (m_SpecialOrder != null && m_SpecialOrder.Recipe != null)
 		{
-			Hashtable objectValue = ConfigurationManager.Instance.GetObjectValue(m_SpecialOrder.Recipe) as Hashtable;
+			Hashtable recipeConfig = ConfigurationManager.Instance.GetObjectValue(m_SpecialOrder.Recipe) as Hashtable;
 			// An order is a ribbon reward when it has no reward name, or when the recipe config
 			// maps the reward name to an empty value.
-			bool flag2 = string.IsNullOrEmpty(m_SpecialOrder.RewardName);
-			bool flag = !flag2 && objectValue != null && objectValue.ContainsKey(m_SpecialOrder.RewardName) && string.IsNullOrEmpty(objectValue[m_SpecialOrder.RewardName].ToString());
-			return flag || flag2;
+			bool hasNoReward = string.IsNullOrEmpty(m_SpecialOrder.RewardName);
+			bool isRibbon = !hasNoReward && recipeConfig != null && recipeConfig.ContainsKey(m_SpecialOrder.RewardName) && string.IsNullOrEmpty(recipeConfig[m_SpecialOrder.RewardName].ToString());
+			return isRibbon || hasNoReward;
 		}
 		return false;
 	}
 
 	public void LoadCorrectFood(string food)
 	{
-		List<SpecialOrder> list = SpecialOrderManager.Instance.SpecialOrders.ToList();
-		foreach (SpecialOrder item in list)
+		List<SpecialOrder> specialOrders = SpecialOrderManager.Instance.SpecialOrders.ToList();
+		foreach (SpecialOrder item in specialOrders)
 		{
 			// Every order with a matching recipe is applied, so the last match wins.
 			if (item.Recipe.CompareTo(food) == 0)
@@ -107,12 +107,12 @@ public class SpecialOrderToughtBubble : SpecialOrderItem
 
 	private void UpdateChallengePosition(SpecialOrder specialOrder, GameObject anchors, bool active = true)
 	{
-		int num = 0;
+		int containerIndex = 0;
 		// Containers are placed in anchor child order; there must be at least as many containers
 		// as anchors.
 		foreach (Transform item in anchors.transform)
 		{
-			m_RequestContainers[num++].gameObject.transform.position = item.transform.position;
+			m_RequestContainers[containerIndex++].gameObject.transform.position = item.transform.position;
 		}
 	}
 
@@ -148,7 +148,7 @@ public class SpecialOrderToughtBubble : SpecialOrderItem
 
 	private Vector3 GetScaleOfCheckMark()
 	{
-		float num = 1f - 0.2f * m_ShowCount;
-		return new Vector3(num, num, num);
+		float scale = 1f - 0.2f * m_ShowCount;
+		return new Vector3(scale, scale, scale);
 	}
 }
