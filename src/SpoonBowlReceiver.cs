@@ -69,16 +69,16 @@ public class SpoonBowlReceiver : Bowl, ISpoonTransferReceiver
     /// </summary>
     public int GetNumberOfRecipientsUnfilled()
     {
-        int num = 0;
+        int unfilledCount = 0;
         List<SpoonTransferAnchor>.Enumerator enumerator = this.m_Anchors.GetEnumerator();
         while (enumerator.MoveNext())
         {
             SpoonTransferAnchor current = enumerator.Current;
             if (current.m_DraggingZone.enabled)
             {
-                num++;
+                unfilledCount++;
             }
         }
-        return num;
+        return unfilledCount;
     }
 }
