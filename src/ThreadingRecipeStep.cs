@@ -27,7 +27,7 @@ public class ThreadingRecipeStep : RecipeStep
     /// </summary>
     public override string GetIngredientText()
     {
-        int num = 0;
+        int listedCount = 0;
         string text = string.Empty;
         Dictionary<string, float>.Enumerator enumerator = this.m_AddedItems.GetEnumerator();
         while (enumerator.MoveNext())
@@ -37,8 +37,8 @@ public class ThreadingRecipeStep : RecipeStep
             string key = string.Format("{0}{1}", "INGREDIENT_", BakingEnums.AssetNameToEnum(current.Key));
             string localizedString = LocalizationManager.Instance.GetLocalizedString(key);
             text += localizedString;
-            num++;
-            if (num < this.m_AddedItems.Count)
+            listedCount++;
+            if (listedCount < this.m_AddedItems.Count)
             {
                 text += ", ";
             }
