@@ -56,15 +56,15 @@ public class ThreadingStepView<T> : RecipeStepView<T> where T : ThreadingRecipeS
     protected override void OnStepChanged()
     {
         base.OnStepChanged();
-        List<ThreadingLace>.Enumerator enumerator = this.m_ThreadingController.ThreadController.ThreadingLaces.GetEnumerator();
-        while (enumerator.MoveNext())
+        List<ThreadingLace>.Enumerator laceEnumerator = this.m_ThreadingController.ThreadController.ThreadingLaces.GetEnumerator();
+        while (laceEnumerator.MoveNext())
         {
-            ThreadingLace current = enumerator.Current;
-            List<ThreadableObject>.Enumerator enumerator2 = current.ThreadableObjects.GetEnumerator();
-            while (enumerator2.MoveNext())
+            ThreadingLace lace = laceEnumerator.Current;
+            List<ThreadableObject>.Enumerator objectEnumerator = lace.ThreadableObjects.GetEnumerator();
+            while (objectEnumerator.MoveNext())
             {
-                ThreadableObject current2 = enumerator2.Current;
-                current2.DisableTouchableComponent();
+                ThreadableObject threadableObject = objectEnumerator.Current;
+                threadableObject.DisableTouchableComponent();
             }
         }
     }
