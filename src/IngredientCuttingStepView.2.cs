@@ -659,12 +659,12 @@ public class IngredientCuttingStepView<T> : RecipeStepView<T>, IBakingTrayListen
 	/// </summary>
 	protected virtual bool MaxIngredientReached()
 	{
-		int num = 0;
-		foreach (RecipeIngredient value in m_RecipeStep.AddedIngredients.Values)
+		int addedCount = 0;
+		foreach (RecipeIngredient ingredient in m_RecipeStep.AddedIngredients.Values)
 		{
-			num += (int)value.Quantity;
+			addedCount += (int)ingredient.Quantity;
 		}
-		return m_RecipeStep.MaxNbIngredientsToAdd != -1 && num >= m_RecipeStep.MaxNbIngredientsToAdd;
+		return m_RecipeStep.MaxNbIngredientsToAdd != -1 && addedCount >= m_RecipeStep.MaxNbIngredientsToAdd;
 	}
 
 	/// <summary>
