@@ -71,9 +71,9 @@ public class RevealingRecipeStep : RecipeStep
             }
             if (child.Attributes.ContainsKey(MUST_FILL_ALL_CANVAS_KEY))
             {
-                string value2 = child.Attribute(MUST_FILL_ALL_CANVAS_KEY);
+                string mustFillAllValue = child.Attribute(MUST_FILL_ALL_CANVAS_KEY);
                 // An unparsable value leaves this false, meaning one finished canvas is enough.
-                bool.TryParse(value2, out m_CompleteOnAllCanvasFilled);
+                bool.TryParse(mustFillAllValue, out m_CompleteOnAllCanvasFilled);
             }
         }
     }
