@@ -12,18 +12,17 @@ public class ThreadingStepListener : CommonRecipeStepListener
         base.OnRecipeStepEvent<T>(stepView, recipeStep, eventName, parameter);
         if (stepView != null && stepView is ThreadingStepView)
         {
-            string text = eventName;
-            if (text != null && text == "THREAD_CONTROLLER_EVENT")
+            if (eventName != null && eventName == "THREAD_CONTROLLER_EVENT")
             {
                 // The one event name carries either an event or a state, told apart by the
                 // parameter's type.
                 if (parameter is ThreadController.eThreadEvents)
                 {
-                    this.HandleThreadControllerEvent(stepView as ThreadingStepView, (ThreadController.eThreadEvents)((int)parameter));
+                    this.HandleThreadControllerEvent(stepView as ThreadingStepView, (ThreadController.eThreadEvents)parameter);
                 }
                 else if (parameter is ThreadController.eThreadState)
                 {
-                    this.UpdateThreadState((ThreadController.eThreadState)((int)parameter));
+                    this.UpdateThreadState((ThreadController.eThreadState)parameter);
                 }
             }
         }
