@@ -63,7 +63,7 @@ public class SpoonTransferStepView<T> : RecipeStepView<T> where T : SpoonTransfe
         {
             // SEQUENCE_FINISHED ends the step; the prompt pauses while dragging and resumes back
             // at idle.
-            switch ((BowlAndSpoon.eObjectEvent)((int)args))
+            switch ((BowlAndSpoon.eObjectEvent)args)
             {
             case BowlAndSpoon.eObjectEvent.SEQUENCE_FINISHED:
                 base.OnStepFinish();
