@@ -247,7 +247,7 @@ public class IngredientCuttingStepView<T> : RecipeStepView<T>, IBakingTrayListen
 	/// </summary>
 	protected virtual void UpdateToNextState()
 	{
-		eCuttingIngredientState eCuttingIngredientState2 = m_CurrentState;
+		eCuttingIngredientState previousState = m_CurrentState;
 		switch (m_CurrentState)
 		{
 		case eCuttingIngredientState.NONE:
@@ -301,9 +301,9 @@ public class IngredientCuttingStepView<T> : RecipeStepView<T>, IBakingTrayListen
 			m_CurrentState = eCuttingIngredientState.TRANSITION_TO_CUTTING;
 			break;
 		}
-		if (eCuttingIngredientState2 != m_CurrentState)
+		if (previousState != m_CurrentState)
 		{
-			OnStateChanged(eCuttingIngredientState2);
+			OnStateChanged(previousState);
 		}
 	}
 
