@@ -237,9 +237,9 @@ public class LunchboxShape : Observer
                 return lunchBoxAnchors.m_FullViewCustomizationAnchor.m_LocalScale;
             }
 
-            LunchBoxAnchors lunchBoxAnchors2 = LUNCH_BOX_ANCHORS[m_LunchboxManagerParent.ShapeLayer.LunchboxName];
+            LunchBoxAnchors zoomedViewAnchors = LUNCH_BOX_ANCHORS[m_LunchboxManagerParent.ShapeLayer.LunchboxName];
 
-            return lunchBoxAnchors2.m_ZoomedViewCustomizationAnchor.m_LocalScale;
+            return zoomedViewAnchors.m_ZoomedViewCustomizationAnchor.m_LocalScale;
         }
         else
         {
@@ -261,9 +261,9 @@ public class LunchboxShape : Observer
                 return lunchBoxAnchors.m_FullViewCustomizationAnchor.m_Position;
             }
 
-            LunchBoxAnchors lunchBoxAnchors2 = LUNCH_BOX_ANCHORS[m_LunchboxManagerParent.ShapeLayer.LunchboxName];
+            LunchBoxAnchors zoomedViewAnchors = LUNCH_BOX_ANCHORS[m_LunchboxManagerParent.ShapeLayer.LunchboxName];
 
-            return lunchBoxAnchors2.m_ZoomedViewCustomizationAnchor.m_Position;
+            return zoomedViewAnchors.m_ZoomedViewCustomizationAnchor.m_Position;
         }
         else
         {
