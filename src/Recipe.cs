@@ -129,9 +129,9 @@ public class Recipe
         // A root with no "steps" child makes stepNode null, and the next line then throws. Unlike
         // LoadComponents, this method has no null guard.
         SecurityElement stepNode = root.SearchForChildByTag("steps");
-        ArrayList list = stepNode.Children;
+        ArrayList stepNodes = stepNode.Children;
         int i = 0;
-        foreach (SecurityElement node in list)
+        foreach (SecurityElement node in stepNodes)
         {
             RecipeStep step = RecipeStepBuilder.BuildStep(node, this);
             // StepIndex is the position at load time. SwitchRecipeStepOrder and RemoveRecipeStep
@@ -147,11 +147,11 @@ public class Recipe
     /// <param name="root"></param>
     private void LoadComponents(SecurityElement root)
     {
-        SecurityElement root1 = root.SearchForChildByTag("Components");
-        if (root1 != null)
+        SecurityElement componentsNode = root.SearchForChildByTag("Components");
+        if (componentsNode != null)
         {
-            ArrayList bowlList = root1.GetElementsByTagName("Component");
-            foreach (SecurityElement node in bowlList)
+            ArrayList componentNodes = componentsNode.GetElementsByTagName("Component");
+            foreach (SecurityElement node in componentNodes)
             {
                 string name = node.Attribute("name");
                 string prefabName = node.Attribute("prefabName");
