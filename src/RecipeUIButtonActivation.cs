@@ -1,5 +1,5 @@
 /// <summary>
-/// Issue HLTF#5: Soup in Microwave scene
+/// Used in the soup microwave scene.
 /// Microwave pressed button event calls this class to load the next recipe's scene
 /// </summary>
 public class RecipeUIButtonActivation : UIButton
