@@ -27,7 +27,7 @@ public class SchoolYardLunchboxOpeningState : SchoolYardState
 	
 	public override void OnBegin()
 	{
-		// HLTF#1: Turn off (or disable) bus before anything; and only if starting from cafe
+		// Turn off (or disable) bus before anything; and only if starting from cafe
 		if (FlowManager.Instance.FromViewKey.Equals(CAFETERIA))
 		{
 			m_SchoolYardContext.Bus.gameObject.SetActive(false);
