@@ -51,10 +51,10 @@ public class SchoolYardView : View
 				Telemetry.Session_User_Type("Trial");
 			}
 			
-			// [HKDEV-155] Telemetry: IAP request begin timer
+			// Telemetry: IAP request begin timer
 			Telemetry.IAP_StartTime();
 			
-			// [HKDEV-155] Telemetry: IAP_First_Served_Timer_Start
+			// Telemetry: IAP_First_Served_Timer_Start
 			Telemetry.IAP_First_Served_Timer_Start();
 
             // SKIPPED is read only when it is present; if the key holds a value that is not a
@@ -86,7 +86,7 @@ public class SchoolYardView : View
 		// Telemetry reads FromViewKey before base.OnViewClosed runs.
 		if (FlowManager.Instance.FromViewKey == "NATIVE_MOVIE_PLAYER")
 		{
-			// HLTF#71: Send out telemetry on Intro cutscene completion.
+			// Send out telemetry on Intro cutscene completion.
 			Telemetry.Intro_Game("Completed");
 		}
 		else if (FlowManager.Instance.FromViewKey == "MAIN_MENU")
