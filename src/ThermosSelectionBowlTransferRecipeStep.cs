@@ -1,7 +1,7 @@
 using System.Security;
 
 /// <summary>
-/// Issue HLTF#193: Soup in the first time user experience
+/// Used for soup in the first time user experience.
 /// 
 /// Recipe step which displays the bowls and tray in infinite mode
 /// </summary>
