@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Security;
 
 /// <summary>
-/// Issue HLTF#193: Soup in the first time user experience
+/// Used for soup in the first time user experience.
 /// 
 /// View for tray and bowl in infinite mode
 /// </summary>
