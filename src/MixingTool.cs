@@ -413,18 +413,18 @@ public class MixingTool : ApplianceTool
         {
             // Runs every LateUpdate and writes material per renderer, so the fade follows the
             // anchor and the tool's current bounds.
-            Renderer[] components = m_ToolComponentToFade.GetComponentsInChildren<Renderer>();
+            Renderer[] renderers = m_ToolComponentToFade.GetComponentsInChildren<Renderer>();
 
-            for (int index = 0; index < components.Length; index++)
+            for (int index = 0; index < renderers.Length; index++)
             {
-                Renderer component = components[index];
+                Renderer toolRenderer = renderers[index];
 
-                if (component.material != null)
+                if (toolRenderer.material != null)
                 {
-                    component.material.shader = m_MixtureShaderClipping;
-                    component.material.SetFloat("_PositionMin", m_AssetFadeAnchor.position.y);
-                    component.material.SetFloat("_PositionMax", component.bounds.max.y);
-                    component.material.SetFloat("_FadeDistance", m_AssetFadeDistance);
+                    toolRenderer.material.shader = m_MixtureShaderClipping;
+                    toolRenderer.material.SetFloat("_PositionMin", m_AssetFadeAnchor.position.y);
+                    toolRenderer.material.SetFloat("_PositionMax", toolRenderer.bounds.max.y);
+                    toolRenderer.material.SetFloat("_FadeDistance", m_AssetFadeDistance);
                 }
             }
         }
