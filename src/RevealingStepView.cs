@@ -412,12 +412,12 @@ public class RevealingStepView<T> : RecipeStepView<T>, IBakingTrayListener where
             Dictionary<object, float> pointValues = canvas.m_Evaluation.GetPointValues();
             foreach (KeyValuePair<object, float> item in pointValues)
             {
-                string text = item.Key.ToString();
+                string colorKey = item.Key.ToString();
                 // A color counts as used only when its value exceeds the set percentage and it is
                 // not added yet.
-                if (!m_RecipeStep.AddedItems.ContainsKey(text) && pointValues[text] > m_PercentageConsideredColorUsed)
+                if (!m_RecipeStep.AddedItems.ContainsKey(colorKey) && pointValues[colorKey] > m_PercentageConsideredColorUsed)
                 {
-                    AddItem(text, 1f);
+                    AddItem(colorKey, 1f);
                 }
             }
         }
