@@ -28,7 +28,7 @@ public class ThreadingRecipeStep : RecipeStep
     public override string GetIngredientText()
     {
         int listedCount = 0;
-        string text = string.Empty;
+        string ingredientText = string.Empty;
         Dictionary<string, float>.Enumerator enumerator = this.m_AddedItems.GetEnumerator();
         while (enumerator.MoveNext())
         {
@@ -36,14 +36,14 @@ public class ThreadingRecipeStep : RecipeStep
             // Key is "INGREDIENT_" followed by the enum name produced from the asset name.
             string key = string.Format("{0}{1}", "INGREDIENT_", BakingEnums.AssetNameToEnum(current.Key));
             string localizedString = LocalizationManager.Instance.GetLocalizedString(key);
-            text += localizedString;
+            ingredientText += localizedString;
             listedCount++;
             if (listedCount < this.m_AddedItems.Count)
             {
-                text += ", ";
+                ingredientText += ", ";
             }
         }
-        return RecipeStep.SetTextToBold(text);
+        return RecipeStep.SetTextToBold(ingredientText);
     }
 
     /// <summary>
