@@ -11,7 +11,7 @@ public class LunchboxSpecialOrdeScenePopup : SpecialOrderScenePopup
 	private int m_Count;
 	private BudgeSprite m_CurrentStar;
 	private bool m_FadeStarted;
-	private Timer m_FadeInTime = new Timer(2f);
+	private Timer m_FadeInTime = new Timer(TIME_TO_FADE);
 	private int m_NumberOfRequest = 3;
 	
 	 private void Awake()
