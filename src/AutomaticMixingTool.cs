@@ -11,23 +11,23 @@ public class AutomaticMixingTool : MixingTool
 	protected override void OnToolTouchMoved()
 	{
 		float angle = GetAngle(base.m_TouchableObject.transform.position);
-		float num = Mathf.DeltaAngle(m_LastAngle, angle);
-		float f = Mathf.PI / 180f * angle;
-		Vector3 normalized = new Vector3(Mathf.Cos(f), Mathf.Sin(f), 0f);
-		Vector3 lhs = new Vector3(m_MixtureVolume.m_Volume.position.x, m_MixtureVolume.m_Volume.position.y, base.transform.position.z);
-		float num2 = Vector3.Distance(lhs, base.m_TouchableObject.transform.position);
-		float distance = m_MaxMixingDistance - m_OffSetFromBorder;
-		CalculatedEllipticalMovement(lhs, ref distance);
+		float deltaAngle = Mathf.DeltaAngle(m_LastAngle, angle);
+		float radians = Mathf.PI / 180f * angle;
+		Vector3 normalDirection = new Vector3(Mathf.Cos(radians), Mathf.Sin(radians), 0f);
+		Vector3 clampedMixtureCenter = new Vector3(m_MixtureVolume.m_Volume.position.x, m_MixtureVolume.m_Volume.position.y, base.transform.position.z);
+		float distance = Vector3.Distance(clampedMixtureCenter, base.m_TouchableObject.transform.position);
+		float maxDistance = m_MaxMixingDistance - m_OffSetFromBorder;
+		CalculatedEllipticalMovement(clampedMixtureCenter, ref maxDistance);
 		// Clamps the handle onto the edge of the allowed area along its current angle, so it
 		// cannot leave the mixture.
-		if (num2 > distance)
+		if (distance > maxDistance)
 		{
-			base.m_TouchableObject.transform.position = lhs + normalized * distance;
+			base.m_TouchableObject.transform.position = clampedMixtureCenter + normalDirection * maxDistance;
 		}
 		m_LastAngle = angle;
 		if (m_MixOnMovement)
 		{
-			OnMixing(num, m_TouchableObject.DeltaTime);
+			OnMixing(deltaAngle, m_TouchableObject.DeltaTime);
 		}
 		NotifyObservers(MixingToolController.eMixingEvent.Mixing);
 	}
