@@ -38,9 +38,9 @@ public class AutomaticMixingTool : MixingTool
 		// angular velocity.
 		if (!(deltaTime <= 0f))
 		{
-			float angularVelocity = deltaAngle * 1.5f / deltaTime;
-			AddTotalAngle(Mathf.Abs(deltaAngle * 1.5f));
-			m_Mixture.Mix(angularVelocity, deltaAngle * 1.5f, MixedRatio);
+			float angularVelocity = deltaAngle * SPEED_MULTIPLIER / deltaTime;
+			AddTotalAngle(Mathf.Abs(deltaAngle * SPEED_MULTIPLIER));
+			m_Mixture.Mix(angularVelocity, deltaAngle * SPEED_MULTIPLIER, MixedRatio);
 		}
 	}
 }
