@@ -16,19 +16,19 @@ public class CustomAddDynamicIngredientsRecipeStep : AddDynamicIngredientsRecipe
 	/// </summary>
 	public override string GetIngredientText()
 	{
-		string text = string.Empty;
-		List<string> list = m_AddedIngredientsForInstructions.Keys.ToList();
-		for (int i = 0; i < list.Count; i++)
+		string instruction = string.Empty;
+		List<string> addedIngredients = m_AddedIngredientsForInstructions.Keys.ToList();
+		for (int i = 0; i < addedIngredients.Count; i++)
 		{
-			string text2 = RecipeManager.Instance.Recipe.RecipeName.ToUpper();
-			string name = BakingEnums.AssetNameToEnum(list[i]);
+			string recipeName = RecipeManager.Instance.Recipe.RecipeName.ToUpper();
+			string name = BakingEnums.AssetNameToEnum(addedIngredients[i]);
 			// Key format is RECIPENAME_INGREDIENT_NAME, with the recipe name in upper case.
-			string key = $"{text2}_{"INGREDIENT_"}{name}";
+			string key = $"{recipeName}_{"INGREDIENT_"}{name}";
 			string localizedString = LocalizationManager.Instance.GetLocalizedString(key);
 			string format = ((i >= m_AddedIngredientsForInstructions.Count - 1) ? "{0}{1}" : "{0}{1}, ");
-			text = string.Format(format, text, localizedString);
+			instruction = string.Format(format, instruction, localizedString);
 		}
-		return SetTextToBold(text);
+		return SetTextToBold(instruction);
 	}
 
 	/// <summary>
