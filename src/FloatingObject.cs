@@ -38,11 +38,11 @@ public class FloatingObject : MonoBehaviour
 
 	private void StartMovement()
 	{
-		Vector2 vector = Random.insideUnitCircle * m_FloatingRadius;
+		Vector2 offset = Random.insideUnitCircle * m_FloatingRadius;
 		// Time scales with distance: at radius 1 and 0.25 s, a 0.5 step takes 0.125 s, so the
 		// speed stays the same.
-		float num = vector.magnitude / m_FloatingRadius * m_DurationForOneMovement;
+		float duration = offset.magnitude / m_FloatingRadius * m_DurationForOneMovement;
 		// Each move ends by calling StartMovement again, which keeps the loop going.
-		iTween.MoveTo(base.gameObject, iTween.Hash("position", m_OriginalLocalPosition + new Vector3(vector.x, vector.y, 0f), "time", num, "easetype", "easeInOutQuad", "islocal", true, "oncompletetarget", base.gameObject, "oncomplete", "StartMovement"));
+		iTween.MoveTo(base.gameObject, iTween.Hash("position", m_OriginalLocalPosition + new Vector3(offset.x, offset.y, 0f), "time", duration, "easetype", "easeInOutQuad", "islocal", true, "oncompletetarget", base.gameObject, "oncomplete", "StartMovement"));
 	}
 }
