@@ -14,9 +14,8 @@ public class DecoratingStepView : DecoratingStepView<DecoratingRecipeStep>
 public class DecoratingStepView<T> : RecipeStepView<T>, IBakingTrayListener where T : DecoratingRecipeStep
 {
 	/// <summary>
-	/// To deal with issue #1657, where player build a cake that was too big for the container,
-	/// we'll cap the number of decorative item allowed depending on hardware capabilities 
-	/// by default
+	/// So that a player cannot build a cake too big for its container, the number of decorative
+	/// items allowed is capped by default, depending on hardware capabilities.
 	/// </summary>
 	public const int MAX_DECORATIVE_ITEM_LOW_END = 15;
 	/// <summary>
