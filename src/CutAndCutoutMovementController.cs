@@ -46,7 +46,7 @@ public class CutAndCutoutMovementController : MovementController
 		base.OnNotify(subject, args);
 		if (subject is TouchController && args is DragLimitedBehaviour.eDragEvent)
 		{
-			switch ((DragLimitedBehaviour.eDragEvent)(object)args)
+			switch ((DragLimitedBehaviour.eDragEvent)args)
 			{
 			// A target hit is acted on only while dragging toward the cutout anchor.
 			case DragLimitedBehaviour.eDragEvent.HitTarget:
@@ -128,7 +128,7 @@ public class CutAndCutoutMovementController : MovementController
 	{
 		base.IsActive = true;
 		m_TouchController.TouchBehaviourType = TouchController.eTouchBehaviour.DragLimited;
-		DragLimitedBehaviour dragLimitedBehaviour = (DragLimitedBehaviour)(object)TouchController.TouchBehaviour;
+		DragLimitedBehaviour dragLimitedBehaviour = (DragLimitedBehaviour)TouchController.TouchBehaviour;
 		// Same value as HIT_TARGET_THRESHOLD.
 		dragLimitedBehaviour.HitTargetThreshold = 0.8f;
 		dragLimitedBehaviour.IsDraggable = true;
