@@ -56,7 +56,7 @@ public class CutAndCutoutStepView<T> : DynamicIngredientCuttingStepView<T> where
 		// The movement events are handled before the base class sees the notification.
 		if (subject is CutAndCutoutMovementController && args is CutAndCutoutMovementController.eTouchControllerEvent)
 		{
-			switch ((CutAndCutoutMovementController.eTouchControllerEvent)(object)args)
+			switch ((CutAndCutoutMovementController.eTouchControllerEvent)args)
 			{
 			case CutAndCutoutMovementController.eTouchControllerEvent.DRAGGED_TO_CUTOUT_ANCHOR:
 				OnDraggedToCutoutAnchor();
