@@ -129,8 +129,7 @@ public class CutAndCutoutMovementController : MovementController
 		base.IsActive = true;
 		m_TouchController.TouchBehaviourType = TouchController.eTouchBehaviour.DragLimited;
 		DragLimitedBehaviour dragLimitedBehaviour = (DragLimitedBehaviour)TouchController.TouchBehaviour;
-		// Same value as HIT_TARGET_THRESHOLD.
-		dragLimitedBehaviour.HitTargetThreshold = 0.8f;
+		dragLimitedBehaviour.HitTargetThreshold = HIT_TARGET_THRESHOLD;
 		dragLimitedBehaviour.IsDraggable = true;
 		dragLimitedBehaviour.Angle = 180f;
 		// With a 180 degree angle, leaving the allowed angle also counts as a hit.
