@@ -32,9 +32,9 @@ public class CutAndCutoutStepView<T> : DynamicIngredientCuttingStepView<T> where
 	/// <summary>
 	/// Both timers are advanced only in Update, so they stall while this view is disabled.
 	/// </summary>
-	private Timer m_DelayAfterCutoutTimer = new Timer(0.5f);
+	private Timer m_DelayAfterCutoutTimer = new Timer(DELAY_AFTER_CUTOUT_DURATION);
 
-	private Timer m_DelayBetweenStepsTimer = new Timer(0.5f);
+	private Timer m_DelayBetweenStepsTimer = new Timer(DELAY_BETWEEN_STEPS_DURATION);
 
 	protected CutAndCutoutSceneSetup CustomSceneSetup => SceneSetup as CutAndCutoutSceneSetup;
 
