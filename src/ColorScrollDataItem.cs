@@ -122,8 +122,7 @@ public class ColorScrollDataItem : IcingScrollDataItem
 		if (m_ToBeDisplayed != null)
 		{
 			Shader shader = Shader.Find(m_ColorShader);
-			BudgeSprite[] spritesToTint = m_SpritesToTint;
-			foreach (BudgeSprite budgeSprite in spritesToTint)
+			foreach (BudgeSprite budgeSprite in m_SpritesToTint)
 			{
 				budgeSprite.renderer.material.shader = shader;
 				// Shaders without the three colour properties get only the base colour through
