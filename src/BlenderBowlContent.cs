@@ -17,8 +17,7 @@ public class BlenderBowlContent : DynamicLiquidSolidMixture
 			m_AnimationRenderer = m_AnimationObject.GetComponentsInChildren<Renderer>();
 			if (m_AnimationRenderer != null)
 			{
-				Renderer[] animationRenderer = m_AnimationRenderer;
-				foreach (Renderer renderer in animationRenderer)
+				foreach (Renderer renderer in m_AnimationRenderer)
 				{
 					if (renderer.material != null)
 					{
@@ -36,8 +35,7 @@ public class BlenderBowlContent : DynamicLiquidSolidMixture
 		base.UpdateContentAverageTint(liquidRatio, solidRatio, averageTint);
 		if (m_AnimationRenderer != null)
 		{
-			Renderer[] animationRenderer = m_AnimationRenderer;
-			foreach (Renderer renderer in animationRenderer)
+			foreach (Renderer renderer in m_AnimationRenderer)
 			{
 				if (renderer.material != null)
 				{
