@@ -42,13 +42,13 @@ public class ChooseIngredientRecipeStep : RecipeStep
         if (ingredientNodeList != null)
         {
             // parse the ingredients
-            foreach (SecurityElement spell in ingredientNodeList)
+            foreach (SecurityElement ingredientElement in ingredientNodeList)
             {
                 // Entries naming undefined ingredients are skipped with a warning; a repeated name
                 // throws on Add.
-                string name = spell.Attribute(TELEMETRY_METHOD_NAME_ATTRIBUTE);
-                SecurityElement quantityElement = spell.SearchForChildByTag("quantity");
-                string val = quantityElement.Attribute("value");
+                string name = ingredientElement.Attribute(TELEMETRY_METHOD_NAME_ATTRIBUTE);
+                SecurityElement quantityElement = ingredientElement.SearchForChildByTag("quantity");
+                string quantity = quantityElement.Attribute("value");
                 string unitStr = quantityElement.Attribute("type");
 
                 if (!RecipeManager.Instance.Ingredients.ContainsKey(name))
@@ -59,7 +59,7 @@ public class ChooseIngredientRecipeStep : RecipeStep
 
                 // Enum.Parse throws when the unit text is not an eIngredientUnit name.
                 eIngredientUnit unit = (eIngredientUnit)System.Enum.Parse(typeof(eIngredientUnit), unitStr);
-                RecipeIngredient item = new RecipeIngredient(name, val, unit);
+                RecipeIngredient item = new RecipeIngredient(name, quantity, unit);
                 ToChooseIngredientsList.Add(name, item);
             }
         }
