@@ -36,13 +36,13 @@ public class AddMultipleIngredientsStepView : AddIngredientsStepView
 			ingredientObject.m_OnAnimationOver -= OnIngredientAnimationOver;
 			// Re Active the touch state
 			ResumePrompt();
-			foreach (IngredientObject ingredientObject2 in m_ObjectsOverBowl)
+			foreach (IngredientObject ingredientObjectOverBowl in m_ObjectsOverBowl)
 			{
-				if (ingredientObject2.m_TouchableObject != null)
+				if (ingredientObjectOverBowl.m_TouchableObject != null)
 				{
 					// Ingredients already added stay off; every other one still over the bowl gets
 					// its button back.
-					ingredientObject2.m_TouchableObject.IsActive = !m_IngredientAdded.Contains(ingredientObject2.name);
+					ingredientObjectOverBowl.m_TouchableObject.IsActive = !m_IngredientAdded.Contains(ingredientObjectOverBowl.name);
 				}
 			}
 		}
@@ -70,35 +70,35 @@ public class AddMultipleIngredientsStepView : AddIngredientsStepView
 						m_ObjectsOverBowl.Add(ingredientObject);
 
 						// Deactivate buttons
-						foreach (IngredientObject ingredientObject2 in m_IngredientObjects)
+						foreach (IngredientObject stepIngredientObject in m_IngredientObjects)
 						{
-							if (ingredientObject2.m_TouchableObject != null && ingredientObject2 != m_UniqueSelectedIngredientObject)
+							if (stepIngredientObject.m_TouchableObject != null && stepIngredientObject != m_UniqueSelectedIngredientObject)
 							{
                                 // If ingredient needs a specific state we only update its buttons
-                                IngredientObject.eIngredientObjectState? ingredientObjectState = ingredientObject2.CurrentState;
+                                IngredientObject.eIngredientObjectState? ingredientObjectState = stepIngredientObject.CurrentState;
 								// A null state counts as "needs a state", since GetValueOrDefault
 								// returns NONE for null and the null check is needed to tell them
 								// apart.
 								if ((ingredientObjectState.GetValueOrDefault() != IngredientObject.eIngredientObjectState.NONE || ingredientObjectState == null) &&
-									!(ingredientObject2 is IPouring) && 
-									!(ingredientObject2 is NonMeltingTappableIngredientObject))
+									!(stepIngredientObject is IPouring) && 
+									!(stepIngredientObject is NonMeltingTappableIngredientObject))
 								{
-									ingredientObject2.m_TouchableObject.IsActive = !m_IngredientAdded.Contains(ingredientObject2.name);
+									stepIngredientObject.m_TouchableObject.IsActive = !m_IngredientAdded.Contains(stepIngredientObject.name);
 									continue;
 								}
 							}
 							// Anything not handled above, including the dragged ingredient itself,
 							// has its animation stopped.
-							ingredientObject2.StopAnimation();
+							stepIngredientObject.StopAnimation();
 						}
 					}
 
 					// Stop glowing on last ingredeint
-					foreach (IngredientObject ingredientObject2 in m_ObjectsOverBowl)
+					foreach (IngredientObject ingredientObjectOverBowl in m_ObjectsOverBowl)
 					{
-						if (ingredientObject2.m_HintAnimation != null)
+						if (ingredientObjectOverBowl.m_HintAnimation != null)
 						{
-							ingredientObject2.m_HintAnimation.StopAnimation();
+							ingredientObjectOverBowl.m_HintAnimation.StopAnimation();
 						}
 					}
 					break;
@@ -122,12 +122,12 @@ public class AddMultipleIngredientsStepView : AddIngredientsStepView
 						if (m_ObjectsOverBowl.Count == 0)
 						{
 							// Activate buttons that are not in the picture
-							foreach (IngredientObject ingredientObject2 in m_IngredientObjects)
+							foreach (IngredientObject stepIngredientObject in m_IngredientObjects)
 							{
-								if (ingredientObject2.m_TouchableObject != null)
+								if (stepIngredientObject.m_TouchableObject != null)
 								{
 									// Only ingredients that need a specific state get their buttons back
-									ingredientObject2.m_TouchableObject.IsActive = !m_IngredientAdded.Contains(ingredientObject2.name) && ingredientObject2 != m_UniqueSelectedIngredientObject && (ingredientObject2.CurrentState.GetValueOrDefault() != IngredientObject.eIngredientObjectState.NONE || ingredientObject2.CurrentState == null);
+									stepIngredientObject.m_TouchableObject.IsActive = !m_IngredientAdded.Contains(stepIngredientObject.name) && stepIngredientObject != m_UniqueSelectedIngredientObject && (stepIngredientObject.CurrentState.GetValueOrDefault() != IngredientObject.eIngredientObjectState.NONE || stepIngredientObject.CurrentState == null);
 								}
 							}
 						}
