@@ -30,10 +30,10 @@ public class CustomSprinklesStepView<T> : SprinklesStepView<T> where T : Sprinkl
         base.OnStepViewLoaded(parameters);
         if (RecipeManager.Instance.LastRecipeName == "Cupcake")
         {
-            Transform transform = RecipeManager.Instance.GetRecipeItem("Cupcake").transform;
+            Transform cupcakeItem = RecipeManager.Instance.GetRecipeItem("Cupcake").transform;
 
             // Each load adds another target without clearing the list.
-            this.m_ZoomOutTargets.Add(transform.FindChild("Cupcake").gameObject);
+            this.m_ZoomOutTargets.Add(cupcakeItem.FindChild("Cupcake").gameObject);
         }
     }
 
