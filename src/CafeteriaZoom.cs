@@ -61,10 +61,6 @@ public class CafeteriaZoom : CafeteriaState
     public List<ZoomTargetsStruct> m_ZoomTargets = new List<ZoomTargetsStruct>();
 
     /// <summary>
-    /// Default orthographic camera size.
-    /// </summary>
-    private const float DEFAULT_SIZE = 384.0f;
-    /// <summary>
     /// For normal zooming.
     /// </summary>
     private Timer m_ZoomTimer = new Timer(0.0f); 
