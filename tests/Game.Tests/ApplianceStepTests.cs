@@ -187,15 +187,19 @@ public class ApplianceStepTests : StepTest
     }
 
     [Theory]
-    [InlineData(3.2f)] // released in the failing band above the OK band
-    [InlineData(4.5f)] // still held when the meter fills up
-    public void BakeHeldPastTheOkBandFailsAndTheFlashResetsTheOvenForAnotherTry(float seconds)
+    [InlineData(3.2f, true)] // released in the failing band above the OK band
+    [InlineData(4.5f, true)] // still held when the meter fills up
+    [InlineData(3.2f, false)] // without a flash animation the oven is reset at once
+    public void BakeHeldPastTheOkBandFailsAndTheOvenIsResetForAnotherTry(float seconds, bool flash)
     {
         Vector3 button = PushButtonAppliance<Oven>("Oven");
         Open<BakeRecipeStep>("Cupcake");
         ChooseAppliance("Oven");
         BakeStepView view = CurrentView<BakeStepView>();
-        view.m_FlashAnimation = view.gameObject.AddComponent<BakingFlash>();
+        if (flash)
+        {
+            view.m_FlashAnimation = view.gameObject.AddComponent<BakingFlash>();
+        }
         UIButton ovenButton = view.SelectedOven.GetComponentInChildren<UIButton>();
 
         Hold(button, 1f); // released under the OK band: the meter only drains
@@ -207,24 +211,6 @@ public class ApplianceStepTests : StepTest
         EngineHost.Advance(2f);
         Assert.True(ovenButton.m_IsEnabled);
         Assert.Equal("CLOSE", Actions.Last());
-
-        Hold(button, 2.4f);
-        EngineHost.Advance(0.5f);
-        Assert.Equal("GO_TO_REVEALING_RECIPE_STEP", Actions.Last());
-    }
-
-    [Fact]
-    public void BakeHeldPastTheOkBandWithoutAFlashStillResetsTheOven()
-    {
-        Vector3 button = PushButtonAppliance<Oven>("Oven");
-        Open<BakeRecipeStep>("Cupcake");
-        ChooseAppliance("Oven");
-        UIButton ovenButton = CurrentView<BakeStepView>().SelectedOven.GetComponentInChildren<UIButton>();
-
-        Hold(button, 3.2f);
-        Assert.False(ovenButton.m_IsEnabled);
-        EngineHost.Advance(2f);
-        Assert.True(ovenButton.m_IsEnabled);
 
         Hold(button, 2.4f);
         EngineHost.Advance(0.5f);
@@ -267,37 +253,23 @@ public class ApplianceStepTests : StepTest
         Assert.Equal("GO_TO_ASSEMBLING_RECIPE_STEP", Actions.Last());
     }
 
-    [Fact]
-    public void FreezeTappingTooFastOverfreezesAndTheFlashResetsTheFreezer()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)] // without a flash animation the freezer is reset at once
+    public void FreezeTappingTooFastOverfreezesAndTheFreezerIsReset(bool flash)
     {
         Vector3 button = PushButtonAppliance<Freezer>("Freezer", tap: true);
         Open<FreezeRecipeStep>("Kebabs");
         FreezeStepView view = CurrentView<FreezeStepView>();
-        view.m_FlashAnimation = view.gameObject.AddComponent<BakingFlash>();
+        if (flash)
+        {
+            view.m_FlashAnimation = view.gameObject.AddComponent<BakingFlash>();
+        }
         UIButton freezerButton = view.SelectedFreezer.GetComponentInChildren<UIButton>();
 
         for (int i = 0; i < 10; i++)
         {
             Tap(button); // ten taps in half a second fill the meter
-        }
-        EngineHost.Advance(0.5f);
-
-        Assert.False(freezerButton.m_IsEnabled);
-        EngineHost.Advance(2f);
-        Assert.True(freezerButton.m_IsEnabled);
-        Assert.Equal("GO_TO_FREEZE_RECIPE_STEP", Actions.Last());
-    }
-
-    [Fact]
-    public void FreezeOverfrozenWithoutAFlashStillResetsTheFreezer()
-    {
-        Vector3 button = PushButtonAppliance<Freezer>("Freezer", tap: true);
-        Open<FreezeRecipeStep>("Kebabs");
-        UIButton freezerButton = CurrentView<FreezeStepView>().SelectedFreezer.GetComponentInChildren<UIButton>();
-
-        for (int i = 0; i < 10; i++)
-        {
-            Tap(button);
         }
         EngineHost.Advance(0.5f);
 
