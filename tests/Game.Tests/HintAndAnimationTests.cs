@@ -603,12 +603,8 @@ public class HintAndAnimationTests : StepTest
     [Fact]
     public void AnimateZAxisRotation_TheYardClockTurnsItsHandByItsAngleInItsTimeAndCallsBackOnce()
     {
-        GameObject go = InactiveObject("MinuteHand");
-        SchoolYardContext.SchoolClock clock = go.AddComponent<SchoolYardContext.SchoolClock>();
-        SetField(clock, "m_RotationAngle", 90f);
-        SetField(clock, "m_UseFixedTime", true);
-        SetField(clock, "m_AnimationTime", 2f);
-        go.SetActive(true);
+        SchoolYardContext.SchoolClock clock = QuarterTurnClock();
+        GameObject go = clock.gameObject;
         List<GameObject> struck = new List<GameObject>();
 
         clock.Play(struck.Add);
@@ -626,12 +622,8 @@ public class HintAndAnimationTests : StepTest
     [Fact]
     public void AnimateZAxisRotation_AClockPlayedAgainFromItsCallbackTurnsItsWholeAngleAgain()
     {
-        GameObject go = InactiveObject("MinuteHand");
-        SchoolYardContext.SchoolClock clock = go.AddComponent<SchoolYardContext.SchoolClock>();
-        SetField(clock, "m_RotationAngle", 90f);
-        SetField(clock, "m_UseFixedTime", true);
-        SetField(clock, "m_AnimationTime", 2f);
-        go.SetActive(true);
+        SchoolYardContext.SchoolClock clock = QuarterTurnClock();
+        GameObject go = clock.gameObject;
         List<GameObject> struck = new List<GameObject>();
 
         clock.Play(hand => { struck.Add(hand); clock.Play(struck.Add); });
@@ -709,6 +701,18 @@ public class HintAndAnimationTests : StepTest
         Assert.InRange(plays.Count, 4, 6);
         Assert.All(plays.Zip(plays.Skip(1), (a, b) => b - a), gap => Assert.InRange(gap, 9.9f, 15.1f));
         Assert.True(plays.Last() < 60.1f);
+    }
+
+    // The yard clock's minute hand, turning 90 degrees in two seconds.
+    private static SchoolYardContext.SchoolClock QuarterTurnClock()
+    {
+        GameObject go = InactiveObject("MinuteHand");
+        SchoolYardContext.SchoolClock clock = go.AddComponent<SchoolYardContext.SchoolClock>();
+        SetField(clock, "m_RotationAngle", 90f);
+        SetField(clock, "m_UseFixedTime", true);
+        SetField(clock, "m_AnimationTime", 2f);
+        go.SetActive(true);
+        return clock;
     }
 
     private static BudgeSpriteAnimationClip SpriteClip(string name, bool loop)

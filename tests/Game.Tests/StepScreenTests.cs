@@ -209,12 +209,7 @@ public class StepScreenTests : StepTest
             <VoiceOver path=""VO/First"" animationType=""TalkFirst""/>
             <VoiceOver path=""VO/Second"" animationType=""TalkSecond""/>
           </IntroVoiceOver></VoiceOvers>");
-        EngineHost.AddResource("VO/First", new AudioClip { length = 1f });
-        EngineHost.AddResource("VO/Second", new AudioClip { length = 1f });
-        GameObject window = Prefab("Prefabs/VOController/VOAnimation", typeof(Animation), typeof(VOAnimation));
-        Animation mouth = window.GetComponent<Animation>();
-        mouth.AddClip(new AnimationClip { length = 1f }, "TalkFirst");
-        mouth.AddClip(new AnimationClip { length = 1f }, "TalkSecond");
+        AddChefWindowWithTwoLines();
         // The intro stays open until its special order is seen, with the chef's window shown.
         RemoveSpecialOrderPopup();
         OpenStep<IntroRecipeStep>(WALK);
@@ -244,12 +239,7 @@ public class StepScreenTests : StepTest
             <VoiceOver path=""VO/First"" animationType=""TalkFirst"" doNotPlayTime=""10""/>
             <VoiceOver path=""VO/Second"" animationType=""TalkSecond""/>
           </IntroVoiceOver></VoiceOvers>");
-        EngineHost.AddResource("VO/First", new AudioClip { length = 1f });
-        EngineHost.AddResource("VO/Second", new AudioClip { length = 1f });
-        GameObject window = Prefab("Prefabs/VOController/VOAnimation", typeof(Animation), typeof(VOAnimation));
-        Animation mouth = window.GetComponent<Animation>();
-        mouth.AddClip(new AnimationClip { length = 1f }, "TalkFirst");
-        mouth.AddClip(new AnimationClip { length = 1f }, "TalkSecond");
+        AddChefWindowWithTwoLines();
         RemoveSpecialOrderPopup();
         OpenStep<IntroRecipeStep>(WALK);
         EngineHost.Advance(1f);
@@ -266,6 +256,17 @@ public class StepScreenTests : StepTest
         EngineHost.Advance(1.5f);
         Assert.False(AudioManager.Instance.IsVOSFXPlaying());
         Assert.True(BakingVOController.Instance.CanPlayVO);
+    }
+
+    // The lines VO/First and VO/Second, one second each, and the chef's window with a clip for each.
+    private static void AddChefWindowWithTwoLines()
+    {
+        EngineHost.AddResource("VO/First", new AudioClip { length = 1f });
+        EngineHost.AddResource("VO/Second", new AudioClip { length = 1f });
+        GameObject window = Prefab("Prefabs/VOController/VOAnimation", typeof(Animation), typeof(VOAnimation));
+        Animation mouth = window.GetComponent<Animation>();
+        mouth.AddClip(new AnimationClip { length = 1f }, "TalkFirst");
+        mouth.AddClip(new AnimationClip { length = 1f }, "TalkSecond");
     }
 
     private static void AddWalkRecipe(string emptyStepContent)
