@@ -352,26 +352,30 @@ public class LunchboxShape : Observer
             if (null != item.FullResolutionTexture)
             {
                 // The textures are copied before CleanItem releases the item's own data.
-                if (null != m_SurfaceTextureCopy) Destroy(m_SurfaceTextureCopy);
-                m_SurfaceTextureCopy = Instantiate(item.FullResolutionTexture) as Texture;
-                m_SelneRenTextures.SurfaceTexture.material.SetTexture("_MainTex", m_SurfaceTextureCopy);
+                ShowTextureCopy(m_SelneRenTextures.SurfaceTexture, item.FullResolutionTexture, ref m_SurfaceTextureCopy);
             }
 
             if ( (null != item.FullResolutionStickerTexture) && (null != m_SelneRenTextures.SurfaceTextureStickers))
             {
-                if (null != m_StickerTextureCopy) Destroy(m_StickerTextureCopy);
-                m_StickerTextureCopy = Instantiate(item.FullResolutionStickerTexture) as Texture;
-                m_SelneRenTextures.SurfaceTextureStickers.material.SetTexture("_MainTex", m_StickerTextureCopy);
+                ShowTextureCopy(m_SelneRenTextures.SurfaceTextureStickers, item.FullResolutionStickerTexture, ref m_StickerTextureCopy);
             }
 
             if (null != item.FullResolutionGlitter)
             {
-                if (null != m_GlitterTextureCopy) Destroy(m_GlitterTextureCopy);
-                m_GlitterTextureCopy = Instantiate(item.FullResolutionGlitter) as Texture;
-                m_SelneRenTextures.GlitterTexture.material.SetTexture("_MainTex", m_GlitterTextureCopy);
+                ShowTextureCopy(m_SelneRenTextures.GlitterTexture, item.FullResolutionGlitter, ref m_GlitterTextureCopy);
             }
             item.CleanItem();
         }   
+    }
+
+    /// <summary>
+    /// Shows a copy of the texture on the renderer, destroying the copy shown there before.
+    /// </summary>
+    private void ShowTextureCopy(Renderer textureRenderer, Texture texture, ref Texture shownCopy)
+    {
+        if (null != shownCopy) Destroy(shownCopy);
+        shownCopy = Instantiate(texture) as Texture;
+        textureRenderer.material.SetTexture("_MainTex", shownCopy);
     }
 
     public void EnableAndScaleTextures(SelneRen.eMaskType maskType, bool enabled = true)
