@@ -91,11 +91,6 @@ public class DecoratingStepView<T> : RecipeStepView<T>, IBakingTrayListener wher
 		base.OnStepStarted();
 		m_DefaultAnchor = GetDefaultAnchor();
 
-		//Show the next button if greater than the minimum number of decorative items are on stage
-		UpdateNextButtonVisibility();
-		
-		// The tray opens after the Next button state is refreshed from the stickers already on
-		// stage.
 		m_TrayController.OpenTray();
 		
 		// Decorating objects are static and therefore, there is no need for the dessert anchor
@@ -113,6 +108,9 @@ public class DecoratingStepView<T> : RecipeStepView<T>, IBakingTrayListener wher
 				manager.m_OnStickerRemoved += OnStickerRemoved;
 			}
 		}
+
+		//Show the next button if greater than the minimum number of decorative items are on stage
+		UpdateNextButtonVisibility();
 		
 		// Scales are pushed only when the singleton is the decorating subclass; -1 means unset.
 		if(StickerOnStageManager.Instance != null && StickerOnStageManager.Instance is DecoratingStickerOnStageManager)
@@ -173,8 +171,10 @@ public class DecoratingStepView<T> : RecipeStepView<T>, IBakingTrayListener wher
 		if(CustomSceneSetup != null)
 		{
 			// Leaving the step returns the stickers to the dessert and turns dragging off, the
-			// reverse of the transfer on start.
+			// reverse of the transfer and the registration on start.
 			TransferStickers(CustomSceneSetup.m_OnStageManager.transform, m_DessertStickerContainer, false);
+			CustomSceneSetup.m_OnStageManager.StickersOnStage.Clear();
+			CustomSceneSetup.m_OnStageManager.m_OnStickerRemoved -= OnStickerRemoved;
 		}
 	}
 	

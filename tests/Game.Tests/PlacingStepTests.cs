@@ -717,6 +717,27 @@ public class PlacingStepTests : StepTest
         Assert.Equal(2, anchor.GetComponentsInChildren<DroppedItem>().Length);
     }
 
+    [Fact]
+    public void ComingBackToDecoratingOffersNextAtOnceAndCountsEachStickerOnce()
+    {
+        UIButton next = DecoratingScene();
+        DecoratingRecipeStep step = OpenStep<DecoratingRecipeStep>("Cupcake");
+        EngineHost.Advance(2f);
+        Tap(TrayItem(Tray(), "Cherry"));
+        Tap(next.transform.position);
+        EngineHost.Advance(2f);
+
+        RecipeManager.Instance.GoToPreviousStep();
+        EngineHost.Advance(2f);
+        StickerOnStageManager stage = CurrentView<DecoratingStepView>().GetComponentInChildren<StickerOnStageManager>();
+        Assert.True(next.gameObject.activeSelf);
+        Assert.Single(stage.StickersOnStage);
+        Tap(TrayItem(Tray(), "Cherry"));
+        stage.RemoveSticker(stage.StickersOnStage[0]);
+
+        Assert.Equal(1f, step.AddedItems["Cherry"]);
+    }
+
     // ---------- LunchBoxDragToAnchors ----------
     // The lunchbox (shape Lunchbox1, latch below it) and a snack: the screen's zone at (200, 0),
     // the snack's start at (-300, -200), the full-size lunchbox at the origin.
