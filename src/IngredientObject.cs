@@ -255,8 +255,6 @@ public class IngredientObject : RecipeItem
             {
                 m_TargetPosition.x = m_Bowl.BowlContentController.CurrentBowlContent.transform.position.x;
             }
-            
-            m_TargetPosition += m_AnchorPositionOffset;
         }
         
         // Should not be able to drag the draggable while it is moving to the end anchor to pour its ingredients
@@ -492,8 +490,7 @@ public class IngredientObject : RecipeItem
 
     protected virtual void MoveToContainerAnchor()
     {
-        // The anchor offset was already added in MoveToAnchorPosition, so on that path it is
-        // applied twice. When this runs after a drag, the offset is applied once.
+        // The anchor offset is added here alone, after a drag as after MoveToAnchorPosition.
         m_TargetPosition += m_AnchorPositionOffset;
 
         // Based on the distance that needs to be travelled, set up the speed of the animation accordingly

@@ -97,11 +97,11 @@ public class MeltingTiltableIngredientObject : TiltableIngredientObject
 			{
 				m_FallingAnimation.PlayQueued(m_FellIdleAnimationName);
 			}
-			
-			// Delay the container for finishing the adding Ingredient
-			// until all falling ingredient particles are done playing
-			m_CheckForAllPartsFell = true;
         }
+
+		// Delay the container for finishing the adding Ingredient
+		// until all falling ingredient particles are done playing
+		m_CheckForAllPartsFell = true;
 
         if (null != m_LoopSFXLoop)
         {

@@ -245,6 +245,35 @@ public class IngredientStepTests : StepTest
         Assert.Equal("GO_TO_ADD_INGREDIENTS_RECIPE_STEP", Actions.Last());
     }
 
+    [Fact]
+    public void AddIngredients_AnIngredientSentToTheBowlOnStartStopsItsOffsetOnceFromTheAnchor()
+    {
+        CupcakeIngredientsScreen(Views["AddIngredientsStepView"]);
+        IngredientObject eggPrefab = Resources.Load<GameObject>("Prefabs/GameScene/Egg").GetComponent<IngredientObject>();
+        eggPrefab.m_MoveToAnchorOnStart = true;
+        eggPrefab.m_AnchorPositionOffset = new Vector3(0.5f, 0f, 0f);
+
+        OpenStep<AddIngredientsRecipeStep>("Cupcake");
+        EngineHost.Advance(1f);
+
+        IngredientObject egg = UnityEngine.Object.FindObjectsOfType<IngredientObject>().Single(i => i.ItemID == "Egg");
+        Assert.Equal(OverBowl.x + 0.5f, egg.TouchableObject.transform.position.x, 3);
+    }
+
+    [Fact]
+    public void AddIngredients_AMeltingTiltableWithoutAFallingClipStillPoursIntoTheBowl()
+    {
+        CupcakeIngredientsScreen(Views["AddIngredientsStepView"]);
+        GameObject milk = IngredientPrefab("Milk", typeof(MeltingTiltableIngredientObject));
+        milk.GetComponent<MeltingTiltableIngredientObject>().m_Tilt = milk.AddComponent<PouringTilt>();
+
+        OpenStep<AddIngredientsRecipeStep>("Cupcake");
+        DragOntoBowl(Milk);
+        Tilt();
+
+        Assert.True(CurrentView<AddIngredientsStepView>().BowlInView.ContainsIngredient("Milk"));
+    }
+
     [Theory]
     [InlineData("numberToAdd=\"2\"", true, 2, 0, 0)]
     [InlineData("minNumberOfIngredientToAdd=\"1\" maxNumberOfIngredientToAdd=\"3\"", false, -1, 1, 3)]
