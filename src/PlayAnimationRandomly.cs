@@ -244,10 +244,12 @@ public class PlayAnimationRandomly : MonoBehaviour
             if (m_AnimationType.Equals(eAnimationType.ANIMATION))
             {
                 // The clip is sampled at time 0 before stopping, so the sticker goes back to its
-                // first frame and does not freeze in mid-pose.
-                m_Animation.animation[m_ClipName].time = 0;
+                // first frame and does not freeze in mid-pose. Without a clip name (an Animation set
+                // in the inspector) PlayAnimation plays the default clip, so that one is stopped.
+                string clipName = string.IsNullOrEmpty(m_ClipName) ? m_Animation.clip.name : m_ClipName;
+                m_Animation.animation[clipName].time = 0;
                 m_Animation.animation.Sample();
-                m_Animation.animation.Stop(m_ClipName);
+                m_Animation.animation.Stop(clipName);
             }
             else if (m_AnimationType.Equals(eAnimationType.BUDGE_ANIMATED_SPRITE))
             {

@@ -703,6 +703,24 @@ public class HintAndAnimationTests : StepTest
         Assert.True(plays.Last() < 60.1f);
     }
 
+    [Fact]
+    public void PlayAnimationRandomly_StopsAnAnimationGivenInTheInspectorBackOnItsFirstFrame()
+    {
+        GameObject go = InactiveObject("Sticker");
+        Animation animation = go.AddComponent<Animation>();
+        animation.clip = new AnimationClip { name = "Wiggle", length = 1f };
+        PlayAnimationRandomly random = go.AddComponent<PlayAnimationRandomly>();
+        random.m_Animation = animation;
+        go.SetActive(true);
+        random.PlayAnimation();
+        EngineHost.Advance(0.5f);
+
+        random.StopAnimation();
+
+        Assert.False(animation.IsPlaying("Wiggle"));
+        Assert.Equal(0f, animation["Wiggle"].time);
+    }
+
     // The yard clock's minute hand, turning 90 degrees in two seconds.
     private static SchoolYardContext.SchoolClock QuarterTurnClock()
     {
